@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Belretec.Card.UI.CloseButton
+{
+    public class CloseButtonBuilder : CardButtonBuilder
+    {
+    }
+}

@@ -1,0 +1,23 @@
+using Belretec.Card.UI.Composition;
+using Belretec.Common;
+using Belretec.Common.Localization;
+using Belretec.Common.Storage;
+using Belretec.Common.UI.Touch;
+using Belretec.Evolution;
+using UnityEngine;
+
+
+
+
+namespace Belretec.Card.UI.Comparizon
+{
+	/// <summary>
+	/// Tells the comparison screen which flow opened it: deck editing, evolution or limit break.
+	/// </summary>
+	public enum ComparizonType
+	{
+		DeckEdit,
+		Evolution,
+		LimitBreak
+	}
+}

@@ -1,0 +1,24 @@
+namespace Belretec.Card.UI.DeckEditor
+{
+    using Belretec.Common;
+    using Belretec.Common.UI.SceneTransition;
+    using Belretec.Constants;
+    using UnityEngine;
+
+    public class DeckEditorPreparationQuestState : DeckEditorPreparationState
+    {
+        public override void ClickBackButton()
+        {
+            int state = DeckEditorRoot.Instance.selectionManager.State;
+            if (state != 0)
+            {
+                DeckEditorRoot.Instance.selectionManager.ChangeStateNone();
+            }
+            else
+            {
+                // Saves the deck, then returns to the previous scene behind a loading screen.
+                base.SaveDeck(() => OneSceneSingletonMonoBehaviour<SceneTransitionManager>.Instance.PopSceneWithSavedData(NowLoadingFadeScreen.OpenNowLoadingScreen(true), null));
+            }
+        }
+    }
+}

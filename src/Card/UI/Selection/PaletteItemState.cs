@@ -1,0 +1,32 @@
+using Belretec.Card.UI.CardDetail;
+using Belretec.Common;
+using Belretec.Common.Sounds.CriWare;
+using Belretec.Common.UI;
+using Belretec.Common.UI.Touch;
+using Belretec.Common.UI.Tween;
+using DG.Tweening;
+using UnityEngine;
+
+namespace Belretec.Card.UI.Selection
+{
+	/// <summary>
+	/// Selection states of a palette item. None is 0, the default. Inserting a member shifts every
+	/// later value.
+	/// </summary>
+	public enum PaletteItemState
+	{
+		None,
+		SelectableSolvent,
+		SelectableSolventAndBench,
+		Locked,
+		Deck,
+		Flaunt,
+		Bench,
+		Solvent,
+		OtherHero,
+		BenchFilled,
+		Selectable,
+		Selecting,
+		HighRarity
+	}
+}

@@ -1,0 +1,12 @@
+using Belretec.Common.Debug.Log;
+
+namespace Belretec.Common.Cache
+{
+	/// <summary>
+	/// Implemented by objects whose cache can be cleared on demand.
+	/// </summary>
+	public interface Cleanable
+	{
+		void CleanCache();
+	}
+}

@@ -1,0 +1,8 @@
+namespace Belretec.Common.Storage
+{
+    public class CutinExplanationColorData : BaseStorageData
+    {
+        public string originalColor;
+        public string cutinColor;
+    }
+}

@@ -1,0 +1,6 @@
+namespace Belretec.Common.Storage
+{
+    public class CutinExplanationColorStorage : BaseStorage<CutinExplanationColorStorage, CutinExplanationColorData>
+    {
+    }
+}

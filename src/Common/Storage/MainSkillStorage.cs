@@ -1,0 +1,10 @@
+using Elrezo;
+
+namespace Belretec.Common.Storage {
+/// <summary>
+/// Lookup for active skills.
+/// </summary>
+public class MainSkillStorage : BaseStorage<MainSkillStorage, MainSkillData> {
+
+}
+}

@@ -1,0 +1,10 @@
+using Elrezo;
+
+namespace Belretec.Common.Storage {
+/// <summary>
+/// Lookup for personality rows.
+/// </summary>
+public class PersonalityStorage : BaseStorage<PersonalityStorage, PersonalityData> {
+
+}
+}

@@ -1,0 +1,7 @@
+namespace Belretec.Common.Storage
+{
+    public class StageGroupRequirementStorage :BaseStorage<StageGroupRequirementStorage,StageGroupRequirementData>
+    {
+        
+    }
+}

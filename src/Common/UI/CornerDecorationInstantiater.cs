@@ -1,0 +1,24 @@
+namespace Belretec.Common.UI
+{
+  using UnityEngine;
+
+  public class CornerDecorationInstantiater : PrefabInstantiater
+  {
+    private const string PrefabPath = "Prefabs/Common/UI/CornerDecoration";
+
+    public static CornerDecoration CreateDecoration(RectTransform parentTransform)
+    {
+      // The resident prefab is preferred; loading from PrefabPath is the fallback and logs a
+      // warning.
+      if (ResidentPrefabs.Instance != null && ResidentPrefabs.Instance.CornerDecorationPrefab != null)
+      {
+        return CreateByComponent<CornerDecoration>(ResidentPrefabs.Instance.CornerDecorationPrefab, parentTransform);
+      }
+      else
+      {
+        Debug.LogWarning("load and build {0}. cannot find {1}".Fmt(typeof(CornerDecoration).Name, typeof(ResidentPrefabs).Name));
+        return Create<CornerDecoration>(PrefabPath, parentTransform);
+      }
+    }
+  }
+}

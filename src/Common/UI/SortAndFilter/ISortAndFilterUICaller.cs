@@ -1,0 +1,19 @@
+using Belretec.Common.Storage.Local;
+using Bifrost.Extensions;
+
+namespace Belretec.Common.UI.SortAndFilter
+{
+	/// <summary>
+	/// Opens the sort and filter dialog, then receives its result.
+	/// </summary>
+	public interface ISortAndFilterUICaller
+	{
+		void ChangeSortAndFilter();
+
+		void FinishChangingSortAndFilter();
+
+		ISortKeys SortKeys { get; }
+
+		IFilterGroups FilterGroups { get; }
+	}
+}

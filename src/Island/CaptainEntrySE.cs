@@ -1,0 +1,25 @@
+using Belretec.Common;
+using Belretec.Common.Sounds.CriWare;
+using Belretec.Common.UI.Fade;
+using Belretec.Common.UI.Pop;
+using Belretec.Constants;
+using Belretec.Extension;
+using Belretec.Network.API.Models;
+using Belretec.Network.API.Models.Requests;
+using Belretec.Network.API.Models.Responses;
+using Belretec.Network.API.Models.Responses.Error;
+using System.Numerics;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+namespace Belretec.Island
+{
+    /// <summary>
+    /// Plays the captain entry sound once when the object starts.
+    /// </summary>
+    public class CaptainEntrySE : IslandSE
+    {
+        protected override ISoundPlayable SEPath => IslandConstants.CaptainEntrySE;
+    }
+}

@@ -1,0 +1,9 @@
+namespace Belretec.Island
+{
+    /// <summary>
+    /// Uses the shared peeking behaviour unchanged.
+    /// </summary>
+    public class IslandPeekingSiegeState : IslandPeekingBase
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// レイヤー選択インスペクタ表示を行うclass
+/// </summary>
+public class LayerAttribute : PropertyAttribute
+{
+
+}

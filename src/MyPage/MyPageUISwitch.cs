@@ -1,0 +1,34 @@
+using System.Collections;
+using Belretec.Common.Storage.Local;
+using Belretec.Home;
+
+namespace Belretec.MyPage {
+    /// <summary>
+    /// Switch for the profile screen. On close it writes the deck being shown, so the next visit
+    /// opens on the same deck.
+    /// </summary>
+    public class MyPageUISwitch : PlaneUISwitch {
+
+        public override IEnumerator Close() {
+            // Writes only when nothing is stored yet or the shown deck differs from the stored
+            // one.
+            if (NeedToSaveLatestDeck()) {
+                // Id 2 matches the slot that MyPageUIRoot.Start reads.
+                LastUseDeckStorage.Instance.Save(new LastUseDeckData(2L, (long)MyPageUIRoot.Instance.DeckId));
+            }
+            return base.Close();
+        }
+        
+        private bool NeedToSaveLatestDeck() {
+            var latestDeckData = LastUseDeckStorage.Instance.GetDataById(2);
+            if (latestDeckData.IsEmpty) {
+                return true;
+            }
+
+            var deckId = (int)latestDeckData.Get().lastUseDeckId;
+            if (deckId != MyPageUIRoot.Instance.DeckId) { return true; }
+            
+            return false;
+        }
+    }
+}

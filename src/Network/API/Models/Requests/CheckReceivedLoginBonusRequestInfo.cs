@@ -1,0 +1,26 @@
+using UnityEngine;
+using Elrezo;
+using Elrezo.Extensions;
+using Belretec.Network.API.Models.Responses;
+using Bright.Networking.Http;
+using Bright.Serialization;
+
+
+namespace Belretec.Network.API.Models.Requests
+{
+    /// <summary>
+    /// Asks whether the login bonus was already received; no parameters.
+    /// </summary>
+    [InfoType("CheckReceivedLoginBonusRequestInfo")]
+    public class CheckReceivedLoginBonusRequestInfo : RequestInfoBase<CheckReceivedLoginBonusResponseInfo>
+    {
+        public CheckReceivedLoginBonusRequestInfo()
+        {
+        }
+
+        public override string ToString()
+        {
+            return "CheckReceivedLoginBonusRequestInfo ( )";
+        }
+    }
+}

@@ -1,0 +1,26 @@
+using UnityEngine;
+using Elrezo;
+using Elrezo.Extensions;
+using Belretec.Network.API.Models.Responses;
+using Bright.Networking.Http;
+using Bright.Serialization;
+
+
+namespace Belretec.Network.API.Models.Requests
+{
+    /// <summary>
+    /// Fetches owned formations; no parameters.
+    /// </summary>
+    [InfoType("OwnedFormationsRequestInfo")]
+    public class OwnedFormationsRequestInfo : RequestInfoBase<OwnedFormationsResponseInfo>
+    {
+        public OwnedFormationsRequestInfo()
+        {
+        }
+
+        public override string ToString()
+        {
+            return "OwnedFormationsRequestInfo ( )";
+        }
+    }
+}

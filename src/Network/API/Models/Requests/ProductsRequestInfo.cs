@@ -1,0 +1,26 @@
+using UnityEngine;
+using Elrezo;
+using Elrezo.Extensions;
+using Belretec.Network.API.Models.Responses;
+using Bright.Networking.Http;
+using Bright.Serialization;
+
+
+namespace Belretec.Network.API.Models.Requests
+{
+    /// <summary>
+    /// Fetches products; no parameters.
+    /// </summary>
+    [InfoType("ProductsRequestInfo")]
+    public class ProductsRequestInfo : RequestInfoBase<ProductsResponseInfo>
+    {
+        public ProductsRequestInfo()
+        {
+        }
+
+        public override string ToString()
+        {
+            return "ProductsRequestInfo ( )";
+        }
+    }
+}

@@ -1,0 +1,25 @@
+using Elrezo;
+using Elrezo.Extensions;
+using Belretec.Network.API.Models.Responses;
+using Bright.Networking.Http;
+using Bright.Serialization;
+
+
+namespace Belretec.Network.API.Models.Requests
+{
+    /// <summary>
+    /// Fetches statuses; no parameters.
+    /// </summary>
+    [InfoType("StatusesRequestInfo")]
+    public class StatusesRequestInfo : RequestInfoBase<StatusesResponseInfo>
+    {
+        public StatusesRequestInfo()
+        {
+        }
+
+        public override string ToString()
+        {
+            return "StatusesRequestInfo ( )";
+        }
+    }
+}

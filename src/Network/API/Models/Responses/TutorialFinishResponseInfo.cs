@@ -1,0 +1,36 @@
+namespace Belretec.Network.API.Models.Responses {
+    [InfoType("TutorialFinishResponseInfo")]
+    public class TutorialFinishResponseInfo : ResponseInfoBase {
+        public long    id;
+        public string  consumerKey;
+        public string  consumerSecret;
+        public string  sessionKey;
+
+        public TutorialFinishResponseInfo() {
+        }
+
+        /// <summary>
+        /// Field order matches the ToString order; the parameterless constructor leaves the strings
+        /// null and id zero until filled.
+        /// </summary>
+        public TutorialFinishResponseInfo(long id, string consumerKey, string consumerSecret, string sessionKey) {
+            this.id             = id;
+            this.consumerKey    = consumerKey;
+            this.consumerSecret = consumerSecret;
+            this.sessionKey     = sessionKey;
+        }
+
+        public override string ToString() {
+            // The output includes consumerSecret and sessionKey as plain text, so anything that
+            // logs this object also logs those values.
+            return string.Concat("TutorialFinishResponseInfo ( ",
+                                                               "id: ",             id,
+                                                               ", consumerKey: ",  consumerKey,
+                                                               ", consumerSecret: ",
+                                                                                   consumerSecret,
+                                                               ", sessionKey: ",   sessionKey,
+                                                               ")"                 );
+        }
+    }
+
+}

@@ -1,0 +1,31 @@
+using Belretec.Common;
+using Belretec.Network;
+using Belretec.Network.API;
+using Belretec.Option.Audio;
+using UnityEngine;
+
+using Belretec.Option.Resource;
+using Belretec.Common.UI.UICanvas;
+using Belretec.Common.UI.ModeTransition;
+using Belretec.Operation;
+
+using Elrezo;
+namespace Belretec.Title
+{
+    /// <summary>
+    /// Title observer: resource checks are skipped and returning to the title reloads the current
+    /// scene.
+    /// </summary>
+    public class TitleAPIObserver : BasicAPIObserver
+    {
+        protected override void ReplaceSceneToTitle(TitleSceneArgument arg = null)
+        {
+            OneSceneSingletonMonoBehaviour<SceneTransitionManager>.Instance.ForceReloadActiveScene(arg: arg);
+        }
+
+        public override bool IsSkipResourceCheck()
+        {
+            return true;
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using Belretec.Common;
+using UnityEngine;
+
+namespace Belretec.Title
+{
+	/// <summary>
+	/// Scene-scoped singleton base that also tags the type as a title singleton.
+	/// </summary>
+	public abstract class TitleSingletonMonoBehaviour<T> : OneSceneSingletonMonoBehaviour<T>, ITitleSingletonMonoBehaviour where T : TitleSingletonMonoBehaviour<T>
+	{
+	}
+}

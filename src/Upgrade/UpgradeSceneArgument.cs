@@ -1,0 +1,9 @@
+namespace Belretec.Upgrade
+{
+    /// <summary>
+    /// Has no members.
+    /// </summary>
+    public class UpgradeSceneArgument
+    {
+    }
+}
