@@ -10,7 +10,6 @@ using Belretec.Common.Enum;
 using Belretec.Common.Storage;
 using Elrezo;
 using Belretec.Common.UI;
-using UniRx;
 using UnityEngine;
 
 namespace Belretec.Battle

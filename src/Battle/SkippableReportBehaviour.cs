@@ -5,7 +5,6 @@ using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using Belretec.Common.UI;
 using Belretec.Common.UI.Input;
-using UniRx;
 using Belretec.Common;
 using Belretec.Common.UI.Input.Single;
 using Belretec.J2954;

@@ -1,4 +1,3 @@
-using UniRx;
 using UnityEngine;
 using Belretec.Common;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections;
 using Belretec.Common;
 using Belretec.Common.UI;
-using UniRx;
 using System;
 
 namespace Belretec.Island {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Elrezo;
 using Belretec.Common;
-using UniRx;
 
 namespace Belretec.Island {
     // goal を対象として、目標へ直線的に近づかないで少しジグザグに近づく経路探索

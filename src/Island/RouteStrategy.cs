@@ -1,7 +1,6 @@
 using Belretec.Card;
 using Belretec.Common;
 using Belretec.Island.Marionettes;
-using UniRx;
 using UnityEngine;
 using Elrezo;
 

@@ -3,7 +3,7 @@ namespace Belretec.Common.Storage
     /// <summary>
     /// Something that builds up treasure over time, such as a tile.
     /// </summary>
-    public interface ITreasurePlant
+    public interface ITreasurePlant : Belretec.Treasure.ITreasureIconOwner
     {
         /// <summary>
         /// タイルの秒数で見た作られる速度を返す。

@@ -4,7 +4,6 @@ using Belretec.Common.Sounds.CriWare;
 using Belretec.Common.Storage;
 using Belretec.Common.Storage.Local;
 using Belretec.Common.UI.Touch;
-using DG.Tweening;
 using UnityEngine;
 
 namespace Belretec.Common.UI

@@ -4,7 +4,6 @@ using Belretec.Common.Sounds.CriWare;
 using Belretec.Common.UI;
 using Belretec.Common.UI.Touch;
 using Belretec.Common.UI.Tween;
-using DG.Tweening;
 using UnityEngine;
 
 namespace Belretec.Card.UI.Selection

@@ -3,28 +3,6 @@ namespace Belretec.Common.Storage.Local {
 	using System.Collections.Generic;
 	using UnityEngine;
 
-	/// <summary>
-	/// ローカルストレージに保存する設定のID一覧
-	/// </summary>
-	public enum SettingDataId {
-		//volume系, float値
-		BGM_VOLUME = 0,
-		BGM_VOLUME_ENABLED = 1,
-		SE_VOLUME = 2,
-		SE_VOLUME_ENABLED = 3,
-		CUTIN_VOLUME = 4,
-		CUTIN_VOLUME_ENABLED = 5,
-		//Display系
-		DISPLAY_PLAY_RESOLUTION = 10,
-		//bool値
-		IS_PARENT_VIEWED_SLOW_MOVIE = 100,
-		IS_PARENT_HAS_SLOW_MOVIE = 101,
-		IS_PICKUP_EACH_CARD = 102,
-		HAS_GIVEN_FIRST_TUTORIAL_TICKET = 200,
-		HAS_GIVEN_SECOND_TUTORIAL_TICKET = 210,
-		OPTION_FLAG = 300,
-    }
-
 	class SettingDataType {
 		public object defaultValue;
 		public Type type;
@@ -48,19 +26,19 @@ namespace Belretec.Common.Storage.Local {
 		/// listed, and the SettingDataId constructor throws on them.
 		/// </summary>
 		static readonly Dictionary<long, SettingDataType> types = new Dictionary<long, SettingDataType> {
-			{(long)SettingDataId.BGM_VOLUME, new SettingDataType (typeof(float), (float)1f)},
-			{(long)SettingDataId.BGM_VOLUME_ENABLED, new SettingDataType (typeof(bool), false)},
-			{(long)SettingDataId.SE_VOLUME, new SettingDataType (typeof(float), (float)1f)},
-			{(long)SettingDataId.SE_VOLUME_ENABLED, new SettingDataType (typeof(bool), false)},
-			{(long)SettingDataId.CUTIN_VOLUME, new SettingDataType (typeof(float), (float)1f)},
-			{(long)SettingDataId.CUTIN_VOLUME_ENABLED, new SettingDataType (typeof(bool), false)},
-			{(long)SettingDataId.DISPLAY_PLAY_RESOLUTION, new SettingDataType (typeof(int), (int)1)},
-			{(long)SettingDataId.IS_PARENT_VIEWED_SLOW_MOVIE, new SettingDataType (typeof(bool), true)},
-			{(long)SettingDataId.IS_PARENT_HAS_SLOW_MOVIE, new SettingDataType (typeof(bool), true)},
-			{(long)SettingDataId.IS_PICKUP_EACH_CARD, new SettingDataType (typeof(bool), true)},
-			{(long)SettingDataId.HAS_GIVEN_FIRST_TUTORIAL_TICKET, new SettingDataType (typeof(bool), false)},
-			{(long)SettingDataId.HAS_GIVEN_SECOND_TUTORIAL_TICKET, new SettingDataType (typeof(bool), false)},
-			{(long)SettingDataId.OPTION_FLAG, new SettingDataType (typeof(bool), false)},
+			{(long)SettingDataId.BGMVolume, new SettingDataType (typeof(float), (float)1f)},
+			{(long)SettingDataId.BGMIsMuting, new SettingDataType (typeof(bool), false)},
+			{(long)SettingDataId.SEVolume, new SettingDataType (typeof(float), (float)1f)},
+			{(long)SettingDataId.SEIsMuting, new SettingDataType (typeof(bool), false)},
+			{(long)SettingDataId.VoiceVolume, new SettingDataType (typeof(float), (float)1f)},
+			{(long)SettingDataId.VoiceIsMuting, new SettingDataType (typeof(bool), false)},
+			{(long)SettingDataId.FrameRate, new SettingDataType (typeof(int), (int)1)},
+			{(long)SettingDataId.NotifyOperationMessage, new SettingDataType (typeof(bool), true)},
+			{(long)SettingDataId.NotifyRationFull, new SettingDataType (typeof(bool), true)},
+			{(long)SettingDataId.NotifyAllTileFull, new SettingDataType (typeof(bool), true)},
+			{(long)SettingDataId.AbbreviateSummonEffect, new SettingDataType (typeof(bool), false)},
+			{(long)SettingDataId.CompositionWithRPCards, new SettingDataType (typeof(bool), false)},
+			{(long)SettingDataId.GooglePlayGamesAuthenticated, new SettingDataType (typeof(bool), false)},
         };
 
 		public SettingData () {

@@ -2,7 +2,6 @@ using Belretec.Common.Debug.Log;
 using Belretec.Common.Enum;
 using Belretec.Common.Localization;
 using Belretec.Common.Storage;
-using DG.Tweening;
 using EasyAssetStreaming;
 using UnityEngine;
 using UnityEngine.UI;

@@ -7,11 +7,6 @@ using Belretec.Common.UI.Input;
 using Belretec.Common.UI.Input.Single;
 
 namespace Belretec.Common.UI.SavingScroll {
-	public interface IScrollItemParts {
-		void Init(long id);
-		void Hide();
-	}
-
 	public class ScrollItem : EventResponder {
 		private bool isInited;
 		/// <summary>

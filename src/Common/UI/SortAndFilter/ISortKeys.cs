@@ -10,7 +10,7 @@ namespace Belretec.Common.UI.SortAndFilter
 		/// <summary>
 		/// A null order keeps the key's current direction, judging by the nullable.
 		/// </summary>
-		void MoveToTop(SortKeyEnum id, bool? order);
+		void MoveToTop(SortKeyEnum id, bool? order = null);
 
 		void ChangeReverseOrder();
 
