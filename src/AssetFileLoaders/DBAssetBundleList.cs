@@ -538,7 +538,7 @@ namespace AssetFileLoaders
         {
             string sql = null;
 
-            if (timinig == DownloadTiming.Always)
+            if (timinig == DownloadTiming.All)
             {
                 sql = "SELECT * FROM {0}".Fmt("AssetBundleModel");
             }

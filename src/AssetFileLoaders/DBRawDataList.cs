@@ -81,7 +81,7 @@ namespace AssetFileLoaders
         {
             string sql = null;
 
-            if (timing == DownloadTiming.Always)
+            if (timing == DownloadTiming.All)
             {
                 sql = "SELECT * FROM {0}".Fmt("RawDataModel");
             }

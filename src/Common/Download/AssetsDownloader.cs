@@ -1,0 +1,91 @@
+using System.Collections;
+using AssetFileLoaders;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Belretec.Common.Download
+{
+    /// <summary>
+    /// Downloads the assets of a timing through the AssetDownloadManager and shows the count of
+    /// files done on its gauge. A download that stops on an error is started again until every
+    /// file is there; then its UI is told that the resources are ready.
+    /// </summary>
+    public class AssetsDownloader : MonoBehaviour
+    {
+        [SerializeField]
+        private Image gauge;
+
+        [SerializeField]
+        private Text progressText;
+
+        private IAssetDownloadUI ui;
+        private int maxCount;
+        private int currentCount;
+
+        public bool IsDownloading { get; private set; }
+
+        public void Init(IAssetDownloadUI ui)
+        {
+            this.ui = ui;
+            if (gauge != null)
+            {
+                gauge.gameObject.SetActive(ui.IsGaugeVisible);
+            }
+        }
+
+        public IEnumerator BeginDownload()
+        {
+            return Download(DownloadTiming.All);
+        }
+
+        public IEnumerator BeginDownloadPreload()
+        {
+            return Download(DownloadTiming.Preload);
+        }
+
+        public IEnumerator BeginDownloadTutorial()
+        {
+            return Download(DownloadTiming.Tutorial);
+        }
+
+        private IEnumerator Download(DownloadTiming timing)
+        {
+            var manager = AssetDownloadManager.Instance;
+            IsDownloading = true;
+            var finished = false;
+            while (!finished)
+            {
+                yield return manager.DownloadAssets(timing, SetMaxCount, SetCurrentCount, () => finished = true);
+            }
+            IsDownloading = false;
+            if (ui != null)
+            {
+                ui.PostInitResources();
+            }
+        }
+
+        private void SetMaxCount(int count)
+        {
+            maxCount = count;
+            UpdateProgress();
+        }
+
+        private void SetCurrentCount(int count)
+        {
+            currentCount = count;
+            UpdateProgress();
+        }
+
+        private void UpdateProgress()
+        {
+            if (gauge != null)
+            {
+                gauge.fillAmount = maxCount > 0 ? (float)currentCount / maxCount : 1f;
+            }
+            if (progressText != null)
+            {
+                progressText.text = "{0}/{1}".Fmt(currentCount, maxCount);
+            }
+        }
+    }
+}
