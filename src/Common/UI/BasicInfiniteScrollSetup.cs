@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Extensions;
 
 namespace Belretec.Common.UI
 {

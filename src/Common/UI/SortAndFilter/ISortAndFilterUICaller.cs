@@ -1,5 +1,4 @@
 using Belretec.Common.Storage.Local;
-using Bifrost.Extensions;
 
 namespace Belretec.Common.UI.SortAndFilter
 {
