@@ -1,0 +1,101 @@
+using System;
+using AssetFileLoaders;
+using Belretec.Common.Storage;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Belretec.Common.UI.PartsBuilder
+{
+    /// <summary>
+    /// Builds a card picture: the card art, then the frame prefab of its rarity under
+    /// framePosition. A card that is missing or not yet enabled shows the no-browsable picture.
+    /// </summary>
+    public abstract class CardImageBuilder : BuilderBase<long>
+    {
+        [SerializeField]
+        protected Image cardImage;
+
+        [SerializeField]
+        protected Transform framePosition;
+
+        private GameObject frame;
+
+        public bool IsLoading { get; private set; }
+
+        protected abstract string NoBrowsableCardPath { get; }
+
+        protected abstract string GetCardImagePath(CardData cardData);
+
+        protected abstract string GetFrameImagePath(RarityData rarityData);
+
+        public override void Build(long cardId)
+        {
+            Build(cardId, null);
+        }
+
+        public void Build(long cardId, long? limitBreak)
+        {
+            IsLoading = true;
+            var cardOpt = CardStorage.Instance.GetDataById(cardId);
+            var browsable = cardOpt.IsDefined && cardOpt.Get().Enabled;
+            var path = browsable ? GetCardImagePath(cardOpt.Get()) : NoBrowsableCardPath;
+            StartCoroutine(LoadImageAsync(cardImage, path, true, () =>
+            {
+                if (!browsable)
+                {
+                    IsLoading = false;
+                    return;
+                }
+                PostLoadCardImage(cardOpt.Get(), success => IsLoading = false, limitBreak);
+            }));
+        }
+
+        protected virtual void PostLoadCardImage(CardData cardData, Action<bool> onLoaded, long? limitBreak = null)
+        {
+            LoadFramePrefab(cardData, onLoaded);
+        }
+
+        /// <summary>
+        /// Replaces the frame of an earlier build; onLoaded gets whether the frame was loaded.
+        /// </summary>
+        protected void LoadFramePrefab(CardData cardData, Action<bool> onLoaded)
+        {
+            var rarityOpt = cardData.RarityData;
+            if (rarityOpt.IsEmpty || framePosition == null)
+            {
+                onLoaded.SafeCall(false);
+                return;
+            }
+            StartCoroutine(AssetDownloadManager.Instance.LoadAsync<GameObject>(GetFrameImagePath(rarityOpt.Get()), prefabOpt =>
+            {
+                if (prefabOpt.IsEmpty)
+                {
+                    onLoaded.SafeCall(false);
+                    return;
+                }
+                DestroyFrame();
+                frame = Instantiate(prefabOpt.Get());
+                frame.transform.SetParent(framePosition, false);
+                onLoaded.SafeCall(true);
+            }));
+        }
+
+        private void DestroyFrame()
+        {
+            if (frame != null)
+            {
+                Destroy(frame);
+                frame = null;
+            }
+        }
+
+        public override void ReleaseResources()
+        {
+            if (cardImage != null)
+            {
+                cardImage.sprite = null;
+            }
+            DestroyFrame();
+        }
+    }
+}
