@@ -1,4 +1,4 @@
-using Belretec.Common.AnimationBlockLibrary;
+using AnimationBlockLibrary;
 using System;
 using System.Collections.Generic;
 using Elrezo;
