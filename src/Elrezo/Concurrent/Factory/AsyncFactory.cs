@@ -1,6 +1,5 @@
 using System;
 using Elrezo.Concurrent.Impl;
-using Elrezo.Concurrent.Reactive;
 using System.Threading;
 
 namespace Elrezo.Concurrent.Factory
