@@ -10,7 +10,7 @@ using Belretec.Payment;
 using Belretec.Payment.Models;
 using Elrezo;
 using Elrezo.Concurrent;
-using Elrezo.FileIO.Dir;
+using static Elrezo.FileIO.Dir;
 using Elrezo.Migrate;
 using Elrezo.Sqlite;
 using UnityEngine;

@@ -15,7 +15,6 @@ using QuadaTroPlugin.Common;
 using Belretec.Common.Collections;
 using Belretec.Battle.LogicalClone;
 using Elrezo;
-using Elrezo.Enumerable;
 using Belretec.Logging;
 using Belretec.Battle.Log;
 using AssetFileLoaders;

@@ -1,6 +1,5 @@
 using Belretec.Network.API;
 using Elrezo.Concurrent;
-using Elrezo.FileIO.Assets;
 using Belretec.Network.API.Models;
 using Belretec.Network.API.Calls;
 using Belretec.Network.API.Models.Requests;

@@ -2,8 +2,6 @@ using UnityEngine;
 using Belretec.Network.API.Models;
 using Belretec.Network.API;
 using Elrezo.Concurrent;
-using Elrezo.P31;
-using Elrezo.P31.P31RestKit;
 using Belretec.Network.API.Models.Responses;
 using Belretec.Network.API.Calls;
 

@@ -4,7 +4,7 @@ using Belretec.Network.API;
 using Elrezo.Concurrent;
 using Elrezo.Json;
 using Elrezo.Sqlite;
-using Elrezo.FileIO.Dir;
+using static Elrezo.FileIO.Dir;
 
 // ログイン認証用情報。
 namespace Belretec.Network

@@ -1,13 +1,11 @@
 using Belretec.Data;
 using System.Collections.Generic;
-using Elrezo.Concurrent.Async;
 using Elrezo.Http;
 using Elrezo.Json;
 using Belretec.Network.API.Models;
 using Belretec.Network.API.Models.Responses;
 using System;
 using System.Linq;
-using Elrezo.P31;
 using Requests = Belretec.Network.API.Models.Requests;
 using Responses = Belretec.Network.API.Models.Responses;
 

@@ -11,7 +11,6 @@ using Belretec.Network.API.Calls;
 using Elrezo.Concurrent.Factory;
 using Elrezo.Concurrent;
 using Elrezo.Concurrent.Impl;
-using Elrezo.FileIO.Assets;
 using Belretec.Data;
 using Belretec.Data.Raid;
 

@@ -9,7 +9,7 @@ using Belretec.Payment.Models;
 using Prime31;
 using Elrezo;
 using Elrezo.Concurrent;
-using Elrezo.FileIO.Dir;
+using static Elrezo.FileIO.Dir;
 using Elrezo.Migrate;
 using Elrezo.Sqlite;
 using UnityEngine;

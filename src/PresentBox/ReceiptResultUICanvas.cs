@@ -10,7 +10,6 @@ using Belretec.Treasure;
 using System.Collections.Generic;
 using System.Linq;
 using Elrezo;
-using Elrezo.Functional;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 

@@ -6,7 +6,6 @@ using Belretec.Common.UI.UICanvas;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Elrezo;
-using Elrezo.Option;
 
 namespace Belretec.Title
 {

@@ -7,7 +7,6 @@ using Belretec.Common.Storage.Local;
 using Belretec.Common.UI;
 
 using Elrezo;
-using Elrezo.Option;
 using Belretec.Common.Enum;
 
 namespace Belretec.Title

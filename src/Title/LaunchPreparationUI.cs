@@ -13,7 +13,6 @@ using Belretec.Common.UI.Input;
 using UnityEngine.UI;
 
 using Elrezo;
-using Elrezo.Option;
 using Belretec.Common.Network.API;
 
 namespace Belretec.Title

@@ -9,7 +9,6 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using Elrezo;
-using Elrezo.Option;
 
 namespace Belretec.Title
 {

@@ -14,8 +14,7 @@ using Belretec.Common.Storage.StorageHelper;
 using System.IO;
 
 using Elrezo;
-using Elrezo.Option;
-using Elrezo.FileIO.Dir;
+using static Elrezo.FileIO.Dir;
 
 namespace Belretec.Title
 {

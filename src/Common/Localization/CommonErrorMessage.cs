@@ -1,7 +1,6 @@
 using UnityEngine;
 using Elrezo;
 using Elrezo.Extensions;
-using Elrezo.Ui;
 using Elrezo.Concurrent.Factory;
 using Belretec.Network;
 using Belretec.Tutorial;

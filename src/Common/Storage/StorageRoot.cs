@@ -1,5 +1,4 @@
 using System.IO;
-using Elrezo.FileExtension;
 using Elrezo.FileIO;
 using Elrezo.Sqlite;
 using UnityEngine;

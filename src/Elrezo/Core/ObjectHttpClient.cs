@@ -2,6 +2,7 @@ using Elrezo.Concurrent;
 using Elrezo.Http;
 using Elrezo.Json;
 using Elrezo.Util;
+using UnityEngine;
 
 namespace Elrezo.Core {
 

@@ -7,10 +7,8 @@ using System.Linq;
 using Elrezo;
 using Elrezo.Concurrent;
 using Elrezo.Concurrent.Factory;
-using Elrezo.Coroutine;
 using Elrezo.Http;
 using Elrezo.Json;
-using Elrezo.Wrapper;
 using UnityEngine.SceneManagement;
 
 namespace Belretec.Network.API

@@ -5,7 +5,6 @@ using Belretec.Common.UI.UICanvas;
 using Elrezo.Concurrent;
 using Elrezo.Concurrent.Factory;
 using Elrezo.Http;
-using Elrezo.Wrapper;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

@@ -6,7 +6,6 @@ using Belretec.Common.UI;
 using Elrezo.Concurrent.Factory;
 using Elrezo.Http;
 using Elrezo.Json;
-using Elrezo.Wrapper;
 
 namespace Belretec.Network.API
 {

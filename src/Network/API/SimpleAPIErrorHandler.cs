@@ -7,8 +7,6 @@ using Elrezo.Http;
 using Elrezo.Json;
 using Elrezo.Concurrent;
 using Elrezo.Concurrent.Factory;
-using Elrezo.P31;
-using Elrezo.Log;
 
 namespace Belretec.Network.API{
 	//

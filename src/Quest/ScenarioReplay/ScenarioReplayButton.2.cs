@@ -10,7 +10,6 @@ using Elrezo;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using static Elrezo.PatternMatching;
 
 namespace Belretec.Quest.ScenarioReplay {
     /// <summary>

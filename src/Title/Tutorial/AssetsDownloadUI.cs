@@ -7,7 +7,6 @@ using Belretec.Common.UI.UICanvas;
 using UnityEngine;
 
 using Elrezo;
-using Elrezo.Option;
 
 namespace Belretec.Title.Tutorial
 {
