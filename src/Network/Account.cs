@@ -7,7 +7,6 @@ using Belretec.Network.API.Models.Requests;
 using Belretec.Network.API.Models.Responses;
 using Elrezo.Http;
 using UnityEngine;
-using Belretec.Data;
 
 namespace Belretec.Network {
 	/// <summary>

@@ -9,7 +9,6 @@ using Belretec.Network.API.Models.Requests;
 
 using System.Linq;
 
-using MyUtil.Extensions;
 using Belretec.Common.Cache;
 
 namespace Belretec.Network

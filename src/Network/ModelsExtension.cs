@@ -12,8 +12,6 @@ using Elrezo.Concurrent.Factory;
 using Elrezo.Concurrent;
 using Elrezo.Concurrent.Impl;
 using Elrezo.FileIO.Assets;
-using Belretec.Data;
-using Belretec.Data.Raid;
 
 namespace Belretec.Network{
 

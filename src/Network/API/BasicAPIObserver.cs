@@ -9,12 +9,8 @@ using Elrezo.Concurrent;
 
 using Belretec.Common;
 using Belretec.Common.Resource;
-using Belretec.Common.Resource.Storage;
 using Belretec.Common.Client;
 using Belretec.Title;
-using Belretec.Modal;
-using Belretec.Auth;
-using Belretec.Util;
 using Belretec.Operation;
 
 namespace Belretec.Network.API {

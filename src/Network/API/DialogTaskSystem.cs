@@ -56,8 +56,7 @@ namespace Belretec.Network.API
             /// <returns>true if it succeeds in opening.</returns>
             public abstract bool Open(DialogTaskSystem taskSystem, Action onPressOk, Action onPressCancel = null);
             /// <summary>
-            /// Decides whether a queued task is merged with the one whose dialog was just closed;
-            /// ActionDialogTask does not override it.
+            /// Decides whether a queued task is merged with the one whose dialog was just closed.
             /// </summary>
             public abstract bool IsSame(DialogTask task);
 

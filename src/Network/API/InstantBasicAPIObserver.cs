@@ -1,6 +1,5 @@
 using Belretec.Common;
 using Belretec.Common.UI.UICanvas;
-using Belretec.Resource;
 using UnityEngine;
 using Belretec.Common.UI;
 using Elrezo.Concurrent.Factory;

@@ -6,7 +6,7 @@ using Belretec.Common.Enum;
 using Belretec.Common.Cache;
 using Belretec.Network.API.Models.Responses;
 using Belretec.Card;
-using Belretec.Battle.Square;
+using static Belretec.Battle.Square;
 using Elrezo;
 
 namespace Belretec.Network.API.Models

@@ -4,7 +4,6 @@ using Belretec.Card;
 using Belretec.Common.Cache;
 using Belretec.Common.Storage;
 using Belretec.Network.API.Models.Responses;
-using Belretec.Weapon;
 using Elrezo;
 using UnityEngine;
 

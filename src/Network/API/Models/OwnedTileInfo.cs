@@ -5,8 +5,6 @@ using Elrezo.Extensions;
 using Belretec.Common.Storage;
 using Belretec.Island;
 using Belretec.Treasure;
-using Bright.Networking.Http;
-using Bright.Serialization;
 
 
 namespace Belretec.Network.API.Models

@@ -3,8 +3,6 @@ using Elrezo;
 using Elrezo.Extensions;
 using Elrezo.Concurrent;
 using Belretec.Island;
-using Bright.Networking.Http;
-using Bright.Serialization;
 
 
 namespace Belretec.Network.API.Models

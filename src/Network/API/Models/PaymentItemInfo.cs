@@ -2,9 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using Elrezo;
 using Elrezo.Extensions;
-using Belretec.UI;
-using Bright.Networking.Http;
-using Bright.Serialization;
 
 
 namespace Belretec.Network.API.Models

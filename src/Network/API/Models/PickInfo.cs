@@ -2,8 +2,6 @@ using System;
 using UnityEngine;
 using Elrezo;
 using Elrezo.Extensions;
-using Bright.Networking.Http;
-using Bright.Serialization;
 
 
 namespace Belretec.Network.API.Models

@@ -2,11 +2,8 @@ using System;
 using UnityEngine;
 using Elrezo;
 using Elrezo.Extensions;
-using Belretec.UI;
 using Belretec.Treasure;
 using Belretec.Common.Storage;
-using Bright.Networking.Http;
-using Bright.Serialization;
 
 
 namespace Belretec.Network.API.Models

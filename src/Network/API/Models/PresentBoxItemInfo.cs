@@ -1,8 +1,6 @@
 using UnityEngine;
 using Elrezo;
 using Elrezo.Extensions;
-using Bright.Networking.Http;
-using Bright.Serialization;
 
 
 namespace Belretec.Network.API.Models

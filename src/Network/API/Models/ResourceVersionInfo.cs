@@ -1,6 +1,4 @@
 using System;
-using Bright.Networking.Http;
-using Bright.Serialization;
 
 
 namespace Belretec.Network.API.Models

@@ -1,5 +1,4 @@
 using Belretec.Common.Cache;
-using Belretec.Common.Extensions;
 using Belretec.Treasure;
 
 namespace Belretec.Network.API.Models

@@ -2,8 +2,6 @@ using UnityEngine;
 using Elrezo;
 using Elrezo.Extensions;
 using Belretec.Network.API.Models.Responses;
-using Bright.Networking.Http;
-using Bright.Serialization;
 
 
 namespace Belretec.Network.API.Models.Requests

@@ -1,8 +1,6 @@
 using Elrezo;
 using Elrezo.Extensions;
 using Belretec.Network.API.Models.Responses;
-using Bright.Networking.Http;
-using Bright.Serialization;
 
 
 namespace Belretec.Network.API.Models.Requests

@@ -1,0 +1,14 @@
+namespace Belretec.Network.API.Models
+{
+    /// <summary>
+    /// How the client's island agrees with the owned tiles, items and status the server sent.
+    /// </summary>
+    public enum IntegrityCheckResult
+    {
+        OK,
+        NeedUpdateAgain,
+        NoCollision,
+        LightCollision,
+        FatalCollision,
+    }
+}
