@@ -1,3 +1,4 @@
+using Belretec.Data;
 using System.Collections.Generic;
 using Elrezo.Concurrent.Async;
 using Elrezo.Http;

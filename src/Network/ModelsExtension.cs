@@ -12,6 +12,8 @@ using Elrezo.Concurrent.Factory;
 using Elrezo.Concurrent;
 using Elrezo.Concurrent.Impl;
 using Elrezo.FileIO.Assets;
+using Belretec.Data;
+using Belretec.Data.Raid;
 
 namespace Belretec.Network{
 
