@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Square;
+using static Belretec.Battle.Square;
 using Belretec.Common.Enum;
 
 

@@ -2,7 +2,7 @@ using Belretec.Common;
 using System.Collections.Generic;
 using Belretec.Network.API.Models;
 using Belretec.Common.Enum;
-using Square;
+using static Belretec.Battle.Square;
 
 namespace Belretec.Battle
 {

@@ -7,7 +7,7 @@ using Belretec.CharacterBody;
 using Belretec.Common;
 using Belretec.Common.Collections;
 using AnimationBlockLibrary;
-using Square;
+using static Belretec.Battle.Square;
 using Belretec.Common.Enum;
 using Data.Core;
 

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Belretec.Card;
-using Belretec.Card.DemeanorUtility;
+using static Belretec.Card.DemeanorUtility;
 using Belretec.CharacterBody;
 using Belretec.Common;
 using Belretec.Common.Cache;

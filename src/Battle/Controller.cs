@@ -7,11 +7,11 @@ using Belretec.Common.Enum;
 using Belretec.Common.Sounds.CriWare;
 using Belretec.Common.Storage;
 using Belretec.Constants;
-using BackupScene;
+using static Belretec.Battle.BackupScene;
 using UnityEngine;
 
 namespace Belretec.Battle {
-    public abstract class Controller : MonoBehaviour, ILogicalCloneInitable<Controller> {
+    public abstract class Controller : MonoBehaviour, ILogicalCloneInitableGeneric, ILogicalCloneInitable<Controller> {
         [SerializeField] private Singletons singletons;
 
         /// <summary>

@@ -8,7 +8,7 @@ using Belretec.Common;
 using Belretec.Common.Collections;
 using Belretec.Common.Enum;
 using AnimationBlockLibrary;
-using Square;
+using static Belretec.Battle.Square;
 using Data.Core;
 
 namespace Belretec.Battle

@@ -186,9 +186,9 @@ namespace Belretec.Battle
 
         public struct MoveRequestReturn
         {
-            public readonly Belretec.Common.AnimationBlockLibrary.AnimationBlock anim;
+            public readonly AnimationBlockLibrary.AnimationBlock anim;
             public readonly bool freshReinforcement;
-            public MoveRequestReturn(Belretec.Common.AnimationBlockLibrary.AnimationBlock anim, bool freshReinforcement)
+            public MoveRequestReturn(AnimationBlockLibrary.AnimationBlock anim, bool freshReinforcement)
             {
                 this.anim = anim;
                 this.freshReinforcement = freshReinforcement;
@@ -200,10 +200,10 @@ namespace Belretec.Battle
         /// Component creation steps are queued in the sequence, but square, owner, flags and colour
         /// are set immediately. The callers' logic sees the unit placed before any visuals exist.
         /// </summary>
-        protected Belretec.Common.AnimationBlockLibrary.AnimationBlock Init(Singletons singletons, Square square, Player owner, bool randomColor)
+        protected AnimationBlockLibrary.AnimationBlock Init(Singletons singletons, Square square, Player owner, bool randomColor)
         {
-            var seq = new Belretec.Common.AnimationBlockLibrary.SequentialAnimationCollection();
-            seq.Add(new Belretec.Common.AnimationBlockLibrary.SingleAnimation(() =>
+            var seq = new AnimationBlockLibrary.SequentialAnimationCollection();
+            seq.Add(new AnimationBlockLibrary.SingleAnimation(() =>
             {
                 if (matchedEffect == null)
                 {
@@ -212,7 +212,7 @@ namespace Belretec.Battle
                 }
             }));
 
-            seq.Add(new Belretec.Common.AnimationBlockLibrary.SingleAnimation(() =>
+            seq.Add(new AnimationBlockLibrary.SingleAnimation(() =>
             {
                 if (touchEffect == null)
                 {
@@ -223,7 +223,7 @@ namespace Belretec.Battle
                 }
             }));
 
-            seq.Add(new Belretec.Common.AnimationBlockLibrary.SingleAnimation(() =>
+            seq.Add(new AnimationBlockLibrary.SingleAnimation(() =>
             {
                 if (UnitBase == null)
                 {
@@ -235,14 +235,14 @@ namespace Belretec.Battle
 
             // The body may be created asynchronously, so the callback fires only after it is
             // parented and placed on the base's body spot.
-            seq.Add(new Belretec.Common.AnimationBlockLibrary.SingleAnimation((callback) =>
+            seq.Add(new AnimationBlockLibrary.SingleAnimation((callback) =>
             {
                 if (UnitBody == null)
                 {
-                    var inner = new Belretec.Common.AnimationBlockLibrary.SequentialAnimationCollection();
+                    var inner = new AnimationBlockLibrary.SequentialAnimationCollection();
                     inner.Add(CreateBody());
 
-                    inner.Add(new Belretec.Common.AnimationBlockLibrary.SingleAnimation(() =>
+                    inner.Add(new AnimationBlockLibrary.SingleAnimation(() =>
                     {
                         UnitBody.transform.SetParentOrigin(transform);
                         UnitBody.transform.position = UnitBase.bodySpot.position;
@@ -321,8 +321,8 @@ namespace Belretec.Battle
         protected abstract void CreateBase();
         public abstract UnitBase UnitBase { get; }
         public abstract UnitBody UnitBody { get; }
-        protected abstract Belretec.Common.AnimationBlockLibrary.AnimationBlock CreateBody();
-        protected abstract Belretec.Common.AnimationBlockLibrary.AnimationBlock InitBody();
+        protected abstract AnimationBlockLibrary.AnimationBlock CreateBody();
+        protected abstract AnimationBlockLibrary.AnimationBlock InitBody();
 
         public abstract CaptainUnit MyCaptainUnit
         {
@@ -338,7 +338,7 @@ namespace Belretec.Battle
 
         #region Normal_Moves
         public abstract void SetToDefaultPose(bool onFrontLine);
-        public abstract Belretec.Common.AnimationBlockLibrary.AnimationBlock ChargeCaptain();
+        public abstract AnimationBlockLibrary.AnimationBlock ChargeCaptain();
         public abstract MoveRequest RequestMoveForward(bool skipCaptains, bool pushMove = false, bool ignoreSquareOwnership = false);
 
         protected abstract void SetToMovingPose(MovingPoseType poseType);
@@ -394,7 +394,7 @@ namespace Belretec.Battle
                     // before the returned animation runs. Later logic sees the new square while
                     // the visual still lags behind.
                     Square = tsq;
-                    var anim = new Belretec.Common.AnimationBlockLibrary.SingleAnimation((callback) =>
+                    var anim = new AnimationBlockLibrary.SingleAnimation((callback) =>
                     {
                         SetToMovingPose(pushMove ? MovingPoseType.PushForward : MovingPoseType.Normal);
                         // Duration is the base time times the squares crossed. A unit that skips
@@ -430,7 +430,7 @@ namespace Belretec.Battle
                         var turnInvisible = !Square.IsSpawnSquare && tsq.IsSpawnSquare;
                         var baseTime = pushMove ? pushMoveTime : normalMoveTime;
                         Square = tsq;
-                        var anim = new Belretec.Common.AnimationBlockLibrary.SingleAnimation((callback) =>
+                        var anim = new AnimationBlockLibrary.SingleAnimation((callback) =>
                         {
                             SetToMovingPose(pushMove ? MovingPoseType.PushBackward : MovingPoseType.Normal);
                             StartCoroutine(MoveToCR(tsq.transform.position + offsetFromSquare, baseTime, transform, (currentPosition) =>
@@ -513,7 +513,7 @@ namespace Belretec.Battle
                 pullbackAmount = Singletons.field.Height - Singletons.field.ColFront(Square.location.x, Owner);
             }
 
-            var collection = new Belretec.Common.AnimationBlockLibrary.SequentialAnimationCollection();
+            var collection = new AnimationBlockLibrary.SequentialAnimationCollection();
             collection.Add(() =>
             {
                 Visible = false;
@@ -611,8 +611,8 @@ namespace Belretec.Battle
 
         public class AttackedResponse
         {
-            public readonly Func<Func<Belretec.Common.AnimationBlockLibrary.AnimationBlock>> method;
-            public AttackedResponse(Func<Func<Belretec.Common.AnimationBlockLibrary.AnimationBlock>> method)
+            public readonly Func<Func<AnimationBlockLibrary.AnimationBlock>> method;
+            public AttackedResponse(Func<Func<AnimationBlockLibrary.AnimationBlock>> method)
             {
                 this.method = method;
             }
@@ -681,7 +681,7 @@ namespace Belretec.Battle
             // Order matters: protection activates first; damage is then computed for each target,
             // in the order given, for targets still alive at that point; then the visuals, the
             // checks on every square, and finally the protection end action if the game goes on.
-            var seq = new Belretec.Common.AnimationBlockLibrary.SequentialAnimationCollection();
+            var seq = new AnimationBlockLibrary.SequentialAnimationCollection();
             Protect.ProtectResponse pr;
             if (!ignoreProtect)
             {
@@ -757,7 +757,7 @@ namespace Belretec.Battle
         {
             var seq = new AnimationBlockLibrary.SequentialAnimationCollection();
             var squares = singletons.field.AllNormalSquares;
-            var collectiveAnim = new Belretec.Common.AnimationBlockLibrary.SequentialAnimationCollection();
+            var collectiveAnim = new AnimationBlockLibrary.SequentialAnimationCollection();
             seq.Add(collectiveAnim);
 
             foreach (var sq in squares)
@@ -771,7 +771,7 @@ namespace Belretec.Battle
 
             // Non-captain deaths play in parallel. Captain deaths go into a collection gated by
             // mainLoop.StopAnimation, so a captain death that ends the game can halt what follows.
-            var collective2 = new Belretec.Common.AnimationBlockLibrary.ParallelAnimationCollection();
+            var collective2 = new AnimationBlockLibrary.ParallelAnimationCollection();
             seq.Add(collective2);
 
             //死亡ユニットを削除する

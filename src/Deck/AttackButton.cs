@@ -3,7 +3,7 @@ using Belretec.Common.UI.Input;
 using UnityEngine;
 using UnityEngine.UI;
 
-namespace Belretec.Deck
+namespace Belretec.BattleEntrance
 {
     /// <summary>
     /// Attack button on deck select; its sprite depends on the mode and clicks go out through

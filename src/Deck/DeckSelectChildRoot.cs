@@ -1,7 +1,7 @@
 using JetBrains.Annotations;
 using UnityEngine;
 
-namespace Belretec.Deck
+namespace Belretec.BattleEntrance
 {
     /// <summary>
     /// Mode-specific behaviour of the deck select screen; each mode supplies its navigation actions

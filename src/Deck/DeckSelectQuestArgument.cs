@@ -1,6 +1,6 @@
 using JetBrains.Annotations;
 
-namespace Belretec.Deck
+namespace Belretec.BattleEntrance
 {
     /// <summary>
     /// Quest parameters passed into deck select, matching SetParameter.

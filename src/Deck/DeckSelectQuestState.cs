@@ -9,7 +9,7 @@ using JetBrains.Annotations;
 using UnityEngine;
 using NowLoadingFadeScreen = Belretec.Common.UI.SceneTransition.NowLoadingFadeScreen;
 
-namespace Belretec.Deck
+namespace Belretec.BattleEntrance
 {
     /// <summary>
     /// Deck select mode for quests; stage and scenario come from SetParameter, which must run

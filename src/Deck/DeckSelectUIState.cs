@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace Belretec.Deck
+namespace Belretec.BattleEntrance
 {
     /// <summary>
     /// Integer mode ids for deck select, compared against in AttackButton.SetDeckSelectMode.

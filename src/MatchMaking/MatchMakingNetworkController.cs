@@ -6,7 +6,7 @@ using Belretec.Common;
 using Belretec.Common.Cache;
 using Belretec.Common.Enum;
 using Belretec.Battle;
-using Belretec.Battle.Square;
+using static Belretec.Battle.Square;
 using Belretec.Common.Storage;
 using Belretec.Network;
 using Belretec.Network.API.Models;

@@ -14,7 +14,6 @@ using Belretec.Common.UI.UICanvas;
 using Belretec.Common.UI.UserStatus;
 using Belretec.Common.UI.Window;
 using Belretec.Constants;
-using Belretec.Deck;
 using Belretec.Home;
 using Belretec.SceneRoot;
 using Belretec.Tutorial.UI;

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Belretec.Battle.Skills.Target;
+using static Belretec.Battle.Skills.Target;
 using Belretec.Common.Enum;
 
 namespace Belretec.Battle.AI

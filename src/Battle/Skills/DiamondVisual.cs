@@ -2,7 +2,7 @@ using AnimationBlockLibrary;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using static PerUnitLogic;
+using static Belretec.Battle.Skills.PerUnitLogic;
 
 namespace Belretec.Battle.Skills
 {

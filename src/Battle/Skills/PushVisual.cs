@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using AnimationBlockLibrary;
-using PushLogic;
 using UnityEngine;
 
 namespace Belretec.Battle.Skills {

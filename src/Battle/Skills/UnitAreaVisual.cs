@@ -2,7 +2,6 @@ using AnimationBlockLibrary;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using static PerUnitLogic;
 
 namespace Belretec.Battle.Skills
 {

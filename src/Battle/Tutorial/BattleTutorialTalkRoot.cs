@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Belretec.Common.Storage;
 using Belretec.Common.Talk;
 using UnityEngine;
-using UnityEngine.Extensions;
+using Belretec.Common;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI.Extensions;
 

@@ -7,6 +7,7 @@ namespace Belretec.Battle.Tutorial
     using System.Collections.Generic;
     using Belretec.Common;
     using Belretec.Common.Enum;
+    using AnimationBlockLibrary;
     using AssetFileLoaders;
     using Elrezo;
     using Controller = Belretec.Battle.Tutorial.TutorialController;

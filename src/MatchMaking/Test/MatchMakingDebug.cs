@@ -1,5 +1,4 @@
 using Belretec.Battle;
-using Belretec.Battle.Square;
 using Belretec.Common;
 using Belretec.MatchMaking.Test;
 using Belretec.Network;

@@ -1,4 +1,4 @@
-using Belretec.Battle.Skills.Target;
+using static Belretec.Battle.Skills.Target;
 using System;
 using System.Collections;
 using System.Collections.Generic;
