@@ -9,7 +9,6 @@ using Belretec.Common.Collections;
 using AnimationBlockLibrary;
 using static Belretec.Battle.Square;
 using Belretec.Common.Enum;
-using Data.Core;
 
 
 namespace Belretec.Battle

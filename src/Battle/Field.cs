@@ -11,7 +11,6 @@ using Belretec.Common.Storage;
 using Belretec.DataBind;
 using Belretec.DataBind.PropertyTransformation;
 using Belretec.Battle;
-using QuadaTroPlugin.Common;
 using Belretec.Common.Collections;
 using Belretec.Battle.LogicalClone;
 using Elrezo;

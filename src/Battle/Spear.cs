@@ -9,7 +9,6 @@ using Belretec.Common.Collections;
 using Belretec.Common.Enum;
 using AnimationBlockLibrary;
 using static Belretec.Battle.Square;
-using Data.Core;
 
 namespace Belretec.Battle
 {

@@ -7,7 +7,6 @@ using System.Linq;
 using System;
 using System.Collections;
 using Belretec.Common.Cache;
-using ComponentExtension;
 using System.Collections.Generic;
 using Belretec.Common;
 using Belretec.Constants;

@@ -5,7 +5,6 @@ using Belretec.Common.UI;
 using UnityEngine;
 using System;
 using Elrezo;
-using ComponentExtension;
 using System.Linq;
 
 namespace Belretec.Battle.Formation

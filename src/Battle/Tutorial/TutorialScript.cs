@@ -12,7 +12,6 @@ using Belretec.Common.ResourceLoader.GameDataLoader.DynamicData;
 using Belretec.Common.UI;
 using Belretec.Common.Utils;
 using Belretec.Common.Enum;
-using Sizuku;
 using Elrezo;
 
 namespace Belretec.Battle.Tutorial {
