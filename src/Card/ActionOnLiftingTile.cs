@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Belretec.CharacterBody;
+using Belretec.Island;
 
 namespace Belretec.Card {
     public class ActionOnLiftingTile : SimpleDemeanor {

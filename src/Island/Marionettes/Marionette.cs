@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Belretec.CharacterBody;
 using Belretec.Common;
-using Belretec.Common.AnimatorHelper;
+using static Belretec.Common.AnimatorHelper;
 using Belretec.Common.Storage;
 using Belretec.Common.UI;
 using Belretec.Core.Debug;

@@ -1,0 +1,9 @@
+namespace Belretec.Island.Marionettes
+{
+    public enum PoseType
+    {
+        GroundLoop,
+        GroundNoLoop,
+        Aerial,
+    }
+}
