@@ -163,14 +163,14 @@ namespace Belretec.Island
 
                 var result = checkIntegrityFuncs[type]();
 
-                // An OK result returns at once, so the set is not cleared and the remaining kinds
+                // A fatal result returns at once, so the set is not cleared and the remaining kinds
                 // are not checked this frame; they are checked again next frame.
-                if (result == IntegrityCheckResult.OK)
+                if (result == IntegrityCheckResult.FatalCollision)
                 {
                     Reset();
                     return;
                 }
-                else if (result == IntegrityCheckResult.NeedUpdateAgain)
+                else if (result == IntegrityCheckResult.LightCollision)
                 {
                     Debug.LogWarning($"Update again: {type}");
                     // Refetch only this kind, then copy the server cache into the client objects;
@@ -322,6 +322,9 @@ namespace Belretec.Island
                     ClientTileRepository.Instance.Add(serverTile);
                 }
             }
+
+            ForciblyUpdateMissionStatusCache();
+            ForciblyUpdatePresentCount();
         }
 
         public void Pick(DateTime pickTime, List<long> pickOwnedTileIdList)
@@ -361,6 +364,9 @@ namespace Belretec.Island
                         }
                     })
             );
+
+            ForciblyUpdateMissionStatusCache();
+            ForciblyUpdatePresentCount();
         }
 
         /// <summary>

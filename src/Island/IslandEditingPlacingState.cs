@@ -20,7 +20,7 @@ namespace Belretec.Island
             // already held at the pointer position just recorded.
             ClientTileRepository.Instance.Lift(ownedTileId);
 
-            IslandSceneRoot.Instance.ChangeState(IslandSceneRoot.State.EditingTakingOut);
+            IslandSceneRoot.Instance.ChangeState(IslandState.TakingOutEditing);
         }
 
         public override void PointerClickTile(long ownedTileId, UnityEngine.EventSystems.PointerEventData eventData)
@@ -37,13 +37,13 @@ namespace Belretec.Island
             // selected.
             IslandChildRoot.RemoveClientTile(ownedTileId, ClientTileRepository.Instance.RemoveToWarehouse);
             UnselectEditingOwnedTile();
-            IslandSceneRoot.Instance.ChangeState(IslandSceneRoot.State.Editing);
+            IslandSceneRoot.Instance.ChangeState(IslandState.NormalEditing);
         }
 
         public override void PointerClickBlankPlane(UnityEngine.EventSystems.PointerEventData eventData)
         {
             UnselectEditingOwnedTile();
-            IslandSceneRoot.Instance.ChangeState(IslandSceneRoot.State.Editing);
+            IslandSceneRoot.Instance.ChangeState(IslandState.NormalEditing);
         }
 
         public override void ClickSaveEditingButton()
@@ -70,7 +70,7 @@ namespace Belretec.Island
         {
             RemoveAllTilesToWarehouse();
             IslandVariables.Instance.EditingOwnedTileId.SetValue(null);
-            IslandSceneRoot.Instance.ChangeState(IslandSceneRoot.State.Editing);
+            IslandSceneRoot.Instance.ChangeState(IslandState.NormalEditing);
         }
 
         private void UnselectEditingOwnedTile()

@@ -15,7 +15,7 @@ namespace Belretec.Island
 
 		private void ReturnToHome()
 		{
-			IslandSceneRoot.Instance.ChangeState(IslandSceneRoot.StateEnum.HomeUI);
+			IslandSceneRoot.Instance.ChangeState(IslandState.NormalHome);
 		}
 
 		public override void PointerClickBlankPlane(PointerEventData eventData)

@@ -67,14 +67,14 @@ namespace Belretec.Island
             // server data.
             CoroutineRunner.Instance.SafeStartCoroutine(
                 IslandUtility.WaitAPIResult(
-                    () => IslandSceneRoot.Instance.ChangeState(IslandSceneRoot.State.Editing)),
+                    () => IslandSceneRoot.Instance.ChangeState(IslandState.NormalEditing)),
                 null);
         }
 
         public override void ClickTransitionToHiddenUIStateButton()
         {
             IslandSoundRoot.Instance.PlaySELoadASync(SoundConst.MoveUISEPath, 0.25f);
-            IslandSceneRoot.Instance.ChangeState(IslandSceneRoot.State.HiddenUI);
+            IslandSceneRoot.Instance.ChangeState(SceneState.HiddenUI);
         }
 
         public override void ClickBackButtonOnIslandBasicUI()
@@ -250,14 +250,14 @@ namespace Belretec.Island
             
             ClientTileRepository.Instance.Lift(ownedTileId);
 
-            IslandSceneRoot.Instance.ChangeState(IslandSceneRoot.State.Lifting);
+            IslandSceneRoot.Instance.ChangeState(IslandState.LiftingHome);
         }
 
         protected void SelectTile(long ownedTileId)
         {
             IslandVariables.Instance.SelectingOwnedTileId.SetValue(ownedTileId);
 
-            IslandSceneRoot.Instance.ChangeState(IslandSceneRoot.State.Normal);
+            IslandSceneRoot.Instance.ChangeState(IslandState.NormalHome);
         }
 
         protected bool StartPicking(long ownedTileId)
@@ -277,7 +277,7 @@ namespace Belretec.Island
 
             Pick(ownedTileId);
 
-            IslandSceneRoot.Instance.ChangeState(IslandSceneRoot.State.Picking);
+            IslandSceneRoot.Instance.ChangeState(IslandState.PickingHome);
 
             return true;
         }
@@ -290,7 +290,7 @@ namespace Belretec.Island
             
             IslandVariables.Instance.ClearPickOwnedTileIds();
 
-            IslandSceneRoot.Instance.ChangeState(IslandSceneRoot.State.Normal);
+            IslandSceneRoot.Instance.ChangeState(IslandState.NormalHome);
 
             // Keeps the camera still for one frame so the release that ends picking does not also
             // move the map.

@@ -72,7 +72,7 @@ namespace Belretec.Island
                 yield return null;
             }
 
-            IslandSceneRoot.Instance.ChangeState(IslandSceneRoot.State.Normal);
+            IslandSceneRoot.Instance.ChangeState(IslandState.NormalHome);
 
             var endTime = Time.realtimeSinceStartup;
 

@@ -25,7 +25,7 @@ namespace Belretec.Island
         {
             IslandVariables.Instance.HoldingOwnedTileId.SetValue(null);
 
-            IslandSceneRoot.Instance.ChangeState(IslandSceneRoot.State.Normal);
+            IslandSceneRoot.Instance.ChangeState(IslandState.NormalHome);
         }
 
         public override void PointerUpTile(long ownedTileId, PointerEventData eventData)

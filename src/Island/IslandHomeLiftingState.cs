@@ -29,7 +29,7 @@ namespace Belretec.Island
         {
             // Release drops the tile at its current spot and moves on to Placing for confirmation.
             PlaceLiftingTile(ownedTileId);
-            IslandSceneRoot.Instance.ChangeState(IslandSceneRoot.State.Placing);
+            IslandSceneRoot.Instance.ChangeState(IslandState.PlacingHome);
         }
 
         /// <summary>

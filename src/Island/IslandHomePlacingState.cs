@@ -21,7 +21,7 @@ namespace Belretec.Island
 			{
 				UpdatePointerPosition(eventData);
 				// State changes before the lift, so the lift is handled by the placing-mode state.
-				IslandSceneRoot.Instance.ChangeState(IslandSceneRoot.StateEnum.TilePlacingMode);
+				IslandSceneRoot.Instance.ChangeState(IslandState.LiftingHome);
 				ClientTileRepository.Instance.Lift(ownedTileId);
 			}
 		}
@@ -49,7 +49,7 @@ namespace Belretec.Island
 			// The tile goes back to its original coordinates before the state change, so the
 			// warehouse opens with the layout as it was.
 			CancelMoveing();
-			IslandSceneRoot.Instance.ChangeState(IslandSceneRoot.StateEnum.HomeUI);
+			IslandSceneRoot.Instance.ChangeState(IslandState.NormalHome);
 			base.ClickShowWarehouseButton();
 		}
 
@@ -75,14 +75,14 @@ namespace Belretec.Island
 			}
 
 			IslandUtility.ConfirmEditingSilently();
-			IslandSceneRoot.Instance.ChangeState(IslandSceneRoot.StateEnum.HomeUI);
+			IslandSceneRoot.Instance.ChangeState(IslandState.NormalHome);
 		}
 
 		public override void ClickCancelMovingButton()
 		{
 			CancelMoveing();
 			IslandSoundRoot.Instance.PlaySELoadASync(SoundConst.CancelSEPath, 0.1f);
-			IslandSceneRoot.Instance.ChangeState(IslandSceneRoot.StateEnum.HomeUI);
+			IslandSceneRoot.Instance.ChangeState(IslandState.NormalHome);
 		}
 
 		#endregion overrides

@@ -80,15 +80,15 @@ namespace Belretec.Island
         // なおかつドラッグ中であるか
         public bool IsLiftingTileId(long ownedTileId)
         {
-            // Only the MoveTile and ArrangementTile states lift a tile; every other state returns
+            // Only the LiftingHome and LiftingEditing states lift a tile; every other state returns
             // false even if an id is stored.
             switch (IslandSceneRoot.Instance.CurrentState)
             {
-                case (int)IslandSceneRoot.StateEnum.MoveTile:
+                case (int)IslandState.LiftingHome:
                     // A null Value never equals a long, so no tile is lifting while nothing is
                     // being moved.
                     return (MovingOwnedTileId.Value == ownedTileId);
-                case (int)IslandSceneRoot.StateEnum.ArrangementTile:
+                case (int)IslandState.LiftingEditing:
                     return (EditingOwnedTileId.Value == ownedTileId);
                 default:
                     return false;

@@ -31,9 +31,9 @@ namespace Belretec.Island
             const int invisibleLayer = 2;
             const int visibleLayer = 0;
 
-            // While in the TileMove state the effect is put on layer 2 and otherwise on layer 0.
+            // While the tile is lifted the effect is put on layer 2 and otherwise on layer 0.
             // This runs after following has set the layer, so it wins for this show.
-            if (IslandSceneRoot.Instance.CurrentState == IslandSceneRoot.State.TileMove)
+            if (IslandSceneRoot.Instance.CurrentState == IslandState.LiftingHome)
             {
                 transform.SetLayerRecursively(invisibleLayer);
             }

@@ -377,9 +377,9 @@ namespace Belretec.Island
         {
             var ownedTileId = clientTile.OwnedTileId;
 
-            // Picked stockpiles stay while the scene is in PickTile and are removed on the first
+            // Picked stockpiles stay while the scene is in PickingHome and are removed on the first
             // refresh after it leaves.
-            if (IslandSceneRoot.Instance.CurrentState != (int)IslandSceneRoot.StateEnum.PickTile)
+            if (IslandSceneRoot.Instance.CurrentState != (int)IslandState.PickingHome)
             {
                 DestroyStockpile(ownedTileId);
             }
