@@ -3,7 +3,6 @@ using Belretec.Common;
 using Belretec.Common.UI.UICanvas;
 using Belretec.Constants;
 using Belretec.Home;
-using Belretec.UserData;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -4,7 +4,6 @@ using Belretec.Common;
 using Belretec.Common.UI.UICanvas;
 using Belretec.Constants;
 using Belretec.Home;
-using Belretec.UserData;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,8 +1,6 @@
 using Belretec.Card.UI.BackButton;
 using Belretec.Card.UI.HomeButton;
-using Belretec.Common.UI.Menu;
 using System.Collections;
-using Belretec.Common.UI.UbiquitousMenu;
 using Belretec.Home;
 using Belretec.Common.Sounds.CriWare;
 using UnityEngine;

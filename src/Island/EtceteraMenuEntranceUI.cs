@@ -1,5 +1,4 @@
 using Belretec.Common;
-using Belretec.Common.UI.StageSelect;
 using Belretec.Common.UI.UICanvas;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-using SceneCameraSystem.PerspectiveCamera;
 using Belretec.Common;
 using UnityEngine;
 using UnityEngine.UI;

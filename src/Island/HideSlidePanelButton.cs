@@ -2,7 +2,6 @@ using Belretec.Common;
 using Belretec.Common.Sounds.CriWare;
 using Belretec.Common.UI;
 using Belretec.Common.UI.Input;
-using Belretec.Common.UI.ResourceManager;
 using Belretec.Constants;
 using UnityEngine;
 

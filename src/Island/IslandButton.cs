@@ -1,4 +1,3 @@
-using SceneCameraSystem.PerspectiveCamera;
 using Belretec.Common;
 using Belretec.Common.Sounds.CriWare;
 using Belretec.Common.UI.Input;

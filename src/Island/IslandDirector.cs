@@ -1,5 +1,4 @@
 using System.Collections;
-using Belretec.Common.Object;
 using UnityEngine;
 
 namespace Belretec.Island

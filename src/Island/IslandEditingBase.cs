@@ -3,7 +3,6 @@ using Belretec.Common.Cache;
 using Belretec.Common.UI;
 using Belretec.Common.UI.Input.Multi;
 using Belretec.Island.UI.IslandEditing;
-using Belretec.Island.UI.Shared;
 using Belretec.Island.UI.TileWarehouse;
 using System.Collections.Generic;
 using System.Linq;

@@ -2,7 +2,6 @@ using Belretec.Common;
 using Belretec.Common.Cache;
 using Belretec.Common.UI.Input.Multi;
 using Belretec.Island.UI;
-using Belretec.Island.UI.Shared;
 using UnityEngine.EventSystems;
 
 namespace Belretec.Island

@@ -17,8 +17,6 @@ using Belretec.Island.Marionettes;
 using Belretec.Island.UI.TileCommand;
 using Belretec.Island.UI.TileUpgrade;
 using Belretec.Island.UI.TileWarehouse;
-using Belretec.Island.UI.TileWarehouseBasicUI;
-using TileType = Belretec.Common.Storage.TileType;
 using TileData = Belretec.Common.Storage.TileData;
 
 namespace Belretec.Island

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Belretec.Common;
 using Belretec.Common.Cache;
-using Belretec.Common.Misc;
 using Belretec.Common.Storage;
 using Belretec.Common.UI;
 using Belretec.Constants;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Belretec.Common;
-using Belretec.Common.Misc;
 using Belretec.Common.Cache;
 using Belretec.Common.Storage;
 using Belretec.Common.UI;
@@ -11,7 +10,6 @@ using Belretec.Home;
 using Belretec.Island.UI.TileUpgrade;
 using Belretec.Island.UI.TileCommand;
 using Belretec.Island.Marionettes;
-using TileType = Belretec.Common.Storage.TileType;
 
 namespace Belretec.Island
 {

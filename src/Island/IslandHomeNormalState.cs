@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Belretec.Common;
-using Belretec.Common.Misc;
 using Belretec.Common.Cache;
 using Belretec.Common.Storage;
 using Belretec.Common.UI;
@@ -11,7 +10,6 @@ using Belretec.Constants;
 using Belretec.Home;
 using Belretec.Island.UI.TileUpgrade;
 using Belretec.Island.UI.TileCommand;
-using TileType = Belretec.Common.Storage.TileType;
 
 namespace Belretec.Island
 {

@@ -1,5 +1,4 @@
 using Belretec.Common;
-using Belretec.Extension;
 using Belretec.Network.API.Models;
 using System;
 using System.Collections.Generic;

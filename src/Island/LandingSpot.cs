@@ -3,7 +3,6 @@ using Belretec.Common.UI;
 using System;
 using Elrezo;
 using UnityEngine;
-using Debug = Belretec.Core.Debug.Debug;
 
 namespace Belretec.Island
 {

@@ -1,7 +1,6 @@
 using Belretec.Common;
 using System;
 using UnityEngine;
-using Debug = Belretec.Core.Debug.Debug;
 
 namespace Belretec.Island
 {

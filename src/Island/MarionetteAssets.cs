@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Belretec.Common;
 using Belretec.Common.UI;
-using Debug = Belretec.Core.Debug.Debug;
 using AssetFileLoaders;
 
 namespace Belretec.Island

@@ -1,5 +1,4 @@
 using Belretec.CharacterBody;
-using Belretec.CharacterBody.Motion;
 using Belretec.Common;
 using System;
 using UnityEngine;

@@ -1,12 +1,8 @@
-using Belretec.Algorithm;
 using Belretec.Card;
 using Belretec.CharacterBody;
 using Belretec.Common;
 using Belretec.Island.Marionettes;
-using Belretec.Loader;
 using Belretec.Mission;
-using Belretec.Mission.Assist;
-using Belretec.Mission.Parameter.Gimmick;
 using P31RestKit;
 using Elrezo;
 using UnityEngine;

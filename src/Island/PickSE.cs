@@ -1,13 +1,9 @@
 using Belretec.Common;
 using Belretec.Common.Sounds.CriWare;
-using Belretec.Common.UI.Fade;
-using Belretec.Common.UI.Pop;
 using Belretec.Constants;
-using Belretec.Extension;
 using Belretec.Network.API.Models;
 using Belretec.Network.API.Models.Requests;
 using Belretec.Network.API.Models.Responses;
-using Belretec.Network.API.Models.Responses.Error;
 using System.Numerics;
 using UnityEngine;
 using UnityEngine.SceneManagement;

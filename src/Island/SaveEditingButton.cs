@@ -4,7 +4,6 @@ using Belretec.Common.Sounds.CriWare;
 using Belretec.Common.UI.Input;
 using Belretec.Constants;
 using Belretec.Network.API.Models;
-using Belretec.Network.Loading;
 using UnityEngine.EventSystems;
 
 namespace Belretec.Island {

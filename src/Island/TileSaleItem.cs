@@ -1,12 +1,10 @@
 using System.Collections.Generic;
 using System.Linq;
 using Belretec.Common;
-using Belretec.Common.Base;
 using Belretec.Common.Storage;
 using Belretec.Common.UI;
 using Belretec.Common.UI.SavingScroll;
 using Belretec.Island.UI.TileInformation;
-using ElreZoFlocking.Common;
 using UnityEngine;
 
 namespace Belretec.Island

@@ -2,7 +2,6 @@ using System.Linq;
 using Belretec.Common;
 using Belretec.Common.UI;
 using Belretec.Common.UI.SavingScroll;
-using ElreZoFlocking.Common;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,7 +1,6 @@
 using Belretec.Common;
 using Belretec.Common.UI;
 using Belretec.Common.UI.UICanvas;
-using ElreZoFlocking.Common;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 

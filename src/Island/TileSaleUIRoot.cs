@@ -5,7 +5,6 @@ using Belretec.Common.Storage;
 using Belretec.Common.UI;
 using Belretec.Common.UI.Input;
 using Belretec.Common.UI.UICanvas;
-using ElreZoFlocking.Common;
 using UnityEngine;
 
 namespace Belretec.Island

@@ -1,7 +1,6 @@
 using Belretec.Common;
 using Belretec.Common.Sounds.CriWare;
 using Belretec.Common.UI.Input;
-using Belretec.Common.UI.ResourceManager;
 using UnityEngine;
 
 namespace Belretec.Island {

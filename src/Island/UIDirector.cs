@@ -1,8 +1,6 @@
 using System.Collections;
 using Belretec.Common;
 using Belretec.Common.UI;
-using Belretec.Common.UI.Button;
-using Belretec.Common.UI.FukidashiMessageButton;
 using Belretec.Common.UI.UserStatus;
 using Belretec.Home;
 using UnityEngine;

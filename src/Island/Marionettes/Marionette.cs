@@ -6,10 +6,8 @@ using Belretec.Common;
 using static Belretec.Common.AnimatorHelper;
 using Belretec.Common.Storage;
 using Belretec.Common.UI;
-using Belretec.Core.Debug;
 using Elrezo;
 using UnityEngine;
-using Debug = Belretec.Core.Debug.Debug;
 using Time = UnityEngine.Time;
 
 namespace Belretec.Island.Marionettes

@@ -1,4 +1,3 @@
-using Belretec.CharacterBody.Motion;
 using Belretec.Common;
 using System;
 using UnityEngine;

@@ -4,10 +4,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Belretec.Network.Processor;
 using Elrezo;
-using Belretec.Over;
-using Belretec.Attacker;
 using Belretec.Card;
 
 namespace Belretec.Island.Marionettes {

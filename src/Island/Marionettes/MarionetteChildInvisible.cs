@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Belretec.Common;
 using Belretec.Common.Enum;
-using Belretec.Config;
 using Belretec.Network;
 using Elrezo;
 using UnityEngine;

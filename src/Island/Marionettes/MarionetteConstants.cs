@@ -1,6 +1,5 @@
 using Belretec.Common;
 using Belretec.CharacterBody;
-using Belretec.CharacterBody.Motion;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,7 +1,6 @@
 using Belretec.CharacterBody;
 using Belretec.Common;
 using Elrezo;
-using DeviceType = Elrezo.DeviceType;
 using UnityEngine;
 using System;
 using UnityEngine.Assertions;

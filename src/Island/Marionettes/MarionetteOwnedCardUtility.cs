@@ -3,8 +3,6 @@ using Belretec.Common.UI;
 using System.Linq;
 using Belretec.Common.Cache;
 using Belretec.Common.Storage;
-using Belretec.Core.Debug;
-using Debug = Belretec.Core.Debug.Debug;
 
 namespace Belretec.Island.Marionettes
 {

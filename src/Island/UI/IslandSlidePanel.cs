@@ -10,8 +10,6 @@ using Belretec.Island.UI;
 using Belretec.Network;
 using Belretec.Network.API.Models;
 using Belretec.Network.API.Models.Responses;
-using Belretec.Network.Loading;
-using Masterdata;
 using Elrezo;
 using UnityEngine;
 using UnityEngine.UI;

@@ -3,7 +3,6 @@ using Elrezo;
 using UnityEngine;
 using UnityEngine.UI;
 using Belretec.Common.Storage;
-using PoemElrezo;
 
 namespace Belretec.Island.UI.Common
 {

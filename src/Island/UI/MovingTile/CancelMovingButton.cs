@@ -1,5 +1,4 @@
 using Belretec.Common.Sounds.CriWare;
-using Belretec.Common.UI.ResourceManager;
 using UnityEngine;
 
 namespace Belretec.Island.UI.MovingTile {

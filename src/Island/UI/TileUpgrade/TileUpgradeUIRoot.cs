@@ -4,8 +4,6 @@ using Belretec.Card.UI.HomeButton;
 using Belretec.Common;
 using Belretec.Common.UI.SortAndFilter;
 using Belretec.Home;
-using Belretec.Presenter.FooterMenu;
-using Belretec.UseCaseState;
 using UnityEngine;
 
 namespace Belretec.Island.UI.TileUpgrade

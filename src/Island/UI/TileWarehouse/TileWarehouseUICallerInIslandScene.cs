@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using Belretec.Common;
-using Belretec.Common.Protocol;
-using Belretec.Common.UI.DialogUI;
 
 namespace Belretec.Island.UI.TileWarehouse {
 	/// <summary>

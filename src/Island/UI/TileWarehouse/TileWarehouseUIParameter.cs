@@ -2,7 +2,6 @@ using Belretec.Common;
 using Belretec.Common.UI;
 using Belretec.Common.UI.UserStatus;
 using Belretec.Home;
-using Belretec.Island.Scenario;
 using UnityEngine.SceneManagement;
 
 namespace Belretec.Island.UI.TileWarehouse {

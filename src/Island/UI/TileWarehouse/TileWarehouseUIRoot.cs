@@ -2,8 +2,6 @@ using System.Linq;
 using Belretec.Card.UI.BackButton;
 using Belretec.Card.UI.HomeButton;
 using Belretec.Common;
-using Belretec.Common.I18N;
-using Belretec.Common.Protocol;
 using Belretec.Common.Storage.Local;
 using Belretec.Common.UI.SortAndFilter;
 using Belretec.Common.UI.UserStatus;

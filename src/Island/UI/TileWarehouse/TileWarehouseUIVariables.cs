@@ -5,7 +5,6 @@ using Belretec.Common.Storage.Local;
 using Belretec.Common.UI.SortAndFilter;
 using UnityEngine;
 using Elrezo;
-using Belretec.Common.UI.DialogUI;
 
 namespace Belretec.Island.UI.TileWarehouse {
 	/// <summary>
