@@ -3,13 +3,11 @@ using System.Collections;
 using System.Collections.Generic;
 using Belretec.CharacterBody;
 using Belretec.Common;
-using Belretec.Common.AnimatorHelper;
+using static Belretec.Common.AnimatorHelper;
 using Belretec.Common.Storage;
 using Belretec.Common.UI;
-using Belretec.Core.Debug;
 using Elrezo;
 using UnityEngine;
-using Debug = Belretec.Core.Debug.Debug;
 using Time = UnityEngine.Time;
 
 namespace Belretec.Island.Marionettes
