@@ -1,8 +1,14 @@
 using Belretec.Common;
-using Belretec.Utility;
 
 namespace Belretec.Home
 {
+  /// <summary>
+  /// A marker for singletons scoped to the home scene.
+  /// </summary>
+  public interface IHomeSingletonMonoBehaviour : ISingletonSceneObject
+  {
+  }
+
   /// <summary>
   /// Base for singletons that live in the home scene; the type parameter is the subclass itself.
   /// </summary>

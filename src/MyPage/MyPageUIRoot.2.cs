@@ -52,7 +52,7 @@ namespace Belretec.MyPage
         /// <summary>
         /// Used when no UI argument is passed, so the screen opens as the player's own profile.
         /// </summary>
-        private readonly int defaultState = State.Plans;
+        private readonly int defaultState = MyPageState.Normal;
         public static MyPageUIRoot Instance => OneSceneSingletonMonoBehaviourInstanceGetter<MyPageUIRoot>.GetInstance();
         public override int DefaultState => defaultState;
         public int DeckId => deckId;
@@ -73,11 +73,11 @@ namespace Belretec.MyPage
                 playerId = arg.Get().otherUserId;
             }
             else {
-                CurrentState = State.Plans;
+                CurrentState = MyPageState.Normal;
             }
 
             var subTitle = SubTitle;
-            if (CurrentState == State.OtherPlayer) {
+            if (CurrentState == MyPageState.OtherPlayer) {
                 // Another player's data comes straight from the network; the own-profile caches
                 // are not refreshed on this path.
                 yield return StartCoroutine(myPlayerInfoBuilder.LateStartForOtherPlayer(playerId));
@@ -123,11 +123,11 @@ namespace Belretec.MyPage
         }
 
         protected override void SetChildRoot() {
-            childDictionary.Add(State.Plans, gameObject.AddComponent<MyPageNormal>());
+            childDictionary.Add(MyPageState.Normal, gameObject.AddComponent<MyPageNormal>());
 
-            childDictionary.Add(State.OtherPlayer, gameObject.AddComponent<MyPageOtherPlayer>());
+            childDictionary.Add(MyPageState.OtherPlayer, gameObject.AddComponent<MyPageOtherPlayer>());
             
-            childDictionary.Add(State.OpenDeck, gameObject.AddComponent<MyPageOpenDeck>());
+            childDictionary.Add(MyPageState.OpenDeckSelect, gameObject.AddComponent<MyPageOpenDeck>());
         }
         
         /// <summary>
@@ -171,7 +171,7 @@ namespace Belretec.MyPage
 
         public void SaveName() {
             // Only the own profile can be saved; other states ignore edits.
-            if (CurrentState != State.Plans) { return; }
+            if (CurrentState != MyPageState.Normal) { return; }
             
             var newUserName = PlayerNameOnUI;
             // An unchanged name sends no request.
@@ -214,7 +214,7 @@ namespace Belretec.MyPage
         }
 
         public void SaveComment() {
-            if (CurrentState != State.Plans) { return; }
+            if (CurrentState != MyPageState.Normal) { return; }
             
             var newComment = CommentOnUI;
             // An unchanged comment sends no request.

@@ -3,16 +3,6 @@ using UnityEngine;
 
 namespace Belretec.Title
 {
-	/// <summary>
-	/// Empty means not yet checked; Uncompleted means checked but still needs work.
-	/// </summary>
-	public enum TitleProcedureState
-	{
-		Empty,
-		Uncompleted,
-		Completed
-	}
-
 	public class TitleSceneVariables : MonoBehaviour
     {
 		/// <summary>
