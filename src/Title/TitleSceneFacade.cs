@@ -31,6 +31,13 @@ namespace Belretec.Title
 
 		public bool IsCompleted { get { return isCompleted; } }
 
+		private void Awake()
+		{
+			// Without a scene holding them, the checkers are added to this object.
+			if (userPolicyConfirm == null) userPolicyConfirm = gameObject.AddComponent<UserPolicyConfirmChecker>();
+			if (assetsDownload == null) assetsDownload = gameObject.AddComponent<AssetsDownloadChecker>();
+		}
+
 		/// <summary>
 		/// Both asset flags are forced to Completed when no download is needed, so the launch
 		/// screen opens only if at least one of them still has work.

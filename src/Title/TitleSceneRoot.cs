@@ -32,6 +32,10 @@ namespace Belretec.Title
 		/// </summary>
 		private void Awake()
 		{
+			// Without a scene holding them, the variables and the facade are added to this object.
+			if (variables == null) variables = gameObject.AddComponent<TitleSceneVariables>();
+			if (facade == null) facade = gameObject.AddComponent<TitleSceneFacade>();
+
 			SceneTransitionManager.LoadIndependentSingletonMonoBehavioursScene();
 
 			// スプラッシュが表示されている間はタッチを停止しておく

@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 using Belretec.Battle;
-using Belretec.Battle.Square;
+using static Belretec.Battle.Square;
 using Belretec.Common;
 using Belretec.Common.Cache;
 using Belretec.Common.Communication;
