@@ -7,7 +7,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
-using P31RestKit;
 
 using Belretec.Common;
 using Belretec.Common.UI.SceneTransition;

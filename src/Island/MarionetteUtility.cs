@@ -7,7 +7,6 @@ using Belretec.Loader;
 using Belretec.Mission;
 using Belretec.Mission.Assist;
 using Belretec.Mission.Parameter.Gimmick;
-using P31RestKit;
 using Elrezo;
 using UnityEngine;
 

@@ -7,7 +7,6 @@ using Belretec.Common.UI.SavingScroll;
 using Belretec.Home;
 using Belretec.Network;
 using Belretec.Network.API.Models.Responses;
-using P31RestKit;
 using UnityEngine;
 
 namespace Belretec.Mission

@@ -7,7 +7,6 @@ namespace Belretec.Quest
     using Belretec.Common.Storage.Local;
     using Belretec.Network.API.Models;
     using Belretec.Network.API.Models.Responses;
-    using P31RestKit;
     using System.Collections.Generic;
     using System.Linq;
     using Elrezo;

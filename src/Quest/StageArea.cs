@@ -5,7 +5,6 @@ namespace Belretec.Quest
     using Belretec.Common.Storage;
     using Belretec.Common.Storage.Local;
     using Belretec.Network.API.Models;
-    using P31RestKit;
     using System;
     using System.Collections.Generic;
     using System.Linq;

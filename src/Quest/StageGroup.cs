@@ -3,7 +3,6 @@ namespace Belretec.Quest
     using AnimationBlockLibrary;
     using Belretec.Common.Storage;
     using Belretec.Common.Storage.Local;
-    using P31RestKit;
     using System;
     using System.Collections.Generic;
     using System.Linq;

@@ -138,9 +138,9 @@ namespace Belretec.Quest
         /// <summary>
         /// エリアに入った時のシナリオ。シナリオ終了後にコールバック呼び出し
         /// </summary>
-        public Common.Anim.AnimationBlockLibrary.AnimationBlock PlayStartScenario()
+        public AnimationBlockLibrary.AnimationBlock PlayStartScenario()
         {
-            return new Common.Anim.AnimationBlockLibrary.SingleAnimation(callback =>
+            return new AnimationBlockLibrary.SingleAnimation(callback =>
             {
                 // With no start scenario pending, the block completes at once, so the entry
                 // sequence goes on without a talk.
@@ -176,9 +176,9 @@ namespace Belretec.Quest
         /// <summary>
         /// ステージすべてクリア時のシナリオ。シナリオ終了後にコールバック呼び出し
         /// </summary>
-        public Common.Anim.AnimationBlockLibrary.AnimationBlock PlayClearScenario()
+        public AnimationBlockLibrary.AnimationBlock PlayClearScenario()
         {
-            var anim = new Common.Anim.AnimationBlockLibrary.SequentialAnimationCollection();
+            var anim = new AnimationBlockLibrary.SequentialAnimationCollection();
             stageArea.groupList.ForEach(group =>
             {
                 if (!group.isNeedClearScenario)
@@ -201,7 +201,7 @@ namespace Belretec.Quest
 
                 // Scenarios for several groups are queued one after another, so only one talk is
                 // open at a time.
-                anim.Add(new Common.Anim.AnimationBlockLibrary.SingleAnimation(callback =>
+                anim.Add(new AnimationBlockLibrary.SingleAnimation(callback =>
                 {
                     var talkData    = new UI.StageAreaTalkRoot.TalkSource(scenarioId, stageArea.data.BGM);
                     var parentScene = this.gameObject.scene;
@@ -225,9 +225,9 @@ namespace Belretec.Quest
             return anim;
         }
 
-        public Common.Anim.AnimationBlockLibrary.AnimationBlock LoadAreaMap()
+        public AnimationBlockLibrary.AnimationBlock LoadAreaMap()
         {
-            var parallelAnim = new Common.Anim.AnimationBlockLibrary.ParallelAnimationCollection();
+            var parallelAnim = new AnimationBlockLibrary.ParallelAnimationCollection();
 
             // キャンバスグループを非表示化してから
             this.mainCanvasGroup  = this.HideByCanvasGroup(this.gameObject);
@@ -236,11 +236,11 @@ namespace Belretec.Quest
             return parallelAnim;
         }
 
-        public Common.Anim.AnimationBlockLibrary.AnimationBlock LoadStageSymbols()
+        public AnimationBlockLibrary.AnimationBlock LoadStageSymbols()
         {
             this.stageIconsCanvasGroup = this.HideByCanvasGroup(this.stageIconsTransform.gameObject);
 
-            var seq = new Common.Anim.AnimationBlockLibrary.SequentialAnimationCollection();
+            var seq = new AnimationBlockLibrary.SequentialAnimationCollection();
             seq.Add( this.BuildAllStageSymobls() );
             // State is refreshed only after every symbol exists, because UpdateState only reaches
             // symbols already in the dictionary.
@@ -248,9 +248,9 @@ namespace Belretec.Quest
             return seq;
         }
 
-        public Common.Anim.AnimationBlockLibrary.AnimationBlock ShowAreaMap()
+        public AnimationBlockLibrary.AnimationBlock ShowAreaMap()
         {
-            var seq = new Common.Anim.AnimationBlockLibrary.SequentialAnimationCollection();
+            var seq = new AnimationBlockLibrary.SequentialAnimationCollection();
             seq.Add( () =>
             {
                 this.ShowCanvasGroup(this.mainCanvasGroup);
@@ -258,9 +258,9 @@ namespace Belretec.Quest
             return seq;
         }
 
-        public Common.Anim.AnimationBlockLibrary.AnimationBlock ShowStageSymbols()
+        public AnimationBlockLibrary.AnimationBlock ShowStageSymbols()
         {
-            var seq = new Common.Anim.AnimationBlockLibrary.SequentialAnimationCollection();
+            var seq = new AnimationBlockLibrary.SequentialAnimationCollection();
             seq.Add( () =>
             {
                 this.ShowCanvasGroup(this.stageIconsCanvasGroup);
@@ -280,9 +280,9 @@ namespace Belretec.Quest
         /// <summary>
         /// 画面の出現演出
         /// </summary>
-        public Common.Anim.AnimationBlockLibrary.AnimationBlock Appear()
+        public AnimationBlockLibrary.AnimationBlock Appear()
         {
-            var parallelAnim = new Common.Anim.AnimationBlockLibrary.ParallelAnimationCollection();
+            var parallelAnim = new AnimationBlockLibrary.ParallelAnimationCollection();
             parallelAnim.Add( this.animator.PlayAnimationWithTrigger(AppearAnimName) );
             return parallelAnim;
         }
@@ -290,11 +290,11 @@ namespace Belretec.Quest
         /// <summary>
         /// ユニット紹介演出
         /// </summary>
-        public Common.Anim.AnimationBlockLibrary.AnimationBlock ShowEffectOnStart()
+        public AnimationBlockLibrary.AnimationBlock ShowEffectOnStart()
         {
-            return new Common.Anim.AnimationBlockLibrary.SingleAnimation(callback =>
+            return new AnimationBlockLibrary.SingleAnimation(callback =>
             {
-                var symbols = new Common.Anim.AnimationBlockLibrary.ParallelAnimationCollection();
+                var symbols = new AnimationBlockLibrary.ParallelAnimationCollection();
                 foreach(var elem in stageSymbolDic)
                 {
                     var symbol = elem.Value;
@@ -308,9 +308,9 @@ namespace Belretec.Quest
             });
         }
 
-        public Common.Anim.AnimationBlockLibrary.AnimationBlock DisableBattleReadyButton()
+        public AnimationBlockLibrary.AnimationBlock DisableBattleReadyButton()
         {
-            return new Common.Anim.AnimationBlockLibrary.SingleAnimation(() =>
+            return new AnimationBlockLibrary.SingleAnimation(() =>
             {
                 // The button is disabled only while a newly opened stage is pending;
                 // EnableBattleReadyButton turns it back on.
@@ -321,9 +321,9 @@ namespace Belretec.Quest
             });
         }
 
-        public Common.Anim.AnimationBlockLibrary.AnimationBlock EnableBattleReadyButton()
+        public AnimationBlockLibrary.AnimationBlock EnableBattleReadyButton()
         {
-            return new Common.Anim.AnimationBlockLibrary.SingleAnimation(() =>
+            return new AnimationBlockLibrary.SingleAnimation(() =>
             {
                 this.battleReadyButton.SetEnabledState();
             });
@@ -370,11 +370,11 @@ namespace Belretec.Quest
         /// <summary>
         /// エリアの読み込み開始
         /// </summary>
-        private Common.Anim.AnimationBlockLibrary.AnimationBlock BuildStageAreaMap()
+        private AnimationBlockLibrary.AnimationBlock BuildStageAreaMap()
         {
-            var parallelAnim = new Common.Anim.AnimationBlockLibrary.ParallelAnimationCollection();
+            var parallelAnim = new AnimationBlockLibrary.ParallelAnimationCollection();
 
-            parallelAnim.Add(new Common.Anim.AnimationBlockLibrary.SingleAnimation(() =>
+            parallelAnim.Add(new AnimationBlockLibrary.SingleAnimation(() =>
             {
                 this.areaName.text   = this.stageArea.data.name;
                 // When the area gives no turn time, 99 is shown.
@@ -390,9 +390,9 @@ namespace Belretec.Quest
         /// <summary>
         /// ステージアイコンの作成
         /// </summary>
-        private Common.Anim.AnimationBlockLibrary.AnimationBlock BuildAllStageSymobls()
+        private AnimationBlockLibrary.AnimationBlock BuildAllStageSymobls()
         {
-            var anim = new Common.Anim.AnimationBlockLibrary.ParallelAnimationCollection();
+            var anim = new AnimationBlockLibrary.ParallelAnimationCollection();
 
             foreach(var group in this.stageArea.groupList.OrderBy(g => g.data.id))
             {
@@ -427,9 +427,9 @@ namespace Belretec.Quest
         }
 
         // エリアの地図を読み込み
-        private Common.Anim.AnimationBlockLibrary.AnimationBlock LoadMapImage()
+        private AnimationBlockLibrary.AnimationBlock LoadMapImage()
         {
-            return new Common.Anim.AnimationBlockLibrary.SingleAnimation(callback =>
+            return new AnimationBlockLibrary.SingleAnimation(callback =>
             {
                 StartCoroutine(AssetFileLoaders.AssetDownloadManager.Instance.LoadAsync<Sprite>(this.stageArea.data.MapImageFullPath, spriteOpt =>
                 {
@@ -442,9 +442,9 @@ namespace Belretec.Quest
             });
         }
         
-        public Common.Anim.AnimationBlockLibrary.AnimationBlock PlayStageSelectBGM()
+        public AnimationBlockLibrary.AnimationBlock PlayStageSelectBGM()
         {
-            return new Common.Anim.AnimationBlockLibrary.SingleAnimation(callback =>
+            return new AnimationBlockLibrary.SingleAnimation(callback =>
             {
                 StageUIRoot.StartBGM( stageArea.data.BGM );
                 callback.SafeCall();
@@ -467,7 +467,7 @@ namespace Belretec.Quest
 
             var isBoss = group.data.isBoss;
             this.stageFaceicon.SetIcon(symbol.CardSprite);
-            this.stageFaceicon.SetFrame(isBoss ? StageFaceIconType.BossFrame : StageFaceIconType.NormalFrame);
+            this.stageFaceicon.SetFrame(isBoss ? StageFaceIconType.ForBoss : StageFaceIconType.ForStage);
         }
         
         /// <summary>
@@ -485,17 +485,17 @@ namespace Belretec.Quest
         /// <summary>
         /// ステージの状態を更新
         /// </summary>
-        private Common.Anim.AnimationBlockLibrary.AnimationBlock UpdateState()
+        private AnimationBlockLibrary.AnimationBlock UpdateState()
         {
             // Returns an empty block when no area is set, so an early update event does nothing.
             if (this.stageArea == null)
             {
-                return Common.Anim.AnimationBlockLibrary.AnimationBlock.EmptyAnimation;
+                return AnimationBlockLibrary.AnimationBlock.EmptyAnimation;
             }
 
-            return new Common.Anim.AnimationBlockLibrary.SingleAnimation(callback =>
+            return new AnimationBlockLibrary.SingleAnimation(callback =>
             {
-                var updateAnim = new Common.Anim.AnimationBlockLibrary.ParallelAnimationCollection();
+                var updateAnim = new AnimationBlockLibrary.ParallelAnimationCollection();
                 foreach (var group in this.stageArea.groupList)
                 {
                     this.stageSymbolDic.GetValueOpt(group.data.id).Foreach(symbol =>
@@ -510,17 +510,17 @@ namespace Belretec.Quest
         /// <summary>
         /// ステージアイコンを作成する
         /// </summary>
-        private Common.Anim.AnimationBlockLibrary.AnimationBlock CreateStageSymbol(Transform parentTransform, StageGroup group, Stage stage)
+        private AnimationBlockLibrary.AnimationBlock CreateStageSymbol(Transform parentTransform, StageGroup group, Stage stage)
         {
             // prefabのパス
             // NOTE: 例) "Quest/Stage/1/d1/d1s1"
             var prefabPath = StageSelectUIRoot.stagePrefabDir.Fmt(group.data.file);
 
             // アニメーション
-            var anim = new Common.Anim.AnimationBlockLibrary.SequentialAnimationCollection();
+            var anim = new AnimationBlockLibrary.SequentialAnimationCollection();
 
             // instance化
-            anim.Add(new Common.Anim.AnimationBlockLibrary.SingleAnimation(callback =>
+            anim.Add(new AnimationBlockLibrary.SingleAnimation(callback =>
             {
                 StartCoroutine(AssetFileLoaders.AssetDownloadManager.Instance.LoadAsync<StageInstantiator>(prefabPath, prefabOpt =>
                 {
@@ -537,7 +537,7 @@ namespace Belretec.Quest
                         this.stageSymbolDic.Add(group.data.id, symbol);
 
                         // stageSymbol セットアップ
-                        var stageSymbolAnim = new Common.Anim.AnimationBlockLibrary.SequentialAnimationCollection();
+                        var stageSymbolAnim = new AnimationBlockLibrary.SequentialAnimationCollection();
                         stageSymbolAnim.Add(symbol.Init(stateOwner, group, stage, captainNode, st =>
                         {
                             // Taps are ignored until ShowStageSymbols sets isLoaded, so a symbol
@@ -555,7 +555,7 @@ namespace Belretec.Quest
                             // The initial selection is applied only after the symbol's Init step
                             // in the same sequence, so the symbol is set up before it is marked
                             // selected.
-                            stageSymbolAnim.Add(new Common.Anim.AnimationBlockLibrary.SingleAnimation(() =>
+                            stageSymbolAnim.Add(new AnimationBlockLibrary.SingleAnimation(() =>
                             {
                                 this.ChangeSelection(group, stage);
                                 symbol.SetSelected(true);

@@ -6,7 +6,6 @@ using UnityEngine.UI;
 using Belretec.Common.AssetBundleYard;
 using Belretec.Common.UI.PartsBuilder;
 using Belretec.Network.API.Models;
-using P31RestKit;
 
 namespace Belretec.Summon.Effect
 {

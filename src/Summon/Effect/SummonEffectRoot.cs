@@ -10,7 +10,6 @@ using Belretec.Network.API.Belretec.V1.Gacha.Summon;
 using Belretec.Network.API.Models;
 using Belretec.Network.API.Models.Responses;
 using Belretec.Summon.Effect.Tutorial;
-using P31RestKit;
 
 namespace Belretec.Summon.Effect
 {

@@ -9,7 +9,6 @@ using Belretec.Home;
 using Belretec.Network.API.Belretec.V1.Gacha.Summon;
 using Belretec.Network.Exceptions;
 using Belretec.Summon.Effect.Tutorial;
-using P31RestKit;
 using UnityEngine.SceneManagement;
 using Elrezo;
 

@@ -8,7 +8,6 @@ using Belretec.Common.UI.SavingScroll;
 using Belretec.Common.UI.UICanvas;
 using Belretec.Network.API.Models;
 using Belretec.Network.API.Models.Responses;
-using P31RestKit;
 using Belretec.Constants;
 
 namespace Belretec.Card.UI.Encyclopedia

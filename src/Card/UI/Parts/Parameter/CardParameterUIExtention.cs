@@ -1,6 +1,5 @@
 using Belretec.Common.Storage;
 using Belretec.Constants;
-using P31RestKit;
 using Elrezo;
 using UnityEngine;
 using UnityEngine.UI;

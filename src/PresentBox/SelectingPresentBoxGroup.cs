@@ -1,0 +1,11 @@
+namespace Belretec.PresentBox
+{
+    /// <summary>
+    /// Present box group tab: gifts not yet received, or the received history.
+    /// </summary>
+    public enum SelectingPresentBoxGroup
+    {
+        BeforeReceive,
+        Received
+    }
+}

@@ -1,0 +1,11 @@
+using Belretec.Common;
+
+namespace Belretec.Quest
+{
+    /// <summary>
+    /// A marker for singletons scoped to the quest scene.
+    /// </summary>
+    public interface IQuestSingletonMonoBehaviour : ISingletonSceneObject
+    {
+    }
+}
