@@ -8,7 +8,7 @@ namespace Belretec.Quest.UI
     /// <summary>
     /// Forwards back, home and first show to the scene's stage state object.
     /// </summary>
-    public class QuestHomeUI : MonoBehaviour, BackButton.IBackButtonOwner, HomeButton.IHomeButtonOwner
+    public class QuestHomeUI : MonoBehaviour, Card.UI.BackButton.IBackButtonOwner, Card.UI.HomeButton.IHomeButtonOwner
     {
         public void ClickBackButton()
         {
