@@ -48,7 +48,7 @@ namespace Belretec.Mission
         /// <summary>
         /// Stateの初期化時点でのデフォルト値
         /// </summary>
-        public override int DefaultState { get { return (int)State.NormalState; } }
+        public override int DefaultState { get { return MissionState.Normal; } }
 
         public DateTime DailyUpdateTime { get; private set; }
 
@@ -167,8 +167,8 @@ namespace Belretec.Mission
         /// </summary>
         protected override void SetChildRoot()
         {
-            childDictionary.Add((int)State.NormalState, gameObject.AddComponent<MissionUINormalState>());
-            childDictionary.Add((int)State.WaitState, gameObject.AddComponent<MissionUIWaitingState>());
+            childDictionary.Add(MissionState.Normal, gameObject.AddComponent<MissionUINormalState>());
+            childDictionary.Add(MissionState.Waiting, gameObject.AddComponent<MissionUIWaitingState>());
         }
 
         public static DateTime GetDailyMissionLimitTime(DateTime now)

@@ -53,7 +53,7 @@ namespace Belretec.Shop
                 yield return null;
             }
 
-            bool isPurchaseControllerReceiving = false;
+            bool isPurchaseControllerReceiving = true;
 
             // Registered before SetPurchaseItems so the result is not missed if it arrives during
             // that call.
