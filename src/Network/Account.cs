@@ -1,13 +1,11 @@
 using Belretec.Network.API;
 using Elrezo.Concurrent;
-using Elrezo.FileIO.Assets;
 using Belretec.Network.API.Models;
 using Belretec.Network.API.Calls;
 using Belretec.Network.API.Models.Requests;
 using Belretec.Network.API.Models.Responses;
 using Elrezo.Http;
 using UnityEngine;
-using Belretec.Data;
 
 namespace Belretec.Network {
 	/// <summary>

@@ -1,7 +1,7 @@
 namespace Belretec.Quest
 {
     /// <summary>
-    /// A stage, group, area or map that opens once its required stages are cleared; see
+    /// A stage, group, area or map whose opening depends on cleared stages; see
     /// StageRequirementExtensions.IsOpened.
     /// </summary>
     public interface IStageRequirementChecker

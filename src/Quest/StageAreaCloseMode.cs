@@ -1,12 +1,11 @@
 namespace Belretec.Quest
 {
     /// <summary>
-    /// How a stage area that is not yet open is shown: Normal shows it closed, StageName shows only
-    /// its name and plays no opening animation.
+    /// How a closed area is drawn: grayed with the lock icon, or with its name hidden.
     /// </summary>
     public enum StageAreaCloseMode
     {
-        Normal,
-        StageName,
+        Lock,
+        StageName
     }
 }

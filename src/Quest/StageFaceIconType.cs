@@ -1,12 +1,12 @@
 namespace Belretec.Quest
 {
     /// <summary>
-    /// The frame a stage face icon shows: for a stage area, a stage or a boss stage.
+    /// Which frame a StageFaceIcon shows.
     /// </summary>
     public enum StageFaceIconType
     {
         ForStageArea,
         ForStage,
-        ForBoss,
+        ForBoss
     }
 }

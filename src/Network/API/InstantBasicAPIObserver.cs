@@ -1,12 +1,10 @@
 using Belretec.Common;
 using Belretec.Common.UI.UICanvas;
-using Belretec.Resource;
 using UnityEngine;
 using Belretec.Common.UI;
 using Elrezo.Concurrent.Factory;
 using Elrezo.Http;
 using Elrezo.Json;
-using Elrezo.Wrapper;
 
 namespace Belretec.Network.API
 {
