@@ -1,5 +1,4 @@
 using UnityEngine;
-using Belretec.Sound;
 
 
 namespace Belretec.Common

@@ -4,13 +4,8 @@ using Belretec.User;
 using Belretec.Card.UI;
 using Belretec.Common.UI;
 using Belretec.Common.Storage;
-using Belretec.Battle.UI;
 using Elrezo;
-using Belretec.Treasure.UI.PrepareTreasureRoulette;
 using Belretec.Common.UI.SceneTransition;
-using Belretec.User.UI;
-using Belretec.Common.UI.OwnedParts;
-using Belretec.Treasure.UI.RouletteParts;
 
 namespace Belretec.Common
 {

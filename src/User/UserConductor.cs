@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Belretec.Common;
-using Belretec.Common.Extensions;
 using Belretec.Common.Storage.Local;
 using Belretec.Common.UI;
 using Belretec.Network;

@@ -1,4 +1,3 @@
-using Belretec.Common.Debug.Log;
 
 namespace Belretec.Common.Cache
 {

@@ -1,5 +1,5 @@
 using System.Collections;
-using Belretec.Common.AssetFileLoaders;
+using AssetFileLoaders;
 using Elrezo;
 using UnityEngine;
 

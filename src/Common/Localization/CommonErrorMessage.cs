@@ -4,7 +4,6 @@ using Elrezo.Extensions;
 using Elrezo.Concurrent.Factory;
 using Belretec.Network;
 using Belretec.Tutorial;
-using WEBUI.Battle;
 
 namespace Belretec.Common.Localization
 {

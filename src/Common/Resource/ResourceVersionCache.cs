@@ -1,5 +1,4 @@
 using System;
-using Belretec.Common.KeyValueStore;
 using Belretec.Card;
 using Belretec.Common.Cache;
 using Belretec.Common.Utils;
@@ -8,7 +7,6 @@ using Belretec.Treasure;
 using Belretec.Treasure.UI;
 using Elrezo;
 using Elrezo.Concurrent;
-using Belretec.Battle.Player;
 using System.Collections.Generic;
 using Belretec.Network.API;
 using Belretec.Network.API.Models;

@@ -5,7 +5,6 @@ using System.Linq;
 
 using Belretec.Common.Enum;
 using Belretec.Common.Cache;
-using Belretec.Common.Extension;
 using Belretec.Common.Sounds.CriWare;
 using Belretec.Common.Storage;
 using Belretec.Common.Storage.Local;

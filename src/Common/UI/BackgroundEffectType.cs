@@ -3,7 +3,6 @@ using Belretec.Common.Sounds;
 using Belretec.Common.Sounds.CriWare;
 using Belretec.Common.Storage;
 using Belretec.Common.Storage.Local;
-using Belretec.Common.UI.Touch;
 using UnityEngine;
 
 namespace Belretec.Common.UI

@@ -3,7 +3,6 @@ using System.Collections;
 
 using Belretec.Common.Cache;
 using Belretec.Common.Enum;
-using Belretec.Common.Models;
 using Belretec.Network.API.Models.Responses;
 
 using UnityEngine;

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using Belretec.Common.UI.Input;
-using Extensions;
 
 namespace Belretec.Common.UI
 {

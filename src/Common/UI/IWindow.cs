@@ -1,8 +1,5 @@
 using System;
 using Belretec.Common.Sounds.CriWare;
-using Belretec.Common.UI.SpriteAssets;
-using Belretec.Common.UI.Touch;
-using Tweener = Belretec.Common.UI.Tween.Tweener;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
-using Belretec.UI;
 using Belretec.Common.UI.Input;
 using UnityEngine.SceneManagement;
 

@@ -1,5 +1,4 @@
 using System;
-using Belretec.UI;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,5 +1,3 @@
-using Belretec.Common.Debug.Log;
-using BifrostExpression;
 
 namespace Belretec.Common.Storage.Local
 {

@@ -1,8 +1,6 @@
-using Belretec.Common.Debug.Log;
 using Belretec.Common.Enum;
 using Belretec.Common.Localization;
 using Belretec.Common.Storage;
-using EasyAssetStreaming;
 using UnityEngine;
 using UnityEngine.UI;
 

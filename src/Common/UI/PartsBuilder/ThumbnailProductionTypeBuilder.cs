@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Elrezo;
-using Belretec.Common.AssetFileLoaders;
+using AssetFileLoaders;
 using Belretec.Common.Enum;
 using Belretec.Common.Storage;
 using Belretec.Common.UI;

@@ -4,7 +4,6 @@ using Elrezo;
 using Belretec.Common.Cache;
 using Belretec.Common.Storage;
 using Belretec.Network.API.Models;
-using Belretec.EntryQueue;
 
 
 namespace Belretec.Common.UI.PartsBuilder

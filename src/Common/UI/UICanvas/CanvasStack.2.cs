@@ -1,5 +1,3 @@
-using Belretec.Common.Debug.Log;
-using Belretec.Common.UI.SpriteAssets;
 using UnityEngine;
 
 namespace Belretec.Common.UI.UICanvas

@@ -1,6 +1,5 @@
 using Belretec.Common.UI.Input.Single;
 using Belretec.Island;
-using Extensions;
 using UnityEngine;
 
 namespace Belretec.Common.UI.Input.Multi
