@@ -1,6 +1,5 @@
 using System;
 using Belretec.Common.Enum;
-using Belretec.Widget.Treasure;
 using Elrezo;
 
 namespace Belretec.Common.Storage

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Belretec.Common.Enum;
-using Belretec.Widget.Treasure;
 using UnityEngine;
 
 namespace Belretec.Common.Storage

@@ -4,7 +4,6 @@ using Belretec.Common;
 using Belretec.Common.UI;
 using Belretec.Common.UI.Input;
 using Belretec.Common.UI.UICanvas;
-using Belretec.Util.UI;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
