@@ -1,0 +1,982 @@
+// Stand-in for the engine's UI components (UnityEngine.UI): graphics, text, images, buttons, toggles, input fields, scroll views and layout groups that hold their values; Button.onClick invokes its listeners.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    public interface ICanvasRaycastFilter
+    {
+        bool IsRaycastLocationValid(Vector2 sp, Camera eventCamera);
+    }
+
+    public interface ILayoutElement
+    {
+        float minWidth { get; }
+        float preferredWidth { get; }
+        float flexibleWidth { get; }
+        float minHeight { get; }
+        float preferredHeight { get; }
+        float flexibleHeight { get; }
+        int layoutPriority { get; }
+        void CalculateLayoutInputHorizontal();
+        void CalculateLayoutInputVertical();
+    }
+
+    [RequireComponent(typeof(RectTransform))]
+    public abstract class Graphic : UIBehaviour
+    {
+        [SerializeField] protected Color m_Color = Color.white;
+        [SerializeField] protected Material m_Material;
+        [SerializeField] bool m_RaycastTarget = true;
+
+        public static Material defaultGraphicMaterial { get; } = new Material((Shader)null) { name = "Default UI Material" };
+
+        public virtual Color color { get { return m_Color; } set { m_Color = value; SetVerticesDirty(); } }
+        public virtual Material material { get { return m_Material ?? defaultGraphicMaterial; } set { m_Material = value; } }
+        public virtual Material materialForRendering { get { return material; } }
+        public virtual Texture mainTexture { get { return null; } }
+        public virtual bool raycastTarget { get { return m_RaycastTarget; } set { m_RaycastTarget = value; } }
+        public RectTransform rectTransform { get { return transform as RectTransform; } }
+        public Canvas canvas { get { return GetComponentInParent<Canvas>(); } }
+        public CanvasRenderer canvasRenderer { get { return GetComponent<CanvasRenderer>() ?? gameObject.AddComponent<CanvasRenderer>(); } }
+        public int depth { get { return -1; } }
+
+        public virtual void SetAllDirty() { }
+        public virtual void SetVerticesDirty() { }
+        public virtual void SetMaterialDirty() { }
+        public virtual void SetLayoutDirty() { }
+        public virtual void SetNativeSize() { }
+        public virtual void Rebuild(CanvasUpdate update) { }
+        public virtual bool Raycast(Vector2 sp, Camera eventCamera) { return isActiveAndEnabled && raycastTarget; }
+
+        // Cross-fades jump to their target: nothing is drawn here.
+        public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha) { canvasRenderer.SetColor(targetColor); }
+        public virtual void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { canvasRenderer.SetAlpha(alpha); }
+
+        protected virtual void OnPopulateMesh(VertexHelper vh) { }
+    }
+
+    public enum CanvasUpdate { Prelayout, Layout, PostLayout, PreRender, LatePreRender, MaxUpdateValue }
+
+    public class VertexHelper : IDisposable
+    {
+        readonly List<UIVertex> vertices = new List<UIVertex>();
+        readonly List<int> indices = new List<int>();
+
+        public int currentVertCount { get { return vertices.Count; } }
+        public int currentIndexCount { get { return indices.Count; } }
+        public void Clear() { vertices.Clear(); indices.Clear(); }
+        public void AddVert(UIVertex v) { vertices.Add(v); }
+        public void AddVert(Vector3 position, Color32 color, Vector2 uv0) { vertices.Add(new UIVertex { position = position, color = color, uv0 = uv0 }); }
+        public void AddTriangle(int idx0, int idx1, int idx2) { indices.Add(idx0); indices.Add(idx1); indices.Add(idx2); }
+        public void PopulateUIVertex(ref UIVertex vertex, int i) { vertex = vertices[i]; }
+        public void SetUIVertex(UIVertex vertex, int i) { vertices[i] = vertex; }
+        public void GetUIVertexStream(List<UIVertex> stream) { stream.Clear(); stream.AddRange(indices.Select(i => vertices[i])); }
+        public void Dispose() { Clear(); }
+    }
+
+    public struct UIVertex
+    {
+        public Vector3 position;
+        public Vector3 normal;
+        public Color32 color;
+        public Vector2 uv0;
+        public Vector2 uv1;
+        public Vector4 tangent;
+    }
+
+    public abstract class MaskableGraphic : Graphic
+    {
+        public bool maskable { get; set; } = true;
+    }
+
+    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+    public enum HorizontalWrapMode { Wrap, Overflow }
+    public enum VerticalWrapMode { Truncate, Overflow }
+
+    public class Text : MaskableGraphic, ILayoutElement
+    {
+        [SerializeField] protected string m_Text = "";
+        [SerializeField] Font m_Font;
+        [SerializeField] int m_FontSize = 14;
+
+        public virtual string text { get { return m_Text; } set { m_Text = value ?? ""; } }
+        public Font font { get { return m_Font; } set { m_Font = value; } }
+        public int fontSize { get { return m_FontSize; } set { m_FontSize = value; } }
+        public FontStyle fontStyle { get; set; }
+        public TextAnchor alignment { get; set; }
+        public bool alignByGeometry { get; set; }
+        public float lineSpacing { get; set; } = 1f;
+        public bool supportRichText { get; set; } = true;
+        public bool resizeTextForBestFit { get; set; }
+        public int resizeTextMinSize { get; set; } = 10;
+        public int resizeTextMaxSize { get; set; } = 40;
+        public HorizontalWrapMode horizontalOverflow { get; set; }
+        public VerticalWrapMode verticalOverflow { get; set; }
+        public float pixelsPerUnit { get { return 1f; } }
+
+        string[] Lines() { return System.Text.RegularExpressions.Regex.Replace(m_Text, supportRichText ? "<[^>]+>" : "(?!)", "").Split('\n'); }
+
+        float Advance(char c)
+        {
+            CharacterInfo info;
+            if (m_Font != null && m_Font.GetCharacterInfo(c, out info, m_FontSize, fontStyle)) return info.advance;
+            return c < 0x100 ? m_FontSize / 2f : m_FontSize;
+        }
+
+        public virtual float preferredWidth { get { return Lines().Select(l => l.Sum(c => Advance(c))).DefaultIfEmpty(0f).Max(); } }
+        public virtual float preferredHeight { get { return Lines().Length * m_FontSize * lineSpacing; } }
+        public virtual float minWidth { get { return 0f; } }
+        public virtual float minHeight { get { return 0f; } }
+        public virtual float flexibleWidth { get { return -1f; } }
+        public virtual float flexibleHeight { get { return -1f; } }
+        public virtual int layoutPriority { get { return 0; } }
+        public virtual void CalculateLayoutInputHorizontal() { }
+        public virtual void CalculateLayoutInputVertical() { }
+    }
+
+    public class Image : MaskableGraphic, ILayoutElement, ICanvasRaycastFilter
+    {
+        public enum Type { Simple, Sliced, Tiled, Filled }
+        public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
+        public enum OriginHorizontal { Left, Right }
+        public enum OriginVertical { Bottom, Top }
+        public enum Origin360 { Bottom, Right, Top, Left }
+
+        [SerializeField] Sprite m_Sprite;
+        float fill = 1f;
+
+        public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
+        public Sprite overrideSprite { get; set; }
+        public Type type { get; set; }
+        public FillMethod fillMethod { get; set; } = FillMethod.Radial360;
+        public int fillOrigin { get; set; }
+        public bool fillClockwise { get; set; } = true;
+        public bool fillCenter { get; set; } = true;
+        public float fillAmount { get { return fill; } set { fill = Mathf.Clamp01(value); } }
+        public bool preserveAspect { get; set; }
+        public float alphaHitTestMinimumThreshold { get; set; }
+        public override Texture mainTexture { get { return m_Sprite == null ? null : m_Sprite.texture; } }
+
+        public override void SetNativeSize()
+        {
+            var s = overrideSprite ?? m_Sprite;
+            if (s != null && rectTransform != null) rectTransform.sizeDelta = s.rect.size;
+        }
+
+        public virtual float preferredWidth { get { var s = overrideSprite ?? m_Sprite; return s == null ? 0f : s.rect.width; } }
+        public virtual float preferredHeight { get { var s = overrideSprite ?? m_Sprite; return s == null ? 0f : s.rect.height; } }
+        public virtual float minWidth { get { return 0f; } }
+        public virtual float minHeight { get { return 0f; } }
+        public virtual float flexibleWidth { get { return -1f; } }
+        public virtual float flexibleHeight { get { return -1f; } }
+        public virtual int layoutPriority { get { return 0; } }
+        public virtual void CalculateLayoutInputHorizontal() { }
+        public virtual void CalculateLayoutInputVertical() { }
+        public virtual bool IsRaycastLocationValid(Vector2 screenPoint, Camera eventCamera) { return true; }
+    }
+
+    public class RawImage : MaskableGraphic
+    {
+        public Texture texture { get; set; }
+        public Rect uvRect { get; set; } = new Rect(0f, 0f, 1f, 1f);
+        public override Texture mainTexture { get { return texture; } }
+    }
+
+    [Serializable]
+    public struct ColorBlock
+    {
+        public Color normalColor { get; set; }
+        public Color highlightedColor { get; set; }
+        public Color pressedColor { get; set; }
+        public Color disabledColor { get; set; }
+        public float colorMultiplier { get; set; }
+        public float fadeDuration { get; set; }
+
+        public static ColorBlock defaultColorBlock
+        {
+            get
+            {
+                return new ColorBlock
+                {
+                    normalColor = Color.white, highlightedColor = new Color(0.96f, 0.96f, 0.96f), pressedColor = new Color(0.78f, 0.78f, 0.78f),
+                    disabledColor = new Color(0.78f, 0.78f, 0.78f, 0.5f), colorMultiplier = 1f, fadeDuration = 0.1f
+                };
+            }
+        }
+    }
+
+    [Serializable]
+    public struct SpriteState
+    {
+        public Sprite highlightedSprite { get; set; }
+        public Sprite pressedSprite { get; set; }
+        public Sprite disabledSprite { get; set; }
+    }
+
+    [Serializable]
+    public struct Navigation
+    {
+        public enum Mode { None = 0, Horizontal = 1, Vertical = 2, Automatic = 3, Explicit = 4 }
+
+        public Mode mode { get; set; }
+
+        public static Navigation defaultNavigation { get { return new Navigation { mode = Mode.Automatic }; } }
+    }
+
+    public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler, ISelectHandler, IDeselectHandler
+    {
+        public enum Transition { None, ColorTint, SpriteSwap, Animation }
+
+        [SerializeField] bool m_Interactable = true;
+        [SerializeField] Graphic m_TargetGraphic;
+
+        public static List<Selectable> allSelectables { get { return Object.FindObjectsOfType<Selectable>().ToList(); } }
+
+        public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
+        public Graphic targetGraphic { get { return m_TargetGraphic; } set { m_TargetGraphic = value; } }
+        public Image image { get { return m_TargetGraphic as Image; } set { m_TargetGraphic = value; } }
+        public Transition transition { get; set; } = Transition.ColorTint;
+        public ColorBlock colors { get; set; } = ColorBlock.defaultColorBlock;
+        public SpriteState spriteState { get; set; }
+        public Navigation navigation { get; set; } = Navigation.defaultNavigation;
+        public Animator animator { get { return GetComponent<Animator>(); } }
+
+        protected override void Awake() { if (m_TargetGraphic == null) m_TargetGraphic = GetComponent<Graphic>(); }
+
+        public virtual bool IsInteractable()
+        {
+            if (!m_Interactable) return false;
+            for (var t = transform; t != null; t = t.parent)
+            {
+                var g = t.GetComponent<CanvasGroup>();
+                if (g != null && g.enabled && !g.interactable) return false;
+                if (g != null && g.ignoreParentGroups) break;
+            }
+            return true;
+        }
+
+        public virtual void Select() { EventSystem.current?.SetSelectedGameObject(gameObject); }
+        public virtual void OnPointerDown(PointerEventData eventData) { }
+        public virtual void OnPointerUp(PointerEventData eventData) { }
+        public virtual void OnPointerEnter(PointerEventData eventData) { }
+        public virtual void OnPointerExit(PointerEventData eventData) { }
+        public virtual void OnSelect(BaseEventData eventData) { }
+        public virtual void OnDeselect(BaseEventData eventData) { }
+    }
+
+    public class Button : Selectable, IPointerClickHandler, ISubmitHandler
+    {
+        [Serializable]
+        public class ButtonClickedEvent : UnityEvent { }
+
+        [SerializeField] ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
+
+        public ButtonClickedEvent onClick { get { return m_OnClick; } set { m_OnClick = value; } }
+
+        void Press()
+        {
+            if (!IsActive() || !IsInteractable()) return;
+            m_OnClick.Invoke();
+        }
+
+        public virtual void OnPointerClick(PointerEventData eventData)
+        {
+            if (eventData.button != PointerEventData.InputButton.Left) return;
+            Press();
+        }
+
+        public virtual void OnSubmit(BaseEventData eventData) { Press(); }
+    }
+
+    public class ToggleGroup : UIBehaviour
+    {
+        readonly List<Toggle> toggles = new List<Toggle>();
+
+        public bool allowSwitchOff { get; set; }
+
+        internal void Register(Toggle toggle) { if (!toggles.Contains(toggle)) toggles.Add(toggle); }
+        internal void Unregister(Toggle toggle) { toggles.Remove(toggle); }
+
+        internal void NotifyToggleOn(Toggle toggle)
+        {
+            foreach (var t in toggles.ToArray()) if (t != toggle) t.isOn = false;
+        }
+
+        public bool AnyTogglesOn() { return toggles.Any(t => t.isOn); }
+        public IEnumerable<Toggle> ActiveToggles() { return toggles.Where(t => t.isOn); }
+        public void SetAllTogglesOff() { foreach (var t in toggles.ToArray()) t.isOn = false; }
+    }
+
+    public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler
+    {
+        public enum ToggleTransition { None, Fade }
+
+        [Serializable]
+        public class ToggleEvent : UnityEvent<bool> { }
+
+        [SerializeField] bool m_IsOn;
+        [SerializeField] ToggleGroup m_Group;
+
+        public ToggleEvent onValueChanged = new ToggleEvent();
+        public Graphic graphic;
+        public ToggleTransition toggleTransition = ToggleTransition.Fade;
+
+        public ToggleGroup group
+        {
+            get { return m_Group; }
+            set
+            {
+                if (m_Group != null) m_Group.Unregister(this);
+                m_Group = value;
+                if (m_Group != null) { m_Group.Register(this); if (m_IsOn) m_Group.NotifyToggleOn(this); }
+            }
+        }
+
+        public bool isOn
+        {
+            get { return m_IsOn; }
+            set { Set(value, true); }
+        }
+
+        void Set(bool value, bool sendCallback)
+        {
+            if (m_IsOn == value) return;
+            if (!value && m_Group != null && !m_Group.allowSwitchOff && isActiveAndEnabled && !m_Group.ActiveToggles().Any(t => t != this)) return;
+            m_IsOn = value;
+            if (value && m_Group != null) m_Group.NotifyToggleOn(this);
+            if (graphic != null) graphic.canvasRenderer.SetAlpha(value ? 1f : 0f);
+            if (sendCallback) onValueChanged.Invoke(m_IsOn);
+        }
+
+        protected override void OnEnable() { if (m_Group != null) m_Group.Register(this); }
+
+        protected override void OnDisable() { if (m_Group != null) m_Group.Unregister(this); }
+
+        public virtual void OnPointerClick(PointerEventData eventData)
+        {
+            if (eventData.button == PointerEventData.InputButton.Left && IsActive() && IsInteractable()) isOn = !isOn;
+        }
+
+        public virtual void OnSubmit(BaseEventData eventData) { if (IsActive() && IsInteractable()) isOn = !isOn; }
+    }
+
+    public class Slider : Selectable
+    {
+        public enum Direction { LeftToRight, RightToLeft, BottomToTop, TopToBottom }
+
+        [Serializable]
+        public class SliderEvent : UnityEvent<float> { }
+
+        [SerializeField] float m_Value;
+        [SerializeField] float m_MinValue;
+        [SerializeField] float m_MaxValue = 1f;
+        [SerializeField] bool m_WholeNumbers;
+        [SerializeField] SliderEvent m_OnValueChanged = new SliderEvent();
+
+        public RectTransform fillRect { get; set; }
+        public RectTransform handleRect { get; set; }
+        public Direction direction { get; set; }
+        public float minValue { get { return m_MinValue; } set { m_MinValue = value; Set(m_Value, true); } }
+        public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; Set(m_Value, true); } }
+        public bool wholeNumbers { get { return m_WholeNumbers; } set { m_WholeNumbers = value; Set(m_Value, true); } }
+        public SliderEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
+        public float value { get { return m_Value; } set { Set(value, true); } }
+
+        public float normalizedValue
+        {
+            get { return Mathf.Approximately(m_MinValue, m_MaxValue) ? 0f : Mathf.InverseLerp(m_MinValue, m_MaxValue, m_Value); }
+            set { this.value = Mathf.Lerp(m_MinValue, m_MaxValue, value); }
+        }
+
+        protected virtual void Set(float input, bool sendCallback)
+        {
+            var v = Mathf.Clamp(input, Math.Min(m_MinValue, m_MaxValue), Math.Max(m_MinValue, m_MaxValue));
+            if (m_WholeNumbers) v = Mathf.Round(v);
+            if (m_Value == v) return;
+            m_Value = v;
+            if (sendCallback) m_OnValueChanged.Invoke(v);
+        }
+    }
+
+    public class Scrollbar : Selectable
+    {
+        public enum Direction { LeftToRight, RightToLeft, BottomToTop, TopToBottom }
+
+        [Serializable]
+        public class ScrollEvent : UnityEvent<float> { }
+
+        float valueField;
+
+        public RectTransform handleRect { get; set; }
+        public Direction direction { get; set; }
+        public float size { get; set; } = 0.2f;
+        public int numberOfSteps { get; set; }
+        public ScrollEvent onValueChanged { get; set; } = new ScrollEvent();
+
+        public float value
+        {
+            get { return valueField; }
+            set
+            {
+                var v = Mathf.Clamp01(value);
+                if (valueField == v) return;
+                valueField = v;
+                onValueChanged.Invoke(v);
+            }
+        }
+    }
+
+    // Holds its content's place as normalized positions; no dragging arrives here.
+    public class ScrollRect : UIBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler, IScrollHandler
+    {
+        public enum MovementType { Unrestricted, Elastic, Clamped }
+        public enum ScrollbarVisibility { Permanent, AutoHide, AutoHideAndExpandViewport }
+
+        [Serializable]
+        public class ScrollRectEvent : UnityEvent<Vector2> { }
+
+        [SerializeField] RectTransform m_Content;
+        [SerializeField] RectTransform m_Viewport;
+        [SerializeField] bool m_Horizontal = true;
+        [SerializeField] bool m_Vertical = true;
+        [SerializeField] ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
+
+        public RectTransform content { get { return m_Content; } set { m_Content = value; } }
+        public RectTransform viewport { get { return m_Viewport; } set { m_Viewport = value; } }
+        public bool horizontal { get { return m_Horizontal; } set { m_Horizontal = value; } }
+        public bool vertical { get { return m_Vertical; } set { m_Vertical = value; } }
+        public MovementType movementType { get; set; } = MovementType.Elastic;
+        public float elasticity { get; set; } = 0.1f;
+        public bool inertia { get; set; } = true;
+        public float decelerationRate { get; set; } = 0.135f;
+        public float scrollSensitivity { get; set; } = 1f;
+        public Scrollbar horizontalScrollbar { get; set; }
+        public Scrollbar verticalScrollbar { get; set; }
+        public Vector2 velocity { get; set; }
+        public ScrollRectEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
+
+        RectTransform ViewRect { get { return m_Viewport != null ? m_Viewport : (RectTransform)transform; } }
+
+        float Normalized(int axis)
+        {
+            if (m_Content == null) return 0f;
+            var viewSize = ViewRect.rect.size[axis];
+            var contentSize = m_Content.rect.size[axis];
+            var hidden = contentSize - viewSize;
+            if (hidden <= 0f) return 0f;
+            var contentMin = m_Content.anchoredPosition[axis] - m_Content.pivot[axis] * contentSize;
+            var viewMin = -ViewRect.pivot[axis] * viewSize;
+            return (viewMin - contentMin) / hidden;
+        }
+
+        void SetNormalized(float value, int axis)
+        {
+            if (m_Content == null) return;
+            var viewSize = ViewRect.rect.size[axis];
+            var contentSize = m_Content.rect.size[axis];
+            var hidden = Math.Max(0f, contentSize - viewSize);
+            var viewMin = -ViewRect.pivot[axis] * viewSize;
+            var position = m_Content.anchoredPosition;
+            position[axis] = viewMin - value * hidden + m_Content.pivot[axis] * contentSize;
+            m_Content.anchoredPosition = position;
+            m_OnValueChanged.Invoke(normalizedPosition);
+        }
+
+        public float horizontalNormalizedPosition { get { return Normalized(0); } set { SetNormalized(value, 0); } }
+        public float verticalNormalizedPosition { get { return Normalized(1); } set { SetNormalized(value, 1); } }
+        public Vector2 normalizedPosition
+        {
+            get { return new Vector2(horizontalNormalizedPosition, verticalNormalizedPosition); }
+            set { SetNormalized(value.x, 0); SetNormalized(value.y, 1); }
+        }
+
+        public void StopMovement() { velocity = Vector2.zero; }
+
+        public virtual void OnBeginDrag(PointerEventData eventData) { }
+        public virtual void OnDrag(PointerEventData eventData) { }
+        public virtual void OnEndDrag(PointerEventData eventData) { }
+        public virtual void OnScroll(PointerEventData data) { }
+    }
+
+    public class InputField : Selectable, ISubmitHandler
+    {
+        public enum ContentType { Standard, Autocorrected, IntegerNumber, DecimalNumber, Alphanumeric, Name, EmailAddress, Password, Pin, Custom }
+        public enum LineType { SingleLine, MultiLineSubmit, MultiLineNewline }
+        public enum InputType { Standard, AutoCorrect, Password }
+        public enum CharacterValidation { None, Integer, Decimal, Alphanumeric, Name, EmailAddress }
+
+        public delegate char OnValidateInput(string text, int charIndex, char addedChar);
+
+        [Serializable]
+        public class SubmitEvent : UnityEvent<string> { }
+
+        [Serializable]
+        public class OnChangeEvent : UnityEvent<string> { }
+
+        [SerializeField] string m_Text = "";
+        [SerializeField] Text m_TextComponent;
+        [SerializeField] Graphic m_Placeholder;
+        [SerializeField] int m_CharacterLimit;
+        [SerializeField] SubmitEvent m_OnEndEdit = new SubmitEvent();
+        [SerializeField] OnChangeEvent m_OnValueChanged = new OnChangeEvent();
+
+        public Text textComponent { get { return m_TextComponent; } set { m_TextComponent = value; } }
+        public Graphic placeholder { get { return m_Placeholder; } set { m_Placeholder = value; } }
+        public int characterLimit { get { return m_CharacterLimit; } set { m_CharacterLimit = value; text = m_Text; } }
+        public ContentType contentType { get; set; }
+        public LineType lineType { get; set; }
+        public InputType inputType { get; set; }
+        public CharacterValidation characterValidation { get; set; }
+        public TouchScreenKeyboardType keyboardType { get; set; }
+        public bool readOnly { get; set; }
+        public bool isFocused { get; private set; }
+        public bool multiLine { get { return lineType != LineType.SingleLine; } }
+        public int caretPosition { get; set; }
+        public SubmitEvent onEndEdit { get { return m_OnEndEdit; } set { m_OnEndEdit = value; } }
+        public OnChangeEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
+        public OnValidateInput onValidateInput { get; set; }
+
+        public string text
+        {
+            get { return m_Text; }
+            set
+            {
+                var v = value ?? "";
+                if (m_CharacterLimit > 0 && v.Length > m_CharacterLimit) v = v.Substring(0, m_CharacterLimit);
+                if (m_Text == v) return;
+                m_Text = v;
+                if (m_TextComponent != null) m_TextComponent.text = contentType == ContentType.Password ? new string('*', v.Length) : v;
+                m_OnValueChanged.Invoke(v);
+            }
+        }
+
+        public void ActivateInputField() { isFocused = true; }
+
+        public void DeactivateInputField()
+        {
+            if (!isFocused) return;
+            isFocused = false;
+            m_OnEndEdit.Invoke(m_Text);
+        }
+
+        public void ForceLabelUpdate() { if (m_TextComponent != null) m_TextComponent.text = m_Text; }
+
+        public virtual void OnSubmit(BaseEventData eventData) { DeactivateInputField(); }
+    }
+
+    public class Dropdown : Selectable
+    {
+        [Serializable]
+        public class OptionData
+        {
+            public OptionData() { }
+            public OptionData(string text) { this.text = text; }
+            public OptionData(Sprite image) { this.image = image; }
+            public OptionData(string text, Sprite image) { this.text = text; this.image = image; }
+
+            public string text { get; set; }
+            public Sprite image { get; set; }
+        }
+
+        [Serializable]
+        public class DropdownEvent : UnityEvent<int> { }
+
+        [SerializeField] List<OptionData> m_Options = new List<OptionData>();
+        [SerializeField] int m_Value;
+        [SerializeField] DropdownEvent m_OnValueChanged = new DropdownEvent();
+
+        public Text captionText { get; set; }
+        public Image captionImage { get; set; }
+        public List<OptionData> options { get { return m_Options; } set { m_Options = value; RefreshShownValue(); } }
+        public DropdownEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
+
+        public int value
+        {
+            get { return m_Value; }
+            set
+            {
+                var v = Mathf.Clamp(value, 0, Math.Max(0, m_Options.Count - 1));
+                if (m_Value == v) return;
+                m_Value = v;
+                RefreshShownValue();
+                m_OnValueChanged.Invoke(v);
+            }
+        }
+
+        public void RefreshShownValue()
+        {
+            if (captionText != null) captionText.text = m_Value < m_Options.Count ? m_Options[m_Value].text : "";
+        }
+
+        public void AddOptions(List<OptionData> options) { m_Options.AddRange(options); RefreshShownValue(); }
+        public void AddOptions(List<string> options) { m_Options.AddRange(options.Select(o => new OptionData(o))); RefreshShownValue(); }
+        public void AddOptions(List<Sprite> options) { m_Options.AddRange(options.Select(o => new OptionData(o))); RefreshShownValue(); }
+        public void ClearOptions() { m_Options.Clear(); m_Value = 0; RefreshShownValue(); }
+        public void Show() { }
+        public void Hide() { }
+    }
+
+    public class Mask : UIBehaviour
+    {
+        [SerializeField] bool m_ShowMaskGraphic = true;
+
+        public bool showMaskGraphic { get { return m_ShowMaskGraphic; } set { m_ShowMaskGraphic = value; } }
+        public RectTransform rectTransform { get { return transform as RectTransform; } }
+        public Graphic graphic { get { return GetComponent<Graphic>(); } }
+        public virtual bool MaskEnabled() { return IsActive() && graphic != null; }
+    }
+
+    public class RectMask2D : UIBehaviour
+    {
+        public RectTransform rectTransform { get { return transform as RectTransform; } }
+    }
+
+    public class LayoutElement : UIBehaviour, ILayoutElement
+    {
+        public virtual bool ignoreLayout { get; set; }
+        public virtual float minWidth { get; set; } = -1f;
+        public virtual float minHeight { get; set; } = -1f;
+        public virtual float preferredWidth { get; set; } = -1f;
+        public virtual float preferredHeight { get; set; } = -1f;
+        public virtual float flexibleWidth { get; set; } = -1f;
+        public virtual float flexibleHeight { get; set; } = -1f;
+        public virtual int layoutPriority { get; set; } = 1;
+        public virtual void CalculateLayoutInputHorizontal() { }
+        public virtual void CalculateLayoutInputVertical() { }
+    }
+
+    [Serializable]
+    public class RectOffset
+    {
+        public RectOffset() { }
+        public RectOffset(int left, int right, int top, int bottom) { this.left = left; this.right = right; this.top = top; this.bottom = bottom; }
+
+        public int left { get; set; }
+        public int right { get; set; }
+        public int top { get; set; }
+        public int bottom { get; set; }
+        public int horizontal { get { return left + right; } }
+        public int vertical { get { return top + bottom; } }
+    }
+
+    public static class LayoutUtility
+    {
+        static float Get(RectTransform rect, Func<ILayoutElement, float> value, float fallback)
+        {
+            if (rect == null) return 0f;
+            float best = fallback;
+            int priority = int.MinValue;
+            foreach (var e in rect.GetComponents<ILayoutElement>())
+            {
+                var le = e as LayoutElement;
+                if (le != null && le.ignoreLayout) continue;
+                var v = value(e);
+                if (v < 0f) continue;
+                if (e.layoutPriority > priority) { priority = e.layoutPriority; best = v; }
+                else if (e.layoutPriority == priority && v > best) best = v;
+            }
+            return best;
+        }
+
+        public static float GetMinWidth(RectTransform rect) { return Get(rect, e => e.minWidth, 0f); }
+        public static float GetMinHeight(RectTransform rect) { return Get(rect, e => e.minHeight, 0f); }
+        public static float GetPreferredWidth(RectTransform rect) { return Math.Max(GetMinWidth(rect), Get(rect, e => e.preferredWidth, 0f)); }
+        public static float GetPreferredHeight(RectTransform rect) { return Math.Max(GetMinHeight(rect), Get(rect, e => e.preferredHeight, 0f)); }
+        public static float GetFlexibleWidth(RectTransform rect) { return Get(rect, e => e.flexibleWidth, 0f); }
+        public static float GetFlexibleHeight(RectTransform rect) { return Get(rect, e => e.flexibleHeight, 0f); }
+        public static float GetPreferredSize(RectTransform rect, int axis) { return axis == 0 ? GetPreferredWidth(rect) : GetPreferredHeight(rect); }
+    }
+
+    // Lays its active children out along its axis (or in a grid) when asked to or when they change.
+    public abstract class LayoutGroup : UIBehaviour, ILayoutElement
+    {
+        [SerializeField] protected RectOffset m_Padding = new RectOffset();
+        [SerializeField] protected TextAnchor m_ChildAlignment = TextAnchor.UpperLeft;
+
+        public RectOffset padding { get { return m_Padding; } set { m_Padding = value; } }
+        public TextAnchor childAlignment { get { return m_ChildAlignment; } set { m_ChildAlignment = value; } }
+        protected RectTransform rectTransform { get { return transform as RectTransform; } }
+
+        protected List<RectTransform> rectChildren
+        {
+            get
+            {
+                var list = new List<RectTransform>();
+                foreach (Transform t in transform)
+                {
+                    var rt = t as RectTransform;
+                    if (rt == null || !rt.gameObject.activeInHierarchy) continue;
+                    var le = rt.GetComponent<LayoutElement>();
+                    if (le != null && le.ignoreLayout) continue;
+                    list.Add(rt);
+                }
+                return list;
+            }
+        }
+
+        public virtual float minWidth { get { return padding.horizontal; } }
+        public virtual float minHeight { get { return padding.vertical; } }
+        public abstract float preferredWidth { get; }
+        public abstract float preferredHeight { get; }
+        public virtual float flexibleWidth { get { return -1f; } }
+        public virtual float flexibleHeight { get { return -1f; } }
+        public virtual int layoutPriority { get { return 0; } }
+        public virtual void CalculateLayoutInputHorizontal() { }
+        public virtual void CalculateLayoutInputVertical() { }
+        public abstract void SetLayoutHorizontal();
+        public abstract void SetLayoutVertical();
+
+        protected void SetChild(RectTransform child, int axis, float pos, float size)
+        {
+            child.SetInsetAndSizeFromParentEdge(axis == 0 ? RectTransform.Edge.Left : RectTransform.Edge.Top, pos, size);
+        }
+
+        protected override void OnEnable() { SetLayoutHorizontal(); SetLayoutVertical(); }
+
+        protected virtual void LateUpdate() { SetLayoutHorizontal(); SetLayoutVertical(); }
+    }
+
+    public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
+    {
+        [SerializeField] protected float m_Spacing;
+        [SerializeField] protected bool m_ChildForceExpandWidth = true;
+        [SerializeField] protected bool m_ChildForceExpandHeight = true;
+        [SerializeField] protected bool m_ChildControlWidth = true;
+        [SerializeField] protected bool m_ChildControlHeight = true;
+
+        public float spacing { get { return m_Spacing; } set { m_Spacing = value; } }
+        public bool childForceExpandWidth { get { return m_ChildForceExpandWidth; } set { m_ChildForceExpandWidth = value; } }
+        public bool childForceExpandHeight { get { return m_ChildForceExpandHeight; } set { m_ChildForceExpandHeight = value; } }
+        public bool childControlWidth { get { return m_ChildControlWidth; } set { m_ChildControlWidth = value; } }
+        public bool childControlHeight { get { return m_ChildControlHeight; } set { m_ChildControlHeight = value; } }
+
+        protected abstract int Axis { get; }
+
+        float Size(RectTransform child, int axis, bool control)
+        {
+            return control ? LayoutUtility.GetPreferredSize(child, axis) : child.sizeDelta[axis];
+        }
+
+        float Total(int axis)
+        {
+            var children = rectChildren;
+            bool control = axis == 0 ? m_ChildControlWidth : m_ChildControlHeight;
+            float pad = axis == 0 ? padding.horizontal : padding.vertical;
+            if (axis == Axis) return pad + children.Sum(c => Size(c, axis, control)) + m_Spacing * Math.Max(0, children.Count - 1);
+            return pad + children.Select(c => Size(c, axis, control)).DefaultIfEmpty(0f).Max();
+        }
+
+        public override float preferredWidth { get { return Total(0); } }
+        public override float preferredHeight { get { return Total(1); } }
+
+        void Lay(int axis)
+        {
+            var rt = rectTransform;
+            if (rt == null) return;
+            var children = rectChildren;
+            bool control = axis == 0 ? m_ChildControlWidth : m_ChildControlHeight;
+            bool expand = axis == 0 ? m_ChildForceExpandWidth : m_ChildForceExpandHeight;
+            float start = axis == 0 ? padding.left : padding.top;
+            float inner = rt.rect.size[axis] - (axis == 0 ? padding.horizontal : padding.vertical);
+            int alignIndex = (int)m_ChildAlignment;
+            float alignment = axis == 0 ? (alignIndex % 3) * 0.5f : (alignIndex / 3) * 0.5f;
+            if (axis == Axis)
+            {
+                float pos = start;
+                float used = children.Sum(c => Size(c, axis, control)) + m_Spacing * Math.Max(0, children.Count - 1);
+                float extra = Math.Max(0f, inner - used);
+                float each = expand && children.Count > 0 ? extra / children.Count : 0f;
+                if (!expand) pos += extra * alignment;
+                foreach (var c in children)
+                {
+                    var size = Size(c, axis, control) + (control ? each : 0f);
+                    SetChild(c, axis, pos + (control ? 0f : each * alignment), size);
+                    pos += size + (control ? 0f : each) + m_Spacing;
+                }
+            }
+            else
+            {
+                foreach (var c in children)
+                {
+                    var size = control && expand ? inner : Math.Min(Size(c, axis, control), inner > 0f ? Math.Max(inner, Size(c, axis, control)) : Size(c, axis, control));
+                    SetChild(c, axis, start + (inner - size) * alignment, size);
+                }
+            }
+        }
+
+        public override void SetLayoutHorizontal() { Lay(0); }
+        public override void SetLayoutVertical() { Lay(1); }
+    }
+
+    public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup
+    {
+        protected override int Axis { get { return 0; } }
+    }
+
+    public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup
+    {
+        protected override int Axis { get { return 1; } }
+    }
+
+    public class GridLayoutGroup : LayoutGroup
+    {
+        public enum Corner { UpperLeft, UpperRight, LowerLeft, LowerRight }
+        public enum Axis { Horizontal, Vertical }
+        public enum Constraint { Flexible, FixedColumnCount, FixedRowCount }
+
+        public Vector2 cellSize { get; set; } = new Vector2(100f, 100f);
+        public Vector2 spacing { get; set; }
+        public Corner startCorner { get; set; }
+        public Axis startAxis { get; set; }
+        public Constraint constraint { get; set; }
+        public int constraintCount { get; set; } = 2;
+
+        int Columns()
+        {
+            if (constraint == Constraint.FixedColumnCount) return Math.Max(1, constraintCount);
+            var count = rectChildren.Count;
+            if (constraint == Constraint.FixedRowCount) return Math.Max(1, (count + constraintCount - 1) / Math.Max(1, constraintCount));
+            var width = rectTransform == null ? 0f : rectTransform.rect.width - padding.horizontal;
+            return Math.Max(1, (int)((width + spacing.x + 0.001f) / (cellSize.x + spacing.x)));
+        }
+
+        public override float preferredWidth { get { var c = Columns(); return padding.horizontal + c * cellSize.x + (c - 1) * spacing.x; } }
+
+        public override float preferredHeight
+        {
+            get
+            {
+                var rows = (rectChildren.Count + Columns() - 1) / Columns();
+                return padding.vertical + rows * cellSize.y + Math.Max(0, rows - 1) * spacing.y;
+            }
+        }
+
+        public override void SetLayoutHorizontal()
+        {
+            var children = rectChildren;
+            int columns = Columns();
+            for (int i = 0; i < children.Count; i++)
+                SetChild(children[i], 0, padding.left + (i % columns) * (cellSize.x + spacing.x), cellSize.x);
+        }
+
+        public override void SetLayoutVertical()
+        {
+            var children = rectChildren;
+            int columns = Columns();
+            for (int i = 0; i < children.Count; i++)
+                SetChild(children[i], 1, padding.top + (i / columns) * (cellSize.y + spacing.y), cellSize.y);
+        }
+    }
+
+    public class ContentSizeFitter : UIBehaviour
+    {
+        public enum FitMode { Unconstrained, MinSize, PreferredSize }
+
+        public FitMode horizontalFit { get; set; }
+        public FitMode verticalFit { get; set; }
+
+        protected virtual void LateUpdate() { SetLayoutHorizontal(); SetLayoutVertical(); }
+
+        void Fit(int axis, FitMode mode)
+        {
+            var rt = transform as RectTransform;
+            if (rt == null || mode == FitMode.Unconstrained) return;
+            var size = mode == FitMode.MinSize ? (axis == 0 ? LayoutUtility.GetMinWidth(rt) : LayoutUtility.GetMinHeight(rt)) : LayoutUtility.GetPreferredSize(rt, axis);
+            rt.SetSizeWithCurrentAnchors((RectTransform.Axis)axis, size);
+        }
+
+        public virtual void SetLayoutHorizontal() { Fit(0, horizontalFit); }
+        public virtual void SetLayoutVertical() { Fit(1, verticalFit); }
+    }
+
+    public static class LayoutRebuilder
+    {
+        public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot)
+        {
+            foreach (var g in layoutRoot.GetComponentsInChildren<LayoutGroup>()) { g.SetLayoutHorizontal(); g.SetLayoutVertical(); }
+            foreach (var f in layoutRoot.GetComponentsInChildren<ContentSizeFitter>()) { f.SetLayoutHorizontal(); f.SetLayoutVertical(); }
+        }
+
+        public static void MarkLayoutForRebuild(RectTransform rect) { }
+    }
+
+    [RequireComponent(typeof(Canvas))]
+    public class CanvasScaler : UIBehaviour
+    {
+        public enum ScaleMode { ConstantPixelSize, ScaleWithScreenSize, ConstantPhysicalSize }
+        public enum ScreenMatchMode { MatchWidthOrHeight, Expand, Shrink }
+
+        public ScaleMode uiScaleMode { get; set; }
+        public Vector2 referenceResolution { get; set; } = new Vector2(800f, 600f);
+        public ScreenMatchMode screenMatchMode { get; set; }
+        public float matchWidthOrHeight { get; set; }
+        public float scaleFactor { get; set; } = 1f;
+        public float referencePixelsPerUnit { get; set; } = 100f;
+    }
+
+    [RequireComponent(typeof(Canvas))]
+    public class GraphicRaycaster : BaseRaycaster
+    {
+        public enum BlockingObjects { None, TwoD, ThreeD, All }
+
+        public bool ignoreReversedGraphics { get; set; } = true;
+        public BlockingObjects blockingObjects { get; set; }
+
+        public override Camera eventCamera
+        {
+            get
+            {
+                var canvas = GetComponent<Canvas>();
+                return canvas == null || canvas.renderMode == RenderMode.ScreenSpaceOverlay ? null : canvas.worldCamera;
+            }
+        }
+
+        public override void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList) { }
+    }
+
+    public abstract class BaseMeshEffect : UIBehaviour
+    {
+        protected Graphic graphic { get { return GetComponent<Graphic>(); } }
+        public abstract void ModifyMesh(VertexHelper vh);
+    }
+
+    public class Shadow : BaseMeshEffect
+    {
+        public Color effectColor { get; set; } = new Color(0f, 0f, 0f, 0.5f);
+        public Vector2 effectDistance { get; set; } = new Vector2(1f, -1f);
+        public bool useGraphicAlpha { get; set; } = true;
+        public override void ModifyMesh(VertexHelper vh) { }
+    }
+
+    public class Outline : Shadow { }
+}
+
+namespace UnityEngine
+{
+    public enum TouchScreenKeyboardType { Default, ASCIICapable, NumbersAndPunctuation, URL, NumberPad, PhonePad, NamePhonePad, EmailAddress }
+
+    public static class RectTransformUtility
+    {
+        public static bool ScreenPointToLocalPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector2 localPoint)
+        {
+            Vector3 world = cam == null ? new Vector3(screenPoint.x, screenPoint.y, 0f) : cam.ScreenToWorldPoint(new Vector3(screenPoint.x, screenPoint.y, cam.nearClipPlane));
+            localPoint = rect.InverseTransformPoint(world);
+            return true;
+        }
+
+        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam)
+        {
+            Vector2 local;
+            return ScreenPointToLocalPointInRectangle(rect, screenPoint, cam, out local) && rect.rect.Contains(local);
+        }
+
+        public static Vector2 WorldToScreenPoint(Camera cam, Vector3 worldPoint)
+        {
+            return cam == null ? new Vector2(worldPoint.x, worldPoint.y) : (Vector2)cam.WorldToScreenPoint(worldPoint);
+        }
+    }
+}
