@@ -14,6 +14,32 @@ namespace UnityEngine
         public float startLifetime { get; set; } = 5f;
         public float startSize { get; set; } = 1f;
         public float startSpeed { get; set; } = 5f;
+        public float startDelay { get; set; }
+
+        SkinnedMeshRenderer shapeRenderer;
+        int shapeMaterialIndex;
+
+        public ShapeModule shape { get { return new ShapeModule(this); } }
+
+        // The emission shape; like the engine's modules it writes through to its system.
+        public struct ShapeModule
+        {
+            readonly ParticleSystem system;
+
+            internal ShapeModule(ParticleSystem system) { this.system = system; }
+
+            public SkinnedMeshRenderer skinnedMeshRenderer
+            {
+                get { return system.shapeRenderer; }
+                set { system.shapeRenderer = value; }
+            }
+
+            public int meshMaterialIndex
+            {
+                get { return system.shapeMaterialIndex; }
+                set { system.shapeMaterialIndex = value; }
+            }
+        }
         public int particleCount { get { return 0; } }
 
         public float time

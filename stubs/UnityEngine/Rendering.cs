@@ -91,7 +91,7 @@ namespace UnityEngine
     public enum FilterMode { Point, Bilinear, Trilinear }
     public enum TextureWrapMode { Repeat, Clamp, Mirror, MirrorOnce }
     public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, DXT1 = 10, DXT5 = 12, RGBA4444 = 13, BGRA32 = 14, ETC_RGB4 = 34, ETC2_RGBA8 = 47 }
-    public enum RenderTextureFormat { ARGB32, Depth, ARGBHalf, Default = 7 }
+    public enum RenderTextureFormat { ARGB32, Depth, ARGBHalf, RGB565 = 4, Default = 7 }
 
     public class Texture : Object
     {
@@ -152,6 +152,7 @@ namespace UnityEngine
         public int depth { get; set; }
         public RenderTextureFormat format { get; set; }
         public int antiAliasing { get; set; } = 1;
+        public bool enableRandomWrite { get; set; }
         public static RenderTexture active { get; set; }
         public bool Create() { return true; }
         public void Release() { }
@@ -195,6 +196,8 @@ namespace UnityEngine
         public Vector3[] normals { get; set; } = new Vector3[0];
         public Vector2[] uv { get; set; } = new Vector2[0];
         public Vector2[] uv2 { get; set; } = new Vector2[0];
+        public Vector2[] uv3 { get; set; } = new Vector2[0];
+        public Vector2[] uv4 { get; set; } = new Vector2[0];
         public Color[] colors { get; set; } = new Color[0];
         public Color32[] colors32 { get; set; } = new Color32[0];
         public int[] triangles { get { return triangleList; } set { triangleList = value ?? new int[0]; } }
@@ -236,6 +239,7 @@ namespace UnityEngine
         }
 
         public void MarkDynamic() { }
+        public void Optimize() { }
         public void UploadMeshData(bool markNoLongerReadable) { }
     }
 

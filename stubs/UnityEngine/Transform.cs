@@ -409,3 +409,27 @@ namespace UnityEngine
         public void ForceUpdateRectTransforms() { }
     }
 }
+
+namespace UnityEngine
+{
+    [System.Flags]
+    public enum DrivenTransformProperties
+    {
+        None = 0, AnchoredPositionX = 2, AnchoredPositionY = 4, AnchoredPositionZ = 8, Rotation = 16, ScaleX = 32, ScaleY = 64, ScaleZ = 128,
+        AnchorMinX = 256, AnchorMinY = 512, AnchorMaxX = 1024, AnchorMaxY = 2048, SizeDeltaX = 4096, SizeDeltaY = 8192, PivotX = 16384, PivotY = 32768
+    }
+
+    // Records which RectTransform properties a component drives; the editor uses it to lock them, so here it only keeps the list.
+    public struct DrivenRectTransformTracker
+    {
+        System.Collections.Generic.List<RectTransform> driven;
+
+        public void Add(Object driver, RectTransform rectTransform, DrivenTransformProperties drivenProperties)
+        {
+            if (driven == null) driven = new System.Collections.Generic.List<RectTransform>();
+            driven.Add(rectTransform);
+        }
+
+        public void Clear() { driven?.Clear(); }
+    }
+}
