@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Belretec.Common;
-using Belretec.Common.Misc;
 using Belretec.Common.Cache;
 using Belretec.Common.Storage;
 using Belretec.Common.UI;
@@ -10,7 +9,6 @@ using Belretec.Constants;
 using Belretec.Home;
 using Belretec.Island.UI.TileUpgrade;
 using Belretec.Island.UI.TileCommand;
-using TileType = Belretec.Common.Storage.TileType;
 
 namespace Belretec.Island
 {
@@ -29,7 +27,7 @@ namespace Belretec.Island
         {
             // Release drops the tile at its current spot and moves on to Placing for confirmation.
             PlaceLiftingTile(ownedTileId);
-            IslandSceneRoot.Instance.ChangeState(IslandSceneRoot.State.Placing);
+            IslandSceneRoot.Instance.ChangeState(IslandState.PlacingHome);
         }
 
         /// <summary>
