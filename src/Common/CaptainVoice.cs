@@ -57,7 +57,7 @@ namespace Belretec.Common
                 if (isFallbackEnabled == null) {
                     isFallbackEnabled =
                         BaseStorage<CardAttributeStorage, CardAttributeData>.Instance.GetDataByCardId(CardId)
-                            .Map(a => a.cardType != CardType.Elite)
+                            .Map(a => a.cardType != (int)CardType.Elite)
                             .GetOrElse(true);
                 }
                 return isFallbackEnabled.Value;

@@ -8,6 +8,8 @@ namespace Belretec.Common.Enum
 	public enum CardType
 	{
 		Normal = 1,
-		Feed
+		Feed,
+		Elite,
+		Craft
 	}
 }

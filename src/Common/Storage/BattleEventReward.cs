@@ -34,7 +34,7 @@ namespace Belretec.Common.Storage
         {
             get
             {
-                if (treasureType != (int) TreasureTypeEnum.ITEM)
+                if (treasureType != (int) TreasureEnum.Item)
                     return -1;
                 return BattleEventRewardItemStorage.Instance.GetDataByBattleEventRewardId(id)
                     .FlatMap(data => new Elrezo.Some<int>(data.itemType))
@@ -49,7 +49,7 @@ namespace Belretec.Common.Storage
         {
             get
             {
-                if (treasureType != (int) TreasureTypeEnum.CARD)
+                if (treasureType != (int) TreasureEnum.Card)
                     return -1;
                 return BattleEventRewardCardStorage.Instance.GetDataByBattleEventRewardId(id)
                     .FlatMap(data => new Elrezo.Some<long>(data.cardId))
@@ -64,7 +64,7 @@ namespace Belretec.Common.Storage
         {
             get
             {
-                if (treasureType != (int) TreasureTypeEnum.TILE)
+                if (treasureType != (int) TreasureEnum.Island)
                     return -1;
                 return BattleEventRewardTileStorage.Instance.GetDataByBattleEventRewardId(id)
                     .FlatMap(data => new Elrezo.Some<long>(data.tileId))

@@ -30,7 +30,7 @@ namespace Belretec.Common.Storage
         {
             get
             {
-                if (treasureType != (int)TreasureTypeEnum.ITEM)
+                if (treasureType != (int)TreasureEnum.Item)
                     return -1;
                 return MissionRewardItemStorage.Instance.GetDataListByMissionRewardId(id)
                     .Map(data => data.itemType)
@@ -45,7 +45,7 @@ namespace Belretec.Common.Storage
         {
             get
             {
-                if (treasureType != (int)TreasureTypeEnum.CARD)
+                if (treasureType != (int)TreasureEnum.Card)
                     return -1;
                 return MissionRewardCardStorage.Instance.GetDataListByMissionRewardId(id)
                     .Map(data => data.cardId)
@@ -60,7 +60,7 @@ namespace Belretec.Common.Storage
         {
             get
             {
-                if (treasureType != (int)TreasureTypeEnum.TILE)
+                if (treasureType != (int)TreasureEnum.Island)
                     return -1;
                 return MissionRewardTileStorage.Instance.GetDataListByMissionRewardId(id)
                     .Map(data => data.tileId)

@@ -24,6 +24,13 @@ public class RarityData : BaseStorageDataWithSortingOrder {
 
     public string CardFrameDetailPrefabPath { get { return cardFramePrefabDir.Fmt(file); } }
 
+    // Icons under Resources, named after the rarity's file.
+    public static string cardDetailIconDir = "Textures/Card/Rarity/Detail/{0}";
+    public static string rarityLimitBreakIconDir = "Textures/Card/Rarity/LimitBreak/{0}";
+
+    public string CardDetailIconImagePath { get { return cardDetailIconDir.Fmt(file); } }
+    public string RarityLimitBreakIconImagePath { get { return rarityLimitBreakIconDir.Fmt(file); } }
+
     public string GetName() {
         return name;
     }

@@ -34,6 +34,13 @@ namespace Belretec.Common.UI {
 			return popUpScreen;
 		}
 
+		/// <summary>
+		/// Opens a pop-up whose prefab is in the common UI folder.
+		/// </summary>
+		protected static T ShowCommonModalScreen<T>(Scene scene) where T : PopUpScreen {
+			return ShowModalScreen<T>("Common/UI", scene);
+		}
+
 		virtual public void Init() {
 		}
 

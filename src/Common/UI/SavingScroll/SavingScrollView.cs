@@ -304,9 +304,9 @@ namespace Belretec.Common.UI.SavingScroll {
 
 			storekeeper.PostInit();
 
-			// The first call reports Start and later calls report ForceUpdateContents, so the
+			// The first call reports FirstInit and later calls report NormalInit, so the
 			// storekeeper can tell a fresh start from a reload.
-			UpdateItemVisiblity(isFirstInitFinished ? ScrollViewUpdateState.ForceUpdateContents : ScrollViewUpdateState.Start, parameter);
+			UpdateItemVisiblity(isFirstInitFinished ? ScrollViewUpdateState.NormalInit : ScrollViewUpdateState.FirstInit, parameter);
 
 			this.isFirstInitFinished = true;
 

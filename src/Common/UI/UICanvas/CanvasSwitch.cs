@@ -46,7 +46,7 @@ namespace Belretec.Common.UI.UICanvas
             Hide(false, callback);
         }
 
-        public void Hide(bool immediate, System.Action callback)
+        public void Hide(bool immediate, System.Action callback = null)
         {
             if (IsOpenState())
             {
