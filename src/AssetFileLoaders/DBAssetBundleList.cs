@@ -518,7 +518,7 @@ namespace AssetFileLoaders
 
                 CacheDownloadModels(needRequestPaths);
             }
-            catch (SqliteException ex)
+            catch (Microsoft.Data.Sqlite.SqliteException ex)
             {
                 UnityEngine.Debug.LogWarningFormat("{0}", ex.Message);
             }

@@ -18,6 +18,19 @@ public static class GameObjectExtensions
     }
 
     /// <summary>
+    /// Destroys the object the component is on.
+    /// </summary>
+    public static void RemoveFromOwner(this Component component)
+    {
+        UnityEngine.Object.Destroy(component.gameObject);
+    }
+
+    public static void RemoveFromOwner(this GameObject gameObject)
+    {
+        UnityEngine.Object.Destroy(gameObject);
+    }
+
+    /// <summary>
     /// The descendant at a path of names separated by '/', or null.
     /// </summary>
     public static GameObject GetChildByPath(this GameObject gameObject, string path)

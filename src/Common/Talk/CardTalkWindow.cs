@@ -331,6 +331,25 @@ namespace Belretec.Common.Talk
         }
 
         /// <summary>
+        /// Plays the line's voice and goes on when it ends (at once when it cannot play); a line
+        /// without a voice stays for a fixed time instead. A skipped line goes on at once.
+        /// </summary>
+        private void PlayAudio(ScenarioWordsData scene, ISoundPlayable audioClip, Action callback)
+        {
+            if (this.doSkip)
+            {
+                callback.SafeCall();
+                return;
+            }
+            if (audioClip != null)
+            {
+                this.playingSound = audioClip.Play(callback);
+                return;
+            }
+            this.StartCoroutine(this.StayWhenNoAudio(callback));
+        }
+
+        /// <summary>
         /// Waits a fixed time before continuing, for lines with no voice.
         /// </summary>
         private IEnumerator StayWhenNoAudio(Action callback)

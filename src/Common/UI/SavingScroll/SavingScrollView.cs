@@ -423,7 +423,7 @@ namespace Belretec.Common.UI.SavingScroll {
 
 				if (idMap == null) {
 					// out of preset ids
-				} else if (parameter.InitialPosition == ScrollViewInitalPosition.TopLeft) {
+				} else if (parameter.InitialPosition == InitialPosition.Top) {
 					var cellPosition = ScrollViewUtility.GetSitePosition(idMap, this);
 					x = -cellPosition.x;
 					y = -cellPosition.y ;

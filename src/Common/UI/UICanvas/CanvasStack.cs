@@ -618,7 +618,7 @@ namespace Belretec.Common.UI.UICanvas
 
         private static void ProcessBackKey()
         {
-            if (Input.GetKeyDown(KeyCode.Escape))
+            if (UnityEngine.Input.GetKeyDown(KeyCode.Escape))
             {
                 var topCanvas = PeekTopMostCanvasBehaviour();
                 if (topCanvas == null)
