@@ -18,6 +18,29 @@ public static class GameObjectExtensions
     }
 
     /// <summary>
+    /// Puts the object under a parent, keeping its local position, rotation and scale.
+    /// </summary>
+    public static void SetParent(this GameObject gameObject, GameObject parent)
+    {
+        gameObject.transform.SetParent(parent != null ? parent.transform : null, false);
+    }
+
+    public static void SetParent(this GameObject gameObject, Transform parent)
+    {
+        gameObject.transform.SetParent(parent, false);
+    }
+
+    public static void SetParent(this Component component, GameObject parent)
+    {
+        component.gameObject.SetParent(parent);
+    }
+
+    public static void SetParent(this Component component, Transform parent)
+    {
+        component.transform.SetParent(parent, false);
+    }
+
+    /// <summary>
     /// Destroys the object the component is on.
     /// </summary>
     public static void RemoveFromOwner(this Component component)

@@ -146,7 +146,7 @@ namespace Belretec.Common.Talk
             float moveDuration,
             bool goFront,
             bool immediate,
-            Action onFinish)
+            Action onFinish = null)
         {
             if (goFront)
             {
@@ -174,7 +174,7 @@ namespace Belretec.Common.Talk
             float moveDuration,
             bool goFront,
             bool immediate,
-            Action onFinish)
+            Action onFinish = null)
         {
             if (goFront)
             {
@@ -210,7 +210,7 @@ namespace Belretec.Common.Talk
             float moveDuration,
             bool goFront,
             bool immediate,
-            Action onFinish)
+            Action onFinish = null)
         {
             if (goFront)
             {

@@ -83,6 +83,18 @@ namespace Belretec.Common.UI
 			this.InitScrollView(scrollView, FilterateAndSort, onUpdateFinished);
 		}
 
+		/// <summary>
+		/// Fills the scroll view with the owned cards that filterateAndSort keeps, in its order.
+		/// </summary>
+		protected void InitScrollView(TScrollView scrollView,
+			Func<IEnumerable<OwnedCardInfo>, IEnumerable<OwnedCardInfo>> filterateAndSort,
+			Action onUpdateFinished)
+		{
+			var ownedCards = Cache.OwnedCardsCache.Instance.SafeGetAll().GetOrElse(new List<OwnedCardInfo>());
+			var ids = filterateAndSort(ownedCards).Select(info => info.id).ToList();
+			scrollView.Init(ids, new SavingScroll.ScrollViewInitParameter().SetCallbackInitFinished(onUpdateFinished));
+		}
+
 		/// <summary>Get items by filtering and sorting the argument</summary>
 		protected virtual IEnumerable<OwnedCardInfo> FilterateAndSort(IEnumerable<OwnedCardInfo> ownedCards)
 		{

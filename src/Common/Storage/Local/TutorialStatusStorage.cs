@@ -23,9 +23,7 @@ namespace Belretec.Common.Storage.Local
 				{
             return GetDataById((long) 1).Map((data) => {
                     return data;
-                }).GetOrElse(() => {
-                    return new TutorialStatusData();
-                });
+                }).GetOrElse(new TutorialStatusData());
 				}
 
 				/// <summary>

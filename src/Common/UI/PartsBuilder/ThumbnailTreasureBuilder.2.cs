@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Belretec.Common;
 using Belretec.Common.Cache;
+using Belretec.Common.Enum;
 using Belretec.Common.UI;
 using Belretec.Network.API;
 using Belretec.Network.API.Models.Responses;
@@ -38,14 +39,14 @@ namespace Belretec.Common.UI.PartsBuilder {
 		override public void Build(T treasureIconOwner)
 		{
 			switch(treasureIconOwner.TreasureType) {
-			case TreasureType.CARD:
+			case (int)TreasureEnum.Card:
 				SetCard(treasureIconOwner);
 				break;
-			case TreasureType.AURA:
-			case TreasureType.COVER:
-			case TreasureType.EMBROIDERY:
-			case TreasureType.EMBLEM:
-			case TreasureType.STAMP:
+			case (int)TreasureEnum.Island:
+			case (int)TreasureEnum.Item:
+			case (int)TreasureEnum.Gem:
+			case (int)TreasureEnum.Gold:
+			case (int)TreasureEnum.Ration:
 				SetTreasureIcon(treasureIconOwner);
 				break;
 			}
