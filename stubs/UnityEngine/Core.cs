@@ -10,14 +10,11 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static bool isDebugBuild { get { return true; } }
-
         static void Write(LogType type, object message)
         {
             var text = message == null ? "Null" : message.ToString();
             var line = type == LogType.Log ? text : type + ": " + text;
             if (type == LogType.Log) Console.Out.WriteLine(line); else Console.Error.WriteLine(line);
-            Application.RaiseLog(text, type);
         }
 
         public static void Log(object message) { Write(LogType.Log, message); }
@@ -45,11 +42,7 @@ namespace UnityEngine
 
         public static void Break() { }
 
-        public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
         public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
     }
 
     public static class Time
@@ -61,10 +54,7 @@ namespace UnityEngine
 
         public static float time { get { return timeValue; } }
         public static float deltaTime { get { return deltaTimeValue * timeScale; } }
-        public static float unscaledDeltaTime { get { return deltaTimeValue; } }
         public static float unscaledTime { get { return unscaledTimeValue; } }
-        public static float smoothDeltaTime { get { return deltaTime; } }
-        public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; private set; }
         public static float realtimeSinceStartup { get { return (float)PlayerLoopRunner.Clock.Elapsed.TotalSeconds; } }
@@ -91,16 +81,8 @@ namespace UnityEngine
         Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese, Finnish, French, German, Greek, Hebrew, Hugarian, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown, Hungarian = 18
     }
 
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-
     public static class Application
     {
-        public delegate void LogCallback(string condition, string stackTrace, LogType type);
-
-        public static event LogCallback logMessageReceived;
-
-        internal static void RaiseLog(string text, LogType type) { logMessageReceived?.Invoke(text, "", type); }
-
         static string Folder(string name)
         {
             var path = Path.Combine(Directory.GetCurrentDirectory(), name);
@@ -108,45 +90,27 @@ namespace UnityEngine
             return path;
         }
 
-        public static string dataPath { get { return Folder("Data"); } }
         public static string persistentDataPath { get { return Folder("PersistentData"); } }
         public static string temporaryCachePath { get { return Folder("TemporaryCache"); } }
         public static string streamingAssetsPath { get { return Folder("StreamingAssets"); } }
 
         public static int targetFrameRate { get; set; } = -1;
-        public static bool isPlaying { get { return true; } }
-        public static bool isEditor { get { return false; } }
-        public static bool isMobilePlatform { get { return false; } }
         public static bool isShowingSplashScreen { get { return false; } }
-        public static bool runInBackground { get; set; }
         public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
         public static SystemLanguage systemLanguage { get { return SystemLanguage.Japanese; } }
-        public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
         public static string version { get { return "1.0"; } }
         public static string identifier { get { return "com.example.game"; } }
-        public static string productName { get { return "Game"; } }
-        public static string unityVersion { get { return "5.6"; } }
 
         public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
 
         public static void Quit()
         {
             foreach (var b in Object.FindObjectsOfType<MonoBehaviour>()) Lifecycle.Call(b, "OnApplicationQuit");
-            quitRequested = true;
+            PlayerLoopRunner.QuitRequested = true;
         }
-
-        /// <summary>Set once the program asked to quit.</summary>
-        public static bool quitRequested { get; private set; }
     }
 
     public enum ScreenOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation, Landscape = 3 }
-
-    public struct Resolution
-    {
-        public int width { get; set; }
-        public int height { get; set; }
-        public int refreshRate { get; set; }
-    }
 
     public static class SleepTimeout
     {
@@ -158,52 +122,26 @@ namespace UnityEngine
     {
         public static int width { get; set; } = 1136;
         public static int height { get; set; } = 640;
-        public static float dpi { get { return 326f; } }
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
         public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
         public static bool autorotateToPortrait { get; set; }
         public static bool autorotateToPortraitUpsideDown { get; set; }
         public static bool autorotateToLandscapeLeft { get; set; } = true;
         public static bool autorotateToLandscapeRight { get; set; } = true;
-        public static bool fullScreen { get; set; } = true;
-        public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
-        public static Resolution[] resolutions { get { return new[] { currentResolution }; } }
-        public static void SetResolution(int w, int h, bool fullscreen) { width = w; height = h; fullScreen = fullscreen; }
     }
-
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
     public struct Touch
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
-        public float deltaTime { get; set; }
-        public int tapCount { get; set; }
-        public TouchPhase phase { get; set; }
     }
 
-    public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z, Mouse0 = 323, Mouse1, Mouse2 }
+    public enum KeyCode { None = 0, Escape = 27 }
 
     public static class Input
     {
         public static Touch[] touches { get { return new Touch[0]; } }
-        public static int touchCount { get { return 0; } }
-        public static bool touchSupported { get { return false; } }
-        public static bool multiTouchEnabled { get; set; }
-        public static Vector3 mousePosition { get { return Vector3.zero; } }
-        public static bool anyKey { get { return false; } }
-        public static bool anyKeyDown { get { return false; } }
-        public static Touch GetTouch(int index) { throw new ArgumentException("Index out of bounds."); }
-        public static bool GetKey(KeyCode key) { return false; }
         public static bool GetKeyDown(KeyCode key) { return false; }
-        public static bool GetKeyUp(KeyCode key) { return false; }
-        public static bool GetKeyDown(string name) { return false; }
-        public static bool GetMouseButton(int button) { return false; }
-        public static bool GetMouseButtonDown(int button) { return false; }
-        public static bool GetMouseButtonUp(int button) { return false; }
-        public static float GetAxis(string axisName) { return 0f; }
-        public static bool GetButtonDown(string buttonName) { return false; }
     }
 
     // No assets ship here, so nothing loads from Resources.
@@ -211,17 +149,10 @@ namespace UnityEngine
     {
         public static Object Load(string path) { return null; }
         public static T Load<T>(string path) where T : Object { return null; }
-        public static Object Load(string path, Type systemTypeInstance) { return null; }
-        public static Object[] LoadAll(string path) { return new Object[0]; }
-        public static T[] LoadAll<T>(string path) where T : Object { return new T[0]; }
         public static ResourceRequest LoadAsync(string path) { return new ResourceRequest(null); }
         public static ResourceRequest LoadAsync<T>(string path) where T : Object { return new ResourceRequest(null); }
-        public static ResourceRequest LoadAsync(string path, Type type) { return new ResourceRequest(null); }
         public static T GetBuiltinResource<T>(string path) where T : Object { return null; }
-        public static Object GetBuiltinResource(Type type, string path) { return null; }
-        public static void UnloadAsset(Object assetToUnload) { }
         public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(() => true, null); }
-        public static Object[] FindObjectsOfTypeAll(Type type) { return Object.FindAll(type); }
         public static T[] FindObjectsOfTypeAll<T>() where T : Object { return Object.FindAll(typeof(T)).Cast<T>().ToArray(); }
     }
 
@@ -275,7 +206,6 @@ namespace UnityEngine
         static string Get(string key) { string v; return Values.TryGetValue(key, out v) ? v : null; }
 
         public static void SetInt(string key, int value) { Set(key, "i" + value.ToString(System.Globalization.CultureInfo.InvariantCulture)); }
-        public static void SetFloat(string key, float value) { Set(key, "f" + value.ToString("R", System.Globalization.CultureInfo.InvariantCulture)); }
         public static void SetString(string key, string value) { Set(key, "s" + value); }
 
         public static int GetInt(string key) { return GetInt(key, 0); }
@@ -284,14 +214,6 @@ namespace UnityEngine
             var v = Get(key);
             int result;
             return v != null && v[0] == 'i' && int.TryParse(v.Substring(1), System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture, out result) ? result : defaultValue;
-        }
-
-        public static float GetFloat(string key) { return GetFloat(key, 0f); }
-        public static float GetFloat(string key, float defaultValue)
-        {
-            var v = Get(key);
-            float result;
-            return v != null && v[0] == 'f' && float.TryParse(v.Substring(1), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out result) ? result : defaultValue;
         }
 
         public static string GetString(string key) { return GetString(key, ""); }
@@ -318,14 +240,8 @@ namespace UnityEngine
         public MissingReferenceException(string message) : base(message) { }
     }
 
-    public class MissingComponentException : Exception
-    {
-        public MissingComponentException(string message) : base(message) { }
-    }
-
     public static class QualitySettings
     {
         public static int asyncUploadTimeSlice { get; set; } = 2;
-        public static int vSyncCount { get; set; }
     }
 }

@@ -15,7 +15,6 @@ namespace UnityEngine
         readonly MonoBehaviour owner;
         readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         readonly IEnumerator root;
-        internal string methodName;
         internal bool finished;
         object waitingOn;
         int yieldFrame;

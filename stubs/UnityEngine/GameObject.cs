@@ -51,8 +51,6 @@ namespace UnityEngine
 
         public string tag { get; set; }
 
-        public bool isStatic { get; set; }
-
         public Scene scene { get { return new Scene(sceneData); } }
 
         public bool activeSelf { get { return activeSelfValue; } }
@@ -67,8 +65,6 @@ namespace UnityEngine
                 return true;
             }
         }
-
-        [Obsolete] public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
 
         public bool CompareTag(string tag) { return this.tag == tag; }
 
@@ -181,12 +177,6 @@ namespace UnityEngine
             return null;
         }
 
-        public bool TryGetComponent<T>(out T component)
-        {
-            component = GetComponent<T>();
-            return component != null;
-        }
-
         public T[] GetComponents<T>() { return components.Where(c => !c.destroyed).OfType<T>().ToArray(); }
 
         public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(GetComponents<T>()); }
@@ -268,31 +258,6 @@ namespace UnityEngine
             return SelfAndAncestors(includeInactive).SelectMany(go => go.GetComponents<T>()).ToArray();
         }
 
-        public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
-
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
-        {
-            bool received = false;
-            foreach (var c in components.OfType<MonoBehaviour>().ToArray())
-            {
-                if (!Lifecycle.Has(c, methodName)) continue;
-                received = true;
-                Lifecycle.Call(c, methodName, value);
-            }
-            if (!received && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
-
-        public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
-
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-        {
-            foreach (var go in SelfAndDescendants(false)) go.SendMessage(methodName, parameter, SendMessageOptions.DontRequireReceiver);
-        }
-
         public static GameObject Find(string name)
         {
             if (name.Contains("/"))
@@ -307,20 +272,6 @@ namespace UnityEngine
                 return null;
             }
             return AllGameObjects.FirstOrDefault(g => g.name == name && g.activeInHierarchy);
-        }
-
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-
-        public static GameObject FindGameObjectWithTag(string tag) { return AllGameObjects.FirstOrDefault(g => g.tag == tag && g.activeInHierarchy); }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag) { return AllGameObjects.Where(g => g.tag == tag && g.activeInHierarchy).ToArray(); }
-
-        public static GameObject CreatePrimitive(PrimitiveType type)
-        {
-            var go = new GameObject(type.ToString());
-            go.AddComponent<MeshFilter>();
-            go.AddComponent<MeshRenderer>();
-            return go;
         }
 
         internal void DestroyGameObject()
@@ -347,6 +298,4 @@ namespace UnityEngine
             AllGameObjects.Remove(this);
         }
     }
-
-    public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
 }

@@ -12,25 +12,19 @@ namespace UnityEngine
     {
         static readonly List<Coroutine> running = new List<Coroutine>();
         static readonly List<KeyValuePair<Object, float>> pendingDestroys = new List<KeyValuePair<Object, float>>();
-        static readonly List<Invocation> invocations = new List<Invocation>();
         static readonly List<AsyncOperation> operations = new List<AsyncOperation>();
         static readonly Queue<Action> mainThreadActions = new Queue<Action>();
         internal static readonly Stopwatch Clock = Stopwatch.StartNew();
 
-        class Invocation
-        {
-            public MonoBehaviour target;
-            public string method;
-            public float time;
-            public float repeat;
-        }
+        /// <summary>Set when the program called Application.Quit; Run stops then.</summary>
+        public static bool QuitRequested { get; internal set; }
 
         /// <summary>True while coroutines, invokes, pending Starts, loads or destroys are left to run.</summary>
         public static bool HasWork
         {
             get
             {
-                return running.Count > 0 || invocations.Count > 0 || pendingDestroys.Count > 0 || operations.Count > 0
+                return running.Count > 0 || pendingDestroys.Count > 0 || operations.Count > 0
                        || GameObject.AllGameObjects.Any(go => go.activeInHierarchy && go.components.Any(c => c is MonoBehaviour && !c.started && ((Behaviour)c).enabled && Lifecycle.Has(c, "Start")));
             }
         }
@@ -39,7 +33,7 @@ namespace UnityEngine
         public static int Run(int maxFrames, bool realTime = true)
         {
             int frames = 0;
-            while (frames < maxFrames)
+            while (frames < maxFrames && !QuitRequested)
             {
                 var begin = Clock.Elapsed.TotalSeconds;
                 RunFrame();
@@ -68,7 +62,6 @@ namespace UnityEngine
             UpdateOperations();
             CallStarts();
             ForEachBehaviour("Update");
-            RunInvokes();
             ResumeCoroutines(Coroutine.WaitKind.NextFrame);
             ForEachBehaviour("LateUpdate");
             ResumeCoroutines(Coroutine.WaitKind.EndOfFrame);
@@ -152,32 +145,6 @@ namespace UnityEngine
                 if (c.finished) { running.Remove(c); continue; }
                 if (c.ReadyIn(phase)) c.Step();
                 if (c.finished) running.Remove(c);
-            }
-        }
-
-        internal static void Invoke(MonoBehaviour target, string method, float time, float repeat)
-        {
-            invocations.Add(new Invocation { target = target, method = method, time = Time.time + time, repeat = repeat });
-        }
-
-        internal static void CancelInvoke(MonoBehaviour target, string method)
-        {
-            invocations.RemoveAll(i => i.target == (object)target && (method == null || i.method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour target, string method)
-        {
-            return invocations.Any(i => i.target == (object)target && (method == null || i.method == method));
-        }
-
-        static void RunInvokes()
-        {
-            foreach (var i in invocations.ToArray())
-            {
-                if (!Object.IsAlive(i.target)) { invocations.Remove(i); continue; }
-                if (Time.time < i.time) continue;
-                if (i.repeat > 0f) i.time += i.repeat; else invocations.Remove(i);
-                Lifecycle.Call(i.target, i.method);
             }
         }
 

@@ -49,43 +49,11 @@ namespace UnityEngine.UI
         public virtual void SetMaterialDirty() { }
         public virtual void SetLayoutDirty() { }
         public virtual void SetNativeSize() { }
-        public virtual void Rebuild(CanvasUpdate update) { }
         public virtual bool Raycast(Vector2 sp, Camera eventCamera) { return isActiveAndEnabled && raycastTarget; }
 
         // Cross-fades jump to their target: nothing is drawn here.
         public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha) { canvasRenderer.SetColor(targetColor); }
         public virtual void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { canvasRenderer.SetAlpha(alpha); }
-
-        protected virtual void OnPopulateMesh(VertexHelper vh) { }
-    }
-
-    public enum CanvasUpdate { Prelayout, Layout, PostLayout, PreRender, LatePreRender, MaxUpdateValue }
-
-    public class VertexHelper : IDisposable
-    {
-        readonly List<UIVertex> vertices = new List<UIVertex>();
-        readonly List<int> indices = new List<int>();
-
-        public int currentVertCount { get { return vertices.Count; } }
-        public int currentIndexCount { get { return indices.Count; } }
-        public void Clear() { vertices.Clear(); indices.Clear(); }
-        public void AddVert(UIVertex v) { vertices.Add(v); }
-        public void AddVert(Vector3 position, Color32 color, Vector2 uv0) { vertices.Add(new UIVertex { position = position, color = color, uv0 = uv0 }); }
-        public void AddTriangle(int idx0, int idx1, int idx2) { indices.Add(idx0); indices.Add(idx1); indices.Add(idx2); }
-        public void PopulateUIVertex(ref UIVertex vertex, int i) { vertex = vertices[i]; }
-        public void SetUIVertex(UIVertex vertex, int i) { vertices[i] = vertex; }
-        public void GetUIVertexStream(List<UIVertex> stream) { stream.Clear(); stream.AddRange(indices.Select(i => vertices[i])); }
-        public void Dispose() { Clear(); }
-    }
-
-    public struct UIVertex
-    {
-        public Vector3 position;
-        public Vector3 normal;
-        public Color32 color;
-        public Vector2 uv0;
-        public Vector2 uv1;
-        public Vector4 tangent;
     }
 
     public abstract class MaskableGraphic : Graphic
@@ -209,28 +177,8 @@ namespace UnityEngine.UI
         }
     }
 
-    [Serializable]
-    public struct SpriteState
-    {
-        public Sprite highlightedSprite { get; set; }
-        public Sprite pressedSprite { get; set; }
-        public Sprite disabledSprite { get; set; }
-    }
-
-    [Serializable]
-    public struct Navigation
-    {
-        public enum Mode { None = 0, Horizontal = 1, Vertical = 2, Automatic = 3, Explicit = 4 }
-
-        public Mode mode { get; set; }
-
-        public static Navigation defaultNavigation { get { return new Navigation { mode = Mode.Automatic }; } }
-    }
-
     public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler, ISelectHandler, IDeselectHandler
     {
-        public enum Transition { None, ColorTint, SpriteSwap, Animation }
-
         [SerializeField] bool m_Interactable = true;
         [SerializeField] Graphic m_TargetGraphic;
 
@@ -239,10 +187,7 @@ namespace UnityEngine.UI
         public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
         public Graphic targetGraphic { get { return m_TargetGraphic; } set { m_TargetGraphic = value; } }
         public Image image { get { return m_TargetGraphic as Image; } set { m_TargetGraphic = value; } }
-        public Transition transition { get; set; } = Transition.ColorTint;
         public ColorBlock colors { get; set; } = ColorBlock.defaultColorBlock;
-        public SpriteState spriteState { get; set; }
-        public Navigation navigation { get; set; } = Navigation.defaultNavigation;
         public Animator animator { get { return GetComponent<Animator>(); } }
 
         protected override void Awake() { if (m_TargetGraphic == null) m_TargetGraphic = GetComponent<Graphic>(); }
@@ -292,49 +237,15 @@ namespace UnityEngine.UI
         public virtual void OnSubmit(BaseEventData eventData) { Press(); }
     }
 
-    public class ToggleGroup : UIBehaviour
-    {
-        readonly List<Toggle> toggles = new List<Toggle>();
-
-        public bool allowSwitchOff { get; set; }
-
-        internal void Register(Toggle toggle) { if (!toggles.Contains(toggle)) toggles.Add(toggle); }
-        internal void Unregister(Toggle toggle) { toggles.Remove(toggle); }
-
-        internal void NotifyToggleOn(Toggle toggle)
-        {
-            foreach (var t in toggles.ToArray()) if (t != toggle) t.isOn = false;
-        }
-
-        public bool AnyTogglesOn() { return toggles.Any(t => t.isOn); }
-        public IEnumerable<Toggle> ActiveToggles() { return toggles.Where(t => t.isOn); }
-        public void SetAllTogglesOff() { foreach (var t in toggles.ToArray()) t.isOn = false; }
-    }
-
     public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler
     {
-        public enum ToggleTransition { None, Fade }
-
         [Serializable]
         public class ToggleEvent : UnityEvent<bool> { }
 
         [SerializeField] bool m_IsOn;
-        [SerializeField] ToggleGroup m_Group;
 
         public ToggleEvent onValueChanged = new ToggleEvent();
         public Graphic graphic;
-        public ToggleTransition toggleTransition = ToggleTransition.Fade;
-
-        public ToggleGroup group
-        {
-            get { return m_Group; }
-            set
-            {
-                if (m_Group != null) m_Group.Unregister(this);
-                m_Group = value;
-                if (m_Group != null) { m_Group.Register(this); if (m_IsOn) m_Group.NotifyToggleOn(this); }
-            }
-        }
 
         public bool isOn
         {
@@ -345,16 +256,10 @@ namespace UnityEngine.UI
         void Set(bool value, bool sendCallback)
         {
             if (m_IsOn == value) return;
-            if (!value && m_Group != null && !m_Group.allowSwitchOff && isActiveAndEnabled && !m_Group.ActiveToggles().Any(t => t != this)) return;
             m_IsOn = value;
-            if (value && m_Group != null) m_Group.NotifyToggleOn(this);
             if (graphic != null) graphic.canvasRenderer.SetAlpha(value ? 1f : 0f);
             if (sendCallback) onValueChanged.Invoke(m_IsOn);
         }
-
-        protected override void OnEnable() { if (m_Group != null) m_Group.Register(this); }
-
-        protected override void OnDisable() { if (m_Group != null) m_Group.Unregister(this); }
 
         public virtual void OnPointerClick(PointerEventData eventData)
         {
@@ -402,40 +307,9 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Scrollbar : Selectable
-    {
-        public enum Direction { LeftToRight, RightToLeft, BottomToTop, TopToBottom }
-
-        [Serializable]
-        public class ScrollEvent : UnityEvent<float> { }
-
-        float valueField;
-
-        public RectTransform handleRect { get; set; }
-        public Direction direction { get; set; }
-        public float size { get; set; } = 0.2f;
-        public int numberOfSteps { get; set; }
-        public ScrollEvent onValueChanged { get; set; } = new ScrollEvent();
-
-        public float value
-        {
-            get { return valueField; }
-            set
-            {
-                var v = Mathf.Clamp01(value);
-                if (valueField == v) return;
-                valueField = v;
-                onValueChanged.Invoke(v);
-            }
-        }
-    }
-
     // Holds its content's place as normalized positions; no dragging arrives here.
     public class ScrollRect : UIBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler, IScrollHandler
     {
-        public enum MovementType { Unrestricted, Elastic, Clamped }
-        public enum ScrollbarVisibility { Permanent, AutoHide, AutoHideAndExpandViewport }
-
         [Serializable]
         public class ScrollRectEvent : UnityEvent<Vector2> { }
 
@@ -449,13 +323,6 @@ namespace UnityEngine.UI
         public RectTransform viewport { get { return m_Viewport; } set { m_Viewport = value; } }
         public bool horizontal { get { return m_Horizontal; } set { m_Horizontal = value; } }
         public bool vertical { get { return m_Vertical; } set { m_Vertical = value; } }
-        public MovementType movementType { get; set; } = MovementType.Elastic;
-        public float elasticity { get; set; } = 0.1f;
-        public bool inertia { get; set; } = true;
-        public float decelerationRate { get; set; } = 0.135f;
-        public float scrollSensitivity { get; set; } = 1f;
-        public Scrollbar horizontalScrollbar { get; set; }
-        public Scrollbar verticalScrollbar { get; set; }
         public Vector2 velocity { get; set; }
         public ScrollRectEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
 
@@ -504,11 +371,6 @@ namespace UnityEngine.UI
 
     public class InputField : Selectable, ISubmitHandler
     {
-        public enum ContentType { Standard, Autocorrected, IntegerNumber, DecimalNumber, Alphanumeric, Name, EmailAddress, Password, Pin, Custom }
-        public enum LineType { SingleLine, MultiLineSubmit, MultiLineNewline }
-        public enum InputType { Standard, AutoCorrect, Password }
-        public enum CharacterValidation { None, Integer, Decimal, Alphanumeric, Name, EmailAddress }
-
         public delegate char OnValidateInput(string text, int charIndex, char addedChar);
 
         [Serializable]
@@ -527,15 +389,7 @@ namespace UnityEngine.UI
         public Text textComponent { get { return m_TextComponent; } set { m_TextComponent = value; } }
         public Graphic placeholder { get { return m_Placeholder; } set { m_Placeholder = value; } }
         public int characterLimit { get { return m_CharacterLimit; } set { m_CharacterLimit = value; text = m_Text; } }
-        public ContentType contentType { get; set; }
-        public LineType lineType { get; set; }
-        public InputType inputType { get; set; }
-        public CharacterValidation characterValidation { get; set; }
-        public TouchScreenKeyboardType keyboardType { get; set; }
-        public bool readOnly { get; set; }
         public bool isFocused { get; private set; }
-        public bool multiLine { get { return lineType != LineType.SingleLine; } }
-        public int caretPosition { get; set; }
         public SubmitEvent onEndEdit { get { return m_OnEndEdit; } set { m_OnEndEdit = value; } }
         public OnChangeEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
         public OnValidateInput onValidateInput { get; set; }
@@ -549,7 +403,7 @@ namespace UnityEngine.UI
                 if (m_CharacterLimit > 0 && v.Length > m_CharacterLimit) v = v.Substring(0, m_CharacterLimit);
                 if (m_Text == v) return;
                 m_Text = v;
-                if (m_TextComponent != null) m_TextComponent.text = contentType == ContentType.Password ? new string('*', v.Length) : v;
+                if (m_TextComponent != null) m_TextComponent.text = v;
                 m_OnValueChanged.Invoke(v);
             }
         }
@@ -630,11 +484,6 @@ namespace UnityEngine.UI
         public virtual bool MaskEnabled() { return IsActive() && graphic != null; }
     }
 
-    public class RectMask2D : UIBehaviour
-    {
-        public RectTransform rectTransform { get { return transform as RectTransform; } }
-    }
-
     public class LayoutElement : UIBehaviour, ILayoutElement
     {
         public virtual bool ignoreLayout { get; set; }
@@ -663,7 +512,7 @@ namespace UnityEngine.UI
         public int vertical { get { return top + bottom; } }
     }
 
-    public static class LayoutUtility
+    internal static class LayoutUtility
     {
         static float Get(RectTransform rect, Func<ILayoutElement, float> value, float fallback)
         {
@@ -822,85 +671,9 @@ namespace UnityEngine.UI
         protected override int Axis { get { return 1; } }
     }
 
-    public class GridLayoutGroup : LayoutGroup
-    {
-        public enum Corner { UpperLeft, UpperRight, LowerLeft, LowerRight }
-        public enum Axis { Horizontal, Vertical }
-        public enum Constraint { Flexible, FixedColumnCount, FixedRowCount }
-
-        public Vector2 cellSize { get; set; } = new Vector2(100f, 100f);
-        public Vector2 spacing { get; set; }
-        public Corner startCorner { get; set; }
-        public Axis startAxis { get; set; }
-        public Constraint constraint { get; set; }
-        public int constraintCount { get; set; } = 2;
-
-        int Columns()
-        {
-            if (constraint == Constraint.FixedColumnCount) return Math.Max(1, constraintCount);
-            var count = rectChildren.Count;
-            if (constraint == Constraint.FixedRowCount) return Math.Max(1, (count + constraintCount - 1) / Math.Max(1, constraintCount));
-            var width = rectTransform == null ? 0f : rectTransform.rect.width - padding.horizontal;
-            return Math.Max(1, (int)((width + spacing.x + 0.001f) / (cellSize.x + spacing.x)));
-        }
-
-        public override float preferredWidth { get { var c = Columns(); return padding.horizontal + c * cellSize.x + (c - 1) * spacing.x; } }
-
-        public override float preferredHeight
-        {
-            get
-            {
-                var rows = (rectChildren.Count + Columns() - 1) / Columns();
-                return padding.vertical + rows * cellSize.y + Math.Max(0, rows - 1) * spacing.y;
-            }
-        }
-
-        public override void SetLayoutHorizontal()
-        {
-            var children = rectChildren;
-            int columns = Columns();
-            for (int i = 0; i < children.Count; i++)
-                SetChild(children[i], 0, padding.left + (i % columns) * (cellSize.x + spacing.x), cellSize.x);
-        }
-
-        public override void SetLayoutVertical()
-        {
-            var children = rectChildren;
-            int columns = Columns();
-            for (int i = 0; i < children.Count; i++)
-                SetChild(children[i], 1, padding.top + (i / columns) * (cellSize.y + spacing.y), cellSize.y);
-        }
-    }
-
-    public class ContentSizeFitter : UIBehaviour
-    {
-        public enum FitMode { Unconstrained, MinSize, PreferredSize }
-
-        public FitMode horizontalFit { get; set; }
-        public FitMode verticalFit { get; set; }
-
-        protected virtual void LateUpdate() { SetLayoutHorizontal(); SetLayoutVertical(); }
-
-        void Fit(int axis, FitMode mode)
-        {
-            var rt = transform as RectTransform;
-            if (rt == null || mode == FitMode.Unconstrained) return;
-            var size = mode == FitMode.MinSize ? (axis == 0 ? LayoutUtility.GetMinWidth(rt) : LayoutUtility.GetMinHeight(rt)) : LayoutUtility.GetPreferredSize(rt, axis);
-            rt.SetSizeWithCurrentAnchors((RectTransform.Axis)axis, size);
-        }
-
-        public virtual void SetLayoutHorizontal() { Fit(0, horizontalFit); }
-        public virtual void SetLayoutVertical() { Fit(1, verticalFit); }
-    }
-
     public static class LayoutRebuilder
     {
-        public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot)
-        {
-            foreach (var g in layoutRoot.GetComponentsInChildren<LayoutGroup>()) { g.SetLayoutHorizontal(); g.SetLayoutVertical(); }
-            foreach (var f in layoutRoot.GetComponentsInChildren<ContentSizeFitter>()) { f.SetLayoutHorizontal(); f.SetLayoutVertical(); }
-        }
-
+        // Layout groups lay their children out again in their LateUpdate.
         public static void MarkLayoutForRebuild(RectTransform rect) { }
     }
 
@@ -938,27 +711,10 @@ namespace UnityEngine.UI
         public override void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList) { }
     }
 
-    public abstract class BaseMeshEffect : UIBehaviour
-    {
-        protected Graphic graphic { get { return GetComponent<Graphic>(); } }
-        public abstract void ModifyMesh(VertexHelper vh);
-    }
-
-    public class Shadow : BaseMeshEffect
-    {
-        public Color effectColor { get; set; } = new Color(0f, 0f, 0f, 0.5f);
-        public Vector2 effectDistance { get; set; } = new Vector2(1f, -1f);
-        public bool useGraphicAlpha { get; set; } = true;
-        public override void ModifyMesh(VertexHelper vh) { }
-    }
-
-    public class Outline : Shadow { }
 }
 
 namespace UnityEngine
 {
-    public enum TouchScreenKeyboardType { Default, ASCIICapable, NumbersAndPunctuation, URL, NumberPad, PhonePad, NamePhonePad, EmailAddress }
-
     public static class RectTransformUtility
     {
         public static bool ScreenPointToLocalPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector2 localPoint)
