@@ -342,7 +342,7 @@ namespace UnityEngine
         {
             get
             {
-                foreach (var c in cameras) if (c != null && c.isActiveAndEnabled && c.CompareTag("MainCamera")) return c;
+                foreach (var c in cameras) if (c != null && c.isActiveAndEnabled && c.gameObject.tag == "MainCamera") return c;
                 return null;
             }
         }
@@ -388,7 +388,7 @@ namespace UnityEngine
             if (orthographic)
             {
                 var p = ScreenToWorldPoint(new Vector3(position.x, position.y, nearClipPlane));
-                return new Ray(p, transform.forward);
+                return new Ray(p, transform.rotation * Vector3.forward);
             }
             var far = ScreenToWorldPoint(new Vector3(position.x, position.y, 1f));
             return new Ray(transform.position, far - transform.position);
