@@ -41,7 +41,6 @@ namespace UnityEngine.UI
         public virtual bool raycastTarget { get { return m_RaycastTarget; } set { m_RaycastTarget = value; } }
         public RectTransform rectTransform { get { return transform as RectTransform; } }
         public Canvas canvas { get { return GetComponentInParent<Canvas>(); } }
-        public CanvasRenderer canvasRenderer { get { return GetComponent<CanvasRenderer>() ?? gameObject.AddComponent<CanvasRenderer>(); } }
         public int depth { get { return -1; } }
 
         public virtual void SetAllDirty() { }
@@ -51,9 +50,9 @@ namespace UnityEngine.UI
         public virtual void SetNativeSize() { }
         public virtual bool Raycast(Vector2 sp, Camera eventCamera) { return isActiveAndEnabled && raycastTarget; }
 
-        // Cross-fades jump to their target: nothing is drawn here.
-        public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha) { canvasRenderer.SetColor(targetColor); }
-        public virtual void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { canvasRenderer.SetAlpha(alpha); }
+        // Cross-fades tint what is drawn, and nothing is drawn here.
+        public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha) { }
+        public virtual void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { }
     }
 
     public abstract class MaskableGraphic : Graphic
@@ -88,12 +87,7 @@ namespace UnityEngine.UI
 
         string[] Lines() { return System.Text.RegularExpressions.Regex.Replace(m_Text, supportRichText ? "<[^>]+>" : "(?!)", "").Split('\n'); }
 
-        float Advance(char c)
-        {
-            CharacterInfo info;
-            if (m_Font != null && m_Font.GetCharacterInfo(c, out info, m_FontSize, fontStyle)) return info.advance;
-            return c < 0x100 ? m_FontSize / 2f : m_FontSize;
-        }
+        float Advance(char c) { return Font.Advance(c, m_FontSize); }
 
         public virtual float preferredWidth { get { return Lines().Select(l => l.Sum(c => Advance(c))).DefaultIfEmpty(0f).Max(); } }
         public virtual float preferredHeight { get { return Lines().Length * m_FontSize * lineSpacing; } }
@@ -199,7 +193,6 @@ namespace UnityEngine.UI
             {
                 var g = t.GetComponent<CanvasGroup>();
                 if (g != null && g.enabled && !g.interactable) return false;
-                if (g != null && g.ignoreParentGroups) break;
             }
             return true;
         }
@@ -257,7 +250,6 @@ namespace UnityEngine.UI
         {
             if (m_IsOn == value) return;
             m_IsOn = value;
-            if (graphic != null) graphic.canvasRenderer.SetAlpha(value ? 1f : 0f);
             if (sendCallback) onValueChanged.Invoke(m_IsOn);
         }
 
@@ -719,7 +711,7 @@ namespace UnityEngine
     {
         public static bool ScreenPointToLocalPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector2 localPoint)
         {
-            Vector3 world = cam == null ? new Vector3(screenPoint.x, screenPoint.y, 0f) : cam.ScreenToWorldPoint(new Vector3(screenPoint.x, screenPoint.y, cam.nearClipPlane));
+            Vector3 world = cam == null ? new Vector3(screenPoint.x, screenPoint.y, 0f) : cam.ScreenToWorldPoint(new Vector3(screenPoint.x, screenPoint.y, Camera.NearClipPlane));
             localPoint = rect.InverseTransformPoint(world);
             return true;
         }
