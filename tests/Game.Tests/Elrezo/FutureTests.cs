@@ -1,0 +1,84 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using Elrezo;
+using Elrezo.Concurrent;
+using Elrezo.Concurrent.Factory;
+using Elrezo.Http;
+using Elrezo.Http.Dummy;
+using Elrezo.Json;
+using Xunit;
+
+namespace Game.Tests.Elrezo
+{
+    public class FutureTests
+    {
+        [Fact]
+        public void TheDummyClientHandsOnTheRegisteredReplyAndFailsAnUnknownPath()
+        {
+            var client = new DummyHttpClient();
+            client.Register("^/api/user/user$", "{\"resultCode\":1,\"entry\":{\"id\":7}}");
+
+            var entry = client.Get("/api/user/user")
+                .Map(r => (Dictionary<string, object>)Jsonize.Deserialize(r.Text))
+                .Map(json => (Dictionary<string, object>)json["entry"]);
+            Assert.Equal(7L, entry.Get(5f)["id"]);
+
+            var missing = client.Post("/api/unknown", new byte[0]);
+            Assert.True(missing.Done);
+            Assert.True(missing.HasError);
+            Assert.Contains("/api/unknown", missing.Error.Message);
+        }
+
+        [Fact]
+        public void AnErrorSkipsMapsUntilRecoverAndReachesTheCallbacks()
+        {
+            var mapped = false;
+            Exception seen = null;
+            var failed = AsyncFactory.Start(new Function0<int>(() => { throw new InvalidOperationException("no reply"); }))
+                .Map(v => { mapped = true; return v + 1; });
+            failed.OnError(e => seen = e);
+
+            Assert.Throws<InvalidOperationException>(() => failed.Get(5f));
+            Assert.False(mapped);
+            Assert.IsType<InvalidOperationException>(seen);
+
+            var recovered = failed.Recover(e => -1).FlatMap(v => AsyncFactory.Start(new Function0<string>(() => "got " + v)));
+            Assert.Equal("got -1", recovered.Get(5f));
+        }
+
+        [Fact]
+        public void JoinWaitsForBothAndGathersTwoErrors()
+        {
+            var pending = FutureFactory.NewFuture<string>();
+            var joined = FutureFactory.Success(3).Join(pending);
+            Assert.False(joined.Done);
+            pending.SetResult("three");
+            Assert.Equal(3, joined.Get(1f).V1);
+            Assert.Equal("three", joined.Get(1f).V2);
+
+            var both = FutureFactory.Error<int>(new Exception("a")).Join(FutureFactory.Error<int>(new Exception("b")));
+            var multi = Assert.IsType<MultiException>(both.Error);
+            Assert.Equal(2, multi.Exceptions.Length);
+            Assert.Throws<NotAllowedOperationException>(() => pending.SetResult("again"));
+        }
+
+        [Fact]
+        public void ACoroutineWaitsForTheResultOrTimesOut()
+        {
+            var future = FutureFactory.NewFuture<int>();
+            Result<int> result = null;
+            var routine = future.CoComplete(r => result = r);
+            Assert.True(routine.MoveNext());
+            Assert.Null(result);
+            future.SetResult(4);
+            Assert.False(routine.MoveNext());
+            Assert.Equal(4, result.Result);
+
+            Result<int> late = null;
+            var timed = FutureFactory.NewFuture<int>().CoComplete(0f, r => late = r);
+            Assert.False(timed.MoveNext());
+            Assert.IsType<TimeoutException>(late.Error);
+        }
+    }
+}
