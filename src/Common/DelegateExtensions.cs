@@ -42,9 +42,19 @@ public static class DelegateExtensions
         return func != null ? func() : default(TResult);
     }
 
+    public static TResult SafeCall<TResult>(this Func<TResult> func, TResult defaultValue)
+    {
+        return func != null ? func() : defaultValue;
+    }
+
     public static TResult SafeCall<T, TResult>(this Func<T, TResult> func, T arg)
     {
         return func != null ? func(arg) : default(TResult);
+    }
+
+    public static TResult SafeCall<T, TResult>(this Func<T, TResult> func, T arg, TResult defaultValue)
+    {
+        return func != null ? func(arg) : defaultValue;
     }
 
     public static TResult SafeCall<T1, T2, TResult>(this Func<T1, T2, TResult> func, T1 arg1, T2 arg2)

@@ -15,11 +15,6 @@ public static class EnumerableExtension
 		return !source.Any();
 	}
 
-	public static bool IsNullOrEmpty<T>(this IEnumerable<T> source)
-	{
-		return source == null || !source.Any();
-	}
-
 	public static Option<T> FirstOpt<T>(this IEnumerable<T> source)
 	{
 		foreach (var v in source)
