@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System;
+using Elrezo;
 using Belretec.Card.UI;
 using Belretec.Card.UI.CardDetail;
 using Belretec.Card.UI.Parts.Parameter;
