@@ -57,7 +57,7 @@ namespace Belretec.Network.API.Dummies
             return new Account(1, "Dummy user", "dummy", "dummy");
         }
 
-        [MatchURLAttribute("/api/operation/news_list")]
+        [MatchURLAttribute("/api/operation/news_list/[0-9]+")]
         public NewsListResponseInfo GetNewsList()
         {
             return new NewsListResponseInfo(
