@@ -8,8 +8,7 @@ using Belretec.Common;
 using Belretec.Common.Collections;
 using Belretec.Common.Enum;
 using AnimationBlockLibrary;
-using Square;
-using Data.Core;
+using static Belretec.Battle.Square;
 
 namespace Belretec.Battle
 {

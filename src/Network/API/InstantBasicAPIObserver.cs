@@ -5,7 +5,6 @@ using Belretec.Common.UI;
 using Elrezo.Concurrent.Factory;
 using Elrezo.Http;
 using Elrezo.Json;
-using Elrezo.Wrapper;
 
 namespace Belretec.Network.API
 {
