@@ -46,7 +46,7 @@ namespace Belretec.Battle
 		public void Init(int seed)
 		{
 			Seed = seed;
-			random = new Common.Random(Seed);
+			random = new Common.SeededRandom(Seed);
 		}
 
 		public void LogicalCloneInit(BattleRandom source, LogicalCloneManager cm)
@@ -103,7 +103,7 @@ namespace Belretec.Battle
 		[SerializeField]
 		private bool seedFixed;
 
-		private Common.Random random;
+		private Common.SeededRandom random;
 
 		[SerializeField]
 		private int seed = -1;
