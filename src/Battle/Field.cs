@@ -14,7 +14,6 @@ using Belretec.Battle;
 using Belretec.Common.Collections;
 using Belretec.Battle.LogicalClone;
 using Elrezo;
-using Elrezo.Enumerable;
 using Belretec.Logging;
 using Belretec.Battle.Log;
 using AssetFileLoaders;

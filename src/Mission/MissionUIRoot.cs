@@ -7,7 +7,6 @@ using Belretec.Common.UI.SavingScroll;
 using Belretec.Home;
 using Belretec.Network;
 using Belretec.Network.API.Models.Responses;
-using P31RestKit;
 using UnityEngine;
 
 namespace Belretec.Mission
@@ -49,7 +48,7 @@ namespace Belretec.Mission
         /// <summary>
         /// Stateの初期化時点でのデフォルト値
         /// </summary>
-        public override int DefaultState { get { return (int)State.NormalState; } }
+        public override int DefaultState { get { return MissionState.Normal; } }
 
         public DateTime DailyUpdateTime { get; private set; }
 
@@ -168,8 +167,8 @@ namespace Belretec.Mission
         /// </summary>
         protected override void SetChildRoot()
         {
-            childDictionary.Add((int)State.NormalState, gameObject.AddComponent<MissionUINormalState>());
-            childDictionary.Add((int)State.WaitState, gameObject.AddComponent<MissionUIWaitingState>());
+            childDictionary.Add(MissionState.Normal, gameObject.AddComponent<MissionUINormalState>());
+            childDictionary.Add(MissionState.Waiting, gameObject.AddComponent<MissionUIWaitingState>());
         }
 
         public static DateTime GetDailyMissionLimitTime(DateTime now)
