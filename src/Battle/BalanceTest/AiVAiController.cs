@@ -218,5 +218,16 @@ namespace Belretec.Battle.BalanceTest
             // The statistic argument is always null here.
             this.gameOverCallback.SafeCall(null, this.collectedAnim);
         }
+
+        /// <summary>
+        /// Two brains play without a player, so there is nothing to pause.
+        /// </summary>
+        public override void PauseStart()
+        {
+        }
+
+        public override void PauseEnd()
+        {
+        }
     }
 }

@@ -15,5 +15,19 @@ namespace Belretec.Battle.Skills
         /// </summary>
         protected MarkerSkill() : base()
         { }
+
+        /// <summary>
+        /// A marker has no logic and no visual: only its shape and target are read
+        /// (GetTargetResponse).
+        /// </summary>
+        public override Logic<ShapeResponse, TargetResponse, LogicResponse> GetLogic()
+        {
+            return null;
+        }
+
+        public override Visual<ShapeResponse, LogicResponse> GetVisual()
+        {
+            return null;
+        }
     }
 }

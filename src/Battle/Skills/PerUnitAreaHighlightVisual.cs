@@ -68,7 +68,7 @@ namespace Belretec.Battle.Skills
 
 
         // 効果の割当
-        protected override AnimationBlock ApplyVisualCore(ShapeResponse shapeResponse, Dictionary<Unit, AnimationBlock> individualAnims)
+        protected override AnimationBlock ApplyVisualCore(ShapeResponse shapeResponse, Dictionary<Unit, AnimationBlock> individualAnims, Dictionary<Unit, System.Action<System.Func<AnimationBlock>>> individualSetEndVisuals)
         {
             // One sequence per unit, all run in parallel.
             var fulAnim = new ParallelAnimationCollection();
