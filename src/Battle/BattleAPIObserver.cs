@@ -8,7 +8,6 @@ using Belretec.Common;
 using Belretec.Common.Client;
 using Belretec.Network;
 using Belretec.Operation;
-using Belretec.Common.Lang;
 using Belretec.Common.Enum;
 using Belretec.Network.API;
 using Belretec.Title;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Belretec.Common;
-using Belretec.Network.Gameplay.Resource;
 using Belretec.Common.Enum;
 using Belretec.Network.API.Models;
 using Belretec.Common.Storage;

@@ -1,4 +1,3 @@
-using Belretec.Battle.Handler.Event;
 using Belretec.Common.EventExecutor;
 using Belretec.Common.Enum;
 using Belretec.Common.Utils;

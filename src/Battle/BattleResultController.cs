@@ -6,17 +6,12 @@ using Belretec.Battle.LogicalClone;
 using Belretec.Common;
 using Belretec.Common.Cache;
 using Belretec.Common.Enum;
-using Belretec.Common.GUI;
 using Belretec.Common.Sounds.CriWare;
 using Belretec.Common.Storage;
-using Belretec.Common.Tutorial.TutorialForm;
 using Belretec.Common.UI;
 using Belretec.Common.UI.UICanvas;
-using Belretec.Home.HomeTopPageManager;
 using Belretec.Network;
 using Belretec.Network.API.Models;
-using Belretec.Network.Local;
-using Belretec.Network.Multiplayer;
 using UnityEngine;
 
 namespace Belretec.Battle

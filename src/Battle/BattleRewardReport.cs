@@ -8,7 +8,6 @@ using Belretec.Battle;
 using Belretec.Common;
 using Belretec.Common.Enum;
 using Belretec.Common.Utils;
-using Belretec.SceneTransition;
 using Belretec.Network.API.Models;
 
 namespace Belretec.Battle

@@ -6,7 +6,6 @@ using UnityEngine.Events;
 using AnimationBlockLibrary;
 using Belretec.Common;
 using Belretec.Common.Enum;
-using Belretec.Common.Growth;
 using Belretec.Constants;
 using Belretec.UI;
 using Belretec.Battle;

@@ -1,4 +1,3 @@
-using Belretec.Battle.UI;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;

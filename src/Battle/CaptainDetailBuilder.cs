@@ -1,6 +1,5 @@
 using Belretec.Battle.StatusEffects;
 using Belretec.Card;
-using Belretec.Card.Structures;
 using Belretec.Card.UI;
 using Belretec.Card.UI.CardDetail;
 using Belretec.Common;

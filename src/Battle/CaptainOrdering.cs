@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using AnimationBlockLibrary;
 using Belretec.Battle.LogicalClone;
 using Belretec.Common;
-using Belretec.Common.Tutorial;
-using Belretec.Common.Tutorial.TutorialForm;
 using UnityEngine;
 
 namespace Belretec.Battle

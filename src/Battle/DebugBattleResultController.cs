@@ -6,16 +6,11 @@ using Elrezo;
 using Belretec.Battle.LogicalClone;
 using Belretec.Common;
 using Belretec.Common.Enum;
-using Belretec.Common.GUI;
 using Belretec.Common.Sounds.CriWare;
-using Belretec.Common.Tutorial.TutorialForm;
 using Belretec.Common.UI;
 using Belretec.Common.UI.UICanvas;
-using Belretec.Home.HomeTopPageManager;
 using Belretec.Network;
 using Belretec.Network.API.Models;
-using Belretec.Network.Local;
-using Belretec.Network.Multiplayer;
 using Belretec.Common.Cache;
 
 namespace Belretec.Battle

@@ -8,14 +8,10 @@ using Belretec;
 using Belretec.Common;
 using Belretec.Common.Enum;
 using Belretec.Common.Storage;
-using Belretec.DataBind;
-using Belretec.DataBind.PropertyTransformation;
 using Belretec.Battle;
 using Belretec.Common.Collections;
 using Belretec.Battle.LogicalClone;
 using Elrezo;
-using Belretec.Logging;
-using Belretec.Battle.Log;
 using AssetFileLoaders;
 
 namespace Belretec.Battle

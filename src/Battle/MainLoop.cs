@@ -2,7 +2,6 @@ using AnimationBlockLibrary;
 using Belretec.Common;
 using Belretec.Common.Collections;
 using Belretec.Common.Enum;
-using Belretec.Localization.ValueObject;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -3,7 +3,6 @@ using UnityEngine;
 using Belretec.Common;
 using Belretec.Common.Cache;
 using Belretec.Common.UI;
-using Belretec.Home.HomeTopPageManager;
 using Belretec.Quest;
 
 namespace Belretec.Battle

@@ -7,7 +7,6 @@ using Belretec.Common.UI;
 using Belretec.Common.UI.Input;
 using Belretec.Common;
 using Belretec.Common.UI.Input.Single;
-using Belretec.J2954;
 
 namespace Belretec.Battle
 {

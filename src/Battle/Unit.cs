@@ -5,7 +5,6 @@ using Belretec.Common.Collections;
 using Belretec.Common.Enum;
 using Belretec.Common.Sounds.CriWare;
 using Belretec.Common.UI;
-using Belretec.Connection;
 using Belretec.Tutorial;
 using System.Collections;
 using System.Collections.Generic;
@@ -13,7 +12,6 @@ using System;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using Belretec.Rankmatch;
 using Belretec.CharacterBody;
 
 namespace Belretec.Battle

@@ -1,15 +1,12 @@
 using System;
 using Belretec.Network;
 using Belretec.Network.API;
-using Belretec.Option.Resource;
 using Belretec.Operation;
 using Elrezo;
 using Elrezo.Concurrent;
 using Elrezo.Http;
 using Elrezo.Json;
-using Belretec.Common.Network;
 
-using Belretec.Option.Audio;
 using UnityEngine;
 
 namespace Belretec.MatchMaking

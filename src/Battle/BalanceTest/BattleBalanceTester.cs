@@ -7,10 +7,7 @@ using Belretec;
 using Belretec.Common;
 using Belretec.Common.Storage;
 using Belretec.Battle;
-using Belretec.Battle.Animation;
-using Belretec.Battle.Sequence;
 using Belretec.Common.Enum;
-using Belretec.Common.Web;
 
 namespace Belretec.Battle.BalanceTest {
   /// <summary>

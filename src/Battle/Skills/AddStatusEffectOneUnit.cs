@@ -1,4 +1,3 @@
-using Belretec.Battle.DebugFunctions;
 using Belretec.Battle.StatusEffects;
 using UnityEngine;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Belretec.Common;
-using Belretec.Extensions;
 using AnimationBlockLibrary;
 using UnityEngine;
 

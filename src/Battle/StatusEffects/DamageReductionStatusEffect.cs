@@ -1,6 +1,5 @@
 using System;
 using AnimationBlockLibrary;
-using Belretec.Battle.Sounds;
 using Belretec.Common;
 using UnityEngine;
 

@@ -8,7 +8,6 @@ using Belretec.Network.API;
 using Belretec.Network.API.Models;
 using Belretec.Network.API.Models.Requests;
 using Belretec.Network.API.Models.Responses;
-using Belretec.Initializer;
 using UnityEngine;
 using Random = UnityEngine.Random;
 using AnimationBlockLibrary;

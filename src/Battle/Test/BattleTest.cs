@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Belretec.Common;
 using Belretec.Common.Storage;
-using Belretec.Initializer;
 using AnimationBlockLibrary;
 using Elrezo;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using System;
-using Belretec.Combat;
 using Elrezo;
 using UnityEngine;
 using UnityEngine.UI;

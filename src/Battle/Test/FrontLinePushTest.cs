@@ -1,7 +1,6 @@
 using System;
 using Belretec.Common;
 using Belretec.Common.Storage;
-using Belretec.Initializer;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;

@@ -7,7 +7,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Belretec.Common.UI.Input.Single;
-using Belretec.Common.ResourceLoader.GameDataLoader.DynamicData;
 using Belretec.Common.UI;
 using Belretec.Common.Utils;
 using Belretec.Common.Enum;

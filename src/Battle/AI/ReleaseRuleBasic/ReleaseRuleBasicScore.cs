@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Belretec.Battle.AI.ReleaseRule;
 using Belretec.Common;
 using Belretec.Common.Enum;
 

@@ -13,7 +13,6 @@ using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
 using Belretec.Common.UI;
-using Belretec.Event.UI;
 using Belretec.Constants;
 using Belretec.BattleEntrance;
 

@@ -3,7 +3,6 @@ using Belretec.Card.UI.BackButton;
 using Belretec.Card.UI.HomeButton;
 using Belretec.Common;
 using Belretec.Common.UI;
-using Belretec.Event.Gacha.UI;
 using Belretec.Home;
 using Belretec.Network;
 using Belretec.Constants;
@@ -15,7 +14,6 @@ using UnityEngine.UI;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Belretec.Card.Awakening;
 
 
 
