@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Belretec.Card;
-using Belretec.Card.DemeanorUtility;
+using static Belretec.Card.DemeanorUtility;
 using Belretec.CharacterBody;
 using Belretec.Common;
 using Belretec.Common.Cache;
@@ -10,7 +10,6 @@ using Belretec.Common.Enum;
 using Belretec.Common.Storage;
 using Elrezo;
 using Belretec.Common.UI;
-using UniRx;
 using UnityEngine;
 
 namespace Belretec.Battle

@@ -3,7 +3,6 @@ using Belretec.CharacterBody;
 using Belretec.Common;
 using Belretec.Island.Marionettes;
 using Belretec.Mission;
-using P31RestKit;
 using Elrezo;
 using UnityEngine;
 

@@ -7,12 +7,10 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Belretec.Common.UI.Input.Single;
-using P31RestKit;
 using Belretec.Common.ResourceLoader.GameDataLoader.DynamicData;
 using Belretec.Common.UI;
 using Belretec.Common.Utils;
 using Belretec.Common.Enum;
-using Sizuku;
 using Elrezo;
 
 namespace Belretec.Battle.Tutorial {
