@@ -4,18 +4,14 @@ using Elrezo;
 using Belretec.Network.API;
 using Belretec.Network.API.Models;
 using Belretec.Network.API.Models.Requests;
-using Belretec.Network.API.LinkHandler;
 using Belretec.Common;
 using Belretec.Common.Cache;
 using Belretec.Common.UI.PartsBuilder;
 using Belretec.Common.UI.Input.Single;
-using Belretec.Common.UI.LoadingIndicator;
 using Belretec.Common.UI.UserName;
 using Belretec.Common.UI.SavingScroll;
 using Belretec.Common.Enum;
 using Belretec.Home;
-using Belretec.Unit;
-using Belretec.Flavor;
 using Belretec.Battle;
 
 namespace Belretec.MyPage

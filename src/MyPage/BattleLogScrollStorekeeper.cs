@@ -5,7 +5,6 @@ using Elrezo;
 using Belretec.Battle;
 using Belretec.Common;
 using Belretec.Common.UI.SavingScroll;
-using Belretec.Network.API.LinkHandler;
 using Belretec.Network.API.Models;
 using Belretec.Network.API.Models.Requests;
 using Belretec.Home;

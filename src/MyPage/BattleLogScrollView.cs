@@ -1,6 +1,5 @@
 using UnityEngine;
 using Belretec.Common.UI.SavingScroll;
-using Belretec.Common.UI.LoadingIndicator;
 using Belretec.Home;
 
 namespace Belretec.MyPage

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using Belretec.Common;
 using Belretec.Common.UI;
-using Belretec.Common.UI.Scroll;
 using Belretec.Common.UI.PartsBuilder;
 using Belretec.Card.UI.CardDetail;
 using Belretec.Mission;

@@ -7,23 +7,17 @@ using Belretec.Network.API;
 using Belretec.Network.API.Models;
 using Belretec.Network.API.Models.Requests;
 using Belretec.Network.API.Models.Responses;
-using Belretec.Network.API.LinkHandler;
 using Belretec.Home;
 using Belretec.Common;
 using Belretec.Common.UI;
 using Belretec.Common.UI.PartsBuilder;
 using Belretec.Common.UI.Input;
-using Belretec.Common.UI.TabControl;
 using Belretec.Common.UI.UICanvas;
 using Belretec.Common.Resource;
-using Belretec.Common.Resource.Factory;
-using Belretec.Core;
-using Belretec.Unit;
 using Belretec.Operation;
 using Belretec.Common.UI.SavingScroll;
 using Belretec.Common.Enum;
 using Belretec.Common.UI.Input.Single;
-using Belretec.Common.UI.LoadingIndicator;
 using Belretec.Common.Cache;
 
 namespace Belretec.MyPage

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Belretec.Common;
 using Belretec.Common.UI;
-using Belretec.Common.UI.TabControl;
 using Belretec.Home;
 
 namespace Belretec.MyPage

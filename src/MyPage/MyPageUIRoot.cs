@@ -1,7 +1,6 @@
 using UnityEngine;
 using Belretec.Common;
 using Belretec.Common.UI;
-using Belretec.Common.UI.Scroll;
 using Belretec.Home;
 using Belretec.Network;
 using Belretec.Network.API.Models.Responses;

@@ -8,7 +8,6 @@ using Belretec.Common;
 using Belretec.Common.UI;
 using Belretec.Common.UI.Input;
 using Belretec.Common.UI.UICanvas;
-using Belretec.Common.UI.LoadingIndicator;
 using Belretec.Network;
 using Belretec.Network.API.Models;
 using Belretec.Network.API.Models.Requests;

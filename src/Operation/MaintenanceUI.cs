@@ -6,7 +6,6 @@ using UnityEngine.SceneManagement;
 using UnityEngine.Events;
 using Belretec.Common;
 using Belretec.Common.UI;
-using Belretec.Common.UI.LoadingIndicator;
 using Belretec.Common.UI.UICanvas;
 using Belretec.Common.UI.Input;
 using Belretec.Network;

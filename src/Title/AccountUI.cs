@@ -1,6 +1,5 @@
 using System;
 using Belretec.Common.UI;
-using Belretec.Common.UI.Effect;
 using Belretec.Common.UI.Input;
 using Belretec.Common.UI.UICanvas;
 using UnityEngine;

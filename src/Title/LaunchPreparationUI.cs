@@ -7,13 +7,10 @@ using Belretec.Common.UI.Support;
 using Belretec.Common.UI.UICanvas;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using Belretec.Common.Network;
-using Belretec.Common.UI.ModeTransition;
 using Belretec.Common.UI.Input;
 using UnityEngine.UI;
 
 using Elrezo;
-using Belretec.Common.Network.API;
 
 namespace Belretec.Title
 {

@@ -1,12 +1,9 @@
 using Belretec.Common;
 using Belretec.Network;
 using Belretec.Network.API;
-using Belretec.Option.Audio;
 using UnityEngine;
 
-using Belretec.Option.Resource;
 using Belretec.Common.UI.UICanvas;
-using Belretec.Common.UI.ModeTransition;
 using Belretec.Operation;
 
 using Elrezo;

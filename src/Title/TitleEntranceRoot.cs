@@ -1,7 +1,6 @@
 using System.Collections;
 using Belretec.Common;
 using Belretec.Common.Sounds.CriWare;
-using Belretec.Common.UI.Effect.CanvasTransformFilter;
 using Belretec.Common.UI.Input.Single;
 using Belretec.Common.UI.UICanvas;
 using Belretec.Settings;

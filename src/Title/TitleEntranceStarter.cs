@@ -3,14 +3,12 @@ using UnityEngine;
 using Belretec.Common;
 using Belretec.Common.Client;
 using Belretec.Common.Storage.Local;
-using Belretec.Common.DateTimeUtil;
 using Belretec.Common.Sounds.CriWare;
 using Belretec.Common.Storage;
 using Belretec.Constants;
 using System.Linq;
 using Belretec.Common.Enum;
 using Belretec.Common.Download;
-using Belretec.Common.Storage.StorageHelper;
 using System.IO;
 
 using Elrezo;

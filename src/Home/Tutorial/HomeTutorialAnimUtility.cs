@@ -3,11 +3,7 @@ using Belretec.Common;
 using Belretec.Common.UI;
 using Belretec.Common.UI.Input.Single;
 using Belretec.Common.UI.SavingScroll;
-using Belretec.EventListener;
-using Belretec.Serialiable;
 using Belretec.Tutorial;
-using Belretec.UI;
-using Belretec.Util;
 using AnimationBlockLibrary;
 using System;
 using System.Collections.Generic;
@@ -18,22 +14,10 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using PhantomUtil;
-using Triggers;
-using PhantomSupportLibrary;
-using PhantomLog;
-using EnumUnitSpecies = Belretec.Common.Enum.UnitSpecies;
 using EnumCardType = Belretec.Common.Enum.CardType;
-using EnumCardSpecies = Belretec.Common.Enum.CardSpecies;
-using EnumCharacter = Belretec.Common.Enum.Character;
 using EnumRarity = Belretec.Common.Enum.Rarity;
-using EnumTutorialStatus = Belretec.Common.Enum.TutorialStatus;
-using EnumCommonAttribute = Belretec.Common.Enum.CommonAttribute;
 using EnumFirstCaptain = Belretec.Common.Enum.FirstCaptain;
-using Belretec.Seasonal;
 using UnityEngine.SceneManagement;
-using Belretec.Data;
-using Belretec.Battle.Utility;
 
 
 namespace Belretec.Home.Tutorial

@@ -2,7 +2,6 @@ using System.Collections;
 using Belretec.Common;
 using Belretec.Common.Download;
 using Belretec.Common.Enum;
-using Belretec.Common.UI.Effect.CanvasTransformFilter;
 using Belretec.Common.UI.UICanvas;
 using UnityEngine;
 

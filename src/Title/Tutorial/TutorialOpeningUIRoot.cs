@@ -1,5 +1,4 @@
 using System.Collections;
-using Belretec.AssetFileLoaders;
 using Belretec.Common;
 using Belretec.Common.Storage;
 using Belretec.Common.Storage.Local;

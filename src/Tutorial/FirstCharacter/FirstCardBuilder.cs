@@ -1,5 +1,4 @@
 using Belretec.Common.Storage;
-using Belretec.Common.Storage.ValueObject;
 using Belretec.Common.UI;
 using Belretec.Common.UI.PartsBuilder;
 using Elrezo;

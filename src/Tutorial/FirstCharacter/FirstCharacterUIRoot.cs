@@ -14,8 +14,6 @@ using Belretec.Common.UI;
 using Belretec.Home.UI;
 using Belretec.Network;
 using Belretec.Network.API.Models;
-using Belretec.Network.Container.Request;
-using Belretec.Network.Container.Response;
 using Belretec.Title;
 
 namespace Belretec.Tutorial.FirstCharacter

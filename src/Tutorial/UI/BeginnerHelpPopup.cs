@@ -7,7 +7,6 @@ using Belretec.Common.Storage.Local;
 using Belretec.Common.UI;
 using Belretec.Common.UI.Input;
 using Belretec.Common.UI.UICanvas;
-using Belretec.Common.Utility;
 using Belretec.Home;
 using Belretec.Network;
 using AssetFileLoaders;

@@ -1,5 +1,4 @@
 using Belretec.Common;
-using Belretec.Common.Datastore;
 using Belretec.Common.Storage;
 using AssetFileLoaders;
 using Elrezo;

@@ -1,6 +1,4 @@
-using Belretec.Common.UI.Menu;
 using Belretec.Home;
-using Belretec.Poem.UI.Common;
 using UnityEngine;
 
 namespace Belretec.Home.UI.HomeEntrance
