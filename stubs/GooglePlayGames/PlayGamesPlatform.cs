@@ -1,10 +1,12 @@
 // Stand-in for the Google Play Games plug-in (GooglePlayGames): no Play services here, so no user is ever signed in.
 using System;
 using GooglePlayGames.BasicApi;
+using UnityEngine;
+using UnityEngine.SocialPlatforms;
 
 namespace GooglePlayGames
 {
-    public class PlayGamesPlatform
+    public class PlayGamesPlatform : ISocialPlatform
     {
         private static PlayGamesPlatform instance;
 
@@ -13,14 +15,23 @@ namespace GooglePlayGames
         private readonly PlayGamesLocalUser user = new PlayGamesLocalUser();
 
         /// <summary>
-        /// Leaves Social.Active as it is: the engine's platform, whose user is not authenticated.
+        /// Makes this the platform behind Social.
         /// </summary>
         public static PlayGamesPlatform Activate()
         {
+            Social.Active = Instance;
             return Instance;
         }
 
-        public PlayGamesLocalUser localUser => user;
+        public ILocalUser localUser => user;
+
+        /// <summary>
+        /// Nothing can be reported without a signed-in user.
+        /// </summary>
+        public void ReportProgress(string achievementID, double progress, Action<bool> callback)
+        {
+            callback?.Invoke(false);
+        }
 
         public void SignOut()
         {
@@ -32,9 +43,21 @@ namespace GooglePlayGames
         }
     }
 
-    public class PlayGamesLocalUser
+    public class PlayGamesLocalUser : ILocalUser
     {
+        public string userName => string.Empty;
+
+        public string id => string.Empty;
+
         public bool authenticated => false;
+
+        /// <summary>
+        /// Sign-in always fails: there is no Play services account here.
+        /// </summary>
+        public void Authenticate(Action<bool> callback)
+        {
+            callback?.Invoke(false);
+        }
 
         /// <summary>
         /// No user is signed in, so there is no token: the callback gets null.
