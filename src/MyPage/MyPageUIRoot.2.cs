@@ -27,7 +27,7 @@ using UnityEngine.UI;
 namespace Belretec.MyPage
 {
     /// <summary>
-    /// Root of the profile screen. Own profile runs in the Plans state with editable name and
+    /// Root of the profile screen. Own profile runs in the Normal state with editable name and
     /// comment; another player's profile runs in OtherPlayer and is read-only.
     /// </summary>
     public class MyPageUIRoot : UIPrefabRoot<MyPageUIRoot, MyPageUIChildRoot>, IHomeSingletonMonoBehaviour, IPlaneUIStarter
