@@ -1,5 +1,4 @@
 using Belretec.Common.UI;
-using Belretec.Common.UI.WithBackButton;
 using Belretec.Home;
 using UnityEngine;
 

@@ -1,7 +1,6 @@
 using Belretec.Common;
 using Belretec.Common.Cache;
 using Belretec.Common.UI;
-using Belretec.Common.Utility;
 using Belretec.Network;
 using Belretec.Network.API.Models;
 using Belretec.Network.API.Models.Responses;

@@ -1,6 +1,5 @@
 using Belretec.Common;
 using Belretec.Common.Cache;
-using Belretec.Common.MathExtension;
 using Belretec.Common.Storage;
 using Belretec.Common.UI;
 using Belretec.Common.UI.UICanvas;

@@ -1,8 +1,6 @@
 using System;
 using Belretec.Common;
 using Belretec.Common.UI.Input.Single;
-using Belretec.Common.UI.Notification.ToolTip;
-using Belretec.Common.UI.Notification;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

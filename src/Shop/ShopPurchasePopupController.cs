@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using Belretec.Common;
 using Belretec.Common.UI;
 using Belretec.Common.UI.SavingScroll;
-using Belretec.Controllers.Script;
 using Belretec.Network;
 using Belretec.Network.API.Models;
 using Belretec.Network.API.Models.Responses;

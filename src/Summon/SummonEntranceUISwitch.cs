@@ -1,6 +1,5 @@
 using System.Collections;
 using Belretec.Common;
-using Belretec.Common.SceneTransition;
 using Belretec.Common.UI.SceneTransition;
 using Belretec.Constants;
 using Belretec.Home;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Belretec.Common;
 using Belretec.Common.Sounds.CriWare;
-using Belretec.Common.UI.CommonButton;
 using Belretec.Quest.UI;
 using Elrezo;
 using UnityEngine;

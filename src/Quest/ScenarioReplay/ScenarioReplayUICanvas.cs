@@ -3,13 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using Belretec.Common.UI;
 using Belretec.Common.UI.UICanvas;
-using Belretec.Common.UI.VersionSelect;
-using Belretec.Common.UI.VersionSelect.Interface;
 using Elrezo;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using static Belretec.Common.UI.UIAnimationToolkits;
-using Canvas = Belretec.Common.UI.UICanvas.Canvas;
 
 namespace Belretec.Quest.ScenarioReplay {
     public class ScenarioReplayUICanvas : AnimationUICanvasBehaviour {

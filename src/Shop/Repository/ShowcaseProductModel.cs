@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Belretec.Common;
 using Belretec.Common.Cache;
-using Belretec.Common.Utility;
 using Belretec.Common.Enum;
 using Belretec.Common.Storage;
 using Belretec.Network.API.Models;

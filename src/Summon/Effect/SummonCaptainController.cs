@@ -12,7 +12,6 @@ using Belretec.CharacterBody;
 using Belretec.Common;
 using Belretec.Common.Effect;
 using Belretec.Common.Enum;
-using Belretec.Common.Network;
 using Belretec.Common.Sounds.CriWare;
 using Belretec.Common.Storage;
 using Elrezo;

@@ -5,8 +5,6 @@ using UnityEngine;
 using Belretec.Common;
 using Belretec.Common.Effect;
 using Belretec.Common.LegacyAnimation;
-using Belretec.Network.API.Belretec.V1.Gacha;
-using Belretec.Network.API.Belretec.V1.Gacha.Summon;
 using Belretec.Network.API.Models;
 using Belretec.Network.API.Models.Responses;
 using Belretec.Summon.Effect.Tutorial;

@@ -1,13 +1,10 @@
 using System.Collections;
 using UnityEngine;
-using Belretec.AssetFileLoaders;
 using Belretec.Common;
 using Belretec.Common.Sounds.CriWare;
 using Belretec.Common.UI.SceneTransition;
 using Belretec.Constants;
 using Belretec.Home;
-using Belretec.Network.API.Belretec.V1.Gacha.Summon;
-using Belretec.Network.Exceptions;
 using Belretec.Summon.Effect.Tutorial;
 using UnityEngine.SceneManagement;
 using Elrezo;

@@ -1,6 +1,5 @@
 using Belretec.Common.Enum;
 using Belretec.Common.Storage;
-using Belretec.Common.Storage.Utility;
 using Elrezo;
 
 namespace Belretec.Summon.UI

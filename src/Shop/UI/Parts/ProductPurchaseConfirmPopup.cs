@@ -3,8 +3,6 @@ using Belretec.Common.Enum;
 using Belretec.Common.UI;
 using Belretec.Common.UI.Input;
 using Belretec.Common.Cache;
-using Belretec.Controllers.Parts;
-using Belretec.Controllers.Script;
 using Belretec.Network.API.Models.Responses;
 using Belretec.Shop.Repository;
 using UnityEngine;

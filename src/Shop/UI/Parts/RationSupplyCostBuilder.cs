@@ -2,7 +2,6 @@ using Belretec.Common;
 using Belretec.Common.Cache;
 using Belretec.Common.Enum;
 using Belretec.Common.UI.PartsBuilder;
-using Belretec.Controllers.Script;
 using Belretec.Network;
 using Belretec.Network.API.Models.Responses;
 using Belretec.Shop.Repository;

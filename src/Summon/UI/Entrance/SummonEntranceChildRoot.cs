@@ -1,11 +1,8 @@
 using Belretec.Home;
-using Belretec.Home.Teaser;
-using Belretec.Personalize;
 using Belretec.Shop;
 using Belretec.Shop.Repository;
 using Belretec.Shop.UI.Canvas;
 using Belretec.Summon.UI.Models;
-using Belretec.Treasure.Schema;
 using Elrezo;
 using UnityEngine;
 

@@ -7,7 +7,6 @@ using Belretec.Common.Enum;
 using Belretec.Common.Storage.Local;
 using Belretec.Common.UI;
 using Belretec.Common.UI.Input;
-using Belretec.Common.WebUi;
 using Belretec.Constants;
 using Belretec.Network;
 using Belretec.Shop.Repository;

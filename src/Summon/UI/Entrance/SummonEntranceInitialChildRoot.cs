@@ -1,12 +1,9 @@
 using Belretec.Common;
 using Belretec.Common.UI.SceneTransition;
 using Belretec.Home;
-using Belretec.Home.Teaser;
-using Belretec.Personalize;
 using Belretec.Shop.Repository;
 using Belretec.Shop.UI.Canvas;
 using Belretec.Summon.UI.Models;
-using Belretec.Treasure.Schema;
 using Elrezo;
 
 namespace Belretec.Summon.UI.Entrance

@@ -1,12 +1,9 @@
 using Belretec.Common;
 using Belretec.Home;
 using Belretec.Network.API.Models;
-using Belretec.Personalize;
-using Belretec.Personalize.Repository;
 using Belretec.Shop.Repository;
 using Belretec.Shop.UI.Canvas;
 using Belretec.Summon.UI.Models;
-using Belretec.Treasure.Schema;
 using Elrezo;
 using UnityEngine;
 using UnityEngine.UI;

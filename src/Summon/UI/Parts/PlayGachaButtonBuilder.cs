@@ -5,8 +5,6 @@ using Belretec.Common.UI.PartsBuilder;
 using Belretec.Home.UI.HomeEntrance;
 using Belretec.Network.API.Models;
 using Belretec.Network.API.Models.Responses;
-using Belretec.Personalize;
-using Belretec.Personalize.Repository;
 using Belretec.Summon.UI.Models;
 using AssetFileLoaders;
 using Elrezo;
