@@ -1,4 +1,3 @@
-using Belretec.Data;
 using System.Collections.Generic;
 using Elrezo.Http;
 using Elrezo.Json;

@@ -11,8 +11,6 @@ using Belretec.Network.API.Calls;
 using Elrezo.Concurrent.Factory;
 using Elrezo.Concurrent;
 using Elrezo.Concurrent.Impl;
-using Belretec.Data;
-using Belretec.Data.Raid;
 
 namespace Belretec.Network{
 

@@ -308,7 +308,7 @@ namespace Belretec.Network.API
                             ApplyTimeOutFuture(baseFutureCall, param), // もしも処理が時間かかりすぎだったらタイムアウトするように
                             CreateResourceCheckFutureMap<T>(param) // レスポンス受け取り時に行うゲーム内容のチェック
                         ),
-                        new RecoverFuture<T>(RecoverFuture),
+                        new RecoverFuture<T>(RecoverFuture<T>),
                         method, path, bodyObject, param.isSilent,
                         e =>
                         {

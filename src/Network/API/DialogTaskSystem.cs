@@ -759,7 +759,7 @@ namespace Belretec.Network.API
 
                     request.OnFinish = r => ret.SetResult(r.response);
                     request.Send();
-                }, onCancel == null ? null : () => onCancel.SafeCall(ret), false);
+                }, onCancel == null ? (Action)null : () => onCancel.SafeCall(ret), false);
 
                 return Option<Future<Response>>.Some(ret);
             }
@@ -831,7 +831,7 @@ namespace Belretec.Network.API
                     });
                     // The caller receives the raw send future as well as the returned one.
                     callback.SafeCall(future);
-                }, onCancel == null ? null : () => onCancel.SafeCall(ret), false);
+                }, onCancel == null ? (Action)null : () => onCancel.SafeCall(ret), false);
 
                 return Option<Future<Response>>.Some(ret);
             }

@@ -1,4 +1,3 @@
-using Belretec.Common.Utility;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -71,7 +70,7 @@ namespace Belretec.Network.API.Models
             // EventInfo resolves through the global cache, not through this instance's events
             // list. Banners whose event is missing from the cache are dropped by the null check.
             return banners
-                .FindAll(banner => banner.bannerType == (int)BannerType.BATTLE_EVENT)
+                .FindAll(banner => banner.bannerType == (int)BannerType.BattleEvent)
                 .ConvertAll(banner => banner.EventInfo)
                 .FindAll(ev => ev != null && InPeriod(nowDate, ev));
         }

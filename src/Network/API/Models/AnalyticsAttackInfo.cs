@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Text;
 using Belretec.Common.Enum;
-using Belretec.Common.Utility;
 
 namespace Belretec.Network.API.Models
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using Belretec.Common.Enum;
-using Belretec.Common.Utility;
 
 namespace Belretec.Network.API.Models
 {

@@ -1,4 +1,3 @@
-using Belretec.Common.Utility;
 using System;
 using System.Text;
 using Belretec.Common.Cache;
@@ -21,6 +20,18 @@ namespace Belretec.Network.API.Models
         public DateTime startDate;
         public DateTime endDate;
         public string extension;
+
+        /// <summary>
+        /// The kinds of banner, as the values of bannerType (Belretec.Common.Enum.BannerType).
+        /// </summary>
+        public static class BannerType
+        {
+            public const int None = (int)Belretec.Common.Enum.BannerType.Notice;
+            public const int BattleOpen = (int)Belretec.Common.Enum.BannerType.BattleEvent;
+            public const int GachaOpen = (int)Belretec.Common.Enum.BannerType.GachaEvent;
+            public const int BattleInquiry = (int)Belretec.Common.Enum.BannerType.BattleSpecialRewardEvent;
+            public const int WebBannerSecure = (int)Belretec.Common.Enum.BannerType.External;
+        }
 
         /// <summary>
         /// Each access looks the event up in AllEventsCache. It is null when the cache is empty or

@@ -1,6 +1,5 @@
 using System.Text;
 using Belretec.Common.Enum;
-using Belretec.Common.Utility;
 
 namespace Belretec.Network.API.Models
 {

@@ -1,4 +1,3 @@
-using Belretec.Common.Utility;
 using System.Text;
 
 namespace Belretec.Network.API.Models

@@ -207,12 +207,12 @@ namespace Belretec.Network.API.Models
         {
             if (InPresent())
             {
-                return presentBoxInfo[0].treasureType == (int)TreasureType.Item;
+                return presentBoxInfo[0].treasureType == (int)TreasureEnum.Item;
             }
             else
             {
                 return treasure.Count > 0 &&
-                    treasure[0].treasureType == (int)TreasureType.Item;
+                    treasure[0].treasureType == (int)TreasureEnum.Item;
             }
         }
         

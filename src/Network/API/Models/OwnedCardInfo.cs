@@ -291,7 +291,7 @@ namespace Belretec.Network.API.Models
 
                 // Falls back to Unknown when no attribute row exists. The fallback is cached like
                 // a real value.
-                cardType = CardAttributeData.Map(a => a.cardType).GetOrElse((int) CardType3.Unknown);
+                cardType = CardAttributeData.Map(a => a.cardType).GetOrElse((int) Belretec.Common.Enum.CardType.Normal);
                 return cardType.Value;
             }
         }
@@ -380,7 +380,7 @@ namespace Belretec.Network.API.Models
             var benchId = bench
                 .FlatMap(ownedCard => ownedCard.CardData).Map(card => card.weaponId);
 
-            var benchIsWeapon = bench.Map(o => o.CardType == (int) CardType3.Weapon).GetOrElse(false);
+            var benchIsWeapon = bench.Map(o => o.CardType == (int) Belretec.Common.Enum.CardType.Feed).GetOrElse(false);
 
             var isSameWeaponId = solvent.IsDefined && benchId.IsDefined && solvent.Get() == benchId.Get();
 
@@ -419,7 +419,7 @@ namespace Belretec.Network.API.Models
 
             // Only the first card's type decides the weapon rule, so argument order matters.
             // Otherwise the cards must match on both hero and card version.
-            if (ownedCardInfo1.CardType == (int) CardType3.Weapon && card1.Get().weaponId == card2.Get().weaponId)
+            if (ownedCardInfo1.CardType == (int) Belretec.Common.Enum.CardType.Feed && card1.Get().weaponId == card2.Get().weaponId)
             {
                 return true;
             }

@@ -1,6 +1,7 @@
 using System;
 using Belretec.Common;
 using Belretec.Common.Storage;
+using Belretec.Common.Enum;
 using Belretec.Treasure;
 using Elrezo;
 using UnityEngine;
@@ -94,7 +95,7 @@ namespace Belretec.Network.API.Models
         /// </summary>
         public int TreasureType
         {
-            get { return (int) TreasureCategoryType4.Item; }
+            get { return (int) TreasureEnum.Item; }
         }
 
         public int TreasureItemType

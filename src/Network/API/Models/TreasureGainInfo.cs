@@ -1,4 +1,5 @@
 using Belretec.Common.Cache;
+using Belretec.Common.Enum;
 using Belretec.Treasure;
 
 namespace Belretec.Network.API.Models
@@ -47,7 +48,7 @@ namespace Belretec.Network.API.Models
 		/// </summary>
 		public int TreasureItemType
 		{
-			get { return treasureType == (int)TreasureTypes.Item ? itemType : -1; }
+			get { return treasureType == (int)TreasureEnum.Item ? itemType : -1; }
 		}
 
 		public long TreasureCardId

@@ -1,4 +1,5 @@
 using Belretec.Common.Storage;
+using Belretec.Common.Enum;
 using Belretec.Treasure;
 
 namespace Belretec.Network.API.Models
@@ -54,27 +55,27 @@ namespace Belretec.Network.API.Models
 		/**********************/
 
 		public bool IsCard {
-			get { return this.treasureType == (int)TreasureTypes.Card; }
+			get { return this.treasureType == (int)TreasureEnum.Card; }
 		}
 
 		public bool IsIsland {
-			get { return this.treasureType == (int)TreasureTypes.Tile; }
+			get { return this.treasureType == (int)TreasureEnum.Island; }
 		}
 
 		public bool IsItem {
-			get { return this.treasureType == (int)TreasureTypes.Item; }
+			get { return this.treasureType == (int)TreasureEnum.Item; }
 		}
 
 		public bool IsRation {
-			get { return this.treasureType == (int)TreasureTypes.Ration; }
+			get { return this.treasureType == (int)TreasureEnum.Ration; }
 		}
 
 		public bool IsGold {
-			get { return this.treasureType == (int)TreasureTypes.Gold; }
+			get { return this.treasureType == (int)TreasureEnum.Gold; }
 		}
 
 		public bool IsGem {
-			get { return this.treasureType == (int)TreasureTypes.Gem; }
+			get { return this.treasureType == (int)TreasureEnum.Gem; }
 		}
 
 		public int TreasureType
