@@ -110,7 +110,7 @@ namespace Belretec.Battle
         {
             var coll = new SequentialAnimationCollection();
             coll.Add(animator.PlayAnimationWithTrigger(BaseFrameSlideAnimName));
-            coll.Add((Action<Action> callback) =>
+            coll.Add((Action callback) =>
             {
                 // The listener fires once, so each BaseFrameSlide call registers its own wait and
                 // none carry over.

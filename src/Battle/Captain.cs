@@ -584,7 +584,7 @@ namespace Belretec.Battle
                         unit.UpdateVisibleHealth();
 
                         FloatingText.ShowFloatingText(textDisplayPosition(),
-                            damage.ToString(), textColor, callback);
+                            damage.ToString(), textColor, callback, false);
                     }
                     else callback();
                 }));
@@ -635,7 +635,7 @@ namespace Belretec.Battle
                         unit.UpdateVisibleHealth();
 
                         FloatingText.ShowFloatingText(textDisplayPosition(),
-                            healDone.ToString(), textColor, callback, showPlusSign: true);
+                            healDone.ToString(), textColor, callback, isHeal: true);
                     }
                     else callback();
                 });
@@ -1229,11 +1229,11 @@ namespace Belretec.Battle
             // A Drain passive heals from the damage actually dealt, unless noDrain is set.
             if (!noDrain && passiveSkill is Drain)
             {
-                return target.Attacked(actualDamage, dealtDamage => (passiveSkill as Drain).Trigger(dealtDamage), isBasicAttack: false);
+                return target.Attacked(actualDamage, dealtDamage => (passiveSkill as Drain).Trigger(dealtDamage));
             }
             else
             {
-                return target.Attacked(actualDamage, isBasicAttack: false);
+                return target.Attacked(actualDamage);
             }
         }
 

@@ -181,7 +181,7 @@ namespace Belretec.Battle {
 
             // The damage number starts from the mean attack damage with the force field counted in
             // (ignoreForceField is false).
-            int damage = captain.VisibleCalculateMeanAttackDamage(ignoreForceField: false);
+            int damage = captain.VisibleCalculateMeanAttackDamage();
             this.damageNumber.Init(damage);
 
             this.responder.Init();
@@ -471,12 +471,12 @@ namespace Belretec.Battle {
         }
 
         public AnimationBlock PreSkillStart(bool isNormalSkill) {
-            Belretec.CachedFactory.BalloonCache cache = null;
+            CachedFactory.BalloonCache cache = null;
             if (Captain.Owner == Captain.Singletons.players.SelfPlayer) {
-                cache = OneSceneSingletonMonoBehaviour<Belretec.Factories>.Instance.cached.selfBalloon;
+                cache = OneSceneSingletonMonoBehaviour<Factories>.Instance.cached.selfBalloon;
             }
             else {
-                cache = OneSceneSingletonMonoBehaviour<Belretec.Factories>.Instance.cached.enemyBalloon;
+                cache = OneSceneSingletonMonoBehaviour<Factories>.Instance.cached.enemyBalloon;
             }
 
             // The balloon pool is chosen at call time, based on whether the leader belongs to the

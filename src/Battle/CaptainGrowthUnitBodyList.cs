@@ -171,8 +171,8 @@ namespace Belretec.Battle
         protected void InitMotion(CaptainUnitBody unitBody, DemeanorSet demeanorSet)
         {
             //現在の戦闘結果をアニメーション込みで再現(遅延炸裂)
-            bool isWin = (int)OneSceneSingletonMonoBehaviour<BattleResultRepository>.Instance.ResultModel.result == BattleResult.Win;
-            bool isLose = (int)OneSceneSingletonMonoBehaviour<BattleResultRepository>.Instance.ResultModel.result == BattleResult.Lose;
+            bool isWin = BattleResult.Win((int)OneSceneSingletonMonoBehaviour<BattleResultRepository>.Instance.ResultModel.result);
+            bool isLose = BattleResult.Lose((int)OneSceneSingletonMonoBehaviour<BattleResultRepository>.Instance.ResultModel.result);
 
             var gotMotion = isWin  ? GetWinMotion(demeanorSet) :
                             isLose ? GetLoseMotion(demeanorSet) :

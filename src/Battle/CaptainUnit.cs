@@ -26,6 +26,7 @@ namespace Belretec.Battle
 		public CaptainUnitBody unitBody;
 		protected AnimatorHelper lightBallBurst;
 		public CaptainUnit isProtectedBy;
+		public Common.UI.Input.Single.SingleTouchEventTrigger eventTrigger;
 		bool bodyAwayProtecting = false;
 		public Weapon weapon;
 		[SerializeField]

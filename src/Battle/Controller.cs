@@ -59,6 +59,7 @@ namespace Belretec.Battle {
             FinishingOpponentOperation,
             PerformingTurn,
             IsBattleTest,
+            WaitingForCaptainDetail,
         };
 
         protected class OneTurn {
@@ -443,7 +444,7 @@ namespace Belretec.Battle {
 
             // A result set by the main loop takes precedence. Otherwise play continues until
             // turnCount reaches maxTurnCount, and then the turn-limit verdict is applied.
-            if (gameOver == BattlePlayerStatus.Undefined) {
+            if (gameOver == BattlePlayerStatus.Playing) {
                 if (currentTurn.turnCount < Singletons.battleParameters.maxTurnCount) {
                     BeginTurn();
                 }

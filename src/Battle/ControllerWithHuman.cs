@@ -250,7 +250,7 @@ namespace Belretec.Battle
 				foreach(var square in this.Field.AllSquares){
 					var unit = square.unit;
 					if(unit != null){
-					unit.OperationMoveEndCore();
+					unit.OperationMoveEndCore(null, true);
 					unit.Interactable = false;
 					var cu = unit as CaptainUnit;
 					// Captains that reserved a skill keep their touch effect, so the reservation
@@ -363,7 +363,7 @@ namespace Belretec.Battle
 					if(move != null){
 						if(!instant){
 							foreach(var swap in move.swaps){
-								anim.Add(Unit.Swap(Field, swap.selected, swap.target, swapTime));
+								anim.Add(Unit.Swap(Field, swap.selected, swap.target, swapTime, false));
 							}
 						}else{
 							int canSwap = 0;
@@ -374,7 +374,7 @@ namespace Belretec.Battle
 									// is spread over several frames.
 									anim.Add(this.WaitForNextFrame());
 								}
-								anim.Add(Unit.SwapInstant(Field, swap.selected, swap.target));
+								anim.Add(Unit.SwapInstant(Field, swap.selected, swap.target, false));
 								canSwap++;
 							}
 							anim.Add(this.WaitForNextFrame());
@@ -418,7 +418,7 @@ namespace Belretec.Battle
 			}
 
 			ProcessingIndicatorController.Instance.Message = WaitingOpponentMessage;
-			this.waitingOpponentInfo = ProcessingIndicatorController.Instance.StartProcessing();
+			this.waitingOpponentInfo = ProcessingIndicatorController.Instance.StartProcessing(this, string.Empty, true);
 		}
 
 		protected void HideIndicator()
@@ -525,7 +525,7 @@ namespace Belretec.Battle
 		{
 			if(this.Singletons.battleAnalyzer != null){
 				this.Singletons.battleAnalyzer.FinishBattle(resultType);
-				this.Singletons.networkController.SendAnalytics(this.Singletons.battleAnalyzer.Battle);
+				this.Singletons.networkController.SendAnalytics(this.Singletons.battleAnalyzer.Battle, null);
 			}
 
 			// GameOver is set early, so callbacks still running in animations see it and stop.

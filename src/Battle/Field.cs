@@ -214,7 +214,7 @@ public class Field : MonoBehaviour, ILogicalCloneInitableGeneric, ILogicalCloneI
                 {
                     // Owner assignment, Init and registration are deferred until InitSquares runs.
                     // Until then, the normalSquares and spawnSquares lookups stay empty.
-                    groupInitSquaresLogic.Add(delegate
+                    groupInitSquaresLogic.Add(delegate ()
                     {
                         sq.Owner = singletons.players.RightPlayer;
                         anim.Add(sq.Init(x, y, this, false));
@@ -223,7 +223,7 @@ public class Field : MonoBehaviour, ILogicalCloneInitableGeneric, ILogicalCloneI
                 }
                 else
                 {
-                    groupInitSquaresLogic.Add(delegate
+                    groupInitSquaresLogic.Add(delegate ()
                     {
                         sq.Owner = singletons.players.LeftPlayer;
                         anim.Add(sq.Init(x, y, this, false));
@@ -255,7 +255,7 @@ public class Field : MonoBehaviour, ILogicalCloneInitableGeneric, ILogicalCloneI
                         - new Vector3(squareWidth * Width / 2, 0, squareHeight * Height / 2);
                     sq.transform.localRotation = Quaternion.identity;
                 });
-                groupInitSquaresLogic.Add(delegate
+                groupInitSquaresLogic.Add(delegate ()
                 {
                     sq.Owner = singletons.players.LeftPlayer;
                     anim.Add(sq.Init(x, y, this, true));
@@ -280,7 +280,7 @@ public class Field : MonoBehaviour, ILogicalCloneInitableGeneric, ILogicalCloneI
                         - new Vector3(squareWidth * Width / 2, 0, squareHeight * Height / 2);
                     sq.transform.localRotation = Quaternion.identity;
                 });
-                groupInitSquaresLogic.Add(delegate
+                groupInitSquaresLogic.Add(delegate ()
                 {
                     sq.Owner = singletons.players.RightPlayer;
                     anim.Add(sq.Init(x, y, this, true));
@@ -1245,7 +1245,7 @@ public class Field : MonoBehaviour, ILogicalCloneInitableGeneric, ILogicalCloneI
             }
             var unitSeq = new AnimationBlockLibrary.SequentialAnimationCollection();
             group.Add(unitSeq);
-            var spawnResult = singletons.unitSpawner.SpawnSoldier(singletons, sq, sq.Owner, enableAnimations: true);
+            var spawnResult = singletons.unitSpawner.SpawnSoldier(singletons, sq, sq.Owner);
             var unit = spawnResult.Item1;
             unitSeq.Add(spawnResult.Item2);
             if (sq.IsSpawnSquare)
@@ -1298,7 +1298,7 @@ public class Field : MonoBehaviour, ILogicalCloneInitableGeneric, ILogicalCloneI
             }
             
             var seq = new AnimationBlockLibrary.SequentialAnimationCollection();
-            var spawnResult = singletons.unitSpawner.SpawnSoldier(singletons, sq, sq.Owner, enableAnimations: true);
+            var spawnResult = singletons.unitSpawner.SpawnSoldier(singletons, sq, sq.Owner);
             seq.Add(spawnResult.Item2);
             // Spawned units start hidden because they sit off the board. Each block is keyed by
             // its unit so the caller can run it when that unit is needed.

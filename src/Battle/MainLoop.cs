@@ -159,7 +159,7 @@ namespace Belretec.Battle
 
         private bool CheckGameOver()
         {
-            if (getGameOver() != BattlePlayerStatus.Undecided)
+            if (getGameOver() != BattlePlayerStatus.Playing)
             { return true; }
             return false;
         }

@@ -102,11 +102,10 @@ namespace Belretec.Battle
                 captainUnit.unitBody.EnterPoseAnim(CaptainUnitBody.Pose.Attack).Execute(callback);
             }));
 
-            var poseParallel = new AnimationBlockLibrary.ParallelAnimationCollection() {
-                new AnimationBlockLibrary.SingleAnimation(callback => {
+            var poseParallel = new AnimationBlockLibrary.ParallelAnimationCollection();
+            poseParallel.Add(new AnimationBlockLibrary.SingleAnimation(callback => {
                     captainUnit.unitBody.FinishPoseAndResetToDefault().Execute(callback);
-                })
-            };
+                }));
             captainPosParallel.Add(poseParallel);
 
             var parallel = new AnimationBlockLibrary.SequentialAnimationCollection();

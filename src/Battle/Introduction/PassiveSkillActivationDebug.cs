@@ -74,11 +74,11 @@ namespace Belretec.Battle.Introduction
             var playerInitLogic = new AnimationBlockLibrary.ParallelAnimationCollection();
             var playerInitAnim = new AnimationBlockLibrary.ParallelAnimationCollection();
             playerInitLogic.Add(cb => {
-                Singletons.players.RightPlayer.Init(singletons, new Player.PlayerInitInfo("", null, battleGUI.selfGUI, playerCaptainInfos), 
+                Singletons.players.RightPlayer.Init(singletons, new Player.PlayerInitInfo("", null, battleGUI.selfGUI, playerCaptainInfos, null), 
                 ab => { playerInitAnim.Add(ab); cb(); });
             });
             playerInitLogic.Add(cb => {
-                Singletons.players.LeftPlayer.Init(singletons, new Player.PlayerInitInfo("", null, battleGUI.opponentGui, opponentCaptainInfos),
+                Singletons.players.LeftPlayer.Init(singletons, new Player.PlayerInitInfo("", null, battleGUI.opponentGui, opponentCaptainInfos, null),
                 ab => { playerInitAnim.Add(ab); cb(); });
             });
             return new AnimationBlockLibrary.SingleAnimation(cb => playerInitLogic.Execute(() => playerInitAnim.Execute(cb)));

@@ -18,7 +18,7 @@ namespace Belretec.Battle.LogicalClone
             dict[o] = n;
         }
 
-        public T GetNew<T>(object o) where T : class
+        public T GetNew<T>(T o) where T : class
         {
             if (o == null)
                 return null;

@@ -31,7 +31,7 @@ namespace Belretec.Battle.Skills
             }
             else
             {
-                return u.Attacked(0, predamageAnimation: null, dontRemovePlus1: true);
+                return u.Attacked(0, null, true);
             }
         }
     }

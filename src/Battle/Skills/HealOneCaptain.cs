@@ -21,7 +21,7 @@ namespace Belretec.Battle.Skills
         {
             // The healing text follows the unit's position when it is read, not where it stood
             // when the heal was made.
-            var healedAnimation = c.Healed(healAmount, () => c.Unit.transform.position, FloatingText.FloatingTextColor.Green, ignoreReceivedHealingChanges: ignoreReceivedHealingChange);
+            var healedAnimation = c.Healed(healAmount, () => c.Unit.transform.position, FloatingText.FloatingTextColor.Green, ignoreReceivedHealingChange: ignoreReceivedHealingChange);
             return new OneCaptainLogicResponse(healedAnimation, setEndVisual: endVisual => { });
         }
     }

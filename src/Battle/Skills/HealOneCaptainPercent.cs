@@ -23,7 +23,7 @@ namespace Belretec.Battle.Skills
         {
             // Multiplying before dividing keeps precision. A percent under 100/max health gives 0.
             var heal = (c.CalculateMaxHealth() * healPercent) / 100;
-            var healedAnimation = c.Healed(heal, () => c.Unit.transform.position, FloatingText.FloatingTextColor.Green, ignoreReceivedHealingChanges: ignoreReceivedHealingChange);
+            var healedAnimation = c.Healed(heal, () => c.Unit.transform.position, FloatingText.FloatingTextColor.Green, ignoreReceivedHealingChange: ignoreReceivedHealingChange);
             return new OneCaptainLogicResponse(healedAnimation, endVisual => { });
         }
     }

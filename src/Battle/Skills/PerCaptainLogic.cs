@@ -40,7 +40,7 @@ namespace Belretec.Battle.Skills
             // The visual is deferred. It only runs when the caller supplies the per-unit animation
             // builder.
             return new PerUnitLogic.PerUnitLogicResponse(individualAnims.Keys,
-                visual: individualVisual => individualVisual(individualAnims, individualSetEndVisuals));
+                visualProcessor: individualVisual => individualVisual(individualAnims, individualSetEndVisuals));
         }
     }
 }

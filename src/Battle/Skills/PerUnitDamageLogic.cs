@@ -20,7 +20,7 @@ namespace Belretec.Battle.Skills
         {
             // The damage happens only when the visual callback runs, so nothing is hit until the
             // visual is requested.
-            return new PerUnitLogicResponse(target.target, visual: individualVisual =>
+            return new PerUnitLogicResponse(target.target, visualProcessor: individualVisual =>
             {
                 Func<Dictionary<Unit, AnimationBlockLibrary.AnimationBlock>, AnimationBlockLibrary.AnimationBlock> visualDamage = (individualAnims) =>
                 {

@@ -94,7 +94,7 @@ namespace Belretec.Battle.Test
                             // card.
                             captain.CardData = CardStorage.Instance.GetDataById(11).Value;
                             captain.InitReferences(squ.Owner, cup.Color);
-                            captain.InitStats(initHealth, initAttack, weaponData.GetWeaponDamageCalculator());
+                            captain.InitStats(initHealth, initAttack, weaponData.GetWeaponDamageCalculator(), 0);
                             captain.SetUnit(cup);
 
                             // Health dividers are built from the health just set by InitStats, so
@@ -118,7 +118,7 @@ namespace Belretec.Battle.Test
                         else
                         {
                             var soldier = unit as Soldier;
-                            soldier.Init(Singletons, squ, squ.Owner).Execute(null);
+                            soldier.Init(Singletons, squ, squ.Owner, false).Execute(null);
                         }    
                     }
                 }
@@ -181,7 +181,7 @@ namespace Belretec.Battle.Test
                         cup.Visible = true;
 
                         captain.RemoveAllStatusEffects().Execute(null);
-                        captain.InitStats(captain.BaseHealth, captain.BaseMeanAttackDamage, weaponData.GetWeaponDamageCalculator());
+                        captain.InitStats(captain.BaseHealth, captain.BaseMeanAttackDamage, weaponData.GetWeaponDamageCalculator(), 0);
 
                         // Not every captain has a passive skill; when one exists it is
                         // re-initialised so any state it holds starts fresh.
@@ -197,7 +197,7 @@ namespace Belretec.Battle.Test
                     else
                     {
                         var soldier = unit as Soldier;
-                        soldier.Init(soldier.Singletons, soldier.Square, soldier.Owner).Execute(null);
+                        soldier.Init(soldier.Singletons, soldier.Square, soldier.Owner, false).Execute(null);
                         soldier.Visible = true;
                     }    
                 }

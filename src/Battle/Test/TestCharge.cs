@@ -18,7 +18,7 @@ namespace Belretec.Battle.Test
             // Skips captains already shown as dead, as they may still be in the alive list.
             if (c.IsDeadVisible) return;
             // uint.MaxValue >> 3 is 536870911, large enough to fill any gauge.
-            c.ChargeSkill(uint.MaxValue >> 3).Execute();
+            c.ChargeSkill((int)(uint.MaxValue >> 3)).Execute();
         }
     }
 }

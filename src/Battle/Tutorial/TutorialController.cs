@@ -540,7 +540,7 @@ namespace Belretec.Battle.Tutorial
         {
             return new AnimationBlockLibrary.SingleAnimation((Action callback) =>
             {
-                this.Singletons.controller.CurrentControlState = ControlState.WaitingForCaptainDetail;
+                this.CurrentControlState = ControlState.WaitingForCaptainDetail;
                 this.waitingCaptainDetail = true;
                 var self = this.Singletons.players.SelfPlayer;
                 var captainGUI = self.gui.GetCaptainGUI(color);

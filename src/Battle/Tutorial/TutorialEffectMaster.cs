@@ -392,7 +392,7 @@ namespace Belretec.Battle.Tutorial {
         /// repositions the same instance. Hiding it does not destroy it.
         /// </summary>
         private MovePointer CreateMovePointer() {
-            if (movePointer != null) return movePointer;
+            if (this.movePointer != null) return this.movePointer;
 
             MovePointer movePointer = factoryInRelease.MovePointer();
             movePointer.transform.SetParent(uiEffectRootTransform, false);

@@ -108,6 +108,12 @@ public static class EnumerableExtension
 		V v;
 		return dict.TryGetValue(key, out v) ? v : defaultValue;
 	}
+
+	public static V GetValueOrDefault<K, V>(this IDictionary<K, V> dict, K key, V defaultValue = default(V))
+	{
+		V v;
+		return dict.TryGetValue(key, out v) ? v : defaultValue;
+	}
 }
 
 namespace Elrezo.Extensions

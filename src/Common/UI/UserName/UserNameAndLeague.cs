@@ -18,15 +18,15 @@ namespace Belretec.Common.UI.UserName
 
         private LeagueIconBuilder leagueIcon;
 
-        public void Init(string userName, bool isShowLeague, int leagueRate)
+        public void Init(string userName, bool isShowLeague, int? leagueRate)
         {
             UIUtility.SetOmittedText(nameText, userName);
             if (leagueIconParent == null)
             {
                 return;
             }
-            leagueIconParent.gameObject.SetActive(isShowLeague);
-            if (!isShowLeague)
+            leagueIconParent.gameObject.SetActive(isShowLeague && leagueRate.HasValue);
+            if (!isShowLeague || !leagueRate.HasValue)
             {
                 return;
             }
@@ -34,7 +34,7 @@ namespace Belretec.Common.UI.UserName
             {
                 leagueIcon = UserUIInstantiater.LeagueIcon(leagueIconParent);
             }
-            leagueIcon.Build(leagueRate);
+            leagueIcon.Build(leagueRate.Value);
         }
 
         public void SetPivotLeft()
