@@ -8,8 +8,6 @@ namespace Belretec.Island
     using Belretec.Common.Cache;
     using Belretec.Treasure;
     using System;
-    using IslandMonoBehaviour = IslandSceneRoot.IslandMonoBehaviour;
-    using WithNewUpdatingTime = DelegatableIslandStateEventArgsExtension.WithNewUpdatingTime;
 
     /// <summary>
     /// Client-side view of one owned tile. Server calls must use OwnedTileId, while tile data

@@ -8,8 +8,6 @@ namespace Belretec.Island
     using Belretec.Common.Storage;
     using Belretec.Network.API;
     using Belretec.Network.API.Models;
-    using IslandMonoBehaviour = IslandSceneRoot.IslandMonoBehaviour;
-    using WithNewUpdatingTime = DelegatableIslandStateEventArgsExtension.WithNewUpdatingTime;
 
     /// <summary>
     /// クライアント上で利用されているトレジャー量を管理するSingleton。

@@ -3,7 +3,7 @@ using Belretec.Common;
 
 namespace Belretec.Island.UI.TileWarehouse
 {
-    public class ClearButton : Common.UI.Input.ButtonEventTrigger
+    public class ClearButton : Belretec.Common.UI.Input.ButtonEventTrigger
     {
         protected override void Start()
         {

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 namespace Belretec.Island.UI.TileWarehouse
 {
-    public class SellTilesButton : Common.UI.Input.ButtonEventTrigger
+    public class SellTilesButton : Belretec.Common.UI.Input.ButtonEventTrigger
     {
         protected override void Start()
         {

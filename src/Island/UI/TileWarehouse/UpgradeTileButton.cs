@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 namespace Belretec.Island.UI.TileWarehouse
 {
-    public class UpgradeTileButton : Common.UI.Input.ButtonEventTrigger
+    public class UpgradeTileButton : Belretec.Common.UI.Input.ButtonEventTrigger
     {
         protected override void Start()
         {

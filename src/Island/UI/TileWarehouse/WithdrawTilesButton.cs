@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 namespace Belretec.Island.UI.TileWarehouse
 {
-    public class WithdrawTilesButton : Common.UI.Input.ButtonEventTrigger
+    public class WithdrawTilesButton : Belretec.Common.UI.Input.ButtonEventTrigger
     {
         protected override void Start()
         {
