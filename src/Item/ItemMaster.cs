@@ -190,6 +190,13 @@ namespace Belretec.Item
     }
 
     /// <summary>
+    /// A target selector of any item kind; SelectTarget casts it back to the kind it was made for.
+    /// </summary>
+    public interface ITargetSelector
+    {
+    }
+
+    /// <summary>
     /// Base Run does nothing and never calls onSelected, so each item kind needs a subclass that
     /// overrides it.
     /// </summary>

@@ -3,16 +3,12 @@ using Belretec.Common.UI;
 using Belretec.Common.Storage;
 using Belretec.Common.Cache;
 using Belretec.Card.UI;
-using Belretec.Item.Character;
-using Belretec.Card.UI.Parts.Image;
 using Belretec.Card.UI.PowerupResult;
 using Belretec.Card.UI.BackButton;
 using Belretec.Card.UI.HomeButton;
 using Belretec.Card.UI.CardDetail;
-using Belretec.Common.Utility;
 using Belretec.Common.Enum;
 using Belretec.Home;
-using Belretec.Common.UI.UIAnimation;
 using UnityEngine;
 using UnityEngine.UI;
 

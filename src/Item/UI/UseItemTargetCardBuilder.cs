@@ -6,11 +6,9 @@ using Belretec.Card.UI;
 using Belretec.Card.UI.CardDetail;
 using Belretec.Card.UI.Parts.Parameter;
 using Belretec.Common.Cache;
-using Belretec.Common.Utility;
 using Belretec.Common.Storage;
 using Belretec.Network.API.Models;
 using Belretec.Common.UI.PartsBuilder;
-using Belretec.Common.Graph;
 
 namespace Belretec.Item.UI
 {

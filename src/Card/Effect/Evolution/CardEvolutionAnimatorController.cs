@@ -7,7 +7,6 @@ using Belretec.Common.Enum;
 using Belretec.Common.Storage;
 using Belretec.Common.UI.PartsBuilder;
 using Belretec.Network.API.Models;
-using Belretec.UI;
 using UnityEngine;
 
 namespace Belretec.Card.Effect.Evolution

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using Belretec.CharacterBody;
+using Belretec.Common;
 using Belretec.Common.Effect;
 using Belretec.Common.Enum;
 using Belretec.Network.API.Models;

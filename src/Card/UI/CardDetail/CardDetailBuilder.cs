@@ -1,12 +1,6 @@
-using Belretec.Card.UI.Parts.Cost;
-using Belretec.Card.UI.Parts.Icon;
-using Belretec.Card.UI.Parts.Param;
 using Belretec.Common;
 using Belretec.Common.Storage;
-using Belretec.Common.UI.Pagination;
 using Belretec.Common.UI.PartsBuilder;
-using Belretec.Common.UI.Sets;
-using Belretec.Common.UI.Widget;
 using Belretec.Constants;
 using System;
 using System.Collections.Generic;

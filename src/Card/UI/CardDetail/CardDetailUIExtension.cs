@@ -5,7 +5,6 @@ using Elrezo;
 using Belretec.Common;
 using Belretec.Common.Storage;
 using Belretec.Common.UI;
-using Belretec.AssetFileLoaders;
 
 namespace Belretec.Card.UI.CardDetail
 {

@@ -2,8 +2,6 @@ using Belretec.Card.UI.Composition;
 using Belretec.Common;
 using Belretec.Common.Localization;
 using Belretec.Common.Storage;
-using Belretec.Common.UI.Touch;
-using Belretec.Evolution;
 using UnityEngine;
 
 

@@ -1,4 +1,3 @@
-using Belretec.Common.UI.ScreenBuilder;
 
 namespace Belretec.Card.UI.Composition
 {

@@ -3,7 +3,6 @@ using Belretec.Common;
 using Belretec.Common.Cache;
 using Belretec.Common.UI;
 using Belretec.Common.UI.UICanvas;
-using Belretec.Common.UI.WindowModal;
 using Belretec.Network.API.Models;
 using System.Collections;
 using System.Collections.Generic;

@@ -4,7 +4,6 @@ using Belretec.Common.Sounds.CriWare;
 using Belretec.Common.Storage;
 using Belretec.Common.UI;
 using Belretec.Constants;
-using Belretec.Extentions;
 using Belretec.Home;
 using Belretec.Network;
 using Belretec.Network.API.Models;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Belretec.Common.Cache;
-using Belretec.Common.UI.CanvasV2;
 using Belretec.Common.UI.Input;
 using Belretec.Common.UI.Input.Single;
 using Belretec.Common.UI.SavingScroll;

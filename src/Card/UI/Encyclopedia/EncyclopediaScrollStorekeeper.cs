@@ -2,7 +2,6 @@ using UnityEngine;
 using Belretec.Common.Cache;
 using Belretec.Common.UI.SavingScroll;
 using Belretec.Common.Storage;
-using Belretec.Network.Variables;
 using Belretec.Network.API.Models.Responses;
 using Belretec.Constants;
 

@@ -1,5 +1,4 @@
 using Belretec.Common.Storage;
-using Belretec.Common.UI.CardPartsInstantiate;
 using Belretec.Common.UI.Input;
 using Belretec.Network.API.Models;
 using Elrezo;

@@ -1,13 +1,9 @@
 using Belretec.Card.UI.BackButton;
 using Belretec.Card.UI.HomeButton;
-using Belretec.Card.UI.Parts.Card;
 using Belretec.Card.UI.Parts.Parameter;
 using Belretec.Common;
-using Belretec.Common.Number.ToString;
 using Belretec.Common.Storage;
 using Belretec.Common.UI;
-using Belretec.Common.UI.CanvasV2;
-using Belretec.Common.UI.CardPartsInstantiate;
 using Belretec.Common.UI.PartsBuilder;
 using Belretec.Common.UI.SceneTransition;
 using Belretec.Common.UI.UICanvas;

@@ -1,7 +1,7 @@
+using Belretec.Common.UI;
 using Belretec.Card.UI.CardDetail;
 using Belretec.Common.Sounds.CriWare;
 using Belretec.Common.UI.Input.Single;
-using Belretec.Common.UI.MonoBehaviours.RemoveLegacyContents;
 using Belretec.Common.UI.PartsBuilder;
 using Belretec.Card.UI.Parts.Parameter;
 using Belretec.Common.Storage;

@@ -1,7 +1,6 @@
 using Belretec.Common.Cache;
 using Belretec.Common.UI;
 using Belretec.Common.UI.Input.Single;
-using Belretec.Common.UI.MonoBehaviours.RemoveLegacyContents;
 using Belretec.Common.UI.PartsBuilder;
 using Belretec.Card.UI.Parts.Parameter;
 using Belretec.Common.Storage;

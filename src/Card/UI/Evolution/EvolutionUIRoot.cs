@@ -5,7 +5,6 @@ using Belretec.Card.Effect;
 using Belretec.Card.Effect.Evolution;
 using Belretec.Card.UI.CardDetail;
 using Belretec.Card.UI.Comparizon;
-using Belretec.Card.UI.Parts.HorizontalList;
 using Belretec.Card.UI.PowerupResult;
 using Belretec.Common;
 using Belretec.Common.Cache;

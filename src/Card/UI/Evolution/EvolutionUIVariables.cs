@@ -1,4 +1,3 @@
-using Belretec.Card.UI.Parts.VerticalList;
 using Belretec.Common;
 using Belretec.Common.Cache;
 using Belretec.Common.Utils;

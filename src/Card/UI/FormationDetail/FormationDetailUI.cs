@@ -3,8 +3,6 @@ using Belretec.Common;
 using Belretec.Common.UI;
 using Belretec.Common.UI.Input;
 using Belretec.Common.UI.UICanvas;
-using Belretec.Common.Utility;
-using Belretec.Global;
 using Belretec.Home.UI;
 using Belretec.Network.API.Models;
 using UnityEngine.SceneManagement;

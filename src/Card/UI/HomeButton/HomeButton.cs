@@ -2,7 +2,6 @@ namespace Belretec.Card.UI.HomeButton
 {
   using Belretec.Common.Sounds.CriWare;
   using Belretec.Constants;
-  using Belretec.Extensions.UnityEngine.Events;
 
   /// <summary>
   /// ホーム画面に戻るボタン

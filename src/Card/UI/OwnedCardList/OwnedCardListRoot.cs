@@ -6,8 +6,6 @@ using Belretec.Common.Storage.Local;
 using Belretec.Common.Sounds.CriWare;
 using Belretec.Common.UI;
 using Belretec.Common.UI.SavingScroll;
-using Belretec.Common.UI.Sorter;
-using Belretec.Common.Utility;
 using Belretec.Constants;
 using Belretec.Network;
 using Belretec.Network.API.Models;

@@ -6,8 +6,6 @@ using Belretec.Common.UI.Input;
 using Belretec.Constants;
 using Belretec.Network;
 using Belretec.Network.API.Models;
-using Belretec.Network.API.Requests;
-using Belretec.Network.API.Support;
 using JetBrains.Annotations;
 using UnityEngine;
 using UnityEngine.Events;

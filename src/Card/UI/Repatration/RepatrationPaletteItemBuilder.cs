@@ -1,4 +1,3 @@
-using Belretec.Card.UI.Common;
 using Belretec.Card.UI.Selection;
 using JetBrains.Annotations;
 

@@ -1,5 +1,4 @@
 using Belretec.Card.UI.Selection;
-using Belretec.Common.UI.Input.ScrollView.Item;
 using Belretec.Constants;
 using Belretec.Network.API.Models;
 using JetBrains.Annotations;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Belretec.Card.UI.Selection;
 using Belretec.Common.Cache;
 using Belretec.Network.API.Models.Responses;
-using Belretec.Network.API.Support;
 using JetBrains.Annotations;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,5 +1,3 @@
-using Belretec.Common.Music;
-using Belretec.Common.UI.HelpUI.Attributes;
 using Belretec.Constants;
 using Belretec.Network.API.Models;
 using Belretec.Network.API.Models.Responses;

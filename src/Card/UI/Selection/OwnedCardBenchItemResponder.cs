@@ -1,6 +1,5 @@
 using Belretec.Card.UI.CardDetail;
 using Belretec.Common.Sounds.CriWare;
-using Belretec.Common.UI.HelpUI.Attributes;
 using Belretec.Constants;
 using Belretec.Network.API.Models;
 using UnityEngine;

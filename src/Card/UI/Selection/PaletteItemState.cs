@@ -2,8 +2,6 @@ using Belretec.Card.UI.CardDetail;
 using Belretec.Common;
 using Belretec.Common.Sounds.CriWare;
 using Belretec.Common.UI;
-using Belretec.Common.UI.Touch;
-using Belretec.Common.UI.Tween;
 using UnityEngine;
 
 namespace Belretec.Card.UI.Selection

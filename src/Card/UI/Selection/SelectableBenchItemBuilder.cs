@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using Belretec.Common.Music;
-using Belretec.Common.UI.HelpUI.Attributes;
 using Belretec.Constants;
 
 namespace Belretec.Card.UI.Selection

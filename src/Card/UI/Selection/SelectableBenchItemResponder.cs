@@ -1,6 +1,4 @@
-using Belretec.Common.Music;
 using Belretec.Common.Sounds.CriWare;
-using Belretec.Common.UI.HelpUI.Attributes;
 using Belretec.Constants;
 using UnityEngine;
 

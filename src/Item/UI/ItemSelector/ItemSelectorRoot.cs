@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using Belretec.Common;
 using Belretec.Home;
-using Belretec.Common.Scene;
 using Belretec.Common.Cache;
 using Belretec.Network.API.Models;
 using Belretec.Common.UI;

@@ -2,7 +2,6 @@ using Belretec.Common;
 using Belretec.Common.Storage;
 using Belretec.Common.UI;
 using Belretec.Common.UI.PartsBuilder;
-using Belretec.Resource;
 using Elrezo;
 using UnityEngine;
 using UnityEngine.UI;

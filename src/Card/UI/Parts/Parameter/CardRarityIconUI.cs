@@ -1,8 +1,8 @@
+using Belretec.Common.UI;
 using Belretec.Card.UI.DeckDetail;
 using Belretec.Common;
 using Belretec.Common.Storage;
 using Belretec.Common.UI.PartsBuilder;
-using Belretec.Common.UI.WindowModal;
 using Belretec.Network.API;
 using Belretec.Network.API.Models;
 using UnityEngine;
