@@ -141,7 +141,9 @@ namespace UnityEngine
     public static class Input
     {
         public static Touch[] touches { get { return new Touch[0]; } }
+        public static Vector3 mousePosition { get { return Vector3.zero; } }
         public static bool GetKeyDown(KeyCode key) { return false; }
+        public static bool GetMouseButtonDown(int button) { return false; }
     }
 
     // No assets ship here, so nothing loads from Resources.
