@@ -13,13 +13,12 @@ namespace UnityEngine
         static readonly List<Coroutine> running = new List<Coroutine>();
         static readonly List<KeyValuePair<Object, float>> pendingDestroys = new List<KeyValuePair<Object, float>>();
         static readonly List<AsyncOperation> operations = new List<AsyncOperation>();
-        static readonly Queue<Action> mainThreadActions = new Queue<Action>();
         internal static readonly Stopwatch Clock = Stopwatch.StartNew();
 
         /// <summary>Set when the program called Application.Quit; Run stops then.</summary>
         public static bool QuitRequested { get; internal set; }
 
-        /// <summary>True while coroutines, invokes, pending Starts, loads or destroys are left to run.</summary>
+        /// <summary>True while coroutines, pending Starts, loads or destroys are left to run.</summary>
         public static bool HasWork
         {
             get
@@ -58,7 +57,6 @@ namespace UnityEngine
         public static void RunFrame()
         {
             Time.BeginFrame((float)FrameInterval());
-            RunMainThreadActions();
             UpdateOperations();
             CallStarts();
             ForEachBehaviour("Update");
@@ -66,27 +64,6 @@ namespace UnityEngine
             ForEachBehaviour("LateUpdate");
             ResumeCoroutines(Coroutine.WaitKind.EndOfFrame);
             RunDestroys();
-        }
-
-        /// <summary>Queues an action to run on the loop's thread at the start of the next frame.</summary>
-        public static void Post(Action action)
-        {
-            lock (mainThreadActions) mainThreadActions.Enqueue(action);
-        }
-
-        static void RunMainThreadActions()
-        {
-            while (true)
-            {
-                Action action;
-                lock (mainThreadActions)
-                {
-                    if (mainThreadActions.Count == 0) return;
-                    action = mainThreadActions.Dequeue();
-                }
-                try { action(); }
-                catch (Exception e) { Debug.LogException(e); }
-            }
         }
 
         static IEnumerable<MonoBehaviour> ActiveBehaviours()
