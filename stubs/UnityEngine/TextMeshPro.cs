@@ -4,16 +4,10 @@ using UnityEngine.UI;
 
 namespace TMPro
 {
-    public abstract class TMP_Text : MaskableGraphic
+    public class TextMeshProUGUI : MaskableGraphic
     {
         [SerializeField] protected string m_text = "";
 
-        public virtual string text { get { return m_text; } set { m_text = value ?? ""; } }
-        public float fontSize { get; set; } = 36f;
-        public bool enableAutoSizing { get; set; }
-        public bool richText { get; set; } = true;
-        public void SetText(string sourceText) { text = sourceText; }
+        public string text { get { return m_text; } set { m_text = value ?? ""; } }
     }
-
-    public class TextMeshProUGUI : TMP_Text { }
 }
