@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Belretec.Common;
 using Belretec.Common.Cache;
+using Belretec.Common.Storage;
 using Belretec.Network.API.Models;
 using Belretec.Network.API.Models.Responses;
 using Elrezo;
@@ -104,6 +105,86 @@ namespace Belretec.Card
             {
                 // Throws if GetDemeanors returned nothing for this card id.
                 retDic.Add(pair.Key, demeanorsDic[pair.Value]);
+            }
+            return retDic;
+        }
+
+        /// <summary>
+        /// Result is keyed by card id, with an entry for every card asked for. For each demeanor a
+        /// card takes the actions of its personality with the highest priority among those that have
+        /// rows for it, as a map from action id to weight.
+        /// </summary>
+        public static Dictionary<long, DemeanorSet> GetDemeanors(IEnumerable<long> cardIds, IEnumerable<Demeanor> demeanors)
+        {
+            var cardIdList = new List<long>(cardIds);
+            var demeanorIdList = new List<int>();
+            foreach (var demeanor in demeanors)
+            {
+                demeanorIdList.Add((int)demeanor);
+            }
+
+            var retDic = new Dictionary<long, DemeanorSet>();
+            foreach (var cardId in cardIdList)
+            {
+                retDic[cardId] = new DemeanorSet();
+            }
+            if (cardIdList.Count == 0 || demeanorIdList.Count == 0)
+            {
+                return retDic;
+            }
+
+            var parameters = new List<object>();
+            var cardIdParameters = new List<string>();
+            foreach (var cardId in cardIdList)
+            {
+                cardIdParameters.Add("@p" + parameters.Count);
+                parameters.Add(cardId);
+            }
+            var demeanorIdParameters = new List<string>();
+            foreach (var demeanorId in demeanorIdList)
+            {
+                demeanorIdParameters.Add("@p" + parameters.Count);
+                parameters.Add(demeanorId);
+            }
+            var sql = "SELECT CardPersonalityData.cardId AS " + CardIdField
+                + ", MarionetteDemeanorData.demeanorId AS " + DemeanorIdField
+                + ", PersonalityData.priority AS " + PriorityField
+                + ", MarionetteDemeanorData.action AS " + ActionField
+                + ", MarionetteDemeanorData.weight AS " + WeightField
+                + " FROM CardPersonalityData"
+                + " JOIN PersonalityData ON PersonalityData.id = CardPersonalityData.personalityId"
+                + " JOIN MarionetteDemeanorData ON MarionetteDemeanorData.personalityId = CardPersonalityData.personalityId"
+                + " WHERE CardPersonalityData.cardId IN (" + string.Join(", ", cardIdParameters) + ")"
+                + " AND MarionetteDemeanorData.demeanorId IN (" + string.Join(", ", demeanorIdParameters) + ")"
+                + " ORDER BY " + PriorityField + " DESC";
+
+            // Rows come in falling priority: the first priority seen for a card and demeanor is the
+            // one whose actions count.
+            var chosenPriority = new Dictionary<KeyValuePair<long, int>, int>();
+            using (var reader = StorageRoot.Instance.Database.Database.ExecuteQuery(sql, parameters.ToArray()))
+            {
+                while (reader.Next())
+                {
+                    var cardId = GetCardId(reader);
+                    var demeanorId = GetDemeanorId(reader);
+                    var priority = reader.GetAsInt(PriorityField);
+                    var key = new KeyValuePair<long, int>(cardId, demeanorId);
+                    if (chosenPriority.TryGetValue(key, out var chosen) && chosen != priority)
+                    {
+                        continue;
+                    }
+                    chosenPriority[key] = priority;
+
+                    var demeanorSet = retDic[cardId];
+                    var demeanor = (Demeanor)demeanorId;
+                    if (!demeanorSet.dict.TryGetValue(demeanor, out var weights))
+                    {
+                        weights = new Dictionary<int, float>();
+                        demeanorSet.dict.Add(demeanor, weights);
+                    }
+                    var pair = GetKeyValue(reader);
+                    weights[GetAction(pair)] = GetCastedWeight(pair);
+                }
             }
             return retDic;
         }
