@@ -16,7 +16,6 @@ using JetBrains.Annotations;
 using Elrezo;
 using UnityEngine;
 using UnityEngine.UI;
-using AudioPlayer = Belretec.Common.AudioPlayer;
 
 namespace Belretec.Card.UI.PowerupResult
 {

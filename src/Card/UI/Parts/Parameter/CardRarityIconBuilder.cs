@@ -1,3 +1,4 @@
+using Belretec.Card.UI.CardDetail;
 using Belretec.Common;
 using Belretec.Common.Storage;
 using Belretec.Common.UI;
