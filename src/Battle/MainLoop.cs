@@ -2,7 +2,6 @@ using AnimationBlockLibrary;
 using Belretec.Common;
 using Belretec.Common.Collections;
 using Belretec.Common.Enum;
-using Belretec.Localization.ValueObject;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -160,7 +159,7 @@ namespace Belretec.Battle
 
         private bool CheckGameOver()
         {
-            if (getGameOver() != BattlePlayerStatus.Undecided)
+            if (getGameOver() != BattlePlayerStatus.Playing)
             { return true; }
             return false;
         }

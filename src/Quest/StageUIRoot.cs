@@ -1,23 +1,15 @@
 using System.Collections;
 using System.Linq;
-using Belretec.Battle.BattleEntry;
 using Belretec.Common;
-using Belretec.Common.Entity;
 using Belretec.Common.Enum;
-using Belretec.Common.Net;
-using Belretec.Common.Popup;
-using Belretec.Common.Rest;
 using Belretec.Common.Sounds.CriWare;
 using Belretec.Common.Storage;
 using Belretec.Common.UI.SceneTransition;
 using Belretec.Common.UI.UICanvas;
 using Belretec.Common.UI.UserStatus;
-using Belretec.Common.UI.Window;
 using Belretec.Constants;
 using Belretec.Home;
-using Belretec.SceneRoot;
 using Belretec.Tutorial.UI;
-using Belretec.UnitReinforceTabWithBack.Common;
 using Elrezo;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -171,7 +163,7 @@ namespace Belretec.Quest
 			var ui = CanvasStack.GetInstance(gameObject.scene).OpenCanvasPrefab<StageSelectUIRoot>(stageSelectUIRootPrefab);
 			ui.transform.SetAsFirstSibling();
 			areaUIRoot.transform.SetAsFirstSibling();
-			ui.canvas.sortingOrder = areaUIRoot.canvas.sortingOrder + 5;
+			ui.Canvas.sortingOrder = areaUIRoot.Canvas.sortingOrder + 5;
 			return ui;
 		}
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Belretec.Common;
 using Belretec.Common.Storage;
-using Belretec.Initializer;
 using AnimationBlockLibrary;
 using Elrezo;
 using UnityEngine;
@@ -95,7 +94,7 @@ namespace Belretec.Battle.Test
                             // card.
                             captain.CardData = CardStorage.Instance.GetDataById(11).Value;
                             captain.InitReferences(squ.Owner, cup.Color);
-                            captain.InitStats(initHealth, initAttack, weaponData.GetWeaponDamageCalculator());
+                            captain.InitStats(initHealth, initAttack, weaponData.GetWeaponDamageCalculator(), 0);
                             captain.SetUnit(cup);
 
                             // Health dividers are built from the health just set by InitStats, so
@@ -119,7 +118,7 @@ namespace Belretec.Battle.Test
                         else
                         {
                             var soldier = unit as Soldier;
-                            soldier.Init(Singletons, squ, squ.Owner).Execute(null);
+                            soldier.Init(Singletons, squ, squ.Owner, false).Execute(null);
                         }    
                     }
                 }
@@ -182,7 +181,7 @@ namespace Belretec.Battle.Test
                         cup.Visible = true;
 
                         captain.RemoveAllStatusEffects().Execute(null);
-                        captain.InitStats(captain.BaseHealth, captain.BaseMeanAttackDamage, weaponData.GetWeaponDamageCalculator());
+                        captain.InitStats(captain.BaseHealth, captain.BaseMeanAttackDamage, weaponData.GetWeaponDamageCalculator(), 0);
 
                         // Not every captain has a passive skill; when one exists it is
                         // re-initialised so any state it holds starts fresh.
@@ -198,7 +197,7 @@ namespace Belretec.Battle.Test
                     else
                     {
                         var soldier = unit as Soldier;
-                        soldier.Init(soldier.Singletons, soldier.Square, soldier.Owner).Execute(null);
+                        soldier.Init(soldier.Singletons, soldier.Square, soldier.Owner, false).Execute(null);
                         soldier.Visible = true;
                     }    
                 }

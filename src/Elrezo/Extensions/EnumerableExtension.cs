@@ -15,11 +15,6 @@ public static class EnumerableExtension
 		return !source.Any();
 	}
 
-	public static bool IsNullOrEmpty<T>(this IEnumerable<T> source)
-	{
-		return source == null || !source.Any();
-	}
-
 	public static Option<T> FirstOpt<T>(this IEnumerable<T> source)
 	{
 		foreach (var v in source)
@@ -109,6 +104,12 @@ public static class EnumerableExtension
 	}
 
 	public static V GetValueOrDefault<K, V>(this Dictionary<K, V> dict, K key, V defaultValue = default(V))
+	{
+		V v;
+		return dict.TryGetValue(key, out v) ? v : defaultValue;
+	}
+
+	public static V GetValueOrDefault<K, V>(this IDictionary<K, V> dict, K key, V defaultValue = default(V))
 	{
 		V v;
 		return dict.TryGetValue(key, out v) ? v : defaultValue;

@@ -6,20 +6,16 @@ using Belretec.Common;
 using Belretec.Common.Cache;
 using Belretec.Common.Enum;
 using Belretec.Common.Storage;
-using Belretec.Common.Storage.ServerResponse;
 using Belretec.Common.UI;
-using Belretec.Common.UI.PopupDialog;
 using Belretec.Constants;
 using Belretec.Home;
 using Belretec.Network;
 using Belretec.Network.API.Models;
-using Belretec.Network.API.Models.Consts;
 using Belretec.Network.API.Models.Responses;
 using JetBrains.Annotations;
 using Elrezo;
 using UnityEngine;
 using UnityEngine.UI;
-using AudioPlayer = Belretec.Common.AudioPlayer;
 
 namespace Belretec.Card.UI.PowerupResult
 {
