@@ -47,7 +47,7 @@ namespace Belretec.Battle {
 
         public UnityEngine.UI.Text captainName;
 
-        public SmoothFader pinchLayer;
+        public SmoothFaderCanvas pinchLayer;
 
         public CaptainUnitStatusIcons captainUnitStatusIcons;
 
