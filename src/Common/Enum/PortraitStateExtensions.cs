@@ -9,5 +9,13 @@ namespace Belretec.Common.Enum
         {
             return state == PortraitState.HeroTaking || state == PortraitState.BothTalking || state == PortraitState.HeroOnly;
         }
+
+        /// <summary>
+        /// Whether no portrait is shown in this scene.
+        /// </summary>
+        public static bool IsHiding(this PortraitState state)
+        {
+            return state == PortraitState.None || state == PortraitState.NoneButTalking;
+        }
     }
 }

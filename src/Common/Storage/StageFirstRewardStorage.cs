@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using Belretec.Common.Enum;
 using Belretec.Treasure;
 using Elrezo;
 
@@ -32,7 +33,7 @@ namespace Belretec.Common.Storage
         {
             get
             {
-                if (treasureType != (int)Belretec.Treasure.TreasureType.Item)
+                if (treasureType != (int)TreasureEnum.Item)
                 {
                     return -1;
                 }
@@ -46,7 +47,7 @@ namespace Belretec.Common.Storage
         /// </summary>
         public long TreasureCardId {
             get { 
-                if (treasureType != (int)Belretec.Treasure.TreasureType.Card)
+                if (treasureType != (int)TreasureEnum.Card)
                 {
                     return -1;
                 }
@@ -61,7 +62,7 @@ namespace Belretec.Common.Storage
         {
             get
             {
-                if (treasureType != (int)Belretec.Treasure.TreasureType.Tile)
+                if (treasureType != (int)TreasureEnum.Island)
                 {
                     return -1;
                 }

@@ -55,7 +55,7 @@ namespace Belretec.Common.Storage
             get
             {
                 //現段階ではタイルの種類によって判定
-                return tileType == (int) TileTypeEnum.CASTLE;
+                return tileType == (int) TileType.Castle;
             }
         }
 
@@ -64,7 +64,7 @@ namespace Belretec.Common.Storage
             get
             {
                 //現段階ではタイルの種類によって判定
-                return tileType == (int) TileTypeEnum.CASTLE;
+                return tileType == (int) TileType.Castle;
             }
         }
 

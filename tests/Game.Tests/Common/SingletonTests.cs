@@ -1,4 +1,6 @@
+using System;
 using Belretec.Common;
+using Belretec.Common.UI.SceneTransition;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -30,10 +32,52 @@ namespace Game.Tests.Common
             Assert.NotNull(manager);
             Assert.Equal(ScenePath.IndependentSingletonMonoBehaviours.GetScene(), manager.gameObject.scene);
             Assert.Same(manager, SceneTransitionManager.Instance);
+        }
 
-            manager.Init(ScenePath.Title);
-            Assert.Equal(ScenePath.Title, manager.CurrentScene.scenePath);
+        private static void RunFramesUntil(Func<bool> condition)
+        {
+            for (var i = 0; i < 30 && !condition(); i++)
+            {
+                PlayerLoopRunner.RunFrame();
+            }
+        }
+
+        /// <summary>
+        /// A push loads the new scene and drops the old one; a pop brings the old one back.
+        /// </summary>
+        [Fact]
+        public void PushingASceneReplacesTheCurrentOneAndPoppingReturnsToIt()
+        {
+            SceneTransitionManager.LoadIndependentSingletonMonoBehavioursScene();
+            RunFramesUntil(SceneTransitionManager.IsLoadedIndependentSingletonMonoBehavioursScene);
+            var first = ScenePath.Create("SingletonTests.First");
+            var second = ScenePath.Create("SingletonTests.Second");
+            SceneManager.SetActiveScene(SceneManager.CreateScene(first.sceneName));
+            var manager = SceneTransitionManager.Instance;
+            manager.Init(first);
+            Assert.Equal(first, manager.CurrentScene.scenePath);
             Assert.Same(manager.CurrentScene, manager.ActiveScene);
+            var loadingScreenObject = new GameObject("loading");
+            var loadingScreen = loadingScreenObject.AddComponent<LoadingScreen>();
+            loadingScreenObject.SetActive(false);
+
+            manager.PushScene(second, loadingScreen, "argument");
+            RunFramesUntil(() => second.GetScene().isLoaded && manager.ActiveScene == manager.CurrentScene);
+            Assert.Equal(second, manager.CurrentScene.scenePath);
+            Assert.True(second.GetScene().isLoaded);
+            Assert.False(first.GetScene().isLoaded);
+            Assert.Equal("argument", manager.GetCurrentSceneArg<string>().Get());
+            Assert.Equal(second.GetScene(), SceneManager.GetActiveScene());
+
+            manager.PopScene(loadingScreen);
+            Assert.Equal(second, manager.CurrentScene.scenePath);
+            manager.CompleteAndCloseLoading();
+            RunFramesUntil(() => !manager.IsTransitioning);
+            manager.PopScene(loadingScreen);
+            RunFramesUntil(() => first.GetScene().isLoaded && manager.ActiveScene == manager.CurrentScene);
+            Assert.Equal(first, manager.CurrentScene.scenePath);
+            Assert.False(second.GetScene().isLoaded);
+            Assert.True(manager.GetCurrentSceneArg<string>().IsEmpty);
         }
 
         [Fact]
