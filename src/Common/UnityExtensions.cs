@@ -53,6 +53,60 @@ public static class GameObjectExtensions
         UnityEngine.Object.Destroy(gameObject);
     }
 
+    public static GameObject GetChild(this GameObject gameObject, int index)
+    {
+        return gameObject.transform.GetChild(index).gameObject;
+    }
+
+    /// <summary>
+    /// Destroys every component of type T on the object.
+    /// </summary>
+    public static void RemoveComponents<T>(this GameObject gameObject) where T : Component
+    {
+        foreach (var component in gameObject.GetComponents<T>())
+        {
+            UnityEngine.Object.Destroy(component);
+        }
+    }
+
+    /// <summary>
+    /// Puts the object and everything under it on a layer.
+    /// </summary>
+    public static void SetLayerRecursively(this GameObject gameObject, int layer)
+    {
+        gameObject.transform.SetLayerRecursively(layer);
+    }
+
+    public static void SetLayerRecursively(this GameObject gameObject, string layerName)
+    {
+        gameObject.SetLayerRecursively(LayerMask.NameToLayer(layerName));
+    }
+
+    public static void SetLayerRecursively(this Transform transform, int layer)
+    {
+        transform.gameObject.layer = layer;
+        for (var i = 0; i < transform.childCount; i++)
+        {
+            transform.GetChild(i).SetLayerRecursively(layer);
+        }
+    }
+
+    /// <summary>
+    /// The size of the canvas the scaler is on, in canvas units.
+    /// </summary>
+    public static Vector2 GetCanvasSize(this UnityEngine.UI.CanvasScaler canvasScaler)
+    {
+        return ((RectTransform)canvasScaler.transform).rect.size;
+    }
+
+    /// <summary>
+    /// Sets the text, cut short with an ellipsis where it is wider than its rect.
+    /// </summary>
+    public static void SetOmittedText(this UnityEngine.UI.Text text, string str)
+    {
+        Belretec.Common.UI.UIUtility.SetOmittedText(text, str);
+    }
+
     /// <summary>
     /// The descendant at a path of names separated by '/', or null.
     /// </summary>

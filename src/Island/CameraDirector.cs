@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 using System.Linq;
 using Belretec.Common.UI.Input.Multi;
@@ -39,10 +40,23 @@ namespace Belretec.Island
             get { return masterCamera; }
         }
 
+        /// <summary>
+        /// Told the new position and how far the camera moved.
+        /// </summary>
+        public event Action<Vector3, Vector3> CameraPositionChanged;
+
         public Vector3 CameraPosition
         {
             get { return masterCamera.transform.position; }
-            set { masterCamera.transform.position = value; }
+            set
+            {
+                var delta = value - masterCamera.transform.position;
+                masterCamera.transform.position = value;
+                if (CameraPositionChanged != null)
+                {
+                    CameraPositionChanged(value, delta);
+                }
+            }
         }
 
         public Quaternion CameraRotation
@@ -89,7 +103,7 @@ namespace Belretec.Island
         public Vector3 ScreenToCoordinateOnPlate(Vector2 screenPosition, float plateHeight)
         {
             var ray = masterCamera.ScreenPointToRay(screenPosition);
-            if (Mathf.Approximately(ray.direction.y, 0f))
+            if (Mathf.Abs(ray.direction.y) < 1e-6f)
             {
                 return ray.origin;
             }

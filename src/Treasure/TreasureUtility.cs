@@ -16,9 +16,9 @@ namespace Belretec.Treasure
         {
             switch (owner.TreasureType)
             {
-                // Stamina, gold and ration use fixed icons; for example Gold becomes
+                // Gems, gold and ration use fixed icons; for example Gold becomes
                 // "Item/Gold1/Gold1".
-                case (int)Common.Enum.TreasureEnum.Stamina:
+                case (int)Common.Enum.TreasureEnum.Gem:
                     return string.Format(ImageDir, "Gem1");
                 case (int)Common.Enum.TreasureEnum.Gold:
                     return string.Format(ImageDir, "Gold1");
@@ -65,7 +65,7 @@ namespace Belretec.Treasure
                 case (int)Common.Enum.TreasureEnum.Card:
                 case (int)Common.Enum.TreasureEnum.Island:
                 case (int)Common.Enum.TreasureEnum.Item:
-                case (int)Common.Enum.TreasureEnum.Stamina:
+                case (int)Common.Enum.TreasureEnum.Gem:
                 case (int)Common.Enum.TreasureEnum.Gold:
                 case (int)Common.Enum.TreasureEnum.Ration:
                     return TreasureStorage.Instance.GetDataById(owner.TreasureType)
