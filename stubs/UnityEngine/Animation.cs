@@ -69,11 +69,12 @@ namespace UnityEngine
 
     public enum AnimatorCullingMode { AlwaysAnimate, CullUpdateTransforms, CullCompletely }
 
-    // Holds parameters. No controller data is loaded here, so there are no states: the current state (hash 0) restarts on
-    // each trigger and runs for one second of game time.
+    // Holds parameters. No controller data is loaded here: the current state is the one last played (none at first); it
+    // restarts on each Play or trigger and runs for one second of game time.
     public class Animator : Behaviour
     {
         readonly Dictionary<int, object> parameters = new Dictionary<int, object>();
+        int stateHash;
         float stateStart;
 
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
@@ -100,9 +101,11 @@ namespace UnityEngine
         public void SetTrigger(int id) { parameters[id] = true; stateStart = Time.time; }
         public void ResetTrigger(string name) { parameters.Remove(StringToHash(name)); }
 
+        public void Play(int stateNameHash) { stateHash = stateNameHash; stateStart = Time.time; }
+
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
-            return new AnimatorStateInfo { time = Time.time - stateStart, clipLength = 1f };
+            return new AnimatorStateInfo { hash = stateHash, time = Time.time - stateStart, clipLength = 1f };
         }
 
         public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) { return default(AnimatorStateInfo); }
