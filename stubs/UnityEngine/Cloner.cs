@@ -26,12 +26,9 @@ namespace UnityEngine
             var rootCopy = CreateHierarchy(sourceGo, scene, map);
             rootCopy.name = sourceGo.name + "(Clone)";
             foreach (var pair in new List<KeyValuePair<object, object>>(map))
-                if (pair.Key is Component) CopyFields(pair.Key, pair.Value, map);
+                if (pair.Key is Component && !(pair.Key is Transform)) CopyFields(pair.Key, pair.Value, map);
 
             var t = rootCopy.transform;
-            t.localPositionValue = sourceGo.transform.localPositionValue;
-            t.localRotationValue = sourceGo.transform.localRotationValue;
-            t.localScaleValue = sourceGo.transform.localScaleValue;
             if (parent != null)
             {
                 var worldPos = sourceGo.transform.position;
@@ -56,6 +53,7 @@ namespace UnityEngine
             copy.SetActiveSilently(source.activeSelf);
             map[source] = copy;
             map[source.transform] = copy.transform;
+            copy.transform.CopyLocalFrom(source.transform);
             foreach (var c in source.components)
             {
                 if (c is Transform || c.destroyed) continue;

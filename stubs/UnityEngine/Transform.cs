@@ -217,6 +217,13 @@ namespace UnityEngine
         {
             hasChanged = true;
         }
+
+        internal virtual void CopyLocalFrom(Transform source)
+        {
+            localPositionValue = source.localPositionValue;
+            localRotationValue = source.localRotationValue;
+            localScaleValue = source.localScaleValue;
+        }
     }
 
     public sealed class RectTransform : Transform
@@ -231,6 +238,17 @@ namespace UnityEngine
         Vector2 pivotValue = new Vector2(0.5f, 0.5f);
 
         internal RectTransform() { }
+
+        internal override void CopyLocalFrom(Transform source)
+        {
+            base.CopyLocalFrom(source);
+            var rect = source as RectTransform;
+            if (rect == null) return;
+            anchorMinValue = rect.anchorMinValue;
+            anchorMaxValue = rect.anchorMaxValue;
+            sizeDeltaValue = rect.sizeDeltaValue;
+            pivotValue = rect.pivotValue;
+        }
 
         public Vector2 anchorMin { get { return anchorMinValue; } set { var a = anchoredPosition; anchorMinValue = value; anchoredPosition = a; } }
 
