@@ -303,6 +303,10 @@ namespace UnityEngine
                 var ps = ParentSize();
                 var size = new Vector2(sizeDeltaValue.x + (anchorMaxValue.x - anchorMinValue.x) * ps.x,
                                        sizeDeltaValue.y + (anchorMaxValue.y - anchorMinValue.y) * ps.y);
+                // A root canvas drawn on the screen covers the screen.
+                var canvas = gameObject == null ? null : gameObject.GetComponent<Canvas>();
+                if (canvas != null && canvas.renderMode != RenderMode.WorldSpace && (parentValue == null || parentValue.gameObject.GetComponentInParent<Canvas>() == null))
+                    size = new Vector2(Screen.width, Screen.height);
                 return new Rect(-pivotValue.x * size.x, -pivotValue.y * size.y, size.x, size.y);
             }
         }
