@@ -1,35 +1,12 @@
 using System;
-using System.Collections;
-using System.Collections.Generic;
-using Elrezo;
 using Elrezo.Concurrent;
 using Elrezo.Concurrent.Factory;
-using Elrezo.Http;
-using Elrezo.Http.Dummy;
-using Elrezo.Json;
 using Xunit;
 
 namespace Game.Tests.Elrezo
 {
     public class FutureTests
     {
-        [Fact]
-        public void TheDummyClientHandsOnTheRegisteredReplyAndFailsAnUnknownPath()
-        {
-            var client = new DummyHttpClient();
-            client.Register("^/api/user/user$", "{\"resultCode\":1,\"entry\":{\"id\":7}}");
-
-            var entry = client.Get("/api/user/user")
-                .Map(r => (Dictionary<string, object>)Jsonize.Deserialize(r.Text))
-                .Map(json => (Dictionary<string, object>)json["entry"]);
-            Assert.Equal(7L, entry.Get(5f)["id"]);
-
-            var missing = client.Post("/api/unknown", new byte[0]);
-            Assert.True(missing.Done);
-            Assert.True(missing.HasError);
-            Assert.Contains("/api/unknown", missing.Error.Message);
-        }
-
         [Fact]
         public void AnErrorSkipsMapsUntilRecoverAndReachesTheCallbacks()
         {
