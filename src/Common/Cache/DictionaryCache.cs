@@ -78,7 +78,7 @@ namespace Belretec.Common.Cache
             {
                 return new None<TValue>();
             }
-            return dictionary.ContainsKey(id) ? new Some<TValue>(dictionary[id]) : new None<TValue>();
+            return dictionary.ContainsKey(id) ? (Option<TValue>)new Some<TValue>(dictionary[id]) : new None<TValue>();
         }
 
         public virtual Option<TValue> SafeGetById(long id)
@@ -87,7 +87,7 @@ namespace Belretec.Common.Cache
             {
                 return new None<TValue>();
             }
-            return dictionary.ContainsKey(id) ? new Some<TValue>(dictionary[id]) : new None<TValue>();
+            return dictionary.ContainsKey(id) ? (Option<TValue>)new Some<TValue>(dictionary[id]) : new None<TValue>();
         }
 
         public virtual Option<List<TValue>> SafeGetAll() {
