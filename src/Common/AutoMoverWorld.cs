@@ -1,0 +1,47 @@
+using UnityEngine;
+
+namespace Belretec.Common
+{
+    /// <summary>
+    /// Eases this object's world position toward a destination, covering a share of the gap each
+    /// frame as AutoMoverLocal does for the local position, and snaps once the gap is small.
+    /// </summary>
+    public class AutoMoverWorld : MonoBehaviour
+    {
+        private readonly RectTransformAutoMover.Vector3MoveParameter parameter =
+            new RectTransformAutoMover.Vector3MoveParameter(Vector3.zero, true, true, true);
+
+        public void Init(float ratio, float zeroDistance)
+        {
+            parameter.SetMoveSettings(ratio, zeroDistance);
+        }
+
+        public void SetDestination(Vector3 destination)
+        {
+            parameter.SetDestination(destination);
+        }
+
+        private void Update()
+        {
+            if (!parameter.IsMoving)
+            {
+                return;
+            }
+            var current = transform.position;
+            var diff = parameter.destination - current;
+            var gap = new Vector3(parameter.isStableX ? 0f : diff.x, parameter.isStableY ? 0f : diff.y, parameter.isStableZ ? 0f : diff.z);
+            var ratio = parameter.normalizedRatio;
+            if (parameter.zeroDistanceSquare > gap.sqrMagnitude * Mathf.Min(1f, ratio))
+            {
+                transform.position = current + gap;
+                parameter.isStableX = true;
+                parameter.isStableY = true;
+                parameter.isStableZ = true;
+            }
+            else
+            {
+                transform.position = current + gap * ratio;
+            }
+        }
+    }
+}
