@@ -1,0 +1,130 @@
+using System;
+using Belretec.Common;
+using Belretec.Common.UI.SceneTransition;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Game.Tests.Common
+{
+    public class AutoCreatedSingleton : SingletonMonoBehaviour<AutoCreatedSingleton>, IAutoCreate
+    {
+    }
+
+    public class PlacedSingleton : SingletonMonoBehaviour<PlacedSingleton>
+    {
+    }
+
+    [Collection("Engine")]
+    public class SingletonTests
+    {
+        [Fact]
+        public void TheStartLoadsTheIndependentSceneWhereTheSceneTransitionManagerMakesItself()
+        {
+            SceneTransitionManager.LoadIndependentSingletonMonoBehavioursScene();
+            for (var i = 0; i < 10 && !SceneTransitionManager.IsLoadedIndependentSingletonMonoBehavioursScene(); i++)
+            {
+                PlayerLoopRunner.RunFrame();
+            }
+
+            Assert.True(SceneTransitionManager.IsLoadedIndependentSingletonMonoBehavioursScene());
+            var manager = SceneTransitionManager.Instance;
+            Assert.NotNull(manager);
+            Assert.Equal(ScenePath.IndependentSingletonMonoBehaviours.GetScene(), manager.gameObject.scene);
+            Assert.Same(manager, SceneTransitionManager.Instance);
+        }
+
+        private static void RunFramesUntil(Func<bool> condition)
+        {
+            for (var i = 0; i < 30 && !condition(); i++)
+            {
+                PlayerLoopRunner.RunFrame();
+            }
+        }
+
+        /// <summary>
+        /// A push loads the new scene and drops the old one; a pop brings the old one back.
+        /// </summary>
+        [Fact]
+        public void PushingASceneReplacesTheCurrentOneAndPoppingReturnsToIt()
+        {
+            SceneTransitionManager.LoadIndependentSingletonMonoBehavioursScene();
+            RunFramesUntil(SceneTransitionManager.IsLoadedIndependentSingletonMonoBehavioursScene);
+            var first = ScenePath.Create("SingletonTests.First");
+            var second = ScenePath.Create("SingletonTests.Second");
+            SceneManager.SetActiveScene(SceneManager.CreateScene(first.sceneName));
+            var manager = SceneTransitionManager.Instance;
+            manager.Init(first);
+            Assert.Equal(first, manager.CurrentScene.scenePath);
+            Assert.Same(manager.CurrentScene, manager.ActiveScene);
+            var loadingScreenObject = new GameObject("loading");
+            var loadingScreen = loadingScreenObject.AddComponent<LoadingScreen>();
+            loadingScreenObject.SetActive(false);
+
+            manager.PushScene(second, loadingScreen, "argument");
+            RunFramesUntil(() => second.GetScene().isLoaded && manager.ActiveScene == manager.CurrentScene);
+            Assert.Equal(second, manager.CurrentScene.scenePath);
+            Assert.True(second.GetScene().isLoaded);
+            Assert.False(first.GetScene().isLoaded);
+            Assert.Equal("argument", manager.GetCurrentSceneArg<string>().Get());
+            Assert.Equal(second.GetScene(), SceneManager.GetActiveScene());
+
+            manager.PopScene(loadingScreen);
+            Assert.Equal(second, manager.CurrentScene.scenePath);
+            manager.CompleteAndCloseLoading();
+            RunFramesUntil(() => !manager.IsTransitioning);
+            manager.PopScene(loadingScreen);
+            RunFramesUntil(() => first.GetScene().isLoaded && manager.ActiveScene == manager.CurrentScene);
+            Assert.Equal(first, manager.CurrentScene.scenePath);
+            Assert.False(second.GetScene().isLoaded);
+            Assert.True(manager.GetCurrentSceneArg<string>().IsEmpty);
+        }
+
+        [Fact]
+        public void AnAutoCreatedSingletonIsMadeOncePerScene()
+        {
+            var scene = SceneManager.CreateScene("SingletonTests.AutoCreated");
+            var other = SceneManager.CreateScene("SingletonTests.AutoCreatedOther");
+            try
+            {
+                var first = SingletonMonoBehaviour<AutoCreatedSingleton>.GetInstance(scene);
+                Assert.NotNull(first);
+                Assert.Equal(scene, first.gameObject.scene);
+                Assert.Same(first, SingletonMonoBehaviour<AutoCreatedSingleton>.GetInstance(scene));
+                Assert.NotSame(first, SingletonMonoBehaviour<AutoCreatedSingleton>.GetInstance(other));
+            }
+            finally
+            {
+                SceneManager.UnloadScene(scene);
+                SceneManager.UnloadScene(other);
+            }
+        }
+
+        [Fact]
+        public void ASingletonWithoutAutoCreateIsOnlyFoundInTheSceneThatHoldsIt()
+        {
+            var empty = SceneManager.CreateScene("SingletonTests.Empty");
+            var holding = SceneManager.CreateScene("SingletonTests.Holding");
+            try
+            {
+                var gameObject = new GameObject("placed");
+                SceneManager.MoveGameObjectToScene(gameObject, holding);
+                var placed = gameObject.AddComponent<PlacedSingleton>();
+
+                Assert.Null(SingletonMonoBehaviour<PlacedSingleton>.GetInstance(empty));
+                Assert.Same(placed, SingletonMonoBehaviour<PlacedSingleton>.GetInstance(holding));
+            }
+            finally
+            {
+                SceneManager.UnloadScene(empty);
+                SceneManager.UnloadScene(holding);
+            }
+        }
+
+        [Fact]
+        public void ASceneThatIsNotLoadedHasNoInstance()
+        {
+            Assert.Null(SingletonMonoBehaviour<AutoCreatedSingleton>.GetInstance(ScenePath.Create("SingletonTests.NeverLoaded")));
+        }
+    }
+}
