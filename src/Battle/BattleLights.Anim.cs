@@ -8,14 +8,14 @@ namespace Belretec.Battle
     {
         /// <summary>
         /// Moves the highlighted objects (the top of the stack) to the highlight layer and turns
-        /// the lights to the highlight state. The lights change at once, so callback runs at once.
+        /// from the main light to the skill highlight light. The lights change at once, so
+        /// callback runs at once.
         /// </summary>
         public void SkillHighlightStartAnim(Action callback)
         {
             if (stack.Count > 0)
                 SetSkillHighlightLayer(stack.Peek());
-            if (animator != null && animator.animator != null)
-                animator.animator.Play(SkillHighlightAnimHash);
+            SetLights(true);
             callback?.Invoke();
         }
 
@@ -24,11 +24,18 @@ namespace Belretec.Battle
         /// </summary>
         public void SkillHighlightEndAnim(Action callback)
         {
-            if (animator != null && animator.animator != null)
-                animator.animator.Play(EmptyAnimHash);
+            SetLights(false);
             if (stack.Count > 0)
                 SetDefaultLayer(stack.Peek());
             callback?.Invoke();
+        }
+
+        private void SetLights(bool highlight)
+        {
+            if (mainLight != null)
+                mainLight.enabled = !highlight;
+            if (skillHighlightLight != null)
+                skillHighlightLight.enabled = highlight;
         }
     }
 }

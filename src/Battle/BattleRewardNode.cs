@@ -172,7 +172,7 @@ namespace Belretec.Battle
 
         private void SetNameColor(ITreasureIconOwner owner)
         {
-            owner.ApplyColor((mainColor, subColor) => {
+            TreasureUtility.ApplyColor(owner, (mainColor, subColor) => {
                 // nameBar is optional in the prefab, so its color is set only if it is assigned.
                 if (nameBar != null)
                 {

@@ -8,6 +8,7 @@ using Belretec.Battle;
 using Belretec.Common;
 using Belretec.Common.Enum;
 using Belretec.Common.Utils;
+using Belretec.Common.UI;
 using Belretec.Network.API.Models;
 
 namespace Belretec.Battle

@@ -7,7 +7,6 @@ using AnimationBlockLibrary;
 using Belretec.Common;
 using Belretec.Common.Enum;
 using Belretec.Constants;
-using Belretec.UI;
 using Belretec.Battle;
 using Belretec.Common.UI;
 using Belretec.Common.Utils;

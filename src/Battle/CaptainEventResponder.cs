@@ -98,7 +98,7 @@ namespace Belretec.Battle
 
         protected bool IsOnCaptainPortrait(PointerEventData eventData)
         {
-            return rectTransform.IsOnRectTransform(eventData.position);
+            return UIUtility.IsOnRectTransform(rectTransform, eventData.position);
         }
     }
 }

@@ -92,7 +92,7 @@ namespace Belretec.Battle
 
         protected void Start()
         {
-            paper.CreateWindow();
+            PaperWindowInstantiater.CreateWindow(paper);
         }
 
         /// <summary>

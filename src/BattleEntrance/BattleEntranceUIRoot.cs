@@ -207,17 +207,15 @@ namespace Belretec.BattleEntrance
                 eventBanner.transform.localPosition = BannerPositionInEvent;
             }
 
-            // The filter keeps only top slide and event banners; dungeon key and any unknown type
-            // are hidden.
+            // The filter keeps only notice and battle event banners; any other type is hidden.
             eventBanner.Init(() => { onFinished.SafeCall(); },
                 bannerInfo =>
                 {
                     switch (bannerInfo.bannerType)
                     {
-                        case BannerType.TopSlide:
-                        case BannerType.Event:
+                        case (int)BannerType.Notice:
+                        case (int)BannerType.BattleEvent:
                             return true;
-                        case BannerType.DungeonKey:
                         default:
                             return false;
                     }

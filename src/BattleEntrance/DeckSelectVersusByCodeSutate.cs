@@ -48,7 +48,7 @@ namespace Belretec.BattleEntrance
 			var homeArg = new HomeSceneArgument(PlaneUIName.DeckSelectForVersusByCode);
 
 			OneSceneSingletonMonoBehaviour<SceneTransitionManager>.Instance.PushScene(ScenePath.Island,
-				NowLoadingFadeScreen.OpenNowLoadingScreen(), arg: homeArg);
+				NowLoadingFadeScreen.OpenNowLoadingScreen(), sceneArg: homeArg);
 		}
 
 		public override int GetBattleCost()

@@ -49,7 +49,7 @@ namespace Belretec.BattleEntrance
             var homeArg = new HomeSceneArgument(PlaneUIName.DeckSelectForVersus);
 
             OneSceneSingletonMonoBehaviour<SceneTransitionManager>.Instance.PushScene(ScenePath.Island,
-                NowLoadingFadeScreen.OpenNowLoadingScreen(), arg: homeArg);
+                NowLoadingFadeScreen.OpenNowLoadingScreen(), sceneArg: homeArg);
         }
 
         public override int GetBattleCost()

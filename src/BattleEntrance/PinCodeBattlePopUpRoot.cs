@@ -29,7 +29,7 @@ namespace Belretec.BattleEntrance
         private void Init()
         {
             var window = WindowInstantiater.CreateWindow(this.windowParent, "対戦コード");
-            window.ShowBottomBar(showHelpButton: true);
+            window.ShowBottomBar(true);
 
             var paper = PaperWindowInstantiater.CreateWindow(this.paperTransform);
             // The paper goes first among its siblings so that it draws behind the other content.

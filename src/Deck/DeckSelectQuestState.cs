@@ -102,7 +102,7 @@ namespace Belretec.BattleEntrance
                 // The cost is expected to be rations; in a build where asserts are off, any other
                 // type's quantity is still returned.
                 Debug.AssertFormat(stageCostData.treasureType ==
-                              TreasureType.ration, "cost is not ration!!");
+                              (int)TreasureEnum.Ration, "cost is not ration!!");
                 return stageCostData.quantity;
             }
         }

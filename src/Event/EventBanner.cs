@@ -2,6 +2,7 @@ using AssetFileLoaders;
 using Belretec.BattleEntrance;
 using Belretec.Common;
 using Belretec.Common.Cache;
+using Belretec.Common.Enum;
 using Belretec.Common.Sounds.CriWare;
 using Belretec.Common.UI;
 using Belretec.Common.UI.Input.Single;
@@ -74,14 +75,14 @@ namespace Belretec.Event
                 return;
             }
 
-            // BattleOpen banners come first; every other pair, including two BattleOpen banners,
+            // Battle event banners come first; every other pair, including two battle event banners,
             // is ordered by the earliest event end date.
             banners.Sort((b1, b2) =>
             {
                 if (b1.bannerType != b2.bannerType)
                 {
-                    if (b1.bannerType == BannerInfo.BannerType.BattleOpen) { return -1; }
-                    if (b2.bannerType == BannerInfo.BannerType.BattleOpen) { return 1; }
+                    if (b1.bannerType == (int)BannerType.BattleEvent) { return -1; }
+                    if (b2.bannerType == (int)BannerType.BattleEvent) { return 1; }
                 }
                 return DateTime.Compare(b1.EventInfo.endDate, b2.EventInfo.endDate);
             });
@@ -133,10 +134,10 @@ namespace Belretec.Event
                     var allEventInfo = AllEventsCache.Instance.SafeGet().Get().eventInfo;
                     switch (bannerInfo.bannerType)
                     {
-                        case BannerInfo.BannerType.None:
+                        case (int)BannerType.Notice:
                             break;
 
-                        case BannerInfo.BannerType.BattleOpen:
+                        case (int)BannerType.BattleEvent:
                             // The event is searched in all events, not only available ones, so an
                             // ended event still opens the entrance.
                             var battleEventInfo = allEventInfo.events.Find(eventInfo => eventInfo.id == bannerInfo.eventId);
@@ -156,7 +157,7 @@ namespace Belretec.Event
                             }
                             break;
 
-                        case BannerInfo.BannerType.GachaOpen:
+                        case (int)BannerType.GachaEvent:
                             var availableGachaEvent = allEventInfo.AvailableEvents(TimeUtility.GetNow()).Find(ev => ev.id == bannerInfo.eventId);
                             if (availableGachaEvent == null)
                             {
@@ -184,7 +185,7 @@ namespace Belretec.Event
                             SoundConst.OKSEPath.Play();
                             break;
 
-                        case BannerInfo.BannerType.BattleInquiry:
+                        case (int)BannerType.BattleSpecialRewardEvent:
                             var availableEvent = allEventInfo.AvailableEvents(TimeUtility.GetNow()).Find(ev => ev.id == bannerInfo.eventId);
                             var scene = PlaneParentUIRoot.GetInstance(gameObject.scene);
                             var currentUIName = scene.Switcher.CurrentUIName;
@@ -204,7 +205,7 @@ namespace Belretec.Event
                             SoundConst.OKSEPath.Play();
                             break;
 
-                        case BannerInfo.BannerType.WebBannerSecure:
+                        case (int)BannerType.External:
                             var url0 = bannerInfo.linkUrl;
                             //http:// か https:// でない時は、公式リンクパスとして扱う
                             if (url0.StartsWith("/"))

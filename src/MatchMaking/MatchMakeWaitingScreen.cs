@@ -243,7 +243,7 @@ namespace Belretec.MatchMaking
                             arg,
                             screen,
                             onSuccess: () => screen.OnSuccess(arg),
-                            onFailure: screen.OnFailedWaitingCode));
+                            onFailed: screen.OnFailedWaitingCode));
                 });
         }
 
@@ -271,7 +271,7 @@ namespace Belretec.MatchMaking
                             arg,
                             screen,
                             onSuccess: () => screen.OnSuccess(arg),
-                            onFailure: screen.OnFailedInputCode));
+                            onFailed: screen.OnFailedInputCode));
                 });
         }
 

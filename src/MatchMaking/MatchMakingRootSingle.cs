@@ -71,7 +71,7 @@ namespace Belretec.MatchMaking
         }
 
         /// <summary>
-        /// Always returns five entries in fixed color order Red, Blue, Yellow, Green, White; a
+        /// Always returns five entries in fixed color order Red, Blue, Yellow, Green, Cyan; a
         /// color with no deck gives None in its slot, not a gap.
         /// </summary>
         private List<Option<EnemyDeckData>> GetEnemyDeckOpts(long stageId)
@@ -83,7 +83,7 @@ namespace Belretec.MatchMaking
             enemyDeckOpts.Add(enemyDecks.FirstOpt(d => d.color == (int)UnitColor.Blue));
             enemyDeckOpts.Add(enemyDecks.FirstOpt(d => d.color == (int)UnitColor.Yellow));
             enemyDeckOpts.Add(enemyDecks.FirstOpt(d => d.color == (int)UnitColor.Green));
-            enemyDeckOpts.Add(enemyDecks.FirstOpt(d => d.color == (int)UnitColor.White));
+            enemyDeckOpts.Add(enemyDecks.FirstOpt(d => d.color == (int)UnitColor.Cyan));
 
             return enemyDeckOpts;
         }

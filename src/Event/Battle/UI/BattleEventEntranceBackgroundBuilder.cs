@@ -1,6 +1,7 @@
 using AssetFileLoaders;
 using Belretec.Common;
 using Belretec.Common.Cache;
+using Belretec.Common.Enum;
 using Belretec.Common.UI;
 using Belretec.Common.UI.Input;
 using Belretec.Home;
@@ -51,7 +52,7 @@ namespace Belretec.Event.Battle.UI
             if (allEventOption.IsDefined)
             {
                 var banners = allEventOption.Get().eventInfo.banners;
-                var targetBanner = banners.Find(banner => (banner.bannerType == BannerInfo.BannerType.BattleOpen && banner.eventId == eventInfo.id));
+                var targetBanner = banners.Find(banner => (banner.bannerType == (int)BannerType.BattleEvent && banner.eventId == eventInfo.id));
                 if (targetBanner != null)
                 {
                     path = targetBanner.imagePath;

@@ -40,7 +40,7 @@ namespace Belretec.Event.Battle.UI
         {
             if (paperTransform != null)
             {
-                paperTransform.CreateWindow();
+                PaperWindowInstantiater.CreateWindow(paperTransform);
             }
 
             // 現在のポイント
