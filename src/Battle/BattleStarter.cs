@@ -9,6 +9,7 @@ using Belretec.Common;
 using Belretec.Common.Storage;
 using Belretec.Common.Enum;
 using Belretec.Common.Cache;
+using Belretec.Network;
 using Elrezo;
 
 namespace Belretec.Battle
