@@ -3,7 +3,6 @@ using Belretec.Common;
 using Belretec.Common.Cache;
 using Belretec.Common.Enum;
 using Belretec.Common.Storage;
-using Belretec.Common.Utility;
 using Belretec.Network.API.Models;
 using Belretec.Network.API.Models.Responses;
 using System;

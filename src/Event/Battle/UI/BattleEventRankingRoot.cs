@@ -2,6 +2,7 @@ using Elrezo;
 using Belretec.Card.UI.BackButton;
 using Belretec.Card.UI.HomeButton;
 using Belretec.Common;
+using Belretec.Common.Cache;
 using Belretec.Common.UI;
 using Belretec.Home;
 using Belretec.Network;
