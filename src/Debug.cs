@@ -57,6 +57,11 @@ namespace Belretec
             UnityEngine.Debug.LogErrorFormat(format, args);
         }
 
+        public static void LogErrorFormat(Object context, string format, params object[] args)
+        {
+            UnityEngine.Debug.LogErrorFormat(context, format, args);
+        }
+
         public static void LogException(Exception exception)
         {
             UnityEngine.Debug.LogException(exception);
