@@ -25,4 +25,9 @@ public static class StringExtension
     {
         return source == null || !source.Any();
     }
+
+    public static int CountChars(this string str, char c)
+    {
+        return str.Count(x => x == c);
+    }
 }

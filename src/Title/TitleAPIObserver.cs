@@ -17,7 +17,7 @@ namespace Belretec.Title
     {
         protected override void ReplaceSceneToTitle(TitleSceneArgument arg = null)
         {
-            OneSceneSingletonMonoBehaviour<SceneTransitionManager>.Instance.ForceReloadActiveScene(arg: arg);
+            OneSceneSingletonMonoBehaviour<SceneTransitionManager>.Instance.ForceReloadActiveScene(sceneArg: arg);
         }
 
         public override bool IsSkipResourceCheck()
