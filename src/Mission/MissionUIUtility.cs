@@ -48,11 +48,11 @@ namespace Belretec.Mission
             switch (frequency)
             {
                 case SelectingMissionFrequency.Once:
-                    return missionData.missionFrequencyType == MissionConst.MissionFrequencyType.Once;
+                    return missionData.missionFrequencyType == MissionFrequencyTypeNumber.Normal;
                 case SelectingMissionFrequency.Periodic:
                     // Every type other than Once counts as periodic, so a newly added repeating
                     // type lands here without changes.
-                    return missionData.missionFrequencyType != MissionConst.MissionFrequencyType.Once;
+                    return missionData.missionFrequencyType != MissionFrequencyTypeNumber.Normal;
                 default:
                     Debug.LogError("undefined selecting mission frequency");
                     return false;

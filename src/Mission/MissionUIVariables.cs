@@ -57,11 +57,11 @@ namespace Belretec.Mission
                 .Select(data => data.Get());
             // The frequency tab starts on whichever type has claimable missions, with periodic
             // winning when both do and when neither does.
-            if (missions.Any(mission => mission.missionFrequencyType != MissionConst.MissionFrequencyType.Once))
+            if (missions.Any(mission => mission.missionFrequencyType != MissionFrequencyTypeNumber.Normal))
             {
                 missionFrequency.SetValue(SelectingMissionFrequency.Periodic);
             }
-            else if (missions.Any(mission => mission.missionFrequencyType == MissionConst.MissionFrequencyType.Once))
+            else if (missions.Any(mission => mission.missionFrequencyType == MissionFrequencyTypeNumber.Normal))
             {
                 missionFrequency.SetValue(SelectingMissionFrequency.Once);
             }

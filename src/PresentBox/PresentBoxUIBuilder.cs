@@ -58,20 +58,18 @@ namespace Belretec.PresentBox {
             CommonUIInstantiater.LeftCardListPillar(frameTransform);
             CommonUIInstantiater.RightCardListPillar(frameTransform);
 
-            MarblePlateInstantiater.CreatePlate(buttonsMarblePlateTransform)
+            CornerDecorationInstantiater.CreateDecoration(MarblePlateInstantiater.CreatePlate(buttonsMarblePlateTransform)
                 .SetWhiteColor()
-                .CornerDecorationParent
-                    .CreateDecoration()
+                .CornerDecorationParent)
                     .SetDecoration(CornerDecoration.Corner.TopLeft, CornerDecoration.Pattern.Normal)
                     .SetDecoration(CornerDecoration.Corner.TopRight, CornerDecoration.Pattern.Normal)
                     .HideDecoration(CornerDecoration.Corner.BottomLeft)
                     .HideDecoration(CornerDecoration.Corner.BottomRight)
                     .SetWhiteColor();
 
-            MarblePlateInstantiater.CreatePlate(foundationMarblePlateTransform)
+            CornerDecorationInstantiater.CreateDecoration(MarblePlateInstantiater.CreatePlate(foundationMarblePlateTransform)
                 .SetWhiteColor()
-                .CornerDecorationParent
-                    .CreateDecoration()
+                .CornerDecorationParent)
                     .SetDecoration(CornerDecoration.Corner.TopLeft, CornerDecoration.Pattern.Normal)
                     .SetDecoration(CornerDecoration.Corner.TopRight, CornerDecoration.Pattern.SmallGrass)
                     .SetDecoration(CornerDecoration.Corner.BottomLeft, CornerDecoration.Pattern.SmallGrass)

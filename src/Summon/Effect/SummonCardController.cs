@@ -70,7 +70,7 @@ namespace Belretec.Summon.Effect
         /// <returns>ロードが終わった感</returns>
         public IEnumerator PreloadCardAssets(IEnumerable<RewardTreasureInfo> rewards)
         {
-            // Rewards are built one at a time, each waiting for its BuildAsync before the next
+            // Rewards are built one at a time, each a frame before the next
             // starts.
             foreach (var reward in rewards)
             {
@@ -81,26 +81,16 @@ namespace Belretec.Summon.Effect
                 {
                     continue;
                 }
-                WholeCardBuilder builder = new WholeCardBuilder();
-                var lp = builder
-                    .SetCard(false)
-                    .SetParentRoot(stageTransform)
-                    .SetTreasureType(rewardData.treasureType)
-                    .SetCardId(rewardData.cardId)
-                    .SetDrillId(rewardData.tileId)
-                    .SetItemType(rewardData.itemType)
-                    .SetTouch(false, false, false)
-                    .SetShowProtoOnlyAmpel(false);
+                if (gachaRewardTreasurePrefab == null)
+                {
+                    gachaRewardTreasurePrefab = Resources.Load<GameObject>(GachaRewardTreasurePath);
+                }
 
-                // The builder is parented to the stage for building; the object is moved to the
-                // waiting parent below once its components are set up.
-                yield return builder.BuildAsync(lp);
-
-                GachaRewardTreasure treasure = builder.instance.GetComponent<GachaRewardTreasure>();
-
-                // The frame animation is initialised before the object is deactivated.
-                treasure.FrameAnimation.Init();
-                treasure.SetCardForm(lp.cardForm);
+                // The object is built on the stage; it is moved to the waiting parent below once
+                // its image is set up.
+                GachaRewardTreasure treasure = Instantiate(gachaRewardTreasurePrefab, stageTransform).GetComponent<GachaRewardTreasure>();
+                treasure.Init(reward);
+                yield return null;
 
                 treasure.transform.localPosition = Vector3.zero;
                 treasure.transform.SetParent(waitingTransform, false);

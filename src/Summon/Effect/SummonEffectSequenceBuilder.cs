@@ -124,8 +124,8 @@ namespace Belretec.Summon.Effect
             
             var resetTimeScaleState = new ActionAnimationState(timeScaleChanger.ResetTimeScale);
             var appearUnitState = new ActionAnimationState(captainController.AppearUnit);
-            var startTurnState = new ActionAnimationState(endAction: captainController.StartTurnAnim);
-            var startTurnedState = new ActionAnimationState(endAction: captainController.StartTurnedAnim);
+            var startTurnState = new ActionAnimationState(onComplete: captainController.StartTurnAnim);
+            var startTurnedState = new ActionAnimationState(onComplete: captainController.StartTurnedAnim);
             var disappearUnitState = new ActionAnimationState(captainController.DisappearUnit);
 
             // The camera pose is captured when this state runs rather than when the list is built,
@@ -195,7 +195,7 @@ namespace Belretec.Summon.Effect
                     newSequenceList.Add(updateTalkState);
                     newSequenceList.Add(new ActionAnimationState(() => flameColorChanger.ChangeColor(flameColorId)));
                     newSequenceList.Add(new SingleAnimationState(preAppearUnit[rank]));
-                    newSequenceList.Add(new ActionAnimationState(endAction: () => {flameColorChanger.SkipRipple(flameColorId);
+                    newSequenceList.Add(new ActionAnimationState(onComplete: () => {flameColorChanger.SkipRipple(flameColorId);
                         flameColorChanger.SetColor(flameColorId);
                     }));
 
@@ -204,7 +204,7 @@ namespace Belretec.Summon.Effect
                     // subtracted; see the tooltips on those lists.
                     if (rank >= 2)
                     {
-                        newSequenceList.Add(new ActionAnimationState(endAction: () => hallColorChanger.DarkenHallColor()));
+                        newSequenceList.Add(new ActionAnimationState(onComplete: () => hallColorChanger.DarkenHallColor()));
                         newSequenceList.Add(blockSkipState);
                         newSequenceList.Add(new SingleAnimationState(secondPreAppearHighRareUnit[rank-2]));
                         if (rank >= 3)

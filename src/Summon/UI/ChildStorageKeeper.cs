@@ -16,9 +16,9 @@ namespace Belretec.Summon.UI
         GameObject prefab;
         Transform  parent;
 
-        public ChildStorageKeeper(GameObject childPrefab, Transform parent)
+        public ChildStorageKeeper(GameObject buttonPrefab, Transform parent)
         {
-            prefab = childPrefab;
+            prefab = buttonPrefab;
             this.parent = parent;
             Storage = new LiteStorageKeeper<T>(CreateChild);
         }

@@ -65,7 +65,7 @@ namespace Belretec.Summon.UI.Parts
             }
 
             // チケット召喚かつ残り回数が0回の場合はボタンを無効化する。
-            if (gachaModel.treasureType == (int)TreasureType.GENERAL &&
+            if (gachaModel.treasureType == (int)Common.Enum.TreasureEnum.Item &&
                 gachaModel.itemType != 221 &&
                 gachaModel.itemType != 222 &&
                 !gachaModel.CanBuy())

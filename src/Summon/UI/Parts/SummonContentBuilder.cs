@@ -60,7 +60,7 @@ namespace Belretec.Summon.UI.Parts
             IsBuilding = true;
             StartCoroutine(AssetDownloadManager.Instance.LoadAsync<GameObject>(
                 path: gachaFamilyData.ContentPath,
-                onLoaded: objectOption =>
+                onLoad: objectOption =>
                 {
                     // A failed load must still clear IsBuilding, or a caller polling it would wait
                     // forever.

@@ -20,7 +20,7 @@ namespace Belretec.Summon.UI.Parts
 
         public void Init(GachaModel gachaModel)
         {
-            if (gachaModel.treasureType != (int)TreasureType.GENERAL)
+            if (gachaModel.treasureType != (int)Common.Enum.TreasureEnum.Item)
             {
                 return;
             }

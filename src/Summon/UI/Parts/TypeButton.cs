@@ -55,7 +55,7 @@ namespace Belretec.Summon.UI.Parts
             this.StartCoroutine(
                 AssetDownloadManager.Instance.LoadAsync<Sprite>(
                 path: path,
-                onLoaded: (spriteOption) =>
+                onLoad: (spriteOption) =>
                 {
                     spriteOption.Foreach(sprite =>
                     {
