@@ -22,7 +22,7 @@ namespace Belretec.Battle
     // リーグプレートを操作する関数のアニメーションを起動させる
     [SerializeField] AnimatorHelper animator;
 
-    [SerializeField] List<UICanvas.InheritedSortingLayerShift> sortingLayerShiftList;
+    [SerializeField] List<Common.UI.UICanvas.InheritedSortingLayerShift> sortingLayerShiftList;
 
     protected LeaguePlate plate; // インスタンス ( Prefab から Instatiate された物 )
 

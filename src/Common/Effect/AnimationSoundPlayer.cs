@@ -27,7 +27,7 @@ namespace Belretec.Common.Effect
         public void PlaySound(string soundKeyName)
         {
             TKey soundKey;
-            if (!Enum.TryParse(soundKeyName, out soundKey))
+            if (!System.Enum.TryParse(soundKeyName, out soundKey))
             {
                 Debug.LogError("unknown sound key: " + soundKeyName);
                 return;

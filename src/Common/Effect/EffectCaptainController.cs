@@ -37,7 +37,7 @@ namespace Belretec.Common.Effect
         /// </summary>
         protected IEnumerator InitVoice(long cardId, Situation situation, Transform parent, Action<CaptainVoice> onLoaded)
         {
-            return CaptainVoice.CreateCR(cardId, TalkData.Search(cardId, situation), captainVoice =>
+            return CaptainVoice.CreateCR(cardId, TalkStorage.Search(cardId, situation), captainVoice =>
             {
                 captainVoice.transform.SetParent(parent, false);
                 onLoaded.SafeCall(captainVoice);

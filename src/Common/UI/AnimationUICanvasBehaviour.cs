@@ -41,6 +41,14 @@ namespace Belretec.Common.UI
             });
         }
 
+        /// <summary>
+        /// Closes the canvas with its close animation, then runs the callback.
+        /// </summary>
+        public void Close(Action callback = null)
+        {
+            Hide(callback);
+        }
+
         protected void PopUpAnimation(bool immediate, Action onMoved)
         {
             if (canvasSwitch != null)

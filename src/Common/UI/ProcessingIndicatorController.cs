@@ -207,7 +207,7 @@ namespace Belretec.Common.UI
         /// Returns the handle FinishProcessing needs; ids only increase, so each call gets a
         /// distinct key.
         /// </summary>
-        public ProcessingInfo StartProcessing(object worker, string reason, bool shutTouch)
+        public ProcessingInfo StartProcessing(object worker = null, string reason = "", bool shutTouch = true)
         {
             lock(this)
             {

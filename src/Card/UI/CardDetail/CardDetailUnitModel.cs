@@ -58,7 +58,7 @@ namespace Belretec.Card.UI.CardDetail
 				Show();
 				onLoaded.SafeCall();
 			}));
-			StartCoroutine(CaptainVoice.CreateCR(cardId, TalkData.Search(cardId, HistoryVoiceSituation), captainVoice =>
+			StartCoroutine(CaptainVoice.CreateCR(cardId, TalkStorage.Search(cardId, HistoryVoiceSituation), captainVoice =>
 			{
 				if (this.cardId != cardId)
 				{

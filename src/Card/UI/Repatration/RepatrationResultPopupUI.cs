@@ -36,11 +36,11 @@ namespace Belretec.Card.UI.Repatration
 			}
 		}
 
-		public override UICanvas.CanvasStackMode Mode
+		public override CanvasStackMode Mode
 		{
 			get
 			{
-				return UICanvas.CanvasStackMode.CameraMode;
+				return CanvasStackMode.CameraMode;
 			}
 		}
 

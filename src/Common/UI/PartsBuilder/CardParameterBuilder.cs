@@ -63,7 +63,7 @@ namespace Belretec.Common.UI.PartsBuilder
             SetText(atkText, "{0:#,0}".Fmt(ownedCardInfo.Attack));
             SetText(costText, "0");
             SetText(rarityText, ownedCardInfo.RarityShortText);
-            var expNext = ExperienceStorage.Instance.GetNextExperience(ownedCardInfo.exp, ExperienceType.CARD);
+            var expNext = ExperienceStorage.Instance.GetNextExperience(ownedCardInfo.exp);
             SetText(expNextText, expNext.ToString());
             Option<CardData> cardDataOption = ownedCardInfo.CardData;
             if ( cardDataOption.IsEmpty )
@@ -125,8 +125,8 @@ namespace Belretec.Common.UI.PartsBuilder
             {
                 growthParameterBar = CommonUIInstantiater.ExperienceBar(expGaugeParent);
             }
-            var maxExp = ExperienceStorage.Instance.GetMaxNextExperience(ownedCardInfo.exp, ExperienceType.CARD);
-            var currentExp = maxExp - ExperienceStorage.Instance.GetNextExperience(ownedCardInfo.exp, ExperienceType.CARD);
+            var maxExp = ExperienceStorage.Instance.GetMaxNextExperience(ownedCardInfo.exp);
+            var currentExp = maxExp - ExperienceStorage.Instance.GetNextExperience(ownedCardInfo.exp);
             growthParameterBar.current.SetDestination(currentExp, maxExp);
         }
 

@@ -30,22 +30,22 @@ namespace Belretec.Common.UI.PartsBuilder
         {
             switch ( reward.TreasureType )
             {
-            case ProductionType.RATION:
+            case (int)TreasureEnum.Ration:
                 thumbnailImage.sprite = rationSprite;
                 thumbnailImage.enabled = true;
                 loadedPath = string.Empty;
                 break;
-            case ProductionType.GOLD:
+            case (int)TreasureEnum.Gold:
                 thumbnailImage.sprite = goldSprite;
                 thumbnailImage.enabled = true;
                 loadedPath = string.Empty;
                 break;
-            case ProductionType.GEM:
+            case (int)TreasureEnum.Gem:
                 thumbnailImage.sprite = gemSprite;
                 thumbnailImage.enabled = true;
                 loadedPath = string.Empty;
                 break;
-            case ProductionType.ITEM:
+            case (int)TreasureEnum.Item:
                 Option<ItemData> itemOption = ItemStorage.Instance.GetDataByItemType(reward.TreasureItemType);
                 if ( itemOption.IsEmpty )
                 {

@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using Belretec.Common.Enum;
 using Belretec.Treasure;
 
 namespace Belretec.Common.UI.PartsBuilder
@@ -48,13 +49,13 @@ namespace Belretec.Common.UI.PartsBuilder
             HideAllObjects();
             switch ( reward.TreasureType )
             {
-            case ProductionType.RATION:
+            case (int)TreasureEnum.Ration:
                 ShowTreasureImage(rationIconImage, quantity);
                 break;
-            case ProductionType.GOLD:
+            case (int)TreasureEnum.Gold:
                 ShowTreasureImage(goldIconImage, quantity);
                 break;
-            case ProductionType.GEM:
+            case (int)TreasureEnum.Gem:
                 ShowTreasureImage(gemIconImage, quantity);
                 break;
             default:
@@ -137,7 +138,7 @@ namespace Belretec.Common.UI.PartsBuilder
             {
                 return false;
             }
-            if ( reward.TreasureType == ProductionType.RATION || reward.TreasureType == ProductionType.GOLD || reward.TreasureType == ProductionType.GEM )
+            if ( reward.TreasureType == (int)TreasureEnum.Ration || reward.TreasureType == (int)TreasureEnum.Gold || reward.TreasureType == (int)TreasureEnum.Gem )
             {
                 return true;
             }
