@@ -3,7 +3,7 @@ namespace Belretec.Island
     using UnityEngine;
     using Elrezo;
     using Belretec.Common;
-    using Belretec.Common.Enum;
+    using TreasureEnum = Belretec.Common.Enum.TreasureEnum;
     using Belretec.Common.Storage;
     using Belretec.Common.Cache;
     using Belretec.Treasure;

@@ -149,7 +149,7 @@ namespace Belretec.Island
                         // The warehouse UI is rebuilt only after the API finishes, so it lists the
                         // tiles left after the sale.
                         IslandUtility.ConfirmEditingAndWaitAPIFinished(
-                            onFinished: () => TileWarehouseUIRoot.Instance.Variables.Init());
+                            onAPIFinished: () => TileWarehouseUIRoot.Instance.Variables.Init());
                     },
                     beingSoldOwnedTileIds: ownedTileIds),
                 gameObject.scene);
@@ -326,8 +326,8 @@ namespace Belretec.Island
             // The effect tiles are built at zero coordinates because only their tile ids matter
             // for the evolution scene; the core tile comes first, then bench tiles in the order
             // given.
-            var baseSolventTile = new TileBlock(new PositionedTile(oldSolventTileId, Common.Misc.HexagonalCoordinates.Zero));
-            var evolvedTile = new TileBlock(new PositionedTile(newSolventTileId, Common.Misc.HexagonalCoordinates.Zero));
+            var baseSolventTile = new TileBlock(new PositionedTile(oldSolventTileId, HexagonalCoordinates.Zero));
+            var evolvedTile = new TileBlock(new PositionedTile(newSolventTileId, HexagonalCoordinates.Zero));
 
             var baseTiles = new List<TileBlock>();
             baseTiles.Add(baseSolventTile);
@@ -348,7 +348,7 @@ namespace Belretec.Island
 
                 var upgradingBenchTileData = upgradingBenchTileData_.Get();
                 var oldBenchTile = new TileBlock(
-                    new PositionedTile(upgradingBenchTileData.id, Common.Misc.HexagonalCoordinates.Zero));
+                    new PositionedTile(upgradingBenchTileData.id, HexagonalCoordinates.Zero));
 
                 baseTiles.Add(oldBenchTile);
             }
@@ -361,7 +361,7 @@ namespace Belretec.Island
                 solventOwnedTileId,
                 benchOwnedTileIds,
                 now,
-                onFinished: () => 
+                callback: () => 
                 {
                     // The order is: API finish, wait for pending results, refresh the owned-tile
                     // cache, then swap to the effect scene, so the island rebuilds from upgraded

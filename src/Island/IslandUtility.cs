@@ -425,7 +425,7 @@ namespace Belretec.Island
             // called.
             if (OneSceneSingletonMonoBehaviour<IslandAPI>.Instance.IsWaiting)
             {
-                return WaitAPIResultWithLoadingDisplay(callback).WithLoading();
+                return WaitAPIResultWithLoadingDisplay(callback).WithLoading(OneSceneSingletonMonoBehaviour<IslandAPI>.Instance);
             }
 
             return WaitAPIResultWithLoadingDisplay(callback);

@@ -12,7 +12,7 @@ namespace Belretec.Common.UI
     public class AnimationUICanvasBehaviour : UICanvasBehaviour
     {
         [SerializeField]
-        protected CanvasSwitch canvasSwitch;
+        public CanvasSwitch canvasSwitch;
 
         private bool isShow = false;
 

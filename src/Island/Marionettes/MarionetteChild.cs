@@ -111,7 +111,7 @@ namespace Belretec.Island.Marionettes
 			MA.Variables.ResetLiftedTileFlag();
 
 			MA.ClearQueue();
-			(new ActionOnLiftingTile()).Act(MA);
+			(new Belretec.Card.ActionOnLiftingTile()).Act(MA);
 			return true;
 		}
 	}

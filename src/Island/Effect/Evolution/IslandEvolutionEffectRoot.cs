@@ -35,7 +35,7 @@ namespace Belretec.Island.Effect.Evolution
 
         private IEnumerator InitCache()
         {
-            yield return StartCoroutine(OwnedTilesCache.Instance.UpdateCache((OwnedTilesResponseInfo) null));
+            yield return StartCoroutine(OwnedTilesCache.Instance.UpdateCache());
         }
 
         private IslandEvolutionParameter LoadSceneArgument()
@@ -89,7 +89,7 @@ namespace Belretec.Island.Effect.Evolution
         {
             Debug.Log("animation finish.");
             SceneTransitionManager.Instance.TwinSwapScene(
-                NowLoadingFadeScreen.OpenNowLoadingScreen(needMute: true),
+                NowLoadingFadeScreen.OpenNowLoadingScreen(true),
                 commonSceneArgument: null);
         }
     }

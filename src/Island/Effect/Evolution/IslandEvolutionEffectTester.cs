@@ -37,7 +37,7 @@ namespace Belretec.Island.Effect.Evolution
                 ));
 
             SceneTransitionManager.Instance.PushScene(ScenePath.IslandEvolution,
-                NowLoadingFadeScreen.OpenNowLoadingScreen(needMute: true), arg);
+                NowLoadingFadeScreen.OpenNowLoadingScreen(true), arg);
             SceneManager.UnloadScene(gameObject.scene.name);
         }
     }

@@ -10,15 +10,15 @@ using System.Collections;
 
 namespace Belretec.Island.UI.IslandHome {
     /// <summary>
-    /// Stacks one bar per active Economy or Growth boost downward from y = 224.
+    /// Stacks one bar per active gold or experience boost downward from y = 224.
     /// </summary>
     public class IslandHomeUIBoost
         : MonoBehaviour {
 
         private static readonly HashSet<int> enabledBoostTypes =
             new HashSet<int>{
-                BoostType.Economy.Value(),
-                BoostType.Growth.Value(),
+                BoostType.Gold.Value(),
+                BoostType.Exp.Value(),
             };
 
         private const float firstBarY = 224f;

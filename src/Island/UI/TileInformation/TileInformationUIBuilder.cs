@@ -212,15 +212,15 @@ namespace Belretec.Island.UI.TileInformation
             ClientTile clientTile = clientTileOption.Get();
             var stockpileResult = IslandUtility.GetStockpileResult(
                 clientTile: clientTile,
-                currentTimeWithoutMillseconds: TimeUtility.GetNowWithoutMillseconds());
+                currentTime: TimeUtility.GetNowWithoutMillseconds());
 
             // "#,0" shows whole numbers with group separators, e.g. 12345.6 becomes "12,346".
             stockpileQuantityText.text = $"{stockpileResult.currentStockpile:#,0}";
             maxStockpileQuantityText.text = $"{stockpileResult.maxStockpile:#,0}";
 
             stockpileGauge.SetCurrent(
-                current: stockpileResult.currentProducedTime,
-                max: stockpileResult.maxTimeToProduce);
+                num: stockpileResult.currentProducedTime,
+                denom: stockpileResult.maxTimeToProduce);
 
             // Only the seconds argument is used; TimeSpan normalises overflow, so 5400 seconds
             // becomes 1 h 30 min.

@@ -1,0 +1,20 @@
+using System;
+
+namespace Belretec.Island
+{
+    /// <summary>
+    /// The number behind an enum value, as an int or as another numeric type.
+    /// </summary>
+    public static class EnumValueExtension
+    {
+        public static int Value(this Enum value)
+        {
+            return Convert.ToInt32(value);
+        }
+
+        public static T CastValue<T>(this Enum value)
+        {
+            return (T)Convert.ChangeType(value, typeof(T));
+        }
+    }
+}
