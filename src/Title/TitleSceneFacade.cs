@@ -124,7 +124,7 @@ namespace Belretec.Title
 		{
 			NotificationManager.Instance.Init();
 			Debug.LogWarning("### " + GetType().Name + " - Start Transition To Title: " + (Time.realtimeSinceStartup * 1000).ToString("n3"));
-			SceneTransitionManager.Instance.PushScene(ScenePath.Home, SceneTransition.NowLoadingFadeScreen.OpenNowLoadingScreen(), new HomeSceneArgument(new PlaneUIDeciderHomeEntranceOrLoginBonus(new Home.UI.HomeEntrance.HomeEntranceUIArgument(true))));
+			SceneTransitionManager.Instance.PushScene(ScenePath.Home, Common.UI.SceneTransition.NowLoadingFadeScreen.OpenNowLoadingScreen(), new HomeSceneArgument(new PlaneUIDeciderHomeEntranceOrLoginBonus(new Home.UI.HomeEntrance.HomeEntranceUIArgument(true))));
 		}
 
 		/// <summary>
@@ -259,7 +259,7 @@ namespace Belretec.Title
 
 			HandingOverManager.GetInstance(gameObject.scene).SetHandingOverDestinationDevice(result =>
 			{
-				if (result == HandingOverResult.Complete)
+				if (result == HandingOverResult.Success)
 				{
 					TitleSceneRoot.Instance.Variables.userPolicyAccepted.SetCompleted();
 				}
@@ -277,7 +277,7 @@ namespace Belretec.Title
 		{
             if (TitleSceneRoot.Instance.Variables.assetsDownloaded.IsEmpty())
 			{
-				var processingInfo = ProcessingIndicatorController.Instance.StartProcessing();
+				var processingInfo = ProcessingIndicatorController.Instance.StartProcessing(this, string.Empty, true);
 				yield return StartCoroutine(assetsDownload.CheckAll(ret =>
 				{
 					// The indicator is closed inside the callback, so it stays open if CheckAll

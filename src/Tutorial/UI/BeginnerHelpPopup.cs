@@ -59,6 +59,14 @@ namespace Belretec.Tutorial.UI
             );
         }
         
+        /// <summary>
+        /// okAction runs after the hide animation, so the next help in the chain opens only then.
+        /// </summary>
+        private void Close()
+        {
+            Hide(() => this.okAction.SafeCall());
+        }
+
         public override bool OnSystemBackWhenOpening()
         {
             Close();

@@ -628,7 +628,7 @@ namespace Belretec.Common.Sounds.CriWare
         /// <param name="bgm"></param>
         /// <param name="releaseTime"></param>
         /// <param name="attackTime"></param>
-        public Future<Option<CriAtomExPlayback>> ChangeBGMWithoutOverlap(ISoundPlayable bgm, float releaseTime, float attackTime)
+        public Future<Option<CriAtomExPlayback>> ChangeBGMWithoutOverlap(ISoundPlayable bgm, float releaseTime = 1.0f, float attackTime = 1.0f)
         {
             Debug.Assert(bgm.Type == SoundType.BGM, "ChangeBGMWithoutOverlap can play only BGM: " + bgm.CueName);
             var playing = CurrentBGM();
