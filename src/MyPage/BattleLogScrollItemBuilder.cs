@@ -1,6 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Elrezo;
+using Belretec.Common;
 using Belretec.Common.Enum;
 using Belretec.Common.UI.SavingScroll;
 using Belretec.Home;

@@ -235,10 +235,10 @@ namespace Belretec.Tutorial
 			arg.turnTime = SpecificTurnTimeStorage.Instance.GetDataByBattleType(BattleType.Tutorial).Map((a) => a.turnTime).GetOrElse(8);
 			arg.decideButtonEnabled = true;
 
-			// Only the first Leader entry is looked at; if its card or hero data is missing the
+			// Only the first Leader (red) entry is looked at; if its card or hero data is missing the
 			// loop stops and the placeholder name is kept.
 			foreach (var captainInfo in arg.opponentCaptainInfos) {
-				if (CaptainType.Leader != captainInfo.color) {
+				if (UnitColor.Red != captainInfo.color) {
 					continue;
 				}
 

@@ -37,9 +37,9 @@ namespace Belretec.Common.Talk
             return cardTalkManager.InitAsync(scenario, parameter, converter);
         }
 
-        public void PlaySection(int sceneCount, Action onFinished, bool hideOnFinish)
+        public void PlaySection(long sceneCount, Action onFinished, bool hideOnFinish)
         {
-            remainingScenes = sceneCount;
+            remainingScenes = (int)sceneCount;
             onSectionFinished = onFinished;
             this.hideOnFinish = hideOnFinish;
             isInSection = true;

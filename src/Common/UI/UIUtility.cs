@@ -59,7 +59,7 @@ namespace Belretec.Common.UI
         /// <summary>
         /// The rect of a transform in the space of its root canvas.
         /// </summary>
-        public static Rect ComputeRectInRootCanvas(RectTransform rectTransform)
+        public static Rect ComputeRectInRootCanvas(this RectTransform rectTransform)
         {
             var corners = new Vector3[4];
             rectTransform.GetWorldCorners(corners);

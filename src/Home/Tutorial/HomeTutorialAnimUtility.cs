@@ -180,7 +180,7 @@ namespace Belretec.Home.Tutorial
 
             if (needRemoveComponent)
             {
-                target.RemoveComponents<SortingLayerChanger>();
+                target.gameObject.RemoveComponents<SortingLayerChanger>();
             }
         }
 

@@ -1,4 +1,5 @@
 using System.Collections;
+using AssetFileLoaders;
 using Belretec.Common;
 using Belretec.Common.Storage;
 using Belretec.Common.Storage.Local;
