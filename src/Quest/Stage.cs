@@ -34,7 +34,7 @@ namespace Belretec.Quest
         }
 
         AnimationBlock StageGroup.IStageAccessor.UpdateState() => 
-            new SingleAnimation(delegate {
+            new SingleAnimation(delegate () {
                 this.isClear = this.IsClear();
                 this.isNew = this.IsNew();
                 this.isOpened = this.IsOpened();

@@ -82,7 +82,7 @@ namespace Belretec.Quest
         {
             SequentialAnimationCollection collection = new SequentialAnimationCollection();
             collection.Add(new SingleAnimation(callback => new ParallelAnimationCollection(this.groupList.Cast<StageArea.IStageAccessor>().Select<StageArea.IStageAccessor, AnimationBlock>(group => group.CheckAdditionalEffect(clearStageId)).ToList<AnimationBlock>()).Execute(callback)));
-            collection.Add(new SingleAnimation(delegate {
+            collection.Add(new SingleAnimation(delegate () {
                 if (!this.isNeedOpenEffect)
                 {
                     // Uses isOpened from the last UpdateState, so UpdateState must run before this
@@ -95,7 +95,7 @@ namespace Belretec.Quest
                     }
                 }
             }));
-            collection.Add(new SingleAnimation(delegate {
+            collection.Add(new SingleAnimation(delegate () {
                 if (!this.isNeedClearScenario)
                 {
                     // The clear scenario is owed only when a valid scenario id exists and the
@@ -108,7 +108,7 @@ namespace Belretec.Quest
                     }
                 }
             }));
-            collection.Add(new SingleAnimation(delegate {
+            collection.Add(new SingleAnimation(delegate () {
                 if (!this.isNeedClearEffect)
                 {
                     this.isNeedClearEffect = this.IsClearCheck(clearStageId) && this.isOpened;

@@ -49,7 +49,7 @@ namespace Belretec.Quest
                 this.stageOpt = this.StageOpt();
             }));
             collection.Add(new SingleAnimation(callback => new ParallelAnimationCollection(this.stageOpt.ToList().Cast<StageGroup.IStageAccessor>().Select<StageGroup.IStageAccessor, AnimationBlock>(stage => stage.UpdateState()).ToList<AnimationBlock>()).Execute(callback)));
-            collection.Add(new SingleAnimation(delegate {
+            collection.Add(new SingleAnimation(delegate () {
                 this.isClear = this.IsClear();
                 this.isNew = this.IsNew();
                 this.isOpened = this.IsOpened();
@@ -60,7 +60,7 @@ namespace Belretec.Quest
         AnimationBlock StageArea.IStageAccessor.CheckAdditionalEffect(long clearStageId)
         {
             SequentialAnimationCollection collection = new SequentialAnimationCollection();
-            collection.Add(new SingleAnimation(delegate {
+            collection.Add(new SingleAnimation(delegate () {
                 if (!this.isNeedOpenEffect)
                 {
                     // Unlike the area, this does not also require isOpened.
@@ -72,7 +72,7 @@ namespace Belretec.Quest
                     }
                 }
             }));
-            collection.Add(new SingleAnimation(delegate {
+            collection.Add(new SingleAnimation(delegate () {
                 if (!this.isNeedClearScenario)
                 {
                     this.isNeedClearScenario = BaseStorageData.IsValidId(this.data.clearScenarioId) && this.IsClearCheck(clearStageId);

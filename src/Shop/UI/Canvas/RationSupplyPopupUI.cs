@@ -353,7 +353,7 @@ namespace Belretec.Shop.UI.Canvas
                 .GetInstance(gameObject.scene)
                 .Buy(model, 1
                     , () => ClosePopup(() => closeAction.SafeCall())
-                    , onWillSetGotComponent:  onFinish =>
+                    , onSuccess:  onFinish =>
                             {
                                 onFinish.SafeCall();
                                 if(model.price.treasureType == TreasureEnum.Gem)
@@ -367,7 +367,7 @@ namespace Belretec.Shop.UI.Canvas
                                     Common.Sounds.CriWare.ISoundPlayableExtension.Play(SoundConst.UseItemSEPath);
                                 }
                         }
-                    , onFaild: onFinish => PopUp.SafeOpenDialog("食料補給に失敗しました", gameObject.scene, onFinish)
+                    , onFailure: onFinish => PopUp.SafeOpenDialog("食料補給に失敗しました", gameObject.scene, onFinish)
                 );
         }
 
