@@ -209,12 +209,12 @@ namespace Belretec.Shop.UI.Canvas
             freeGemText.SetDestination(
                 userTreasures
                     .Map(ut => ut.freeGem)
-                    .GetOrElse(0f));
+                    .GetOrElse(0));
 
             paidGemText.SetDestination(
                 userTreasures
                     .Map(ut => ut.paidGem)
-                    .GetOrElse(0f));
+                    .GetOrElse(0));
         }
 
         /// <summary>
