@@ -3,6 +3,7 @@ using UnityEngine;
 using Belretec.Battle;
 using Belretec.Common;
 using Belretec.Common.UI;
+using UICanvas = Belretec.Common.UI.UICanvas;
 using Belretec.User;
 
 namespace Belretec.Battle

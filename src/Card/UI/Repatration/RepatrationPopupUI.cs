@@ -2,6 +2,7 @@ using Belretec.Card.UI;
 using Belretec.Common;
 using Belretec.Common.Storage;
 using Belretec.Common.UI;
+using UICanvas = Belretec.Common.UI.UICanvas;
 using Belretec.Common.UI.UICanvas;
 using Belretec.Network;
 using Belretec.Network.API.Models;

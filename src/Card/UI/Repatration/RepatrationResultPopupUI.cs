@@ -2,6 +2,7 @@ using Belretec.Common;
 using Belretec.Common.Enum;
 using Belretec.Common.Storage;
 using Belretec.Common.UI;
+using UICanvas = Belretec.Common.UI.UICanvas;
 using Belretec.Common.UI.UICanvas;
 using Belretec.Network.API.Models;
 using System.Collections;
