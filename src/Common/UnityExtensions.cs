@@ -53,11 +53,6 @@ public static class GameObjectExtensions
         UnityEngine.Object.Destroy(gameObject);
     }
 
-    public static GameObject GetChild(this GameObject gameObject, int index)
-    {
-        return gameObject.transform.GetChild(index).gameObject;
-    }
-
     /// <summary>
     /// Destroys every component of type T on the object.
     /// </summary>
@@ -67,36 +62,6 @@ public static class GameObjectExtensions
         {
             UnityEngine.Object.Destroy(component);
         }
-    }
-
-    /// <summary>
-    /// Puts the object and everything under it on a layer.
-    /// </summary>
-    public static void SetLayerRecursively(this GameObject gameObject, int layer)
-    {
-        gameObject.transform.SetLayerRecursively(layer);
-    }
-
-    public static void SetLayerRecursively(this GameObject gameObject, string layerName)
-    {
-        gameObject.SetLayerRecursively(LayerMask.NameToLayer(layerName));
-    }
-
-    public static void SetLayerRecursively(this Transform transform, int layer)
-    {
-        transform.gameObject.layer = layer;
-        for (var i = 0; i < transform.childCount; i++)
-        {
-            transform.GetChild(i).SetLayerRecursively(layer);
-        }
-    }
-
-    /// <summary>
-    /// The size of the canvas the scaler is on, in canvas units.
-    /// </summary>
-    public static Vector2 GetCanvasSize(this UnityEngine.UI.CanvasScaler canvasScaler)
-    {
-        return ((RectTransform)canvasScaler.transform).rect.size;
     }
 
     /// <summary>
