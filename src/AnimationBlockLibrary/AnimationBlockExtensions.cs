@@ -3,7 +3,7 @@ using AnimationBlockLibrary;
 using UnityEngine;
 
 /// <summary>
-/// Animation blocks run on a MonoBehaviour: a coroutine, or a plain wait for a time or a frame.
+/// Animation blocks run on a MonoBehaviour: a coroutine, or a plain wait.
 /// </summary>
 public static class AnimationBlockExtensions
 {
@@ -15,16 +15,6 @@ public static class AnimationBlockExtensions
     public static AnimationBlock WaitForSeconds(this MonoBehaviour executor, float seconds)
     {
         return new CoroutineAnimation(executor, Wait(seconds));
-    }
-
-    public static AnimationBlock WaitForNextFrame(this MonoBehaviour executor)
-    {
-        return new CoroutineAnimation(executor, WaitFrame());
-    }
-
-    private static IEnumerator WaitFrame()
-    {
-        yield return null;
     }
 
     private static IEnumerator Wait(float seconds)

@@ -54,17 +54,6 @@ public static class GameObjectExtensions
     }
 
     /// <summary>
-    /// Destroys every component of type T on the object.
-    /// </summary>
-    public static void RemoveComponents<T>(this GameObject gameObject) where T : Component
-    {
-        foreach (var component in gameObject.GetComponents<T>())
-        {
-            UnityEngine.Object.Destroy(component);
-        }
-    }
-
-    /// <summary>
     /// Sets the text, cut short with an ellipsis where it is wider than its rect.
     /// </summary>
     public static void SetOmittedText(this UnityEngine.UI.Text text, string str)
