@@ -16,7 +16,7 @@ namespace AssetFileLoaders
         }
     }
 
-    public class AssetDownloadManager : IndependentSingletonMonoBehaviour<AssetDownloadManager>
+    public class AssetDownloadManager : IndependentSingletonMonoBehaviour<AssetDownloadManager>, IAutoCreate
     {
         /// <summary>
         /// 30 days in seconds (30 × 24 × 3600); OnValidate clamps cachedSeconds to between 1 second

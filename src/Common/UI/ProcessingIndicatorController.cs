@@ -14,7 +14,7 @@ namespace Belretec.Common.UI
     /// Tracks every running task that wants the loading indicator; the indicator stays up while any
     /// task is registered and is removed once none are left.
     /// </summary>
-    public class ProcessingIndicatorController : IndependentSingletonMonoBehaviour<ProcessingIndicatorController>
+    public class ProcessingIndicatorController : IndependentSingletonMonoBehaviour<ProcessingIndicatorController>, IAutoCreate
     {
         [SerializeField] private ProcessingIndicator indicatorPrefab;
         [SerializeField] private ModalProcessingIndicator modalIndicatorPrefab;

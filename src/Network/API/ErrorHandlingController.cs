@@ -14,7 +14,7 @@ namespace Belretec.Network.API
     /// <summary>
     /// エラーハンドリングを管理するクラス
     /// </summary>
-    public class ErrorHandlingController : IndependentSingletonMonoBehaviour<ErrorHandlingController>
+    public class ErrorHandlingController : IndependentSingletonMonoBehaviour<ErrorHandlingController>, IAutoCreate
     {
         /// <summary>
         /// 基底オブザーバー

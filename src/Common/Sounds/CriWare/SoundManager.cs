@@ -16,7 +16,7 @@ namespace Belretec.Common.Sounds.CriWare
     /// Single sound manager that tracks every playback it starts, keyed by playback id, and unloads
     /// BGM cue sheets once nothing plays from them.
     /// </summary>
-    public class SoundManager : IndependentSingletonMonoBehaviour<SoundManager>
+    public class SoundManager : IndependentSingletonMonoBehaviour<SoundManager>, IAutoCreate
     {
 
         const string CueSheetRootDir = "Sounds/";
