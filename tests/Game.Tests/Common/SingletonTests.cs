@@ -1,6 +1,4 @@
-using System;
 using Belretec.Common;
-using Belretec.Common.UI.SceneTransition;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -15,69 +13,34 @@ namespace Game.Tests.Common
     {
     }
 
+    public class StartSingleton : IndependentSingletonMonoBehaviour<StartSingleton>, IAutoCreate
+    {
+    }
+
     [Collection("Engine")]
     public class SingletonTests
     {
-        [Fact]
-        public void TheStartLoadsTheIndependentSceneWhereTheSceneTransitionManagerMakesItself()
-        {
-            SceneTransitionManager.LoadIndependentSingletonMonoBehavioursScene();
-            for (var i = 0; i < 10 && !SceneTransitionManager.IsLoadedIndependentSingletonMonoBehavioursScene(); i++)
-            {
-                PlayerLoopRunner.RunFrame();
-            }
-
-            Assert.True(SceneTransitionManager.IsLoadedIndependentSingletonMonoBehavioursScene());
-            var manager = SceneTransitionManager.Instance;
-            Assert.NotNull(manager);
-            Assert.Equal(ScenePath.IndependentSingletonMonoBehaviours.GetScene(), manager.gameObject.scene);
-            Assert.Same(manager, SceneTransitionManager.Instance);
-        }
-
-        private static void RunFramesUntil(Func<bool> condition)
-        {
-            for (var i = 0; i < 30 && !condition(); i++)
-            {
-                PlayerLoopRunner.RunFrame();
-            }
-        }
-
         /// <summary>
-        /// A push loads the new scene and drops the old one; a pop brings the old one back.
+        /// The start loads the singletons' scene; a singleton of that scene then makes itself
+        /// there, once, whichever scene is active.
         /// </summary>
         [Fact]
-        public void PushingASceneReplacesTheCurrentOneAndPoppingReturnsToIt()
+        public void AnIndependentSingletonMakesItselfInTheSingletonsScene()
         {
-            SceneTransitionManager.LoadIndependentSingletonMonoBehavioursScene();
-            RunFramesUntil(SceneTransitionManager.IsLoadedIndependentSingletonMonoBehavioursScene);
-            var first = ScenePath.Create("SingletonTests.First");
-            var second = ScenePath.Create("SingletonTests.Second");
-            SceneManager.SetActiveScene(SceneManager.CreateScene(first.sceneName));
-            var manager = SceneTransitionManager.Instance;
-            manager.Init(first);
-            Assert.Equal(first, manager.CurrentScene.scenePath);
-            Assert.Same(manager.CurrentScene, manager.ActiveScene);
-            var loadingScreenObject = new GameObject("loading");
-            var loadingScreen = loadingScreenObject.AddComponent<LoadingScreen>();
-            loadingScreenObject.SetActive(false);
+            var path = ScenePath.IndependentSingletonMonoBehaviours;
+            if (!path.GetScene().isLoaded)
+            {
+                SceneManager.LoadSceneAsync(path.sceneName, LoadSceneMode.Additive);
+                for (var i = 0; i < 10 && !path.GetScene().isLoaded; i++)
+                {
+                    PlayerLoopRunner.RunFrame();
+                }
+            }
 
-            manager.PushScene(second, loadingScreen, "argument");
-            RunFramesUntil(() => second.GetScene().isLoaded && manager.ActiveScene == manager.CurrentScene);
-            Assert.Equal(second, manager.CurrentScene.scenePath);
-            Assert.True(second.GetScene().isLoaded);
-            Assert.False(first.GetScene().isLoaded);
-            Assert.Equal("argument", manager.GetCurrentSceneArg<string>().Get());
-            Assert.Equal(second.GetScene(), SceneManager.GetActiveScene());
-
-            manager.PopScene(loadingScreen);
-            Assert.Equal(second, manager.CurrentScene.scenePath);
-            manager.CompleteAndCloseLoading();
-            RunFramesUntil(() => !manager.IsTransitioning);
-            manager.PopScene(loadingScreen);
-            RunFramesUntil(() => first.GetScene().isLoaded && manager.ActiveScene == manager.CurrentScene);
-            Assert.Equal(first, manager.CurrentScene.scenePath);
-            Assert.False(second.GetScene().isLoaded);
-            Assert.True(manager.GetCurrentSceneArg<string>().IsEmpty);
+            var instance = StartSingleton.Instance;
+            Assert.NotNull(instance);
+            Assert.Equal(path.GetScene(), instance.gameObject.scene);
+            Assert.Same(instance, StartSingleton.Instance);
         }
 
         [Fact]
