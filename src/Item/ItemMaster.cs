@@ -146,13 +146,13 @@ namespace Belretec.Item
                     // Rations are bought through the shop popup rather than the item API. onFinish
                     // runs after success or failure so the shop flow can close.
                     SingletonMonoBehaviour<Shop.ShopPurchasePopupController>.GetInstance(scene).Buy(itemTargetRation.model, itemTargetRation.quantity,
-                        onCompleteSucceed: null,
-                        onCompleteSucceedCompletion: (onFinish) =>
+                        onFinish: null,
+                        onSuccess: (onFinish) =>
                        {
                            success.SafeCall();
                            onFinish.SafeCall();
                        },
-                        onCompleteFailed: (onFinish) =>
+                        onFailure: (onFinish) =>
                           {
                               // On failure the caller's failure callback only runs once the dialog
                               // is dismissed.

@@ -13,7 +13,7 @@ namespace Belretec.Common.UI
         /// <summary>
         /// Sets the text, cut short with an ellipsis where it is wider than its rect.
         /// </summary>
-        public static void SetOmittedText(Text text, string str)
+        public static void SetOmittedText(this Text text, string str)
         {
             if (text == null)
             {
@@ -37,7 +37,7 @@ namespace Belretec.Common.UI
         /// <summary>
         /// Sets a Japanese text; lines are wrapped by the text component.
         /// </summary>
-        public static void SetTextWithHyphenationJpn(Text text, string str)
+        public static void SetTextWithHyphenationJpn(this Text text, string str)
         {
             if (text != null)
             {

@@ -5,6 +5,7 @@ using Belretec.Card.UI.PowerupResult;
 using Belretec.Common.Cache;
 using Belretec.Common.Enum;
 using Belretec.Common.Storage;
+using Belretec.Common.UI;
 using Belretec.Common.UI.PartsBuilder;
 using Belretec.Home;
 using Belretec.Network.API.Models;

@@ -169,13 +169,13 @@ namespace Belretec.Card.UI.CardDetail
 
 			// レアリティ表示初期化
 			rarityTabResponderDictionary = new Dictionary<long, RarityTabResponder>();
-			// Keys are the Rarity enum values, matching the loops in the rarity tab methods, which
+			// Keys are the RarityState ids, matching the loops in the rarity tab methods, which
 			// throw on a missing key.
-			rarityTabResponderDictionary.Add((int)Rarity.HERO, heroTabResponder);
-			rarityTabResponderDictionary.Add((int)Rarity.RARE, rareTabResponder);
-			rarityTabResponderDictionary.Add((int)Rarity.SUPER_RARE, superRareTabResponder);
-			rarityTabResponderDictionary.Add((int)Rarity.EPIC, epicTabResponder);
-			rarityTabResponderDictionary.Add((int)Rarity.LEGEND, legendTabResponder);
+			rarityTabResponderDictionary.Add(RarityState.Hero, heroTabResponder);
+			rarityTabResponderDictionary.Add(RarityState.Rare, rareTabResponder);
+			rarityTabResponderDictionary.Add(RarityState.SuperRare, superRareTabResponder);
+			rarityTabResponderDictionary.Add(RarityState.Epic, epicTabResponder);
+			rarityTabResponderDictionary.Add(RarityState.Legend, legendTabResponder);
 
 			CurrentMode = DetailMode.Detail;
 		}
@@ -189,12 +189,12 @@ namespace Belretec.Card.UI.CardDetail
 
 		public override int DefaultState {
 			get {
-				return (int)DetailState.SHOW;
+				return CardDetailState.Parameter;
 			}
 		}
 
 		/// <summary>
-		/// Both states sit on one new child object under this transform, keyed by DetailState.
+		/// Both states sit on one new child object under this transform, keyed by CardDetailState.
 		/// </summary>
 		protected override void SetChildRoot()
 		{
@@ -202,11 +202,11 @@ namespace Belretec.Card.UI.CardDetail
 			childObj.transform.SetParent(transform);
 
 			childDictionary.Add(
-				(int)DetailState.SHOW,
+				CardDetailState.Parameter,
 				childObj.AddComponent<CardDetailParameterState>()
 			);
 			childDictionary.Add(
-				(int)DetailState.PHOTOGRAPH,
+				CardDetailState.Photograph,
 				childObj.AddComponent<CardDetailPhotographState>()
 			);
 		}
@@ -216,7 +216,7 @@ namespace Belretec.Card.UI.CardDetail
 			photographTransition.TransitionToPhotograph();
 
 			coverTransform.gameObject.SetActive(true);
-			ChangeState((int)DetailState.PHOTOGRAPH);
+			ChangeState(CardDetailState.Photograph);
 		}
 
 		public void CloseCardPhotograph()
@@ -224,7 +224,7 @@ namespace Belretec.Card.UI.CardDetail
 			photographTransition.TransitionFromPhotograph();
 
 			coverTransform.gameObject.SetActive(false);
-			ChangeState((int)DetailState.SHOW);
+			ChangeState(CardDetailState.Parameter);
 		}
 
 		/// <summary>

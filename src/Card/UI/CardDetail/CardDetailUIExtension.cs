@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
+using AssetFileLoaders;
 using Elrezo;
 using Belretec.Common;
 using Belretec.Common.Storage;

@@ -10,7 +10,7 @@ namespace Belretec.Card.UI.CardDetail
 {
 	/// <summary>
 	/// The unit model of the card detail view: the card's body under modelParent, its poses and its
-	/// self-introduction voice.
+	/// history voice.
 	/// </summary>
 	public class CardDetailUnitModel : MonoBehaviour
 	{
@@ -23,7 +23,7 @@ namespace Belretec.Card.UI.CardDetail
 			CaptainUnitBody.Pose.ArmsFolded,
 		};
 
-		private const Situation HistoryVoiceSituation = Situation.SelfIntroduction;
+		private const Situation HistoryVoiceSituation = Situation.History;
 
 		[SerializeField] private Transform modelParent = null;
 
@@ -72,7 +72,7 @@ namespace Belretec.Card.UI.CardDetail
 		}
 
 		/// <summary>
-		/// The self-introduction is spoken on the history tab only.
+		/// The history voice is spoken on the history tab only.
 		/// </summary>
 		public void StartHistoryVoice(DetailMode mode)
 		{

@@ -1,3 +1,4 @@
+using Belretec.Common;
 using Belretec.Common.Storage;
 using Belretec.Common.UI.Input;
 using Belretec.Network.API.Models;
@@ -82,7 +83,7 @@ namespace Belretec.Card.UI.Evolution
             var currentActionType = variables.EvolutionType.Value;
             switch (currentActionType)
             {
-                case EvolutionActionType.Undefined:
+                case EvolutionActionType.Unavailable:
                     costGold.text = "？";
                     break;
                 case EvolutionActionType.Evolution:

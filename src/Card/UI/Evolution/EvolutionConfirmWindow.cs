@@ -179,7 +179,7 @@ namespace Belretec.Card.UI.Evolution
             var currentActionType = variables.EvolutionType.Value;
             switch (currentActionType)
             {
-                case EvolutionActionType.Undefined:
+                case EvolutionActionType.Unavailable:
                     evolutionGoldLabel.text = "？";
                     break;
                 case EvolutionActionType.Evolution:

@@ -14,6 +14,7 @@ using Belretec.Network.API.Models;
 using Belretec.Network.API.Models.Responses;
 using JetBrains.Annotations;
 using Elrezo;
+using Belretec.Common.Sounds.CriWare;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -102,8 +103,8 @@ namespace Belretec.Card.UI.PowerupResult
                 captainVoice =>
                 {
                     var situation = type != PowerupResultType.Evolution
-                        ? Situation.PowerupResult_EventNext
-                        : Situation.PowerupResult_CollaConstruct;
+                        ? Situation.CardLevelUp
+                        : Situation.CardRarityUp;
                     // The voice object is destroyed after playback; the null check covers it
                     // having been destroyed already.
                     captainVoice.Play(situation, () =>

@@ -1,3 +1,4 @@
+using Belretec.Card.UI.Selection;
 using Belretec.Common.Enum;
 using Belretec.Common.UI.Input;
 using Belretec.Common.UI.Input.Multi;

@@ -23,12 +23,12 @@ namespace Belretec.Card.UI.Repatration
 			countUpText.SetCurrent(expectedSellGold);
 
 			Init(
-				titleImagePath:	"Common/TitleBar/Repatration",
+				titleBarImagePath:	"Common/TitleBar/Repatration",
 				selectingCards:	selectingCards,
 				title:			Title,
-				materialsMax:	maxMaterials,
-				onOkButtonClick:	() => onClose.SafeCall(true),
-				onCancelButtonClick:	()=> onClose.SafeCall(false)
+				maxMaterial:	maxMaterials,
+				onOK:	() => onClose.SafeCall(true),
+				onCancel:	()=> onClose.SafeCall(false)
 			);
 		}
 	}

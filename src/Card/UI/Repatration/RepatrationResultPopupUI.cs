@@ -97,15 +97,15 @@ namespace Belretec.Card.UI.Repatration
 			long cardId = ownedCardInfo.cardId;
 			yield return CaptainVoice.CreateCR(
 				cardId,
-				getTalk:	()=>	
+				talkSearchResult:	()=>	
 				{
 					var response = TalkStorage.Search(
-						id:			cardId,
+						cardId:			cardId,
 						situations:	Situations
 					);
 					return response;
 				},
-				onFinished:	(captainVoice)=>	captainVoice.Play(Situation.CardBye, ()=> Destroy(captainVoice.gameObject))
+				callback:	(captainVoice)=>	captainVoice.Play(Situation.CardBye, ()=> Destroy(captainVoice.gameObject))
 			);
 		}
 

@@ -1,6 +1,7 @@
 using System;
 using AssetFileLoaders;
 using Belretec.Common.Storage;
+using Belretec.Network.API.Models;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -22,6 +23,11 @@ namespace Belretec.Common.UI.PartsBuilder
 
         public bool IsLoading { get; private set; }
 
+        /// <summary>
+        /// False shows a card that is not enabled yet with its own picture, not the no-browsable one.
+        /// </summary>
+        public bool ShowNoBrowsable { get; set; } = true;
+
         protected abstract string NoBrowsableCardPath { get; }
 
         protected abstract string GetCardImagePath(CardData cardData);
@@ -33,11 +39,16 @@ namespace Belretec.Common.UI.PartsBuilder
             Build(cardId, null);
         }
 
+        public void Build(OwnedCardInfo ownedCardInfo)
+        {
+            Build(ownedCardInfo.cardId, ownedCardInfo.LimitBreak);
+        }
+
         public void Build(long cardId, long? limitBreak)
         {
             IsLoading = true;
             var cardOpt = CardStorage.Instance.GetDataById(cardId);
-            var browsable = cardOpt.IsDefined && cardOpt.Get().Enabled;
+            var browsable = cardOpt.IsDefined && (cardOpt.Get().Enabled || !ShowNoBrowsable);
             var path = browsable ? GetCardImagePath(cardOpt.Get()) : NoBrowsableCardPath;
             StartCoroutine(LoadImageAsync(cardImage, path, true, () =>
             {
@@ -48,6 +59,15 @@ namespace Belretec.Common.UI.PartsBuilder
                 }
                 PostLoadCardImage(cardOpt.Get(), success => IsLoading = false, limitBreak);
             }));
+        }
+
+        /// <summary>
+        /// Shows the no-browsable picture, for a card that is not known.
+        /// </summary>
+        public void LoadNoBrowsableCard()
+        {
+            IsLoading = true;
+            StartCoroutine(LoadImageAsync(cardImage, NoBrowsableCardPath, true, () => IsLoading = false));
         }
 
         protected virtual void PostLoadCardImage(CardData cardData, Action<bool> onLoaded, long? limitBreak = null)

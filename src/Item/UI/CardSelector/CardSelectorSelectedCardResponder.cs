@@ -1,5 +1,6 @@
 using Belretec.Card.UI.CardDetail;
 using Belretec.Common.UI.Input.Single;
+using Belretec.Common.Sounds.CriWare;
 using Belretec.Constants;
 
 namespace Belretec.Item.UI.CardSelector
