@@ -11,6 +11,7 @@ namespace Belretec.Card.UI.DeckEditor
     using Belretec.Network.API.Models.Responses;
     using System;
     using System.Collections.Generic;
+    using System.Linq;
     using Elrezo;
     using Elrezo.Concurrent;
     using UnityEngine;
