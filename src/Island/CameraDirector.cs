@@ -39,10 +39,22 @@ namespace Belretec.Island
             get { return masterCamera; }
         }
 
+        public delegate void CameraPositionChangedEventHandler(Vector3 position, Vector3 delta);
+
+        /// <summary>
+        /// Raised each time CameraPosition is set, with the new position and how far it moved.
+        /// </summary>
+        public event CameraPositionChangedEventHandler CameraPositionChanged;
+
         public Vector3 CameraPosition
         {
             get { return masterCamera.transform.position; }
-            set { masterCamera.transform.position = value; }
+            set
+            {
+                var delta = value - masterCamera.transform.position;
+                masterCamera.transform.position = value;
+                CameraPositionChanged?.Invoke(value, delta);
+            }
         }
 
         public Quaternion CameraRotation

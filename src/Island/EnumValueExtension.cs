@@ -3,7 +3,7 @@ using System;
 namespace Belretec.Island
 {
     /// <summary>
-    /// The number behind an enum value, as an int or as another numeric type.
+    /// The number behind an enum value or a constant, as an int or as another numeric type.
     /// </summary>
     public static class EnumValueExtension
     {
@@ -12,7 +12,7 @@ namespace Belretec.Island
             return Convert.ToInt32(value);
         }
 
-        public static T CastValue<T>(this Enum value)
+        public static T CastValue<T>(this IConvertible value)
         {
             return (T)Convert.ChangeType(value, typeof(T));
         }

@@ -377,7 +377,7 @@ namespace Belretec.Island
                                         new IslandEvolutionEffectArgument(
                                             baseTiles,
                                             evolvedTile),
-                                        onEnd: () => 
+                                        onRestart: () => 
                                         {
                                             StartCoroutine(RestartIslandSceneFromIslandEvolutionScene(solventOwnedTileId));
                                         });

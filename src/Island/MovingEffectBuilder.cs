@@ -1,5 +1,4 @@
 using Belretec.Common;
-using AssetKits.ParticleImage;
 using UnityEngine;
 using Belretec.Common.Sounds.CriWare;
 

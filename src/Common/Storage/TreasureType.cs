@@ -4,12 +4,12 @@ namespace Belretec.Common.Storage
     /// What a tile produces (TileData.treasureType); the values are those of TreasureEnum. The
     /// castle's field produces rations.
     /// </summary>
-    public enum TreasureType
+    public static class TreasureType
     {
-        Monster = 5,
-        Gem = 10,
-        Gold = 11,
-        Ration = 12,
-        FieldCastle = Ration,
+        public const int Monster = 5;
+        public const int Gem = 10;
+        public const int Gold = 11;
+        public const int Ration = 12;
+        public const int FieldCastle = Ration;
     }
 }

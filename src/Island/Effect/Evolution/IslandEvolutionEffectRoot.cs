@@ -90,7 +90,7 @@ namespace Belretec.Island.Effect.Evolution
             Debug.Log("animation finish.");
             SceneTransitionManager.Instance.TwinSwapScene(
                 NowLoadingFadeScreen.OpenNowLoadingScreen(true),
-                commonSceneArgument: null);
+                sceneArg: null);
         }
     }
 }

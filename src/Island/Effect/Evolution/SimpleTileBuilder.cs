@@ -1,5 +1,7 @@
 using System.Collections;
 using Belretec.Common;
+using Belretec.Common.Storage;
+using Belretec.Common.UI;
 using AssetFileLoaders;
 using UnityEngine;
 
