@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 using System.Linq;
 using Belretec.Common.UI.Input.Multi;
@@ -39,12 +40,10 @@ namespace Belretec.Island
             get { return masterCamera; }
         }
 
-        public delegate void CameraPositionChangedEventHandler(Vector3 position, Vector3 delta);
-
         /// <summary>
-        /// Raised each time CameraPosition is set, with the new position and how far it moved.
+        /// Told the new position and how far the camera moved.
         /// </summary>
-        public event CameraPositionChangedEventHandler CameraPositionChanged;
+        public event Action<Vector3, Vector3> CameraPositionChanged;
 
         public Vector3 CameraPosition
         {
@@ -53,7 +52,10 @@ namespace Belretec.Island
             {
                 var delta = value - masterCamera.transform.position;
                 masterCamera.transform.position = value;
-                CameraPositionChanged?.Invoke(value, delta);
+                if (CameraPositionChanged != null)
+                {
+                    CameraPositionChanged(value, delta);
+                }
             }
         }
 
@@ -101,7 +103,7 @@ namespace Belretec.Island
         public Vector3 ScreenToCoordinateOnPlate(Vector2 screenPosition, float plateHeight)
         {
             var ray = masterCamera.ScreenPointToRay(screenPosition);
-            if (Mathf.Approximately(ray.direction.y, 0f))
+            if (Mathf.Abs(ray.direction.y) < 1e-6f)
             {
                 return ray.origin;
             }
