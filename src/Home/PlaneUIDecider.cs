@@ -43,7 +43,7 @@ namespace Belretec.Home
             }
         }
 
-        public static PlaneUIDecider SimpleDecider(PlaneUIName uiName, Object uiArg)
+        public static PlaneUIDecider SimpleDecider(PlaneUIName uiName, Object uiArg = null)
         {
             return new PlaneUISimpleDecider(uiName, uiArg);
         }
