@@ -18,6 +18,29 @@ public static class GameObjectExtensions
     }
 
     /// <summary>
+    /// Puts the object under a parent, keeping its local position, rotation and scale.
+    /// </summary>
+    public static void SetParent(this GameObject gameObject, GameObject parent)
+    {
+        gameObject.transform.SetParent(parent != null ? parent.transform : null, false);
+    }
+
+    public static void SetParent(this GameObject gameObject, Transform parent)
+    {
+        gameObject.transform.SetParent(parent, false);
+    }
+
+    public static void SetParent(this Component component, GameObject parent)
+    {
+        component.gameObject.SetParent(parent);
+    }
+
+    public static void SetParent(this Component component, Transform parent)
+    {
+        component.transform.SetParent(parent, false);
+    }
+
+    /// <summary>
     /// Destroys the object the component is on.
     /// </summary>
     public static void RemoveFromOwner(this Component component)
@@ -28,6 +51,14 @@ public static class GameObjectExtensions
     public static void RemoveFromOwner(this GameObject gameObject)
     {
         UnityEngine.Object.Destroy(gameObject);
+    }
+
+    /// <summary>
+    /// Sets the text, cut short with an ellipsis where it is wider than its rect.
+    /// </summary>
+    public static void SetOmittedText(this UnityEngine.UI.Text text, string str)
+    {
+        Belretec.Common.UI.UIUtility.SetOmittedText(text, str);
     }
 
     /// <summary>

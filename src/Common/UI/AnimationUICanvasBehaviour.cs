@@ -12,7 +12,7 @@ namespace Belretec.Common.UI
     public class AnimationUICanvasBehaviour : UICanvasBehaviour
     {
         [SerializeField]
-        protected CanvasSwitch canvasSwitch;
+        public CanvasSwitch canvasSwitch;
 
         private bool isShow = false;
 
@@ -39,6 +39,14 @@ namespace Belretec.Common.UI
                 CloseCanvas();
                 callback.SafeCall();
             });
+        }
+
+        /// <summary>
+        /// Closes the canvas with its close animation, then runs the callback.
+        /// </summary>
+        public void Close(Action callback = null)
+        {
+            Hide(callback);
         }
 
         protected void PopUpAnimation(bool immediate, Action onMoved)

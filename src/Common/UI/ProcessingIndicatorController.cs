@@ -14,7 +14,7 @@ namespace Belretec.Common.UI
     /// Tracks every running task that wants the loading indicator; the indicator stays up while any
     /// task is registered and is removed once none are left.
     /// </summary>
-    public class ProcessingIndicatorController : IndependentSingletonMonoBehaviour<ProcessingIndicatorController>
+    public class ProcessingIndicatorController : IndependentSingletonMonoBehaviour<ProcessingIndicatorController>, IAutoCreate
     {
         [SerializeField] private ProcessingIndicator indicatorPrefab;
         [SerializeField] private ModalProcessingIndicator modalIndicatorPrefab;
@@ -207,7 +207,7 @@ namespace Belretec.Common.UI
         /// Returns the handle FinishProcessing needs; ids only increase, so each call gets a
         /// distinct key.
         /// </summary>
-        public ProcessingInfo StartProcessing(object worker, string reason, bool shutTouch)
+        public ProcessingInfo StartProcessing(object worker = null, string reason = "", bool shutTouch = true)
         {
             lock(this)
             {

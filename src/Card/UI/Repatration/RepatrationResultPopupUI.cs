@@ -2,6 +2,7 @@ using Belretec.Common;
 using Belretec.Common.Enum;
 using Belretec.Common.Storage;
 using Belretec.Common.UI;
+using UICanvas = Belretec.Common.UI.UICanvas;
 using Belretec.Common.UI.UICanvas;
 using Belretec.Network.API.Models;
 using System.Collections;
@@ -36,11 +37,11 @@ namespace Belretec.Card.UI.Repatration
 			}
 		}
 
-		public override UICanvas.CanvasStackMode Mode
+		public override CanvasStackMode Mode
 		{
 			get
 			{
-				return UICanvas.CanvasStackMode.CameraMode;
+				return CanvasStackMode.CameraMode;
 			}
 		}
 
