@@ -54,14 +54,6 @@ public static class GameObjectExtensions
     }
 
     /// <summary>
-    /// Sets the text, cut short with an ellipsis where it is wider than its rect.
-    /// </summary>
-    public static void SetOmittedText(this UnityEngine.UI.Text text, string str)
-    {
-        Belretec.Common.UI.UIUtility.SetOmittedText(text, str);
-    }
-
-    /// <summary>
     /// The descendant at a path of names separated by '/', or null.
     /// </summary>
     public static GameObject GetChildByPath(this GameObject gameObject, string path)
