@@ -54,6 +54,17 @@ public static class GameObjectExtensions
     }
 
     /// <summary>
+    /// Destroys every component of type T on the object.
+    /// </summary>
+    public static void RemoveComponents<T>(this GameObject gameObject) where T : Component
+    {
+        foreach (var component in gameObject.GetComponents<T>())
+        {
+            UnityEngine.Object.Destroy(component);
+        }
+    }
+
+    /// <summary>
     /// The descendant at a path of names separated by '/', or null.
     /// </summary>
     public static GameObject GetChildByPath(this GameObject gameObject, string path)

@@ -1,5 +1,6 @@
 using System.Collections;
 using UnityEngine;
+using AssetFileLoaders;
 using Belretec.Common;
 using Belretec.Common.Sounds.CriWare;
 using Belretec.Common.UI.SceneTransition;
