@@ -5,8 +5,6 @@ namespace Belretec.Network.API.Models
     /// </summary>
     public enum IntegrityCheckResult
     {
-        OK,
-        NeedUpdateAgain,
         NoCollision,
         LightCollision,
         FatalCollision,
