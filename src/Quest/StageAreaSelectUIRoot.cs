@@ -145,7 +145,7 @@ namespace Belretec.Quest
         public void OnClickBackButton()
         {
             SceneTransitionManager.Instance.PopScene(
-                loadingScreen: NowLoadingFadeScreen.OpenNowLoadingScreen(noFadeAnimation: true));
+                loadingScreen: NowLoadingFadeScreen.OpenNowLoadingScreen(true));
         }
 
         public void StartChangeMapAnimation(long mapId)

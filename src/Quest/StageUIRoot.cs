@@ -409,7 +409,7 @@ namespace Belretec.Quest
 			return new AnimationBlockLibrary.SingleAnimation(callback =>
 			{
 				PlaneParentUIRoot.OpenPlaneParentUIExceptForHomeScene(
-					PlaneUIDecider.SimpleDecider(PlaneUIName.Quest),
+					PlaneUIDecider.SimpleDecider(PlaneUIName.Quest, null),
 					gameObject.scene,
 					uis =>
 					{

@@ -3,7 +3,6 @@ using Belretec.Common.UI;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.UI.Extensions;
-using static Belretec.Common.UI.UIAnimationToolkits;
 
 namespace Belretec.Quest.ScenarioReplay {
     public class ScenarioReplayUIBuilder : MonoBehaviour {

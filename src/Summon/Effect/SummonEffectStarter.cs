@@ -1,4 +1,5 @@
 using System.Collections;
+using AssetFileLoaders;
 using UnityEngine;
 using Belretec.Common;
 using Belretec.Common.Sounds.CriWare;

@@ -46,27 +46,27 @@ namespace Belretec.Summon.UI.Entrance
             // read it through GachaModel().
             root.confirmWindowUI.ShowWindow(
                 gachaModel: gachaModel,
-                onClickSummon: () =>
+                onOK: () =>
                 {
                     SetGachaModel(gachaModel);
                     SummonEntranceRoot.Instance.ChangeState(SummonEntranceState.Summoning);
                     HideConfirm(root);
                 },
-                onClickCancel: () =>
+                onCancel: () =>
                 {
                     HideConfirm(root);
                 },
-                onLackOfGem: () =>
+                onBuyGem: () =>
                 {
                     // The gacha cost is passed on so the shop can be opened for the amount this
                     // draw needs.
                     ShopSingleCategoryShowcaseUI.OpenCanvasForGem(gameObject.scene,  gachaModel.cost);
                 },
-                onLackOfGold: () =>
+                onBuyGold: () =>
                 {
                     ShopSingleCategoryShowcaseUI.OpenCanvasForGold(gameObject.scene);
                 },
-                onClickAddLackCost: (model) =>
+                onGoShop: (model) =>
                 {
                     // With a purchase model, its confirmation opens directly; without one, the
                     // player goes to the whole shop.

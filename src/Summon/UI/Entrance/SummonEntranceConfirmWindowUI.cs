@@ -120,7 +120,7 @@ namespace Belretec.Summon.UI.Entrance
         /// <summary>
         /// Intentionally left empty so that closing the screen takes no action here.
         /// </summary>
-        public override void CloseScreen()
+        public void CloseScreen()
         {
         }
 
@@ -162,6 +162,40 @@ namespace Belretec.Summon.UI.Entrance
             var product = repository.GetByTreasureType(treasureType).Find(goods => goods.shopProductId == shopGoodsId);
             onGoShop.SafeCall(product);
             InitButton();
+        }
+
+        /// <summary>
+        /// OK summons when the cost can be paid; otherwise it leads to what is short: gems, gold, or
+        /// the ticket in the shop.
+        /// </summary>
+        void InitButton()
+        {
+            okButtonTrigger.onClick.RemoveAllListeners();
+            cancelButton.onClick.RemoveAllListeners();
+            cancelButton.onClick.AddListener(() => onCancel.SafeCall());
+
+            if (model.CanBuy())
+            {
+                okTargetImage.sprite = okButtonSprite;
+                okButtonTrigger.onClick.AddListener(() => onOK.SafeCall());
+                return;
+            }
+
+            switch ((TreasureEnum) model.treasureType)
+            {
+                case TreasureEnum.Gem:
+                    okTargetImage.sprite = buyGemSprite;
+                    okButtonTrigger.onClick.AddListener(() => onBuyGem.SafeCall());
+                    break;
+                case TreasureEnum.Gold:
+                    okTargetImage.sprite = buyGoldSprite;
+                    okButtonTrigger.onClick.AddListener(() => onBuyGold.SafeCall());
+                    break;
+                default:
+                    okTargetImage.sprite = goShopSprite;
+                    okButtonTrigger.onClick.AddListener(GoToTicketShop);
+                    break;
+            }
         }
 
         /// <summary>

@@ -40,7 +40,7 @@ namespace Belretec.Summon.UI.Entrance
             }
 
             SceneTransitionManager.Instance.PopScene(
-                loadingScreen: NowLoadingFadeScreen.OpenNowLoadingScreen(noFadeAnimation: true));
+                loadingScreen: NowLoadingFadeScreen.OpenNowLoadingScreen(true));
         }
 
         public override void ClickBackButton()

@@ -1,6 +1,7 @@
 using Belretec.Common;
 using Belretec.Common.UI;
 using Belretec.Home;
+using Belretec.Network;
 using Belretec.Summon.UI.Models;
 using UnityEngine;
 

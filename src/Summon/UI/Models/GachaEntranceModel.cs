@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Belretec.Common;
 using Belretec.Common.Cache;
 using Belretec.Common.Storage;
 using Belretec.Network.API.Models;
