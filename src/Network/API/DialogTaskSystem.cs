@@ -620,8 +620,8 @@ namespace Belretec.Network.API
             // Example: errorMessage null, resultCode 500, message "x" gives "\nerror: 500\nx".
             string msg = "{0}\nerror: {1}\n{2}".Fmt(!errorMessage.IsNullOrEmpty() ? errorMessage : string.Empty, resultCode, message);
 
-            // The check uses the formatted msg, which is what the stored task holds.
-            if (DoesHaveTask(string.Empty, msg))
+            // The check uses the raw message while the stored task holds the formatted msg.
+            if (DoesHaveTask(string.Empty, message))
             {
                 AddTask(string.Empty, msg, onFinish, true);
                 return Option<Future<Response>>.Some(ret);
