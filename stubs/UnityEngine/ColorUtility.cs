@@ -1,0 +1,12 @@
+// Stand-in for the engine's ColorUtility (UnityEngine): colours written as HTML hex strings.
+namespace UnityEngine
+{
+    public static class ColorUtility
+    {
+        public static string ToHtmlStringRGB(Color color)
+        {
+            Color32 c = color;
+            return c.r.ToString("X2") + c.g.ToString("X2") + c.b.ToString("X2");
+        }
+    }
+}
