@@ -1,4 +1,5 @@
 using Belretec;
+using Belretec.Battle;
 using Belretec.Common;
 using Belretec.Common.UI;
 using Belretec.Common.UI.Input.Single;
