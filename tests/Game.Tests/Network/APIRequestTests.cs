@@ -1,0 +1,118 @@
+using System;
+using System.Collections.Generic;
+using System.Text;
+using Belretec.Network;
+using Belretec.Network.API;
+using Belretec.Network.API.Models.Responses;
+using Elrezo;
+using Elrezo.Concurrent;
+using Elrezo.Concurrent.Factory;
+using Elrezo.Http;
+using Elrezo.Json;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Game.Tests.Network
+{
+    [Collection("Shop caches")]
+    public class APIRequestTests
+    {
+        /// <summary>Answers every request with one status and body, as the server would.</summary>
+        private class FixedServer : AbstractHttpClient
+        {
+            private readonly int status;
+            private readonly string body;
+
+            public FixedServer(int status, string body)
+            {
+                this.status = status;
+                this.body = body;
+            }
+
+            public override Future<Response> Send(HttpMethod method, string path, Dictionary<string, string> headers, byte[] data)
+            {
+                var response = new Response(new Request(method.ToString(), path, data)) { status = status, bytes = Encoding.UTF8.GetBytes(body) };
+                return FutureFactory.Success(response);
+            }
+        }
+
+        /// <summary>The scene's error handler, recording which outcome each failure reached.</summary>
+        private class RecordingHandler : SimpleAPIErrorHandler, IAPIErrorHandler
+        {
+            public readonly List<string> Outcomes = new List<string>();
+
+            Option<Future<Response>> Record(string outcome)
+            {
+                Outcomes.Add(outcome);
+                return Option<Future<Response>>.None();
+            }
+
+            Option<Future<Response>> IAPIErrorHandler.OnBanned(Response res) => Record("banned");
+            Option<Future<Response>> IAPIErrorHandler.OnNewerClientAvailable(Response res) => Record("newer client");
+            Option<Future<Response>> IAPIErrorHandler.OnBadRequest(Response res, int resultCode, string message) => Record("bad request " + resultCode + " " + message);
+            Option<Future<Response>> IAPIErrorHandler.OnMaintenanceMode(Response res, string url, string message) => Record("maintenance " + url + " " + message);
+            Option<Future<Response>> IAPIErrorHandler.OnServerError(Response res) => Record("server error");
+        }
+
+        private static (Result<UserResponseInfo>, List<string>) Ask(int status, string body)
+        {
+            if (!SceneManager.GetSceneByName("IndependentSingletonMonoBehaviours").isLoaded)
+            {
+                SceneManager.CreateScene("IndependentSingletonMonoBehaviours");
+            }
+            var handler = new RecordingHandler();
+            NetworkMaster.Instance.APIErrorHandler = handler;
+            try
+            {
+                var jsonizer = Jsonizer.Default;
+                jsonizer.RegisterTemplate(new InfoTypeHintTemplate(jsonizer.Repo));
+                // UserCall.User, as UserManager.UserInfo sends it.
+                var future = new Belretec.Network.API.Calls.UserCall(new BelretecClient(new FixedServer(status, body), jsonizer)).User().Call(true);
+                for (var frame = 0; frame < 100 && !future.Done; frame++)
+                {
+                    PlayerLoopRunner.RunFrame();
+                }
+                Assert.True(future.Done);
+                return (future, handler.Outcomes);
+            }
+            finally
+            {
+                NetworkMaster.Instance.ResetAPIErrorHandler();
+            }
+        }
+
+        [Fact]
+        public void AnAnswerIsReadIntoItsModel()
+        {
+            var (result, outcomes) = Ask(200, "{\"resultCode\":1,\"entry\":{\"userInfo\":{\"id\":9,\"userName\":\"nine\"}}}");
+
+            Assert.True(result.Success);
+            Assert.Equal("nine", result.Result.userInfo.userName);
+            Assert.Empty(outcomes);
+        }
+
+        [Fact]
+        public void ARefusedAnswerBecomesAnAPIExceptionLeftToTheCaller()
+        {
+            var (result, outcomes) = Ask(200, "{\"resultCode\":" + (int)ErrorCode.GoogleLinkNotFound + ",\"message\":\"no link\"}");
+
+            Assert.Equal(ErrorCode.GoogleLinkNotFound, Assert.IsType<APIException>(result.Error).errorCode);
+            Assert.Empty(outcomes);
+        }
+
+        [Theory]
+        [InlineData(400, "{\"resultCode\":53,\"message\":\"\"}", "banned")]
+        [InlineData(400, "{\"resultCode\":54,\"message\":\"\"}", "newer client")]
+        [InlineData(400, "{\"resultCode\":85,\"message\":\"linked\"}", "bad request 85 linked")]
+        [InlineData(599, "{\"resultCode\":0,\"url\":\"/maintenance\",\"message\":\"until noon\"}", "maintenance /maintenance until noon")]
+        [InlineData(500, "{\"resultCode\":0,\"message\":\"\"}", "server error")]
+        public void AFailedRequestReachesTheErrorHandlerByItsStatusAndResultCode(int status, string body, string outcome)
+        {
+            var (result, outcomes) = Ask(status, body);
+
+            Assert.True(result.HasError);
+            Assert.Equal(new[] { outcome }, outcomes);
+        }
+    }
+}
