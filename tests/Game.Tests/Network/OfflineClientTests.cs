@@ -5,10 +5,13 @@ using Belretec.Network.API.Dummies;
 using Belretec.Network.API.Models.Responses;
 using Elrezo.Http;
 using Elrezo.Json;
+using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Game.Tests.Network
 {
+    [Collection("Shop caches")]
     public class OfflineClientTests
     {
         // NetworkMaster.InitAsDummyMode hands requests to DummyBelretecHttpClient, which answers like the server:
@@ -26,10 +29,29 @@ namespace Game.Tests.Network
         }
 
         [Fact]
-        public void TheOfflineClientAnswersTheUserAndAccountRoutes()
+        public void InOfflineModeTheManagersAreAnsweredByTheOfflineClient()
         {
-            Assert.Equal("belretec", Entry<UserResponseInfo>("/api/user/user").userInfo.userName);
+            if (!SceneManager.GetSceneByName("IndependentSingletonMonoBehaviours").isLoaded)
+            {
+                SceneManager.CreateScene("IndependentSingletonMonoBehaviours");
+            }
+            PlayerPrefs.SetInt("Config.Mode", 5);
+            NetworkMaster.Instance.InitAsDummyMode();
 
+            var user = NetworkMaster.Instance.UserManager.UserInfo();
+            var waited = System.Diagnostics.Stopwatch.StartNew();
+            while (!user.Done && waited.Elapsed.TotalSeconds < 10)
+            {
+                PlayerLoopRunner.RunFrame();
+            }
+
+            Assert.True(user.Success);
+            Assert.Equal("belretec", user.Result.userInfo.userName);
+        }
+
+        [Fact]
+        public void TheOfflineClientAnswersTheAccountRoute()
+        {
             // NetworkMaster.CreateUser stores the account built from this answer.
             var account = new Account(Entry<CreateUserResponseInfo>("/api/user/create_user"));
             Assert.Equal(1L, account.id);
