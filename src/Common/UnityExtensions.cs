@@ -54,11 +54,14 @@ public static class GameObjectExtensions
     }
 
     /// <summary>
-    /// Sets the text, cut short with an ellipsis where it is wider than its rect.
+    /// Destroys every component of type T on the object.
     /// </summary>
-    public static void SetOmittedText(this UnityEngine.UI.Text text, string str)
+    public static void RemoveComponents<T>(this GameObject gameObject) where T : Component
     {
-        Belretec.Common.UI.UIUtility.SetOmittedText(text, str);
+        foreach (var component in gameObject.GetComponents<T>())
+        {
+            UnityEngine.Object.Destroy(component);
+        }
     }
 
     /// <summary>
