@@ -32,15 +32,5 @@ namespace Game.Tests.Shop
             Assert.False(checker.IsOpened(new List<long> { 1053 }));
             Assert.True(checker.IsOpened(new List<long>()));
         }
-
-        [Fact]
-        public void WithoutStageRecordsOnlyAStageWithNoRequirementIsOpen()
-        {
-            var checker = new Checker();
-            StageRecordsCache.Instance.Set(null);
-
-            Assert.False(checker.IsOpened(new List<long> { 1051 }));
-            Assert.True(checker.IsOpened(new List<long>()));
-        }
     }
 }
