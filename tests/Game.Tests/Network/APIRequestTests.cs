@@ -24,6 +24,8 @@ namespace Game.Tests.Network
             private readonly int status;
             private readonly string body;
 
+            public readonly Dictionary<string, string> Headers = new Dictionary<string, string>();
+
             public FixedServer(int status, string body)
             {
                 this.status = status;
@@ -33,6 +35,10 @@ namespace Game.Tests.Network
             public override Future<Response> Send(HttpMethod method, string path, Dictionary<string, string> headers, byte[] data)
             {
                 var response = new Response(new Request(method.ToString(), path, data)) { status = status, bytes = Encoding.UTF8.GetBytes(body) };
+                foreach (var header in Headers)
+                {
+                    response.headers[header.Key] = header.Value;
+                }
                 return FutureFactory.Success(response);
             }
         }
@@ -41,6 +47,7 @@ namespace Game.Tests.Network
         private class RecordingHandler : SimpleAPIErrorHandler, IAPIErrorHandler
         {
             public readonly List<string> Outcomes = new List<string>();
+            public bool CheckResources;
 
             Option<Future<Response>> Record(string outcome)
             {
@@ -53,22 +60,32 @@ namespace Game.Tests.Network
             Option<Future<Response>> IAPIErrorHandler.OnBadRequest(Response res, int resultCode, string message) => Record("bad request " + resultCode + " " + message);
             Option<Future<Response>> IAPIErrorHandler.OnMaintenanceMode(Response res, string url, string message) => Record("maintenance " + url + " " + message);
             Option<Future<Response>> IAPIErrorHandler.OnServerError(Response res) => Record("server error");
+            Option<Future<Response>> IAPIErrorHandler.OnNewerResourceAvailable(Response res) => Record("newer resource");
+            bool IAPIErrorHandler.IsSkipResourceCheck() => !CheckResources;
         }
 
-        private static (Result<UserResponseInfo>, List<string>) Ask(int status, string body)
+        private static (Result<UserResponseInfo>, List<string>) Ask(int status, string body, bool checkResources = false, string latestHash = null)
         {
             if (!SceneManager.GetSceneByName("IndependentSingletonMonoBehaviours").isLoaded)
             {
                 SceneManager.CreateScene("IndependentSingletonMonoBehaviours");
             }
-            var handler = new RecordingHandler();
+            var handler = new RecordingHandler { CheckResources = checkResources };
+            var server = new FixedServer(status, body);
+            if (latestHash != null)
+            {
+                // The server names the latest resource databases in every reply.
+                server.Headers["X-LATEST-BUNDLE-SQLITE-HASH"] = latestHash;
+                server.Headers["X-LATEST-RESOURCE-SQLITE-HASH"] = latestHash;
+                server.Headers["X-LATEST-RAWDATA-SQLITE-HASH"] = latestHash;
+            }
             NetworkMaster.Instance.APIErrorHandler = handler;
             try
             {
                 var jsonizer = Jsonizer.Default;
                 jsonizer.RegisterTemplate(new InfoTypeHintTemplate(jsonizer.Repo));
                 // UserCall.User, as UserManager.UserInfo sends it.
-                var future = new Belretec.Network.API.Calls.UserCall(new BelretecClient(new FixedServer(status, body), jsonizer)).User().Call(true);
+                var future = new Belretec.Network.API.Calls.UserCall(new BelretecClient(server, jsonizer)).User().Call(true);
                 for (var frame = 0; frame < 100 && !future.Done; frame++)
                 {
                     PlayerLoopRunner.RunFrame();
@@ -113,6 +130,16 @@ namespace Game.Tests.Network
 
             Assert.True(result.HasError);
             Assert.Equal(new[] { outcome }, outcomes);
+        }
+
+        [Fact]
+        public void AnAnswerNamingNewerResourcesSendsThePlayerToUpdateThem()
+        {
+            // A GET checks the resource hashes of its reply at once (ResourceCheckType.ImmediatelyCheck).
+            var (result, outcomes) = Ask(200, "{\"resultCode\":1,\"entry\":{}}", checkResources: true, latestHash: "newer");
+
+            Assert.IsType<ResourceVersionError>(result.Error);
+            Assert.Equal(new[] { "newer resource" }, outcomes);
         }
     }
 }
