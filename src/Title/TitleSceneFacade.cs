@@ -249,7 +249,7 @@ namespace Belretec.Title
 		}
 
 		/// <summary>
-		/// Every result, including Complete, ends the current attempt through onCancel. A completed
+		/// Every result, including Success, ends the current attempt through onCancel. A completed
 		/// take-over only marks the policy as accepted, so the next attempt skips the account
 		/// screen.
 		/// </summary>
