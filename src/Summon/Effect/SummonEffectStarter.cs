@@ -1,4 +1,5 @@
 using System.Collections;
+using AssetFileLoaders;
 using UnityEngine;
 using AssetFileLoaders;
 using Belretec.Common;
