@@ -1,0 +1,64 @@
+using Belretec.Common.UI.UICanvas;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Game.Tests.Common
+{
+    public class PopupCanvas : UICanvasBehaviour
+    {
+        public override CanvasStackMode Mode
+        {
+            get { return CanvasStackMode.CameraModePopup; }
+        }
+    }
+
+    [Collection("Engine")]
+    public class CanvasStackTests
+    {
+        private static T NewCanvas<T>(string name, Scene scene) where T : UICanvasBehaviour
+        {
+            var gameObject = new GameObject(name);
+            SceneManager.MoveGameObjectToScene(gameObject, scene);
+            gameObject.AddComponent<Canvas>();
+            return gameObject.AddComponent<T>();
+        }
+
+        [Fact]
+        public void OnlyTheTopCanvasOfALayerClosesAndTheOneBelowComesBackInFront()
+        {
+            var scene = SceneManager.CreateScene("CanvasStackTests.Layers");
+            try
+            {
+                var stackObject = new GameObject("CanvasStack");
+                SceneManager.MoveGameObjectToScene(stackObject, scene);
+                var stack = stackObject.AddComponent<CanvasStack>();
+                var screen = NewCanvas<UICanvasBehaviour>("screen", scene);
+                var detail = NewCanvas<UICanvasBehaviour>("detail", scene);
+                var popup = NewCanvas<PopupCanvas>("popup", scene);
+
+                stack.OpenCanvas(screen);
+                stack.OpenCanvas(detail);
+                stack.OpenCanvas(popup);
+                Assert.Equal(2, stack.CameraModeCount);
+                Assert.Equal(1, stack.CameraModePopupCount);
+                Assert.True(detail.Canvas.sortingOrder > screen.Canvas.sortingOrder);
+
+                Assert.False(stack.CloseCanvas(screen));
+                Assert.Equal(3, stack.Count);
+
+                stack.CloseCanvas();
+                Assert.Equal(0, stack.CameraModePopupCount);
+                Assert.False(popup.gameObject.activeSelf);
+
+                Assert.True(detail.CloseCanvas());
+                Assert.Equal(1, stack.CameraModeCount);
+                Assert.True(screen.gameObject.activeSelf);
+            }
+            finally
+            {
+                SceneManager.UnloadScene(scene);
+            }
+        }
+    }
+}
