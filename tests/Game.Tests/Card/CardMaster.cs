@@ -24,9 +24,10 @@ namespace Game.Tests.Card
         public const long Hero = 1, HeroRare = 2, OtherHero = 3, Feed = 4, NoCaptain = 5, OtherVersion = 6, Unreleased = 7;
 
         // Owned cards: 101 (card 1), 102 (card 3), 103 (feed), 104 (other version), 105 (no
-        // captain), 106 (card 1, locked), 107 (card 3, in a deck), 108 (card 3, favourite).
+        // captain), 106 (card 1, locked), 107 (card 3, in a deck), 108 (card 3, favourite), 109
+        // (card 2).
         public const long Owned = 101, OwnedOther = 102, OwnedFeed = 103, OwnedOtherVersion = 104, OwnedNoCaptain = 105,
-            OwnedLocked = 106, InDeck = 107, InFavourite = 108;
+            OwnedLocked = 106, InDeck = 107, InFavourite = 108, OwnedRare = 109;
 
         static bool made;
 
@@ -72,9 +73,10 @@ namespace Game.Tests.Card
             cards.Insert(Card(Unreleased, 10, 3, 1, true, 30));
             db.GetOperation<CardAttributeData>().Insert(new CardAttributeData { id = 1, cardId = Feed, cardType = (int)Belretec.Common.Enum.CardType.Feed });
             var rarities = db.GetOperation<RarityData>();
-            rarities.Insert(new RarityData { id = 1, rank = 1 });
-            rarities.Insert(new RarityData { id = 2, rank = 2 });
-            rarities.Insert(new RarityData { id = 3, rank = 3 });
+            for (var rank = 1; rank <= 3; rank++)
+            {
+                rarities.Insert(new RarityData { id = rank, rank = rank, sortingOrder = rank });
+            }
             db.Close();
         }
 
@@ -99,6 +101,7 @@ namespace Game.Tests.Card
                 new OwnedCardInfo(OwnedLocked, Hero, 0, 1, true, 1),
                 new OwnedCardInfo(InDeck, OtherHero, 0, 1, false, 1),
                 new OwnedCardInfo(InFavourite, OtherHero, 0, 1, false, 1),
+                new OwnedCardInfo(OwnedRare, HeroRare, 0, 1, false, 1),
             }));
             DecksCache.Instance.Set(new AllDecksResponseInfo(new List<DeckInfo>
             {

@@ -1,0 +1,67 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Belretec.Card.UI.Repatration;
+using Belretec.Card.UI.Selection;
+using Belretec.Common.Cache;
+using Belretec.Common.Storage.Local;
+using Belretec.Common.UI.SortAndFilter;
+using Belretec.Network.API.Models;
+using UnityEngine;
+using Xunit;
+using static Game.Tests.Card.CardMaster;
+
+namespace Game.Tests.Card
+{
+    [Collection("Engine")]
+    public class RepatrationTests
+    {
+        readonly RepatrationSelectManager manager;
+
+        public RepatrationTests()
+        {
+            SetPlayer();
+            // The bench is wired in the scene; here it is a collector of two cards.
+            var gameObject = new GameObject("repatration");
+            var bench = gameObject.AddComponent<SelectionCollector>();
+            manager = gameObject.AddComponent<RepatrationSelectManager>();
+            typeof(SelectManager).GetField("bench", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(manager, bench);
+            manager.BenchCount = 2;
+        }
+
+        [Fact]
+        public void CardsInADeckOrLockedCannotBeSoldAndTheSoldOnesLeave()
+        {
+            // J18: RepatrationUIRoot offers only cards outside every deck and unlocked.
+            Assert.True(manager.CanSelectPalette(Owned));
+            Assert.False(manager.CanSelectPalette(InDeck));
+            Assert.False(manager.CanSelectPalette(InFavourite));
+            Assert.False(manager.CanSelectPalette(OwnedLocked));
+            Assert.False(manager.CanSelectPalette(999));
+
+            Assert.Equal(SelectResult.Selected, manager.SelectPaletteItem(Owned));
+            Assert.Equal(SelectResult.Selected, manager.SelectPaletteItem(OwnedRare));
+            Assert.Equal(SelectResult.CannotSelect, manager.SelectPaletteItem(OwnedOther));
+            Assert.False(manager.CanSelectPalette(OwnedOther));
+            Assert.Equal(SelectResult.Unselected, manager.SelectPaletteItem(Owned));
+            Assert.Equal(SelectResult.Selected, manager.SelectPaletteItem(OwnedOther));
+
+            // UserCardManager.SellEnumerator then removes the sold cards.
+            OwnedCardsCache.Instance.Repatrate(manager.GetDefinedBenchCardIdList());
+            Assert.True(OwnedCardsCache.Instance.SafeGetById(OwnedRare).IsEmpty);
+            Assert.True(OwnedCardsCache.Instance.SafeGetById(OwnedOther).IsEmpty);
+            Assert.True(OwnedCardsCache.Instance.SafeGetById(Owned).IsDefined);
+        }
+
+        [Fact]
+        public void TheSellListStartsWithTheLowestRarity()
+        {
+            SortKeyStorage.Instance.SaveSortKeySettings((int)UIUsingSortAndFilter.Repatration, new List<SortKeyData>());
+            var sortKeys = new OwnedCardInfoSortKeys(UIUsingSortAndFilter.Repatration);
+
+            var sorted = new[] { OwnedCard(OwnedRare), OwnedCard(Owned) }.OrderBy(c => c, sortKeys).Select(c => c.id);
+
+            Assert.Equal(new[] { Owned, OwnedRare }, sorted);
+        }
+    }
+}
