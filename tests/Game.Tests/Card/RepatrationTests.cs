@@ -54,14 +54,15 @@ namespace Game.Tests.Card
         }
 
         [Fact]
-        public void TheSellListStartsWithTheLowestRarity()
+        public void TheSellListStartsWithTheLowestRarityAndEndsWithUnknownOnes()
         {
             SortKeyStorage.Instance.SaveSortKeySettings((int)UIUsingSortAndFilter.Repatration, new List<SortKeyData>());
             var sortKeys = new OwnedCardInfoSortKeys(UIUsingSortAndFilter.Repatration);
+            var unknown = new OwnedCardInfo(200, 999, 0, 0, false, 1);
 
-            var sorted = new[] { OwnedCard(OwnedRare), OwnedCard(Owned) }.OrderBy(c => c, sortKeys).Select(c => c.id);
+            var sorted = new[] { unknown, OwnedCard(OwnedRare), OwnedCard(Owned) }.OrderBy(c => c, sortKeys).Select(c => c.id);
 
-            Assert.Equal(new[] { Owned, OwnedRare }, sorted);
+            Assert.Equal(new[] { Owned, OwnedRare, 200 }, sorted);
         }
     }
 }

@@ -25,7 +25,7 @@ namespace Belretec.Common.UI.SortAndFilter
             long v1 = Convert(t1);
             long v2 = Convert(t2);
 
-            return (int)(v1 - v2);
+            return v1.CompareTo(v2);
         }
 
         private long Convert(OwnedCardInfo t)

@@ -30,13 +30,13 @@ namespace Belretec.Common.UI.SortAndFilter
 
             if (v1 - v2 != 0)
             {
-                return (int)(v1 - v2);
+                return v1.CompareTo(v2);
             }
 
             long v3 = ConvertMax(t1);
             long v4 = ConvertMax(t2);
 
-            return (int)(v3 - v4);
+            return v3.CompareTo(v4);
         }
 
 
