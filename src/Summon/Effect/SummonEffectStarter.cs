@@ -1,6 +1,7 @@
 using System.Collections;
 using AssetFileLoaders;
 using UnityEngine;
+using AssetFileLoaders;
 using Belretec.Common;
 using Belretec.Common.Sounds.CriWare;
 using Belretec.Common.UI.SceneTransition;

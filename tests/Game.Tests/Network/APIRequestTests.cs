@@ -1,0 +1,145 @@
+using System;
+using System.Collections.Generic;
+using System.Text;
+using Belretec.Network;
+using Belretec.Network.API;
+using Belretec.Network.API.Models.Responses;
+using Elrezo;
+using Elrezo.Concurrent;
+using Elrezo.Concurrent.Factory;
+using Elrezo.Http;
+using Elrezo.Json;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Game.Tests.Network
+{
+    [Collection("Shop caches")]
+    public class APIRequestTests
+    {
+        /// <summary>Answers every request with one status and body, as the server would.</summary>
+        private class FixedServer : AbstractHttpClient
+        {
+            private readonly int status;
+            private readonly string body;
+
+            public readonly Dictionary<string, string> Headers = new Dictionary<string, string>();
+
+            public FixedServer(int status, string body)
+            {
+                this.status = status;
+                this.body = body;
+            }
+
+            public override Future<Response> Send(HttpMethod method, string path, Dictionary<string, string> headers, byte[] data)
+            {
+                var response = new Response(new Request(method.ToString(), path, data)) { status = status, bytes = Encoding.UTF8.GetBytes(body) };
+                foreach (var header in Headers)
+                {
+                    response.headers[header.Key] = header.Value;
+                }
+                return FutureFactory.Success(response);
+            }
+        }
+
+        /// <summary>The scene's error handler, recording which outcome each failure reached.</summary>
+        private class RecordingHandler : SimpleAPIErrorHandler, IAPIErrorHandler
+        {
+            public readonly List<string> Outcomes = new List<string>();
+            public bool CheckResources;
+
+            Option<Future<Response>> Record(string outcome)
+            {
+                Outcomes.Add(outcome);
+                return Option<Future<Response>>.None();
+            }
+
+            Option<Future<Response>> IAPIErrorHandler.OnBanned(Response res) => Record("banned");
+            Option<Future<Response>> IAPIErrorHandler.OnNewerClientAvailable(Response res) => Record("newer client");
+            Option<Future<Response>> IAPIErrorHandler.OnBadRequest(Response res, int resultCode, string message) => Record("bad request " + resultCode + " " + message);
+            Option<Future<Response>> IAPIErrorHandler.OnMaintenanceMode(Response res, string url, string message) => Record("maintenance " + url + " " + message);
+            Option<Future<Response>> IAPIErrorHandler.OnServerError(Response res) => Record("server error");
+            Option<Future<Response>> IAPIErrorHandler.OnNewerResourceAvailable(Response res) => Record("newer resource");
+            bool IAPIErrorHandler.IsSkipResourceCheck() => !CheckResources;
+        }
+
+        private static (Result<UserResponseInfo>, List<string>) Ask(int status, string body, bool checkResources = false, string latestHash = null)
+        {
+            if (!SceneManager.GetSceneByName("IndependentSingletonMonoBehaviours").isLoaded)
+            {
+                SceneManager.CreateScene("IndependentSingletonMonoBehaviours");
+            }
+            var handler = new RecordingHandler { CheckResources = checkResources };
+            var server = new FixedServer(status, body);
+            if (latestHash != null)
+            {
+                // The server names the latest resource databases in every reply.
+                server.Headers["X-LATEST-BUNDLE-SQLITE-HASH"] = latestHash;
+                server.Headers["X-LATEST-RESOURCE-SQLITE-HASH"] = latestHash;
+                server.Headers["X-LATEST-RAWDATA-SQLITE-HASH"] = latestHash;
+            }
+            NetworkMaster.Instance.APIErrorHandler = handler;
+            try
+            {
+                var jsonizer = Jsonizer.Default;
+                jsonizer.RegisterTemplate(new InfoTypeHintTemplate(jsonizer.Repo));
+                // UserCall.User, as UserManager.UserInfo sends it.
+                var future = new Belretec.Network.API.Calls.UserCall(new BelretecClient(server, jsonizer)).User().Call(true);
+                for (var frame = 0; frame < 100 && !future.Done; frame++)
+                {
+                    PlayerLoopRunner.RunFrame();
+                }
+                Assert.True(future.Done);
+                return (future, handler.Outcomes);
+            }
+            finally
+            {
+                NetworkMaster.Instance.ResetAPIErrorHandler();
+            }
+        }
+
+        [Fact]
+        public void AnAnswerIsReadIntoItsModel()
+        {
+            var (result, outcomes) = Ask(200, "{\"resultCode\":1,\"entry\":{\"userInfo\":{\"id\":9,\"userName\":\"nine\"}}}");
+
+            Assert.True(result.Success);
+            Assert.Equal("nine", result.Result.userInfo.userName);
+            Assert.Empty(outcomes);
+        }
+
+        [Fact]
+        public void ARefusedAnswerBecomesAnAPIExceptionLeftToTheCaller()
+        {
+            var (result, outcomes) = Ask(200, "{\"resultCode\":" + (int)ErrorCode.GoogleLinkNotFound + ",\"message\":\"no link\"}");
+
+            Assert.Equal(ErrorCode.GoogleLinkNotFound, Assert.IsType<APIException>(result.Error).errorCode);
+            Assert.Empty(outcomes);
+        }
+
+        [Theory]
+        [InlineData(400, "{\"resultCode\":53,\"message\":\"\"}", "banned")]
+        [InlineData(400, "{\"resultCode\":54,\"message\":\"\"}", "newer client")]
+        [InlineData(400, "{\"resultCode\":85,\"message\":\"linked\"}", "bad request 85 linked")]
+        [InlineData(599, "{\"resultCode\":0,\"url\":\"/maintenance\",\"message\":\"until noon\"}", "maintenance /maintenance until noon")]
+        [InlineData(500, "{\"resultCode\":0,\"message\":\"\"}", "server error")]
+        public void AFailedRequestReachesTheErrorHandlerByItsStatusAndResultCode(int status, string body, string outcome)
+        {
+            var (result, outcomes) = Ask(status, body);
+
+            Assert.True(result.HasError);
+            Assert.Equal(new[] { outcome }, outcomes);
+        }
+
+        [Fact]
+        public void AnAnswerNamingNewerResourcesSendsThePlayerToUpdateThem()
+        {
+            // A GET checks the resource hashes of its reply at once (ResourceCheckType.ImmediatelyCheck).
+            var (result, outcomes) = Ask(200, "{\"resultCode\":1,\"entry\":{}}", checkResources: true, latestHash: "newer");
+
+            Assert.IsType<ResourceVersionError>(result.Error);
+            Assert.Equal(new[] { "newer resource" }, outcomes);
+        }
+    }
+}
