@@ -409,7 +409,7 @@ namespace Belretec.Quest
 			return new AnimationBlockLibrary.SingleAnimation(callback =>
 			{
 				PlaneParentUIRoot.OpenPlaneParentUIExceptForHomeScene(
-					PlaneUIDecider.SimpleDecider(PlaneUIName.Quest, null),
+					PlaneUIDecider.SimpleDecider(PlaneUIName.Quest),
 					gameObject.scene,
 					uis =>
 					{

@@ -93,24 +93,40 @@ namespace Belretec.Common.Cache
 
         void IUpdateAccessor.OverwriteOwnedTileInfo(OwnedTileInfo ownedTileInfo)
         {
+            if (IsInvalid())
+            {
+                return;
+            }
             OverwriteInfos(new List<OwnedTileInfo> { ownedTileInfo });
             AfterUpdate();
         }
 
         void IUpdateAccessor.OverwriteOwnedTileInfos(List<OwnedTileInfo> ownedTileInfos)
         {
+            if (IsInvalid())
+            {
+                return;
+            }
             OverwriteInfos(ownedTileInfos);
             AfterUpdate();
         }
 
         void IUpdateAccessor.OverwriteOwnedTileAppendInfo(OwnedTileAppendInfo ownedTileAppendInfo)
         {
+            if (IsInvalid())
+            {
+                return;
+            }
             OverwriteAppendInfos(new List<OwnedTileAppendInfo> { ownedTileAppendInfo });
             AfterUpdate();
         }
 
         void IUpdateAccessor.OverwriteOwnedTileAppendInfos(List<OwnedTileAppendInfo> ownedTileAppendInfos)
         {
+            if (IsInvalid())
+            {
+                return;
+            }
             OverwriteAppendInfos(ownedTileAppendInfos);
             AfterUpdate();
         }

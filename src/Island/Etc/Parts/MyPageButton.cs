@@ -23,7 +23,7 @@ namespace Belretec.Island.Etc.Parts
         public void Open()
         {
             SingletonMonoBehaviour<PlaneParentUIRoot>.GetInstance(gameObject.scene)
-                .PushUI(PlaneUIDecider.SimpleDecider(PlaneUIName.MyPage, null));
+                .PushUI(PlaneUIDecider.SimpleDecider(PlaneUIName.MyPage));
         }
     }
 }
