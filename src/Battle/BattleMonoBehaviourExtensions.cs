@@ -34,19 +34,5 @@ namespace Belretec.Battle
             while (!condition())
                 yield return null;
         }
-
-        /// <summary>
-        /// Destroys every component of type T on the object.
-        /// </summary>
-        public static void RemoveComponents<T>(this GameObject gameObject) where T : Component
-        {
-            foreach (var component in gameObject.GetComponents<T>())
-                UnityEngine.Object.Destroy(component);
-        }
-
-        public static void RemoveComponents<T>(this Component component) where T : Component
-        {
-            component.gameObject.RemoveComponents<T>();
-        }
     }
 }

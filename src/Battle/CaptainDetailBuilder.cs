@@ -127,7 +127,7 @@ namespace Belretec.Battle
 
         private void SetFrontPageFixed(Option<CardData> cardOption, Sprite cardSprite, GameObject cardFrame)
         {
-            cardBuilder.Build(cardOption.Get().id);
+            cardBuilder.Build(cardOption.Get().id, cardSprite, cardFrame);
             this.SetName(cardOption, mainNameText);
         }
 
@@ -169,8 +169,6 @@ namespace Belretec.Battle
                 }
             }
 
-            // Attack counts only the main target, so splash damage does not change the shown
-            // value.
             var atk = captain.VisibleCalculateMeanAttackDamage();
             if (isForce || valueCache.currentAttack != atk)
             {

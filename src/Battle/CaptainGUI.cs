@@ -179,8 +179,6 @@ namespace Belretec.Battle {
 
             this.captainName.text = captain.CardData.HeroData.Value.mainName;
 
-            // The damage number starts from the mean attack damage with the force field counted in
-            // (ignoreForceField is false).
             int damage = captain.VisibleCalculateMeanAttackDamage();
             this.damageNumber.Init(damage);
 

@@ -64,6 +64,11 @@ public static class GameObjectExtensions
         }
     }
 
+    public static void RemoveComponents<T>(this Component component) where T : Component
+    {
+        component.gameObject.RemoveComponents<T>();
+    }
+
     /// <summary>
     /// The descendant at a path of names separated by '/', or null.
     /// </summary>

@@ -17,4 +17,11 @@ public static class OptionExtension {
 			none();
 		}
 	}
+
+	/// <summary>
+	/// The value of a value-type option as a nullable, or defaultValue (which may be null).
+	/// </summary>
+	public static T? GetOrElse<T>(this Option<T> option, T? defaultValue) where T : struct {
+		return option.IsDefined ? option.Get() : defaultValue;
+	}
 }

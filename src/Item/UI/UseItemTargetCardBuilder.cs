@@ -107,7 +107,7 @@ namespace Belretec.Item.UI
 			} else {
 				cardBuilder.Build(
 					cardDataOpt.Get().id
-					, listForDisplayOpt.Map(info => (long?)info.LimitBreak).GetOrElse(null));
+					, listForDisplayOpt.Map(info => info.LimitBreak).GetOrElse(null));
 			}
 			
 			if (mainNameText != null) { this.SetName(cardDataOpt, mainNameText, null); }

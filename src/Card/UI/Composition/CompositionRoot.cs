@@ -29,7 +29,6 @@ namespace Belretec.Card.UI.Composition
 	public class CompositionRoot : SelectUIPrefabRoot<CompositionRoot, CompositionChildRoot, PaletteView, CompositionSelectManager>, IHomeSingletonMonoBehaviour
 	{
 		private const string TitleImagePath = "Common/TitleBar/Composition";
-		private const string PopupTitle = "合成確認";
 
 		private const int StateNormal = 1;
 		private const int StateBenchSelect = 2;
@@ -340,7 +339,7 @@ namespace Belretec.Card.UI.Composition
 
 			var compositionResult = CreateCompositionResultWithoutNewTarget();
 
-			OwnedCardApplyPopUpUI.Open(compositionResult.consumeInfos, PopupTitle, selectionManager.BenchCount, popupPrefab, this.gameObject.scene, () => {
+			CompositionPopupUI.Open(compositionResult.oldTargetInfo, compositionResult.consumeInfos, selectionManager.BenchCount, popupPrefab, this.gameObject.scene, () => {
 				// When not logged in, the tutorial path is taken and no request is sent; the new
 				// card comes from the tutorial controller instead.
 				if (!NetworkMaster.Instance.IsLogin) {

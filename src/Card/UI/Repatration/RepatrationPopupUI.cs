@@ -27,11 +27,11 @@ namespace Belretec.Card.UI.Repatration
 			}
 		}
 
-		public override CanvasStackMode Mode
+		public override UICanvas.CanvasStackMode Mode
 		{
 			get
 			{
-				return CanvasStackMode.CameraMode;
+				return UICanvas.CanvasStackMode.CameraMode;
 			}
 		}
 

@@ -29,7 +29,7 @@ namespace Belretec.Card.UI.Selection
             if (benchItem.IsDefined)
             {
                 var respose = OwnedCardsCache.Instance.SafeGetById((long)benchItem.OwnedCardId);
-                builder.Build(cardId, respose.Map(o => (long?)o.LimitBreak).GetOrElse(null));
+                builder.Build(cardId, respose.Map(o => o.LimitBreak).GetOrElse(null));
             }
             else
             {

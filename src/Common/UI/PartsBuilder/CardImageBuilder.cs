@@ -62,6 +62,21 @@ namespace Belretec.Common.UI.PartsBuilder
         }
 
         /// <summary>
+        /// Shows a picture the caller has already loaded: the given card art, and a copy of the
+        /// given frame prefab under framePosition in place of an earlier frame.
+        /// </summary>
+        public void Build(long cardId, Sprite cardSprite, GameObject cardFrame)
+        {
+            cardImage.sprite = cardSprite;
+            DestroyFrame();
+            if (cardFrame != null)
+            {
+                frame = Instantiate(cardFrame);
+                frame.transform.SetParent(framePosition, false);
+            }
+        }
+
+        /// <summary>
         /// Shows the no-browsable picture, for a card that is not known.
         /// </summary>
         public void LoadNoBrowsableCard()
