@@ -1,15 +1,23 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
+using System.Text;
 using Belretec.Common;
 using Belretec.Common.Cache;
 using Belretec.Common.Storage;
+using Belretec.Network;
+using Belretec.Network.API;
 using Belretec.Network.API.Models;
 using Belretec.Network.API.Models.Responses;
+using Elrezo.Concurrent;
+using Elrezo.Concurrent.Factory;
+using Elrezo.Http;
 using Elrezo.Migrate;
 using Elrezo.Sqlite;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using Xunit;
 
 namespace Game.Tests.Card
 {
@@ -19,8 +27,8 @@ namespace Game.Tests.Card
     /// </summary>
     public static class CardMaster
     {
-        // Cards 1 and 2 are rarities of one line, 6 another version of the same heroine, 4 a feed
-        // card of weapon 100, 5 no captain, 7 not released yet.
+        // Cards 1 and 2 are rarities of one line (1 evolves into 2), 6 another version of the same
+        // heroine, 4 a feed card of weapon 100, 5 no captain, 7 not released yet.
         public const long Hero = 1, HeroRare = 2, OtherHero = 3, Feed = 4, NoCaptain = 5, OtherVersion = 6, Unreleased = 7;
 
         // Owned cards: 101 (card 1), 102 (card 3), 103 (feed), 104 (other version), 105 (no
@@ -63,6 +71,8 @@ namespace Game.Tests.Card
             new AutoTable(db).AutoCreate<CardData>();
             new AutoTable(db).AutoCreate<CardAttributeData>();
             new AutoTable(db).AutoCreate<RarityData>();
+            new AutoTable(db).AutoCreate<CardEvolutionData>();
+            db.GetOperation<CardEvolutionData>().Insert(new CardEvolutionData { id = 1, cardId = Hero, evolvedCardId = HeroRare });
             var cards = db.GetOperation<CardData>();
             cards.Insert(Card(Hero, 10, 1, 1, true));
             cards.Insert(Card(HeroRare, 10, 2, 1, true));
@@ -113,6 +123,93 @@ namespace Game.Tests.Card
         public static OwnedCardInfo OwnedCard(long ownedCardId)
         {
             return OwnedCardsCache.Instance.SafeGetById(ownedCardId).Get();
+        }
+
+        /// <summary>
+        /// The server as the card routes meet it: each path answers the entry the test gives for
+        /// it, and the bodies sent are kept by path. Disposing logs the player out again.
+        /// </summary>
+        public class Server : AbstractHttpClient, IDisposable
+        {
+            readonly Dictionary<string, string> entries;
+            public readonly Dictionary<string, string> Sent = new Dictionary<string, string>();
+
+            public Server(Dictionary<string, string> entries)
+            {
+                this.entries = entries;
+            }
+
+            public override Future<Response> Send(HttpMethod method, string path, Dictionary<string, string> headers, byte[] data)
+            {
+                Sent[path] = data == null ? "" : Encoding.UTF8.GetString(data);
+                var body = "{\"resultCode\":1,\"entry\":" + entries[path] + "}";
+                return FutureFactory.Success(new Response(new Request(method.ToString(), path, data)) { status = 200, bytes = Encoding.UTF8.GetBytes(body) });
+            }
+
+            public void Dispose()
+            {
+                NetworkMaster.Instance.Logout();
+            }
+        }
+
+        /// <summary>
+        /// Logs the player in, as after NetworkMaster.Login, with the managers talking to a server
+        /// that gives these answers.
+        /// </summary>
+        public static Server Serve(Dictionary<string, string> entries)
+        {
+            PlayerPrefs.SetInt("Config.Mode", 5);
+            NetworkMaster.Instance.InitAsDummyMode();
+            NetworkMaster.Instance.LoginData.SetSessionKey("session");
+            var server = new Server(entries);
+            typeof(NetworkMaster).GetField("client", BindingFlags.NonPublic | BindingFlags.Instance)
+                .SetValue(NetworkMaster.Instance, new BelretecClient(server, NetworkMaster.Instance.Jsonizer));
+            NetworkMaster.Instance.CleanManager();
+            return server;
+        }
+
+        /// <summary>
+        /// A screen root of the home scene as its prefab puts it there, with its Start held back:
+        /// Start builds the screen's parts from the prefab's fields, which are not here. A root
+        /// made earlier this way is replaced.
+        /// </summary>
+        public static T HomeRoot<T>() where T : MonoBehaviour
+        {
+            var scene = ScenePath.Home.GetScene();
+            if (!scene.isLoaded)
+            {
+                scene = SceneManager.CreateScene(ScenePath.Home.sceneName);
+            }
+            foreach (var old in UnityEngine.Object.FindObjectsOfType<T>())
+            {
+                UnityEngine.Object.DestroyImmediate(old.gameObject);
+            }
+            var gameObject = new GameObject(typeof(T).Name);
+            SceneManager.MoveGameObjectToScene(gameObject, scene);
+            var root = gameObject.AddComponent<T>();
+            root.enabled = false;
+            return root;
+        }
+
+        /// <summary>
+        /// Plays frames until done holds.
+        /// </summary>
+        public static void Wait(Func<bool> done)
+        {
+            for (var frame = 0; frame < 100 && !done(); frame++)
+            {
+                PlayerLoopRunner.RunFrame();
+            }
+            Assert.True(done());
+        }
+
+        /// <summary>
+        /// An owned card as the server writes it in an answer.
+        /// </summary>
+        public static string Json(OwnedCardInfo card)
+        {
+            return "{\"id\":" + card.id + ",\"cardId\":" + card.cardId + ",\"exp\":" + card.exp + ",\"rarityPoint\":" + card.rarityPoint
+                + ",\"locked\":" + (card.locked ? "true" : "false") + ",\"limitLevelRarityId\":" + card.limitLevelRarityId + "}";
         }
     }
 }

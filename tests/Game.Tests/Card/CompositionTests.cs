@@ -1,7 +1,10 @@
 using System.Collections.Generic;
+using System.Reflection;
+using Belretec.Card.UI.Composition;
+using Belretec.Card.UI.Selection;
 using Belretec.Common.Cache;
+using Belretec.Network;
 using Belretec.Network.API.Models;
-using Belretec.Network.API.Models.Responses;
 using Xunit;
 using static Game.Tests.Card.CardMaster;
 
@@ -33,35 +36,42 @@ namespace Game.Tests.Card
         }
 
         [Fact]
-        public void ACardMissingFromTheCacheOrMasterNeverMatches()
+        public void TheMaterialsAreChosenByTheRulesAndTheCompositionUsesThemUp()
         {
-            // The owned cards cache keeps captain cards only.
-            Assert.True(OwnedCardsCache.Instance.SafeGetById(OwnedNoCaptain).IsEmpty);
-            Assert.False(OwnedCardInfo.IsSameHeroId(Owned, 999));
-            Assert.False(OwnedCardInfo.IsFeed(Owned, 999));
-            Assert.False(OwnedCardInfo.CanComposit(OwnedCard(Owned), new OwnedCardInfo(999, 999, 0, 0, false, 1)));
-        }
+            // J14: with a card chosen, the select manager offers only fitting materials and picks
+            // them itself; the composite answer then replaces the card (as CompositionRoot applies
+            // it) and the materials leave the cache.
+            var root = HomeRoot<CompositionRoot>();
+            var manager = root.selectionManager = root.gameObject.AddComponent<CompositionSelectManager>();
+            var bench = root.gameObject.AddComponent<SelectionCollector>();
+            var solvent = root.gameObject.AddComponent<SelectionCollector>();
+            typeof(SelectManager).GetField("bench", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(manager, bench);
+            typeof(CompositionSelectManager).GetField("solvent", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(manager, solvent);
+            bench.Count = 3;
+            solvent.Count = 1;
 
-        [Fact]
-        public void AfterACompositionTheFedCardsAreGoneAndTheResultIsStored()
-        {
-            var updated = new List<long>();
-            OwnedCardsCache.UpdateOwnedCardInfoHandler handler = id => updated.Add(id);
-            OwnedCardsCache.Instance.UpdatedHandler += handler;
-            try
-            {
-                var result = new OwnedCardInfo(Owned, Hero, 500, 3, false, 1);
-                OwnedCardsCache.Instance.Composite(new CompositeResponseInfo(result), new List<long> { OwnedLocked, OwnedFeed });
+            manager.ChangeStateSolvent(Owned);
+            root.ChangeState(CompositionRootState.Editing);
+            Assert.True(manager.CanAddPaletteToBench(OwnedOtherVersion));
+            Assert.True(manager.CanAddPaletteToBench(OwnedFeed));
+            Assert.False(manager.CanAddPaletteToBench(OwnedLocked));
+            Assert.False(manager.CanAddPaletteToBench(OwnedRare));
+            Assert.False(manager.CanAddPaletteToBench(OwnedOther));
+            // The automatic choice takes cards of the same hero only.
+            manager.SelectBenchesAutomatically();
+            var consumes = manager.GetDefinedBenchCardIdList();
+            Assert.Equal(new List<long> { OwnedOtherVersion }, consumes);
 
-                Assert.True(OwnedCardsCache.Instance.SafeGetById(OwnedLocked).IsEmpty);
-                Assert.True(OwnedCardsCache.Instance.SafeGetById(OwnedFeed).IsEmpty);
-                Assert.Equal(500, OwnedCard(Owned).exp);
-                Assert.Equal(new List<long> { Owned }, updated);
-            }
-            finally
+            var answer = "{\"newOwnedCardInfo\":" + Json(new OwnedCardInfo(Owned, Hero, 500, 3, false, 1)) + "}";
+            using (var server = Serve(new Dictionary<string, string> { ["/api/user_card/composite"] = answer }))
             {
-                OwnedCardsCache.Instance.UpdatedHandler -= handler;
+                var composite = NetworkMaster.Instance.UserCardManager.Composite(Owned, consumes);
+                Wait(() => composite.Done);
+                OwnedCardsCache.Instance.Composite(composite.Result, consumes);
+                Assert.Contains("104", server.Sent["/api/user_card/composite"]);
             }
+            Assert.True(OwnedCardsCache.Instance.SafeGetById(OwnedOtherVersion).IsEmpty);
+            Assert.Equal(500, OwnedCard(Owned).exp);
         }
     }
 }

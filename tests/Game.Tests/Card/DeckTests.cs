@@ -1,6 +1,9 @@
 using System.Collections.Generic;
-using System.Linq;
+using Belretec.Card.UI.DeckEditor;
+using Belretec.Card.UI.Selection;
 using Belretec.Common.Cache;
+using Belretec.Network;
+using Belretec.User;
 using Xunit;
 using static Game.Tests.Card.CardMaster;
 
@@ -15,29 +18,53 @@ namespace Game.Tests.Card
         }
 
         [Fact]
-        public void ASavedDeckHoldsItsCardsInTheirSlots()
+        public void AnEditedDeckIsSavedAndTheCacheHoldsIt()
         {
-            // J13: UserCardManager.SetDeckParams writes the saved deck back this way.
-            DecksCache.Instance.SetOwnedCardIdList(new List<long> { Owned, -1, OwnedOther }, 2);
+            // J13: the deck editor puts a card into a slot, then DeckEditorRoot.SaveDeck sends
+            // set/deck_params and the deck cache takes the saved cards.
+            var root = HomeRoot<DeckEditorNormalRoot>();
+            var manager = root.selectionManager = root.gameObject.AddComponent<DeckEditorSelectManager>();
+            var bench = root.gameObject.AddComponent<SelectionCollector>();
+            bench.Count = 5;
+            manager.SetBench(bench);
+            manager.SetDeck(1);
 
+            manager.SelectBenchItem(0);
+            Assert.False(manager.CanSelectPalette(InDeck));
+            Assert.False(manager.IsDeckChanged());
+            manager.SelectPaletteItem(Owned);
+            Assert.True(manager.IsDeckChanged());
+
+            using (var server = Serve(new Dictionary<string, string> { ["/api/user_card/set/deck_params"] = "{}" }))
+            {
+                var saved = false;
+                root.SaveDeck(1, bench.GetSelectionList(), result => saved = result.Success);
+                Wait(() => saved);
+                Assert.Contains("\"ownedCardId\":101", server.Sent["/api/user_card/set/deck_params"]);
+            }
             Assert.True(DecksCache.Instance.IsOwnedCardIncluding(Owned));
-            Assert.True(DecksCache.Instance.IsOwnedCardIncluding(OwnedOther));
-            Assert.True(DecksCache.Instance.IsOwnedCardIncluding(InDeck));
-            Assert.False(DecksCache.Instance.IsOwnedCardIncluding(OwnedFeed));
-            var deck = DecksCache.Instance.SafeGetById(2).Get();
-            Assert.Equal(new[] { 0, 2 }, deck.cards.Select(c => c.color));
-
-            // Saving deck 1 again replaces its cards.
-            DecksCache.Instance.SetOwnedCardIdList(new List<long> { OwnedFeed }, 1);
             Assert.False(DecksCache.Instance.IsOwnedCardIncluding(InDeck));
-            Assert.True(DecksCache.Instance.IsOwnedCardIncluding(OwnedFeed));
+            Assert.False(manager.IsDeckChanged());
+        }
+
+        [Fact]
+        public void ADeckNameWithATagOrTooShortIsRefused()
+        {
+            Assert.False(UserUtility.ValidateDeckName("<b>deck</b>", out var tagError));
+            Assert.NotEmpty(tagError);
+            Assert.False(UserUtility.ValidateDeckName("a", out _));
+            Assert.True(UserUtility.ValidateDeckName("deck 2", out _));
         }
 
         [Fact]
         public void TheFavouriteDeckIsReplacedAsAWhole()
         {
-            // J13: UserCardManager.SetFlauntParams.
-            FlauntCardsCache.Instance.SetOwnedCardIdList(new List<long> { OwnedRare, -1 });
+            // J13: the favourite deck editor saves through UserCardManager.SetFlauntParams.
+            using (Serve(new Dictionary<string, string> { ["/api/user_card/set/flaunt_deck"] = "{}" }))
+            {
+                var saved = NetworkMaster.Instance.UserCardManager.SetFlauntParams(new List<long> { OwnedRare, -1 });
+                Wait(() => saved.Done);
+            }
 
             Assert.True(FlauntCardsCache.Instance.IsOwnedCardIncluding(OwnedRare));
             Assert.False(FlauntCardsCache.Instance.IsOwnedCardIncluding(InFavourite));

@@ -1,8 +1,13 @@
 using System.Collections.Generic;
-using System.Linq;
+using Belretec.Card.UI.Encyclopedia;
 using Belretec.Common.Cache;
-using Belretec.Common.Storage;
+using Belretec.Common.UI;
+using Belretec.Network;
+using Belretec.Network.API.Models;
 using Belretec.Network.API.Models.Responses;
+using Elrezo.Concurrent;
+using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 using static Game.Tests.Card.CardMaster;
 
@@ -17,26 +22,36 @@ namespace Game.Tests.Card
         }
 
         [Fact]
-        public void TheEncyclopediaListsReleasedCaptainsAndMarksThoseMet()
+        public void ACardMetByEvolutionIsCountedAndToldApartAsNew()
         {
-            // J17: EncyclopediaRoot shows every enabled card and asks the cache which were met.
-            EncyclopediaCache.Instance.Set(new EncyclopediaResponseInfo(new List<long> { Hero, Feed }));
+            // J17: the counter fetches the encyclopedia and counts it against the enabled cards (the
+            // released captains);
+            // an evolution's answer registers the new card, which the detector's backup lacks.
+            var evolved = "{\"newOwnedCardInfo\":" + Json(new OwnedCardInfo(Owned, HeroRare, 0, 1, false, 1)) + "}";
+            using (Serve(new Dictionary<string, string>
+            {
+                ["/api/user_card/encyclopedia"] = "{\"cardIds\":[1,4]}",
+                ["/api/user_card/evolution"] = evolved,
+            }))
+            {
+                EncyclopediaCache.Instance.IsDirty = true;
+                var counter = new GameObject("counter");
+                counter.AddComponent<EncyclopediaScrollCounter>().counter = counter.AddComponent<Text>();
+                Wait(() => counter.GetComponent<Text>().text == "2/5");
 
-            Assert.Equal(new[] { Hero, HeroRare, OtherHero, Feed, OtherVersion },
-                CardStorage.Instance.GetAllEnabledIdList().OrderBy(id => id));
-            Assert.True(EncyclopediaCache.Instance.Exists(Hero));
-            Assert.False(EncyclopediaCache.Instance.Exists(HeroRare));
-        }
+                var detector = new NewCardDetector();
+                detector.BackupEnchyclopedia();
+                Result<EvolutionResponseInfo> evolution = null;
+                CoroutineRunner.Instance.SafeStartCoroutine(NetworkMaster.Instance.UserCardManager.EvolutionEnumerator(Owned, r => evolution = r));
+                Wait(() => evolution != null);
 
-        [Fact]
-        public void AMetCardIsRegisteredOnlyOnce()
-        {
-            var draw = new EvolutionResponseInfo(OwnedCard(OwnedOther));
-            EncyclopediaCache.Instance.Set(new EncyclopediaResponseInfo(new List<long> { Hero }));
-            draw.UpdateCache();
-            draw.UpdateCache();
-            Assert.True(EncyclopediaCache.Instance.Exists(OtherHero));
-            Assert.Equal(2, EncyclopediaCache.Instance.SafeGetAll().Get().Count);
+                Assert.True(EncyclopediaCache.Instance.Exists(HeroRare));
+                Assert.False(detector.ExistsInBackupedEncyclopedia(HeroRare));
+                Assert.True(detector.ExistsInBackupedEncyclopedia(Hero));
+                counter = new GameObject("counter again");
+                counter.AddComponent<EncyclopediaScrollCounter>().counter = counter.AddComponent<Text>();
+                Wait(() => counter.GetComponent<Text>().text == "3/5");
+            }
         }
     }
 }

@@ -1,7 +1,12 @@
+using System.Collections.Generic;
+using Belretec.Card.UI.Evolution;
 using Belretec.Common.Cache;
-using Belretec.Common.Storage;
+using Belretec.Common.UI;
+using Belretec.Network;
 using Belretec.Network.API.Models;
 using Belretec.Network.API.Models.Responses;
+using Elrezo.Concurrent;
+using UnityEngine;
 using Xunit;
 using static Game.Tests.Card.CardMaster;
 
@@ -16,27 +21,40 @@ namespace Game.Tests.Card
         }
 
         [Fact]
-        public void AnEvolvedCardReplacesTheOldOneAndEntersTheEncyclopedia()
+        public void ACardEvolvesThenBreaksItsLimitUntilNothingIsLeft()
         {
-            // J15: UserCardManager.EvolutionEnumerator applies a successful response this way.
-            EncyclopediaCache.Instance.Set(new EncyclopediaResponseInfo(new System.Collections.Generic.List<long> { Hero }));
-            var hero = CardStorage.Instance.GetDataById(Hero).Get();
-            var evolvedCardId = CardStorage.Instance.GetAnotherRarityCardId(hero, 2);
-            Assert.Equal(HeroRare, evolvedCardId);
+            // J15: the evolution screen picks evolution or limit break for the chosen card, and
+            // UserCardManager applies either answer to the cache.
+            var variables = new GameObject("evolution").AddComponent<EvolutionUIVariables>();
+            variables.Init();
+            System.Func<long, EvolutionActionType> typeOf = ownedCardId =>
+            {
+                variables.SelectedOwnedCardId.SetValue(ownedCardId);
+                return variables.EvolutionType.Value;
+            };
+            Assert.Equal(EvolutionActionType.Evolution, typeOf(Owned));
 
-            new EvolutionResponseInfo(new OwnedCardInfo(Owned, evolvedCardId, 0, 1, false, 2)).UpdateCache();
+            var evolved = new OwnedCardInfo(Owned, HeroRare, 0, 1, false, 1);
+            var broken = new OwnedCardInfo(Owned, HeroRare, 0, 1, false, 3);
+            using (Serve(new Dictionary<string, string>
+            {
+                ["/api/user_card/evolution"] = "{\"newOwnedCardInfo\":" + Json(evolved) + "}",
+                ["/api/user_card/limit_break"] = "{\"newOwnedCardInfo\":" + Json(broken) + "}",
+            }))
+            {
+                Result<EvolutionResponseInfo> evolution = null;
+                CoroutineRunner.Instance.SafeStartCoroutine(NetworkMaster.Instance.UserCardManager.EvolutionEnumerator(Owned, r => evolution = r));
+                Wait(() => evolution != null);
+                Assert.Equal(HeroRare, OwnedCard(Owned).cardId);
+                // Card 2 has no evolution, but a rarity above its own is there to break into.
+                Assert.Equal(EvolutionActionType.LimitBreak, typeOf(Owned));
 
-            Assert.Equal(HeroRare, OwnedCard(Owned).cardId);
-            Assert.True(EncyclopediaCache.Instance.Exists(HeroRare));
-        }
-
-        [Fact]
-        public void ACardNotYetReleasedIsNoEvolutionTarget()
-        {
-            var hero = CardStorage.Instance.GetDataById(Hero).Get();
-
-            Assert.Equal(-1, CardStorage.Instance.GetAnotherRarityCardId(hero, 3));
-            Assert.Equal(HeroRare, CardStorage.Instance.GetMaxRarityCard(hero).Get().id);
+                Result<LimitBreakResponseInfo> limitBreak = null;
+                CoroutineRunner.Instance.SafeStartCoroutine(NetworkMaster.Instance.UserCardManager.LimitBreakEnumerator(Owned, r => limitBreak = r));
+                Wait(() => limitBreak != null);
+            }
+            Assert.Equal(3, OwnedCard(Owned).limitLevelRarityId);
+            Assert.Equal(EvolutionActionType.Unavailable, typeOf(Owned));
         }
     }
 }

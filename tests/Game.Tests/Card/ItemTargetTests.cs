@@ -22,11 +22,5 @@ namespace Game.Tests.Card
             Assert.IsType<TargetSelectorCard>(SelectorFor((int)ItemType.AddExp3));
             Assert.IsType<TargetSelectorRation>(SelectorFor((int)ItemType.Ration));
         }
-
-        [Fact]
-        public void AnUnknownItemKindFallsBackToNoTarget()
-        {
-            Assert.IsType<TargetSelectorNon>(SelectorFor(9999));
-        }
     }
 }

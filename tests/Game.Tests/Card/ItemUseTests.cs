@@ -1,8 +1,11 @@
 using System.Collections.Generic;
 using Belretec.Common.Cache;
 using Belretec.Common.Enum;
+using Belretec.Common.Storage;
+using Belretec.Item;
 using Belretec.Network.API.Models;
 using Belretec.Network.API.Models.Responses;
+using UnityEngine.SceneManagement;
 using Xunit;
 using static Game.Tests.Card.CardMaster;
 
@@ -14,22 +17,42 @@ namespace Game.Tests.Card
         public ItemUseTests()
         {
             SetPlayer();
+            OwnedItemsCache.Instance.Set(new OwnedItemsResponseInfo(new List<OwnedItemInfo>
+            {
+                new OwnedItemInfo((int)ItemType.AddExp1, 5), new OwnedItemInfo((int)ItemType.GoldBoost1, 1),
+            }));
         }
 
         [Fact]
         public void AnExperienceItemUsedOnACardUpdatesTheCardAndTheItemsLeft()
         {
-            // J21: ItemManager.UseForCardEnumerator applies the answer this way.
-            OwnedItemsCache.Instance.Set(new OwnedItemsResponseInfo(new List<OwnedItemInfo>
+            // J21: ItemMaster.CallAPI sends an experience item for the chosen card; the answer sets
+            // the card and the items left.
+            var answer = "{\"quantity\":3,\"ownedCard\":" + Json(new OwnedCardInfo(Owned, Hero, 1200, 1, false, 1)) + "}";
+            using (var server = Serve(new Dictionary<string, string> { ["/api/item/use/for/card"] = answer }))
             {
-                new OwnedItemInfo((int)ItemType.AddExp1, 5), new OwnedItemInfo((int)ItemType.GoldBoost1, 1),
-            }));
-
-            new UseForCardResponseInfo(3, new OwnedCardInfo(Owned, Hero, 1200, 1, false, 1)).UpdateCahces((int)ItemType.AddExp1);
-
+                var used = false;
+                var target = new ItemTargetCard(OwnedCard(Owned)) { quantity = 2 };
+                ItemMaster.CallAPI(new ItemData { itemType = (int)ItemType.AddExp1 }, target, new Scene(), () => used = true, null);
+                Wait(() => used);
+                Assert.Contains("101", server.Sent["/api/item/use/for/card"]);
+            }
             Assert.Equal(1200, OwnedCard(Owned).exp);
             Assert.Equal(3, OwnedItemsCache.Instance.SafeGetById((int)ItemType.AddExp1).Get().quantity);
             Assert.Equal(1, OwnedItemsCache.Instance.SafeGetById((int)ItemType.GoldBoost1).Get().quantity);
+        }
+
+        [Fact]
+        public void AnUnknownItemKindSendsNothing()
+        {
+            using (var server = Serve(new Dictionary<string, string>()))
+            {
+                var answered = false;
+                ItemMaster.CallAPI(new ItemData { itemType = 9999 }, new ItemTargetCard(OwnedCard(Owned)), new Scene(), () => answered = true, () => answered = true);
+                UnityEngine.PlayerLoopRunner.RunFrame();
+                Assert.Empty(server.Sent);
+                Assert.False(answered);
+            }
         }
     }
 }

@@ -1,7 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
+using Belretec.Card.UI.OwnedCardList;
 using Belretec.Common.Cache;
 using Belretec.Common.UI.SortAndFilter;
+using UnityEngine;
 using Xunit;
 using static Game.Tests.Card.CardMaster;
 
@@ -16,27 +18,26 @@ namespace Game.Tests.Card
         }
 
         [Fact]
-        public void LockingAndUnlockingShowsInTheLockFilter()
+        public void ATappedLockIsSentAndTheCacheFollowsTheAnswer()
         {
-            // J16: OwnedCardListRoot and CardDetailRoot send UserCardManager.Lock, which changes
-            // the locks in the cache; the lock filter then picks the locked cards.
-            var updated = new List<long>();
-            OwnedCardsCache.UpdateOwnedCardInfoHandler handler = id => updated.Add(id);
-            OwnedCardsCache.Instance.UpdatedHandler += handler;
-            try
+            // J16: OwnedCardListRoot.ChangeLock sends UserCardManager.Lock; the answer changes the
+            // locks in the cache, and the lock filter then picks the locked cards.
+            using (var server = Serve(new Dictionary<string, string> { ["/api/user_card/lock"] = "{}" }))
             {
-                OwnedCardsCache.Instance.ChangeLocks(new List<long> { Owned, OwnedRare }, new List<long> { OwnedLocked, OwnedRare, 999 });
-            }
-            finally
-            {
-                OwnedCardsCache.Instance.UpdatedHandler -= handler;
+                var root = new GameObject("owned cards").AddComponent<OwnedCardListRoot>();
+                root.enabled = false;
+                root.InitLockingLists();
+
+                Assert.True(root.ChangeLock(Owned));
+                Wait(() => OwnedCard(Owned).locked);
+                Assert.Contains("101", server.Sent["/api/user_card/lock"]);
+                Assert.False(root.ChangeLock(OwnedLocked));
+                Wait(() => !OwnedCard(OwnedLocked).locked);
             }
 
             var filter = new OwnedCardInfoFilterLock();
-            var locked = OwnedCardsCache.Instance.SafeGetAll().Get().Where(filter.ApplyFilter).Select(c => c.id).OrderBy(id => id);
-            // A card in both lists ends up locked; an unknown card is skipped.
-            Assert.Equal(new[] { Owned, OwnedRare }, locked);
-            Assert.Equal(new List<long> { OwnedLocked, OwnedRare, Owned, OwnedRare }, updated);
+            var locked = OwnedCardsCache.Instance.SafeGetAll().Get().Where(filter.ApplyFilter).Select(c => c.id);
+            Assert.Equal(new[] { Owned }, locked);
         }
     }
 }

@@ -5,8 +5,12 @@ using Belretec.Card.UI.Repatration;
 using Belretec.Card.UI.Selection;
 using Belretec.Common.Cache;
 using Belretec.Common.Storage.Local;
+using Belretec.Common.UI;
 using Belretec.Common.UI.SortAndFilter;
+using Belretec.Network;
 using Belretec.Network.API.Models;
+using Belretec.Network.API.Models.Responses;
+using Elrezo.Concurrent;
 using UnityEngine;
 using Xunit;
 using static Game.Tests.Card.CardMaster;
@@ -46,8 +50,19 @@ namespace Game.Tests.Card
             Assert.Equal(SelectResult.Unselected, manager.SelectPaletteItem(Owned));
             Assert.Equal(SelectResult.Selected, manager.SelectPaletteItem(OwnedOther));
 
-            // UserCardManager.SellEnumerator then removes the sold cards.
-            OwnedCardsCache.Instance.Repatrate(manager.GetDefinedBenchCardIdList());
+            // RepatrationUIRoot sells the bench through UserCardManager.SellEnumerator; the answer
+            // sets the gold and the sold cards leave the cache.
+            UserStatusCache.Instance.Set(new UserStatusResponseInfo(new UserStatusInfo(
+                new UserTreasureInfo(null, 100, 0, 0, 0, new List<OwnedItemInfo>()), new List<BoostInfo>())));
+            var answer = "{\"userStatus\":{\"userTreasureInfo\":{\"gold\":700,\"gem\":0,\"freeGem\":0,\"paidGem\":0,\"items\":[]},\"boosts\":[]}}";
+            using (var server = Serve(new Dictionary<string, string> { ["/api/user_card/sell"] = answer }))
+            {
+                Result<SellResponseInfo> sale = null;
+                CoroutineRunner.Instance.SafeStartCoroutine(NetworkMaster.Instance.UserCardManager.SellEnumerator(manager.GetDefinedBenchCardIdList(), r => sale = r));
+                Wait(() => sale != null);
+                Assert.Contains("102", server.Sent["/api/user_card/sell"]);
+            }
+            Assert.Equal(700, UserStatusCache.Instance.SafeGet().Get().userStatusInfo.userTreasureInfo.gold);
             Assert.True(OwnedCardsCache.Instance.SafeGetById(OwnedRare).IsEmpty);
             Assert.True(OwnedCardsCache.Instance.SafeGetById(OwnedOther).IsEmpty);
             Assert.True(OwnedCardsCache.Instance.SafeGetById(Owned).IsDefined);
