@@ -88,6 +88,14 @@ public static class Option {
 	public static Option<T> None<T>() {
 		return Option<T>.None();
 	}
+
+	/// <summary>
+	/// The value, or what ifEmpty makes when there is none; ifEmpty runs only for None. An
+	/// extension, so that GetOrElse(null) still means the value overload.
+	/// </summary>
+	public static T GetOrElse<T>(this Option<T> option, Func<T> ifEmpty) {
+		return option.IsDefined ? option.Get() : ifEmpty();
+	}
 }
 
 public class Some<T> : Option<T> {

@@ -277,7 +277,7 @@ namespace Belretec.Title
 		{
             if (TitleSceneRoot.Instance.Variables.assetsDownloaded.IsEmpty())
 			{
-				var processingInfo = ProcessingIndicatorController.Instance.StartProcessing(this, string.Empty, true);
+				var processingInfo = ProcessingIndicatorController.Instance.StartProcessing();
 				yield return StartCoroutine(assetsDownload.CheckAll(ret =>
 				{
 					// The indicator is closed inside the callback, so it stays open if CheckAll

@@ -18,5 +18,9 @@ namespace Belretec.Tutorial
         ActionHowToComposit2 = 66,
         ResourceCheck = 70,
         CreateUser = 80,
+        /// <summary>
+        /// Stored by TutorialStatusStorage.UpdateStateCompleted once the tutorial has ended.
+        /// </summary>
+        Completed = 999999,
     }
 }

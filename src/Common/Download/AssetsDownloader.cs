@@ -7,8 +7,8 @@ namespace Belretec.Common.Download
 {
     /// <summary>
     /// Downloads the assets of a timing through the AssetDownloadManager and shows the count of
-    /// files done on its gauge. A download that stops on an error is started again until every
-    /// file is there; then its UI is told that the resources are ready.
+    /// files done on its gauge. Its UI is first told that the resources are ready; a download
+    /// that stops on an error is started again until every file is there.
     /// </summary>
     public class AssetsDownloader : MonoBehaviour
     {
@@ -21,8 +21,6 @@ namespace Belretec.Common.Download
         private IAssetDownloadUI ui;
         private int maxCount;
         private int currentCount;
-
-        public bool IsDownloading { get; private set; }
 
         public void Init(IAssetDownloadUI ui)
         {
@@ -50,17 +48,16 @@ namespace Belretec.Common.Download
 
         private IEnumerator Download(DownloadTiming timing)
         {
+            // The check before every download has brought the resource databases up to date.
+            if (ui != null)
+            {
+                ui.PostInitResources();
+            }
             var manager = AssetDownloadManager.Instance;
-            IsDownloading = true;
             var finished = false;
             while (!finished)
             {
                 yield return manager.DownloadAssets(timing, SetMaxCount, SetCurrentCount, () => finished = true);
-            }
-            IsDownloading = false;
-            if (ui != null)
-            {
-                ui.PostInitResources();
             }
         }
 

@@ -23,7 +23,9 @@ namespace Belretec.Common.Storage.Local
 				{
             return GetDataById((long) 1).Map((data) => {
                     return data;
-                }).GetOrElse(new TutorialStatusData());
+                }).GetOrElse(() => {
+                    return new TutorialStatusData();
+                });
 				}
 
 				/// <summary>

@@ -1,8 +1,9 @@
 using Belretec.Common.Storage.Local;
 using Belretec.Tutorial;
+using Game.Tests.Home;
 using Xunit;
 
-namespace Game.Tests.Home
+namespace Game.Tests.Title
 {
     [Collection("Engine")]
     public class TutorialDownloadTests
@@ -26,6 +27,18 @@ namespace Game.Tests.Home
             Assert.Equal(state, TutorialStatusStorage.Instance.GetCurrentState());
             Assert.Equal(preload, TutorialProgressController.Instance.IsNeedPreloadDownload());
             Assert.Equal(tutorial, TutorialProgressController.Instance.IsNeedTutorialDownload());
+        }
+
+        [Fact]
+        public void AFinishedTutorialNeedsNoLaunchDownload()
+        {
+            // J5: the sign-up at the tutorial's end marks it finished.
+            TutorialStatusStorage.Instance.UpdateStateCompleted();
+
+            Assert.Equal(TutorialState.Completed, TutorialStatusStorage.Instance.GetCurrentState());
+            Assert.True(TutorialStatusStorage.Instance.GetTutorialStatusData().isCompleted);
+            Assert.False(TutorialProgressController.Instance.IsNeedPreloadDownload());
+            Assert.False(TutorialProgressController.Instance.IsNeedTutorialDownload());
         }
 
         [Fact]

@@ -1,0 +1,40 @@
+using System.Reflection;
+using Belretec.Common;
+using Belretec.Common.HandingOver;
+using Game.Tests.Home;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests.Title
+{
+    [Collection("Engine")]
+    public class TakeOverTests
+    {
+        private static object Field(HandingOverManager manager, string name)
+        {
+            return typeof(HandingOverManager).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(manager);
+        }
+
+        [Fact]
+        public void ATakeOverWithNoGoogleUserSignedInEndsAtTheLoginRefusal()
+        {
+            // J3: TitleSceneFacade.TakeOver starts the new device's side. The popups are prefabs,
+            // which are not here, so the steps are read from the manager's state.
+            EngineScenes.LoadSingletons();
+            var manager = SingletonMonoBehaviour<HandingOverManager>.GetInstance(EngineScenes.Title());
+
+            manager.SetHandingOverDestinationDevice();
+            PlayerLoopRunner.RunFrame();
+            Assert.Equal("LoginConfirm", Field(manager, "currentState").ToString());
+
+            // The confirmation's OK button moves on to the Google sign-in, where nobody signs in.
+            var state = typeof(HandingOverManager).GetField("nextState", BindingFlags.NonPublic | BindingFlags.Instance);
+            state.SetValue(manager, System.Enum.Parse(state.FieldType, "GetIdTokenForLogin"));
+            PlayerLoopRunner.RunFrame();
+            PlayerLoopRunner.RunFrame();
+
+            Assert.Equal("LoginFinish", Field(manager, "currentState").ToString());
+            Assert.Equal(HandingOverResult.Cancel, Field(manager, "handingOverResult"));
+        }
+    }
+}
