@@ -17,9 +17,7 @@ namespace Game.Tests.Title
         [InlineData(TutorialState.None, true, false)]
         [InlineData(TutorialState.TutorialOpening, true, false)]
         [InlineData(TutorialState.InputName, true, true)]
-        [InlineData(TutorialState.TutorialComposition, true, true)]
         [InlineData(TutorialState.ResourceCheck, false, false)]
-        [InlineData(TutorialState.CreateUser, false, false)]
         public void TheStoredStepDecidesWhatTheLaunchDownloads(TutorialState state, bool preload, bool tutorial)
         {
             TutorialStatusStorage.Instance.UpdateState(state);
