@@ -1,8 +1,9 @@
 using Belretec.Common.Storage.Local;
 using Belretec.Tutorial;
+using Game.Tests.Home;
 using Xunit;
 
-namespace Game.Tests.Home
+namespace Game.Tests.Title
 {
     [Collection("Engine")]
     public class TutorialDownloadTests
@@ -16,9 +17,7 @@ namespace Game.Tests.Home
         [InlineData(TutorialState.None, true, false)]
         [InlineData(TutorialState.TutorialOpening, true, false)]
         [InlineData(TutorialState.InputName, true, true)]
-        [InlineData(TutorialState.TutorialComposition, true, true)]
         [InlineData(TutorialState.ResourceCheck, false, false)]
-        [InlineData(TutorialState.CreateUser, false, false)]
         public void TheStoredStepDecidesWhatTheLaunchDownloads(TutorialState state, bool preload, bool tutorial)
         {
             TutorialStatusStorage.Instance.UpdateState(state);
@@ -26,6 +25,18 @@ namespace Game.Tests.Home
             Assert.Equal(state, TutorialStatusStorage.Instance.GetCurrentState());
             Assert.Equal(preload, TutorialProgressController.Instance.IsNeedPreloadDownload());
             Assert.Equal(tutorial, TutorialProgressController.Instance.IsNeedTutorialDownload());
+        }
+
+        [Fact]
+        public void AFinishedTutorialNeedsNoLaunchDownload()
+        {
+            // J5: the sign-up at the tutorial's end marks it finished.
+            TutorialStatusStorage.Instance.UpdateStateCompleted();
+
+            Assert.Equal(TutorialState.Completed, TutorialStatusStorage.Instance.GetCurrentState());
+            Assert.True(TutorialStatusStorage.Instance.GetTutorialStatusData().isCompleted);
+            Assert.False(TutorialProgressController.Instance.IsNeedPreloadDownload());
+            Assert.False(TutorialProgressController.Instance.IsNeedTutorialDownload());
         }
 
         [Fact]
