@@ -12,7 +12,7 @@ namespace Belretec.Title
     {
         public IEnumerator Check(Action<bool> onCheck)
         {
-            var userPolicyData = ApplicationStorage.Instance.GetOrAddDataById(ApplicationData.Application);
+            var userPolicyData = ApplicationStorage.Instance.GetOrAddDataById((long)LocalStorageIdEnum.ApplicationData);
             // The callback runs synchronously, before the single yielded frame.
             onCheck.SafeCall(userPolicyData.isUserPolicyAccepted);
             

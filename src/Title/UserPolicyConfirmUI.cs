@@ -33,7 +33,7 @@ namespace Belretec.Title
         /// </summary>
         public static UserPolicyConfirmUI Open(Scene scene, Action<UserPolicyResult> callback)
         {
-            var userPoliceData = ApplicationStorage.Instance.GetOrAddDataById(ApplicationData.Application);
+            var userPoliceData = ApplicationStorage.Instance.GetOrAddDataById((long)LocalStorageIdEnum.ApplicationData);
             if (userPoliceData.isUserPolicyAccepted)
             {
                 callback.SafeCall(UserPolicyResult.AlreadyAccepted);
@@ -77,7 +77,7 @@ namespace Belretec.Title
             // is recorded only once sign-in has returned.
             GooglePlayGamesWrapper.SignIn((ret) =>
             {
-                var appData = ApplicationStorage.Instance.GetOrAddDataById(ApplicationData.Application);
+                var appData = ApplicationStorage.Instance.GetOrAddDataById((long)LocalStorageIdEnum.ApplicationData);
                 appData.isUserPolicyAccepted = true;
                 appData.Save();
                                     
