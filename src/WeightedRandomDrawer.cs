@@ -30,6 +30,11 @@ namespace Belretec
             }
             return candidates[candidates.Count - 1].Key;
         }
+
+        public static T Draw(Dictionary<T, int> weights, Func<int, int, int> range = null)
+        {
+            return WeightedRandomDrawerInt<T>.Draw(weights, range);
+        }
     }
 
     /// <summary>

@@ -33,6 +33,14 @@ namespace Belretec.Event
         public ScrollPagingController controller;
 
         /// <summary>
+        /// Init with nothing to call when the banners are ready, as the home entrance starts it.
+        /// </summary>
+        public void Init()
+        {
+            Init(null);
+        }
+
+        /// <summary>
         /// The callback is always invoked: immediately when there is no event data or no banner,
         /// otherwise after every sprite load has finished.
         /// </summary>

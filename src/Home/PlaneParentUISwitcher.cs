@@ -501,12 +501,12 @@ namespace Belretec.Home {
             { PlaneUIName.Repatration, new RepatrationUIParameter() },
             { PlaneUIName.Composition, new CompositionUIParameter() },
             { PlaneUIName.Evolution, new EvolutionUIParameter() },
-            { PlaneUIName.DeckEditor, GetDeckEditorParameter(DeckEditorState.CardMenu) },
-            { PlaneUIName.SelectFavorite, GetDeckEditorParameter(DeckEditorState.MyPage) },
-            { PlaneUIName.PrepartionVersus, GetDeckEditorParameter(DeckEditorState.Versus) },
-            { PlaneUIName.PrepartionVersusByCode, GetDeckEditorParameter(DeckEditorState.VersusByCode) },
-            { PlaneUIName.PrepartionQuest, GetDeckEditorParameter(DeckEditorState.Quest) },
-            { PlaneUIName.PrepartionSiege, GetDeckEditorParameter(DeckEditorState.Siege) },
+            { PlaneUIName.DeckEditor, GetDeckEditorParameter((int)DECK_EDITOR_TYPE.RECOMMEND) },
+            { PlaneUIName.SelectFavorite, GetDeckEditorParameter((int)DECK_EDITOR_TYPE.FAVORITE) },
+            { PlaneUIName.PrepartionVersus, GetDeckEditorParameter((int)DECK_EDITOR_TYPE.PVP) },
+            { PlaneUIName.PrepartionVersusByCode, GetDeckEditorParameter((int)DECK_EDITOR_TYPE.PVP_BY_CODE) },
+            { PlaneUIName.PrepartionQuest, GetDeckEditorParameter((int)DECK_EDITOR_TYPE.QUEST) },
+            { PlaneUIName.PrepartionSiege, GetDeckEditorParameter((int)DECK_EDITOR_TYPE.SIEGE) },
             { PlaneUIName.Mission, new MissionUIParameter() },
             { PlaneUIName.PresentBox, new PresentBoxUIParameter() },
             { PlaneUIName.MyPage, new MyPageUIParameter() },
@@ -538,7 +538,7 @@ namespace Belretec.Home {
         /// </summary>
         private static PlaneUIParameter GetDeckEditorParameter(int deckEditorState)
         {
-            DeckEditorUIParameter deckEditorUIParameter = deckEditorState == DeckEditorState.MyPage
+            DeckEditorUIParameter deckEditorUIParameter = deckEditorState == (int)DECK_EDITOR_TYPE.FAVORITE
                 ? new FavoriteDeckEditorUIParameter()
                 : new DeckEditorUIParameter();
             return deckEditorUIParameter.SetDoAfterLoadingAction(cardUIObject =>

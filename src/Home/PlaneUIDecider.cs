@@ -43,9 +43,17 @@ namespace Belretec.Home
             }
         }
 
-        public static PlaneUIDecider SimpleDecider(PlaneUIName uiName, Object uiArg = null)
+        public static PlaneUIDecider SimpleDecider(PlaneUIName uiName, Object uiArg)
         {
             return new PlaneUISimpleDecider(uiName, uiArg);
+        }
+
+        /// <summary>
+        /// A screen opened with no argument.
+        /// </summary>
+        public static PlaneUIDecider SimpleDecider(PlaneUIName uiName)
+        {
+            return SimpleDecider(uiName, null);
         }
 
         public static PlaneUIDecider OneTimeArgumentDecider(PlaneUIName uiName, Object uiArg)

@@ -181,7 +181,7 @@ namespace Belretec.Home.Tutorial
 
             if (needRemoveComponent)
             {
-                target.gameObject.RemoveComponents<SortingLayerChanger>();
+                target.RemoveComponents<SortingLayerChanger>();
             }
         }
 

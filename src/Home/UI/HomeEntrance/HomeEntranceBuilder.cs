@@ -78,7 +78,7 @@ namespace Belretec.Home.UI.HomeEntrance
       Debug.LogWarning("### " + GetType().Name + " - Complete Preparation For Card: " + (Time.realtimeSinceStartup * 1000).ToString("n3"));
       
       Debug.LogWarning("### " + GetType().Name + " - Before Init Event Banner: " + (Time.realtimeSinceStartup * 1000).ToString("n3"));
-      eventBanner.Init(null);
+      eventBanner.Init();
       Debug.LogWarning("### " + GetType().Name + " - After Init Event Banner: " + (Time.realtimeSinceStartup * 1000).ToString("n3"));
 
       yield return SetupSummonEntranceButton();

@@ -36,7 +36,7 @@ namespace Belretec.Home.UI.HomeEntrance
       
       // Keyed by the card object; the weight is its rarityPoint, so e.g. points 1 and 3 give draw
       // chances of 25% and 75%.
-      var weightedCards = ownedCards.ToDictionary(ownedCard => ownedCard, ownedCard => (float)ownedCard.rarityPoint);
+      var weightedCards = ownedCards.ToDictionary(ownedCard => ownedCard, ownedCard => ownedCard.rarityPoint);
       var drawnCard = WeightedRandomDrawer<OwnedCardInfo>.Draw(weightedCards);
 
       return Option<long>.Some(drawnCard.id);
