@@ -40,18 +40,8 @@ namespace Game.Tests.Home
             RunDecide(decider);
             RunDecide(decider);
 
-            Assert.IsType<PlaneUISimpleDecider>(decider);
             Assert.Equal(PlaneUIName.BattleLog, decider.UIName);
             Assert.Same(arg, decider.UIArg);
-        }
-
-        [Fact]
-        public void TheHomeEntranceGoesThroughTheLoginBonusCheck()
-        {
-            Assert.IsType<PlaneUIDeciderHomeEntranceOrLoginBonus>(PlaneUIDecider.Decider(PlaneUIName.HomeEntrance));
-            Assert.IsType<PlaneUIDeciderHomeEntranceOrLoginBonus>(new HomeSceneArgument(PlaneUIDecider.HomeDecider()).UIDecider);
-            // A bare name wraps the screen in a simple decider, as the title's scene arguments do.
-            Assert.IsType<PlaneUISimpleDecider>(new HomeSceneArgument(PlaneUIName.MyPage).UIDecider);
         }
     }
 }

@@ -1,34 +1,79 @@
-using System.Collections.Generic;
+using System.Reflection;
+using Belretec.Common;
+using Belretec.Common.UI.Input;
 using Belretec.Settings.UI.Parts;
 using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests.Home
 {
+    [Collection("Engine")]
     public class SettingCategoryTests
     {
-        private class Tab : ISettingCategoryButton
+        private static readonly Sprite On = Sprite.Create(null, new Rect(0, 0, 1, 1), Vector2.zero, 1), Off = Sprite.Create(null, new Rect(0, 0, 1, 1), Vector2.zero, 1);
+
+        private static FieldInfo Field(string field)
         {
-            public readonly List<SettingCategory> seen = new List<SettingCategory>();
-            public void OnCategoryChanged(SettingCategory selectedCategory) { seen.Add(selectedCategory); }
+            return typeof(SettingCategoryButton).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance);
+        }
+
+        private static void Set(SettingCategoryButton button, string field, object value)
+        {
+            Field(field).SetValue(button, value);
+        }
+
+        /// <summary>
+        /// A tab of the settings popup with the parts its prefab gives it.
+        /// </summary>
+        private static SettingCategoryButton Tab(Scene scene, SettingCategory category)
+        {
+            var tab = new GameObject(category.ToString());
+            SceneManager.MoveGameObjectToScene(tab, scene);
+            var button = tab.AddComponent<SettingCategoryButton>();
+            Set(button, "category", category);
+            Set(button, "buttonEventTrigger", tab.AddComponent<ButtonEventTrigger>());
+            Set(button, "targetImage", tab.AddComponent<Image>());
+            Set(button, "targetCanvasGroup", new GameObject(category + " panel").AddComponent<CanvasGroup>());
+            Set(button, "buttonOnSprite", On);
+            Set(button, "buttonOffSprite", Off);
+            return button;
+        }
+
+        private static bool Shows(SettingCategoryButton tab)
+        {
+            var panel = (CanvasGroup)Field("targetCanvasGroup").GetValue(tab);
+            var shown = panel.alpha == 1f && panel.interactable && panel.blocksRaycasts;
+            // The selected tab shows its "on" sprite and cannot be pressed again.
+            Assert.Equal(shown ? On : Off, tab.GetComponent<Image>().sprite);
+            Assert.Equal(!shown, tab.GetComponent<ButtonEventTrigger>().interactable);
+            return shown;
         }
 
         [Fact]
-        public void EveryTabFollowsTheSelectedCategory()
+        public void TheSelectedTabShowsItsPanelAndTheOthersHideTheirs()
         {
-            var manager = new GameObject("settings").AddComponent<SettingCategoryManager>();
-            var sound = new Tab();
-            var notification = new Tab();
+            // J26: the tabs of the settings popup, told by SettingCategoryManager of the home scene.
+            var scene = SceneManager.CreateScene(ScenePath.Home.sceneName);
+            try
+            {
+                var sound = Tab(scene, SettingCategory.Sound);
+                var notification = Tab(scene, SettingCategory.Notification);
+                PlayerLoopRunner.RunFrame();
 
-            // A tab learns the current category as soon as it registers.
-            manager.RegisterCategoryButton(sound);
-            Assert.Equal(new[] { SettingCategory.Sound }, sound.seen);
+                Assert.True(Shows(sound));
+                Assert.False(Shows(notification));
 
-            manager.SelectCategory(SettingCategory.Notification);
-            manager.RegisterCategoryButton(notification);
+                notification.Select();
 
-            Assert.Equal(new[] { SettingCategory.Sound, SettingCategory.Notification }, sound.seen);
-            Assert.Equal(new[] { SettingCategory.Notification }, notification.seen);
+                Assert.False(Shows(sound));
+                Assert.True(Shows(notification));
+            }
+            finally
+            {
+                SceneManager.UnloadScene(scene);
+            }
         }
     }
 }
