@@ -17,7 +17,7 @@ namespace Belretec.Login
     /// shows the day's reward and then goes on to the home entrance with the home entrance's
     /// argument.
     /// </summary>
-    public class LoginBonusUIRoot : UIPrefabRoot<LoginBonusUIRoot, LoginBonusUIChildRoot>, IHomeSingletonMonoBehaviour, IPlaneUIStarter
+    public class LoginBonusUIRoot : UIPrefabRoot<LoginBonusUIRoot, LoginBonusUIChildRoot>, IPlaneUIStarter
     {
         private const int NormalState = 1;
 
