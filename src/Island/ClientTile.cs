@@ -3,11 +3,12 @@ namespace Belretec.Island
     using UnityEngine;
     using Elrezo;
     using Belretec.Common;
-    using TreasureEnum = Belretec.Common.Enum.TreasureEnum;
+    using Belretec.Common.Enum;
     using Belretec.Common.Storage;
     using Belretec.Common.Cache;
     using Belretec.Treasure;
     using System;
+    using TreasureType = Belretec.Common.Storage.TreasureType;
 
     /// <summary>
     /// Client-side view of one owned tile. Server calls must use OwnedTileId, while tile data

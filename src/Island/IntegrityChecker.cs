@@ -9,7 +9,7 @@ namespace Belretec.Island
 {
     public class IntegrityChecker
     {
-        static void Reset()
+        public static void Reset()
         {
             IslandError.Instance.FatalDataError(false);
         }

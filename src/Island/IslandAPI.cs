@@ -97,15 +97,15 @@ namespace Belretec.Island
             };
 
         /// <summary>
-        /// These enumerators are built once when the object is created, so each entry is the same
-        /// instance every time it is started again.
+        /// Each refetch is built anew every time it is started, so a second refetch of the same
+        /// kind sends its request again.
         /// </summary>
-        private Dictionary<APIType, IEnumerator> updateAPIs =
-            new Dictionary<APIType, IEnumerator>()
+        private Dictionary<APIType, Func<IEnumerator>> updateAPIs =
+            new Dictionary<APIType, Func<IEnumerator>>()
             {
-                { APIType.OwnedTiles, OwnedTilesCache.Instance.ForceUpdateCache() },
-                { APIType.OwnedItems, OwnedItemsCache.Instance.ForceUpdateCache() },
-                { APIType.UserStatus, UserStatusCache.Instance.ForceUpdateCache() },
+                { APIType.OwnedTiles, () => OwnedTilesCache.Instance.ForceUpdateCache() },
+                { APIType.OwnedItems, () => OwnedItemsCache.Instance.ForceUpdateCache() },
+                { APIType.UserStatus, () => UserStatusCache.Instance.ForceUpdateCache() },
             };
 
         private Dictionary<APIType, Action> actionsAfterUpdateAPI =
@@ -161,8 +161,8 @@ namespace Belretec.Island
 
                 var result = checkIntegrityFuncs[type]();
 
-                // A fatal result returns at once, so the set is not cleared and the remaining kinds
-                // are not checked this frame; they are checked again next frame.
+                // A fatal result raises the island's error, whose HasError stops every later
+                // check; the remaining kinds are not checked.
                 if (result == IntegrityCheckResult.FatalCollision)
                 {
                     Reset();
@@ -173,7 +173,7 @@ namespace Belretec.Island
                     Debug.LogWarning($"Update again: {type}");
                     // Refetch only this kind, then copy the server cache into the client objects;
                     // finishing queues it for another check.
-                    StartAPI(updateAPIs[type], new[] { type }, actionsAfterUpdateAPI[type]);
+                    StartAPI(updateAPIs[type](), new[] { type }, actionsAfterUpdateAPI[type]);
                 }
             }
 
@@ -185,6 +185,7 @@ namespace Belretec.Island
         private void Reset()
         {
             Debug.LogError("Need Reset");
+            IntegrityChecker.Reset();
         }
 
         /// <summary>

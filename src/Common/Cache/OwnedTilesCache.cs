@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Belretec.Network;
@@ -38,6 +39,19 @@ namespace Belretec.Common.Cache
             return (data.infos ?? new List<OwnedTileInfo>())
                 .Select(tile => new ServerTile(tile, positions.Find(p => p.ownedTileId == tile.ownedTileId)))
                 .ToList();
+        }
+
+        /// <summary>
+        /// Takes the given answer as the cache; without one, fetches it when the cache needs it.
+        /// </summary>
+        public IEnumerator UpdateCache(OwnedTilesResponseInfo response)
+        {
+            if (response == null)
+            {
+                yield return UpdateCache();
+                yield break;
+            }
+            Set(response);
         }
 
         /// <summary>
@@ -132,7 +146,9 @@ namespace Belretec.Common.Cache
         }
 
         /// <summary>
-        /// The listed tiles take these positions; a tile not listed keeps its own.
+        /// A move sends every tile on the island but the castle, so its answer is the whole
+        /// layout: the listed tiles take these positions, and any other tile but the castle is
+        /// in the warehouse.
         /// </summary>
         void IUpdateAccessor.OverwriteOwnedTilePositionInfos(List<OwnedTilePositionInfo> positionInfos)
         {
@@ -140,8 +156,14 @@ namespace Belretec.Common.Cache
             {
                 return;
             }
+            info.positions?.RemoveAll(p => !IsCastle(p.ownedTileId));
             OverwritePositions(positionInfos);
             AfterUpdate();
+        }
+
+        private bool IsCastle(long ownedTileId)
+        {
+            return SafeGetById(ownedTileId).FlatMap(tile => tile.TileData).Map(data => data.IsCastle).GetOrElse(false);
         }
 
         private void OverwriteInfos(List<OwnedTileInfo> ownedTileInfos)

@@ -40,21 +40,5 @@ namespace Belretec.Common.Cache
         {
             get { return carryOver; }
         }
-
-        /// <summary>
-        /// The same tile with another position; null puts it in the warehouse.
-        /// </summary>
-        public ServerTile WithPosition(OwnedTilePositionInfo position)
-        {
-            return new ServerTile(this, position);
-        }
-
-        public ServerTile WithLock(bool isLocked)
-        {
-            var tile = new ServerTile(this);
-            tile.Coordinates = Coordinates;
-            tile.locked = isLocked;
-            return tile;
-        }
     }
 }

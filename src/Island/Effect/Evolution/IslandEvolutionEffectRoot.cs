@@ -35,7 +35,7 @@ namespace Belretec.Island.Effect.Evolution
 
         private IEnumerator InitCache()
         {
-            yield return StartCoroutine(OwnedTilesCache.Instance.UpdateCache());
+            yield return StartCoroutine(OwnedTilesCache.Instance.UpdateCache((OwnedTilesResponseInfo) null));
         }
 
         private IslandEvolutionParameter LoadSceneArgument()

@@ -11,11 +11,12 @@ namespace Belretec.Island.UI.TileInformation
     {
         [SerializeField] private TileInformationUIRoot root;
 
-        private bool isLocked;
-
+        /// <summary>
+        /// The lock state is read from the tile on each tap (TileInformationUIRoot.Lock), so
+        /// nothing is kept here.
+        /// </summary>
         public void Init(bool isLocked)
         {
-            this.isLocked = isLocked;
         }
 
         protected override void Start()
