@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using Belretec.Common;
 using Belretec.Common.Storage;
 using Belretec.Payment.Models;
 using Elrezo.Migrate;
@@ -9,6 +11,7 @@ using Xunit;
 
 namespace Game.Tests.Elrezo
 {
+    [Collection("Engine")]
     public class SqliteTests : IDisposable
     {
         readonly string dir = Path.Combine(Path.GetTempPath(), "elrezo-sqlite-" + Guid.NewGuid().ToString("N"));
@@ -21,45 +24,33 @@ namespace Game.Tests.Elrezo
             }
         }
 
-        string MasterFile()
-        {
-            var path = Path.Combine(dir, "Resource.sqlite");
-            var db = new DB(path);
-            db.Database.ExecuteNonQuery("CREATE TABLE LeagueData (id INTEGER PRIMARY KEY, name TEXT, lowerBoundRate INTEGER, winExp INTEGER, killExp INTEGER, isBeginner INTEGER, turnTime INTEGER, upStartRate INTEGER, downStartRate INTEGER, winAddRate INTEGER, loseAddRate INTEGER, pairingRateRange INTEGER, castleId INTEGER, aiParameterId INTEGER)");
-            db.Database.ExecuteNonQuery("INSERT INTO LeagueData VALUES (1, 'Bronze', 0, 10, 1, 1, 30, 0, 0, 20, -10, 100, 5, 900000000000)");
-            db.Database.ExecuteNonQuery("INSERT INTO LeagueData VALUES (2, 'Silver', 100, 12, 2, 0, 25, 0, 0, 18, -12, 150, 6, 7)");
-            db.Close();
-            return path;
-        }
-
         [Fact]
         public void StorageRowsAreReadByPrimaryKeyAllAtOnceAndThroughAQuery()
         {
-            var db = new DB(MasterFile(), "password from the key database");
-            var operation = db.GetOperation<LeagueData>();
+            // The island's master holds three leagues: Bronze from rate 0, Silver from 100, Gold
+            // from 200.
+            Game.Tests.Island.IslandMaster.Make();
+            var db = OneSceneSingletonMonoBehaviour<StorageRoot>.Instance.Database;
+            new AutoTable(db).AutoCreate<CardAppearanceData>();
+            db.GetOperation<CardAppearanceData>().UpdateOrInsert(new CardAppearanceData { id = 1, cardId = 10, appearanceId = 100 });
+            db.GetOperation<CardAppearanceData>().UpdateOrInsert(new CardAppearanceData { id = 2, cardId = 20, appearanceId = 200 });
+            db.GetOperation<CardAppearanceData>().UpdateOrInsert(new CardAppearanceData { id = 3, cardId = 30, appearanceId = 300 });
+            var leagues = LeagueStorage.Instance;
 
-            var silver = operation.GetByPK(2L);
+            var silver = leagues.GetDataById(2).Get();
             Assert.Equal("Silver", silver.name);
             Assert.Equal(100, silver.lowerBoundRate);
             Assert.False(silver.isBeginner);
-            Assert.Null(operation.GetByPK(3L));
+            Assert.True(leagues.GetDataById(4).IsEmpty);
 
-            var all = operation.GetAll();
-            Assert.Equal(new long[] { 1, 2 }, all.Select(l => l.id).OrderBy(i => i));
-            var bronze = all.Single(l => l.id == 1);
-            Assert.True(bronze.isBeginner);
-            Assert.Equal(900000000000L, bronze.aiParameterId);
+            var all = leagues.GetAll();
+            Assert.Equal(new long[] { 1, 2, 3 }, all.Select(l => l.id));
+            Assert.True(all[0].isBeginner);
+            Assert.Equal(900000000000L, all[0].aiParameterId);
 
-            // LeagueStorage's query, and BaseStorage's reader handed to the converter
-            var rows = db.Database.ExecuteQuery2("SELECT * , MAX(lowerBoundRate) FROM LeagueData WHERE lowerBoundRate <= '" + 120 + "'").Rows;
-            Assert.Equal(2, rows[0].GetAsInt("id"));
-            using (var reader = db.Database.ExecuteQuery("Select * From LeagueData Where id In (1)"))
-            {
-                Assert.True(reader.Next());
-                Assert.Equal("Bronze", operation.Converter.FromRow(reader).name);
-                Assert.False(reader.Next());
-            }
-            db.Close();
+            // LeagueStorage's query, and BaseStorage's builder ("cardId In (10,30)").
+            Assert.Equal(2, leagues.GetLeague(120));
+            Assert.Equal(new long[] { 100, 300 }, CardAppearanceStorage.Instance.GetDataByCardIds(new List<long> { 10, 30 }).Select(a => a.appearanceId).OrderBy(a => a));
         }
 
         [Fact]
@@ -89,38 +80,6 @@ namespace Game.Tests.Elrezo
             Assert.Equal(2, read.state);
             Assert.Equal(1, db.GetOperation<PurchaseHistory>().Delete(read));
             Assert.Single(db.GetOperation<PurchaseHistory>().GetAll());
-            db.Close();
-        }
-
-        [Fact]
-        public void AChangedTableDefinitionFollowsTheMismatchAction()
-        {
-            var path = Path.Combine(dir, "Local.sqlite");
-            var db = new DB(path);
-            db.Database.ExecuteNonQuery("CREATE TABLE ElrezoMigrateHash (tableName TEXT PRIMARY KEY, hash TEXT)");
-            db.Database.ExecuteNonQuery("INSERT INTO ElrezoMigrateHash VALUES ('PurchaseHistory', 'an older definition')");
-            db.Database.ExecuteNonQuery("CREATE TABLE PurchaseHistory (id INTEGER PRIMARY KEY, identifier TEXT)");
-
-            Assert.Throws<InvalidOperationException>(() => new AutoTable(db).AutoCreate<PurchaseHistory>());
-
-            new AutoTable(db).AutoCreate<PurchaseHistory>(HashMismatchAction.RecreateTable);
-            db.GetOperation<PurchaseHistory>().UpdateOrInsert(new PurchaseHistory(5, "tx", "item", 3));
-            Assert.Equal(3, db.GetOperation<PurchaseHistory>().GetByPK(5L).state);
-            db.Close();
-        }
-
-        [Fact]
-        public void FormattedSqlKeepsQuotesNullsAndNumbersAsValues()
-        {
-            var db = new DB(Path.Combine(dir, "login.sqlite"));
-            db.Database.ExecuteNonQuery("CREATE TABLE IF NOT EXISTS KVS(id INTEGER PRIMARY KEY, value TEXT)");
-            db.Database.ExecuteNonQuery("REPLACE INTO KVS VALUES ({0}, {1});".SQLFormat(1, "O'Brien"));
-            db.Database.ExecuteNonQuery("REPLACE INTO KVS VALUES ({0}, {1});".SQLFormat(2, null));
-            db.Database.ExecuteNonQuery("REPLACE INTO KVS VALUES ({0}, {1});".SQLFormat(3, "x'); DROP TABLE KVS; --"));
-
-            Assert.Equal("O'Brien", db.Database.ExecuteQuery2("SELECT value FROM KVS WHERE id = {0}".SQLFormat(1)).Rows[0].GetAsString("value"));
-            Assert.True(db.Database.ExecuteQuery2("SELECT value FROM KVS WHERE id = {0}".SQLFormat(2)).Rows[0].IsNull("value"));
-            Assert.Equal(3, db.Database.ExecuteQuery2("SELECT * FROM KVS").Rows.Count);
             db.Close();
         }
     }

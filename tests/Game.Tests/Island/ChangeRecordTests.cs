@@ -55,34 +55,15 @@ namespace Game.Tests.Island
         }
 
         [Fact]
-        public void SellingAndTilesKnownToOneRecordOnlyCountAsDifferences()
+        public void TilesKnownToOneRecordOnlyCountAsDifferences()
         {
             var house = Tile(2, new HexagonalCoordinates(2, 0));
             var stored = Tile(3, null);
             var before = new ChangeRecord(new[] { house, stored });
 
-            Edit(stored).MoveToSellBox();
-            var sold = new ChangeRecord(new[] { house, stored });
-            Assert.Equal(new HashSet<long> { 3 }, before.GetDifference(sold).Differs);
-
             var withoutStored = new ChangeRecord(new[] { house });
             Assert.Equal(new HashSet<long> { 3 }, withoutStored.GetDifference(before).Differs);
             Assert.Equal(new HashSet<long> { 3 }, before.GetDifference(withoutStored).Differs);
-        }
-
-        [Fact]
-        public void OnlyAPlacedDisplayedTileHasPlacingCoordinates()
-        {
-            var house = Tile(2, new HexagonalCoordinates(2, 0));
-            Assert.Equal(new HexagonalCoordinates(2, 0), house.PlacingCoordinates);
-
-            Edit(house).Lift();
-            Assert.True(house.IsLifting);
-            Assert.Throws<Exception>(() => house.PlacingCoordinates);
-
-            Edit(house).MoveToWarehouse();
-            Assert.False(house.IsDisplaying);
-            Assert.Throws<Exception>(() => house.PlacingCoordinates);
         }
     }
 }

@@ -19,7 +19,7 @@ namespace Game.Tests.Network
     public class APIRequestTests
     {
         /// <summary>Answers every request with one status and body, as the server would.</summary>
-        private class FixedServer : AbstractHttpClient
+        internal class FixedServer : AbstractHttpClient
         {
             private readonly int status;
             private readonly string body;

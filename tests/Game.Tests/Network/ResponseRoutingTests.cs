@@ -1,9 +1,10 @@
-using System.Collections.Generic;
 using System.Linq;
 using Belretec.Network;
+using Belretec.Network.API;
 using Belretec.Network.API.Models;
 using Belretec.Network.API.Models.Responses;
 using Elrezo.Json;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests.Network
@@ -34,24 +35,25 @@ namespace Game.Tests.Network
         [Fact]
         public void TheMultiCallHandsEachResultOnlyToTheRequestOfItsType()
         {
-            // The caches batch their requests into /api/multi/wrapped_sequential (MultiManager); the answers come back
-            // as one list of hinted results, and each request picks its own.
-            var json = "{\"infoType\":\"WrappedSequentialResponseInfo\",\"results\":["
+            // The caches batch their requests into /api/multi/wrapped_sequential; the answers come back
+            // as one list of hinted results, and MultiManager offers each to every request.
+            Game.Tests.Home.EngineScenes.LoadSingletons();
+            var server = new APIRequestTests.FixedServer(200, "{\"resultCode\":1,\"entry\":{\"infoType\":\"WrappedSequentialResponseInfo\",\"results\":["
                 + "{\"infoType\":\"UserStatusResponseInfo\",\"userStatusInfo\":{\"infoType\":\"UserStatusInfo\",\"userTreasureInfo\":{\"infoType\":\"UserTreasureInfo\",\"gold\":300,\"gem\":5,\"freeGem\":5,\"paidGem\":0,\"items\":[]},\"boosts\":[]}},"
                 + "{\"infoType\":\"StatusesResponseInfo\",\"statuses\":[{\"infoType\":\"MissionStatusInfo\",\"id\":4,\"missionId\":40,\"status\":1,\"progress\":[]}]}"
-                + "]}";
-            var response = HintJsonizer().FromJson<WrappedSequentialResponseInfo>(json);
+                + "]}}");
 
             UserStatusResponseInfo status = null;
             StatusesResponseInfo missions = null;
             var statusCalls = 0;
-            var requests = new List<RequestInfoBase>
-            {
+            var routine = new MultiManager(new BelretecClient(server, HintJsonizer())).WrappedSequentialCR(
                 new UserManager(null).makeUserStatusRequestInfo().OnSuccess(r => { status = r; statusCalls++; }),
                 new MissionManager(null).makeStatusesRequestInfo().OnSuccess(r => missions = r),
-                new UserCardManager(null).makeOwnedCardsRequestInfo().OnSuccess(r => Assert.Fail("no owned cards were answered")),
-            };
-            response.results.ForEach(result => requests.ForEach(request => request.Try(result)));
+                new UserCardManager(null).makeOwnedCardsRequestInfo().OnSuccess(r => Assert.Fail("no owned cards were answered")));
+            for (var frame = 0; frame < 100 && routine.MoveNext(); frame++)
+            {
+                PlayerLoopRunner.RunFrame();
+            }
 
             Assert.Equal(1, statusCalls);
             Assert.Equal(300, status.userStatusInfo.userTreasureInfo.gold);
