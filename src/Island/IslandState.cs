@@ -13,6 +13,11 @@ namespace Belretec.Island
         public const int PlacingHome = IslandSceneState.HomePlacing;
         public const int PickingHome = IslandSceneState.HomePicking;
 
+        // The tile command menu's names: a tile being moved is placed anew, then the island is back
+        // at its top.
+        public const int Moving = PlacingHome;
+        public const int Top = NormalHome;
+
         public const int NormalEditing = IslandSceneState.EditingNormal;
         public const int LiftingEditing = IslandSceneState.EditingLifting;
         public const int PlacingEditing = IslandSceneState.EditingPlacing;

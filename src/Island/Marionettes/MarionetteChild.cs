@@ -1,4 +1,5 @@
 using UnityEngine;
+using Belretec.Card;
 using Belretec.CharacterBody;
 using Belretec.Island.Marionettes;
 using System;
@@ -111,7 +112,7 @@ namespace Belretec.Island.Marionettes
 			MA.Variables.ResetLiftedTileFlag();
 
 			MA.ClearQueue();
-			(new Belretec.Card.ActionOnLiftingTile()).Act(MA);
+			(new ActionOnLiftingTile()).Act(MA);
 			return true;
 		}
 	}

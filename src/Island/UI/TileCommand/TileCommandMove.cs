@@ -25,7 +25,7 @@ namespace Belretec.Island.UI.TileCommand
             }
             // The original coordinates are saved so the move can be put back; Coordinates must
             // have a value here.
-            IslandSceneRoot.Instance.ChangeState(IslandState.PlacingHome);
+            IslandSceneRoot.Instance.ChangeState(IslandState.Moving);
             OneSceneSingletonMonoBehaviour<IslandVariables>.Instance.SetMovintTileOriginalCoordinates(
                     coreTile.Coordinates.Value
                 );

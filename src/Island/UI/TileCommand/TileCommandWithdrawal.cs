@@ -33,7 +33,7 @@ namespace Belretec.Island.UI.TileCommand
                 );
             OneSceneSingletonMonoBehaviour<IslandVariables>.Instance.SelectingOwnedTileId.SetValue(null);
             IslandUtility.ConfirmEditingSilently();
-            IslandSceneRoot.Instance.ChangeState(IslandState.NormalHome);
+            IslandSceneRoot.Instance.ChangeState(IslandState.Top);
             additionalAction.SafeCall();
         }
 
