@@ -58,18 +58,20 @@ namespace Belretec.PresentBox {
             CommonUIInstantiater.LeftCardListPillar(frameTransform);
             CommonUIInstantiater.RightCardListPillar(frameTransform);
 
-            CornerDecorationInstantiater.CreateDecoration(MarblePlateInstantiater.CreatePlate(buttonsMarblePlateTransform)
+            MarblePlateInstantiater.CreatePlate(buttonsMarblePlateTransform)
                 .SetWhiteColor()
-                .CornerDecorationParent)
+                .CornerDecorationParent
+                    .CreateDecoration()
                     .SetDecoration(CornerDecoration.Corner.TopLeft, CornerDecoration.Pattern.Normal)
                     .SetDecoration(CornerDecoration.Corner.TopRight, CornerDecoration.Pattern.Normal)
                     .HideDecoration(CornerDecoration.Corner.BottomLeft)
                     .HideDecoration(CornerDecoration.Corner.BottomRight)
                     .SetWhiteColor();
 
-            CornerDecorationInstantiater.CreateDecoration(MarblePlateInstantiater.CreatePlate(foundationMarblePlateTransform)
+            MarblePlateInstantiater.CreatePlate(foundationMarblePlateTransform)
                 .SetWhiteColor()
-                .CornerDecorationParent)
+                .CornerDecorationParent
+                    .CreateDecoration()
                     .SetDecoration(CornerDecoration.Corner.TopLeft, CornerDecoration.Pattern.Normal)
                     .SetDecoration(CornerDecoration.Corner.TopRight, CornerDecoration.Pattern.SmallGrass)
                     .SetDecoration(CornerDecoration.Corner.BottomLeft, CornerDecoration.Pattern.SmallGrass)

@@ -1,12 +1,13 @@
 namespace Belretec.Common.UI
 {
   using UnityEngine;
+  using static Belretec.Common.PrefabInstantiater;
 
-  public class CornerDecorationInstantiater : PrefabInstantiater
+  public static class CornerDecorationInstantiater
   {
     private const string PrefabPath = "Prefabs/Common/UI/CornerDecoration";
 
-    public static CornerDecoration CreateDecoration(RectTransform parentTransform)
+    public static CornerDecoration CreateDecoration(this RectTransform parentTransform)
     {
       // The resident prefab is preferred; loading from PrefabPath is the fallback and logs a
       // warning.

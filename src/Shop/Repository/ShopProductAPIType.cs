@@ -6,6 +6,11 @@ namespace Belretec.Shop.Repository
     public enum ShopProductAPIType
     {
         GameResource,
+        /// <summary>
+        /// A product bought with the game's own currency: GameResource under the name the server's
+        /// goods are read by.
+        /// </summary>
+        Buy = GameResource,
         ExtendOwnedCardsMax,
         RealMoney
     }

@@ -190,7 +190,7 @@ namespace Belretec.Shop.Repository
         public ShowcaseProductModel(ShopGoodsInfo shopGoodsInfo)
         {
             {
-                apiType = shopGoodsInfo.shopProductApiType == (int)ShopProductApiType.BuyItem ? ShopProductAPIType.GameResource : ShopProductAPIType.ExtendOwnedCardsMax;
+                apiType = shopGoodsInfo.shopProductApiType == (int)ShopProductApiType.BuyItem ? ShopProductAPIType.Buy : ShopProductAPIType.ExtendOwnedCardsMax;
             }
             shopProductId = shopGoodsInfo.id;
             name = shopGoodsInfo.name;

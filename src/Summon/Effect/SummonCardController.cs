@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Assertions;
 using UnityEngine.UI;
+using Belretec.Card.UI;
 using Belretec.Common.AssetBundleYard;
 using Belretec.Common.UI.PartsBuilder;
 using Belretec.Network.API.Models;
@@ -70,7 +71,7 @@ namespace Belretec.Summon.Effect
         /// <returns>ロードが終わった感</returns>
         public IEnumerator PreloadCardAssets(IEnumerable<RewardTreasureInfo> rewards)
         {
-            // Rewards are built one at a time, each a frame before the next
+            // Rewards are built one at a time, each waiting for its build before the next
             // starts.
             foreach (var reward in rewards)
             {
@@ -81,16 +82,29 @@ namespace Belretec.Summon.Effect
                 {
                     continue;
                 }
-                if (gachaRewardTreasurePrefab == null)
+                Component treasure;
+                if (reward.IsCard)
                 {
-                    gachaRewardTreasurePrefab = Resources.Load<GameObject>(GachaRewardTreasurePath);
+                    // The builder is parented to the stage for building; the object is moved to the
+                    // waiting parent below once its components are set up.
+                    WholeCardBuilder builder = CardPartsInstantiater.WholeCard(stageTransform);
+                    builder.Build(rewardData.cardId);
+                    yield return new WaitWhile(() => builder.IsLoading);
+                    treasure = builder;
                 }
+                else
+                {
+                    if (gachaRewardTreasurePrefab == null)
+                    {
+                        gachaRewardTreasurePrefab = Resources.Load<GameObject>(GachaRewardTreasurePath);
+                    }
 
-                // The object is built on the stage; it is moved to the waiting parent below once
-                // its image is set up.
-                GachaRewardTreasure treasure = Instantiate(gachaRewardTreasurePrefab, stageTransform).GetComponent<GachaRewardTreasure>();
-                treasure.Init(reward);
-                yield return null;
+                    // Items are shown by their treasure image.
+                    GachaRewardTreasure rewardTreasure = Instantiate(gachaRewardTreasurePrefab, stageTransform).GetComponent<GachaRewardTreasure>();
+                    rewardTreasure.Init(reward);
+                    yield return null;
+                    treasure = rewardTreasure;
+                }
 
                 treasure.transform.localPosition = Vector3.zero;
                 treasure.transform.SetParent(waitingTransform, false);

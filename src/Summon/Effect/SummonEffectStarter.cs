@@ -1,5 +1,4 @@
 using System.Collections;
-using AssetFileLoaders;
 using UnityEngine;
 using AssetFileLoaders;
 using Belretec.Common;

@@ -1,9 +1,18 @@
+using System;
 using System.Collections.Generic;
 using Belretec.Common.Cache;
+using Elrezo.Concurrent;
+using Belretec.Common.Enum;
 using Belretec.Common.Storage;
+using Belretec.Network;
+using Belretec.Network.API.Dummies;
 using Belretec.Network.API.Models;
 using Belretec.Network.API.Models.Responses;
+using Belretec.Summon.UI.Entrance;
 using Belretec.Summon.UI.Models;
+using Game.Tests.Card;
+using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Game.Tests.Shop
@@ -13,16 +22,34 @@ namespace Game.Tests.Shop
     {
         private const int GemType = 10;
 
-        private static GachaModel Gacha(long id, int cost, int limitCount)
+        /// <summary>The draw route of the server, counting the draws it was asked for.</summary>
+        public class Server
+        {
+            public int Draws;
+            public DrawGachaResponseInfo Answer;
+
+            [MatchURL("/api/gacha/draw_gacha")]
+            public DrawGachaResponseInfo Draw()
+            {
+                Draws++;
+                return Answer;
+            }
+        }
+
+        private static GachaModel Gacha(long id, int cost, int limitCount, long eventId = 1)
         {
             var data = new GachaData { id = id, treasureType = GemType, cost = cost, limitCount = limitCount, total = 10 };
-            return new GachaModel(1, 1, data);
+            return new GachaModel(1, eventId, data);
+        }
+
+        private static UserStatusInfo Status(int gem)
+        {
+            return new UserStatusInfo(new UserTreasureInfo(null, 0, gem, gem, 0, new List<OwnedItemInfo>()), new List<BoostInfo>());
         }
 
         private static void SetGems(int gem, params GachaStatusInfo[] statuses)
         {
-            UserStatusCache.Instance.Set(new UserStatusResponseInfo(new UserStatusInfo(
-                new UserTreasureInfo(null, 0, gem, gem, 0, new List<OwnedItemInfo>()), new List<BoostInfo>())));
+            UserStatusCache.Instance.Set(new UserStatusResponseInfo(Status(gem)));
             GachaStatusesCache.Instance.Set(new GachaStatusesResponseInfo(new List<GachaStatusInfo>(statuses)));
         }
 
@@ -38,13 +65,57 @@ namespace Game.Tests.Shop
         }
 
         [Fact]
-        public void ALimitUsedUpOrTooFewGemsMeansNoDraw()
+        public void ADrawSpendsTheGemsAndGivesTheCardThoughTheTilesWereNeverLoaded()
         {
-            SetGems(50, new GachaStatusInfo(21, 6));
+            // J19: the summoning state draws through GachaManager.DrawGachaEnumerator; the summon screen loads
+            // no owned tiles before it.
+            SetGems(300, new GachaStatusInfo(21, 1));
+            CardMaster.SetPlayer();
+            typeof(BaseCache<OwnedTilesCache, OwnedTilesResponseInfo>).GetField("info", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .SetValue(OwnedTilesCache.Instance, null);
+            var card = new RewardTreasureInfo(new TreasureInfo((int)TreasureEnum.Card, 0, 1, null, null, null), false, null,
+                new OwnedCardInfo(501, CardMaster.Hero, 0, 1, false, 1));
+            ShopServer.AnswerWith(new Server
+            {
+                Answer = new DrawGachaResponseInfo(new GachaTreasureInfo(new List<RewardTreasureInfo> { card }),
+                    new List<GachaStatusInfo> { new GachaStatusInfo(21, 2) }, Status(200)),
+            });
+            Result<DrawGachaResponseInfo> result = null;
 
-            Assert.False(Gacha(21, 10, 5).CanBuy());
-            Assert.False(Gacha(22, 100, -1).CanBuy());
-            Assert.True(Gacha(23, 50, 1).CanBuy());
+            ShopServer.Run(NetworkMaster.Instance.GachaManager.DrawGachaEnumerator(21, r => result = r));
+
+            Assert.True(result.Success);
+            Assert.Equal(200, UserStatusCache.Instance.GetTreausreByEnum(TreasureEnum.Gem));
+            Assert.Equal(CardMaster.Hero, CardMaster.OwnedCard(501).cardId);
+            Assert.Equal(1, Gacha(21, 100, 3).GetBuyableCount());
+        }
+
+        [Fact]
+        public void AGachaOfAnEndedEventIsRefusedBeforeAnyRequest()
+        {
+            var server = new Server();
+            ShopServer.AnswerWith(server);
+            SetGems(300);
+            var now = DateTime.Now;
+            AllEventsCache.Instance.Set(new AllEventsResponseInfo(new AllEventInfo(
+                new List<EventInfo> { new EventInfo(1, now.AddDays(-7), now.AddMinutes(-1), 0), new EventInfo(2, now.AddDays(-7), now.AddDays(7), 0) },
+                new List<BannerInfo>(), new List<EffectInfo>(), new List<BattleEventInfo>(), new List<LimitedQuestInfo>(), new List<LimitedGachaInfo>())));
+            var screen = new GameObject("summon");
+            SceneManager.MoveGameObjectToScene(screen, ShopServer.Home());
+            var root = screen.AddComponent<SummonEntranceRoot>();
+            try
+            {
+                Assert.True(Gacha(21, 100, 5, eventId: 2).IsAvailable(now));
+
+                SummonEntranceChildRoot.SetGachaModel(Gacha(21, 100, 5, eventId: 1));
+                root.ChangeState(SummonEntranceState.Summoning);
+
+                Assert.Equal(0, server.Draws);
+            }
+            finally
+            {
+                UnityEngine.Object.DestroyImmediate(screen);
+            }
         }
     }
 }

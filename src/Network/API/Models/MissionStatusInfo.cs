@@ -52,8 +52,8 @@ namespace Belretec.Network.API.Models
             {
                 switch ((MissionStatusType) status)
                 {
-                    case MissionStatusType.Challenge:
-                        // Challenge becomes Completed once every quota is met, even before
+                    case MissionStatusType.UnderChallenge:
+                        // UnderChallenge becomes Completed once every quota is met, even before
                         // the server changes the status.
                         if (IsCompleted())
                         {
@@ -65,8 +65,9 @@ namespace Belretec.Network.API.Models
                         }
                     case MissionStatusType.Received:
                         return MissionStatusTypeOnClient.Received;
-                    // Any other value is logged as errors and shown as Challenge, so
+                    // Fail and any unknown value are logged as errors and shown as Challenge, so
                     // the client still gets a usable status.
+                    case MissionStatusType.Fail:
                     default:
                         UnityEngine.Debug.LogError($"Undefined mission status type: {status}");
                         return MissionStatusTypeOnClient.Challenge;

@@ -120,7 +120,7 @@ namespace Belretec.Summon.UI.Entrance
         /// <summary>
         /// Intentionally left empty so that closing the screen takes no action here.
         /// </summary>
-        public void CloseScreen()
+        public override void CloseScreen()
         {
         }
 
