@@ -1,14 +1,42 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using Belretec.Common.Cache;
+using Belretec.Network;
+using Belretec.Network.API.Dummies;
 using Belretec.Network.API.Models;
+using Belretec.Network.API.Models.Responses;
 using Belretec.PresentBox;
+using Game.Tests.Card;
 using Xunit;
 
 namespace Game.Tests.Shop
 {
+    [Collection("Shop caches")]
     public class PresentBoxTests
     {
         private const int Card = 3, Tile = 4, Item = 5, Gem = 10, Gold = 11, Ration = 12;
+
+        /// <summary>The present routes of the server: the unreceived box and the claim, keeping the ids claimed.</summary>
+        public class Server
+        {
+            public long[] Claimed;
+            public List<PresentBoxInfo> Unreceived;
+            public ReceiveResponseInfo Answer;
+
+            [MatchURL("/api/present/unopen_box_list")]
+            public UnopenBoxListResponseInfo UnopenBoxList()
+            {
+                return new UnopenBoxListResponseInfo(Unreceived.Count, Unreceived);
+            }
+
+            [MatchURL("/api/present/receive")]
+            public ReceiveResponseInfo Receive(long[] presentBoxIds)
+            {
+                Claimed = presentBoxIds;
+                return Answer;
+            }
+        }
 
         private static PresentBoxInfo Present(long id, int treasureType, bool opened)
         {
@@ -29,17 +57,10 @@ namespace Game.Tests.Shop
         }
 
         [Fact]
-        public void TheBoxOpensOnEveryUnreceivedGift()
-        {
-            // J22: the filter the present box starts with (PresentBoxUIVariables.Init).
-            var filter = new PresentBoxFilter(SelectingPresentBoxCategory.All, SelectingPresentBoxGroup.BeforeReceive);
-
-            Assert.Equal(new long[] { 1, 2, 3, 4, 6 }, Ids(filter));
-        }
-
-        [Fact]
         public void EachCategoryTabSelectsItsTreasures()
         {
+            // J22: the box opens on every unreceived gift (PresentBoxUIVariables.Init); the tabs narrow it.
+            Assert.Equal(new long[] { 1, 2, 3, 4, 6 }, Ids(new PresentBoxFilter(SelectingPresentBoxCategory.All, SelectingPresentBoxGroup.BeforeReceive)));
             Assert.Equal(new long[] { 1 }, Ids(new PresentBoxFilter(SelectingPresentBoxCategory.Captain, SelectingPresentBoxGroup.BeforeReceive)));
             Assert.Equal(new long[] { 2 }, Ids(new PresentBoxFilter(SelectingPresentBoxCategory.Island, SelectingPresentBoxGroup.BeforeReceive)));
             Assert.Equal(new long[] { 3 }, Ids(new PresentBoxFilter(SelectingPresentBoxCategory.Item, SelectingPresentBoxGroup.BeforeReceive)));
@@ -65,6 +86,44 @@ namespace Game.Tests.Shop
             Assert.Equal(2, bank.FilteredCount(receivedFilter.GroupFilter));
             Assert.True(bank.GetDataById(1).Get().opened);
             Assert.True(bank.GetDataById(99).IsEmpty);
+        }
+
+        [Fact]
+        public void ACardPresentIsClaimedWhileTheCardListHasRoomForIt()
+        {
+            // J22: PresentBoxCache lists the unreceived box from the server; a claim asks whether the cards fit
+            // (PresentBoxUIUtility.CanGetCards), goes through PresentManager.ReceiveEnumerator, and the claiming
+            // state then overwrites the box with the answer's presents.
+            // Eight of the player's owned cards count (captains only), and nine fit.
+            CardMaster.SetPlayer();
+            UserInfoCache.Instance.Set(new UserResponseInfo(new UserInfo(1, "user", "", 9, 50, 0, 0, 1, "", 0, 1)));
+            UserStatusCache.Instance.Set(new UserStatusResponseInfo(new UserStatusInfo(
+                new UserTreasureInfo(null, 0, 0, 0, 0, new List<OwnedItemInfo>()), new List<BoostInfo>())));
+            var card = new RewardTreasureInfo(new TreasureInfo(Card, 0, 1, null, null, null), false, null,
+                new OwnedCardInfo(110, CardMaster.OtherHero, 0, 1, false, 1));
+            var server = new Server
+            {
+                Unreceived = new List<PresentBoxInfo> { Present(1, Card, false) },
+                Answer = new ReceiveResponseInfo(new List<PresentBoxInfo> { Present(1, Card, true) }, new List<RewardTreasureInfo> { card },
+                    new UserTreasureInfo(null, 0, 0, 0, 0, new List<OwnedItemInfo>())),
+            };
+            ShopServer.AnswerWith(server);
+            ShopServer.Home();
+            var box = PresentBoxCache.Instance;
+            box.Clear();
+            List<long> listed = null;
+            ShopServer.Run(box.GetList(1, result => listed = result.PresentBoxIds,
+                new PresentBoxFilter(SelectingPresentBoxCategory.All, SelectingPresentBoxGroup.BeforeReceive)));
+            Assert.Equal(new long[] { 1 }, listed);
+            Assert.True(PresentBoxUIUtility.CanGetCards(1));
+            Assert.False(PresentBoxUIUtility.CanGetCards(2));
+
+            ShopServer.Run(NetworkMaster.Instance.PresentManager.ReceiveEnumerator(listed, result => box.Overwrite(result.Result.presentBoxList)));
+
+            Assert.Equal(new long[] { 1 }, server.Claimed);
+            Assert.Equal(CardMaster.OtherHero, CardMaster.OwnedCard(110).cardId);
+            Assert.False(PresentBoxUIUtility.CanGetCards(1));
+            Assert.True(box.GetDataById(1).Get().opened);
         }
     }
 }

@@ -36,6 +36,8 @@ namespace Game.Tests.Shop
             typeof(NetworkMaster).GetField("client", BindingFlags.NonPublic | BindingFlags.Instance)
                 .SetValue(NetworkMaster.Instance, new BelretecClient(client, NetworkMaster.Instance.Jsonizer));
             NetworkMaster.Instance.CleanManager();
+            // The default handler, which skips the resource check, whatever observer an earlier test left.
+            NetworkMaster.Instance.ResetAPIErrorHandler();
         }
 
         /// <summary>The Home scene, where the plane screens and their singletons live.</summary>

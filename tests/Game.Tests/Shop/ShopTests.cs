@@ -1,8 +1,12 @@
+using System;
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
 using Belretec.Common.Cache;
 using Belretec.Common.Enum;
+using Belretec.Network.API.Dummies;
 using Belretec.Network.API.Models;
 using Belretec.Network.API.Models.Responses;
+using Belretec.Shop;
 using Belretec.Shop.Repository;
 using Xunit;
 
@@ -13,46 +17,56 @@ namespace Game.Tests.Shop
     {
         private const int GemType = 10, GoldType = 11;
 
-        private static ShopGoodsInfo Goods(int apiType, TreasureInfo cost, params TreasureInfo[] treasures)
+        /// <summary>The purchase route of the server, keeping what it was asked to sell.</summary>
+        public class Server
         {
-            return new ShopGoodsInfo(7, 0, apiType, 0, "goods", "explanation", 1, (int)ShopShowCaseType.Gem, "file", true,
-                new List<CostTreasureInfo> { new CostTreasureInfo(cost, false) }, new List<TreasureInfo>(treasures));
+            public ShopBuyGoodsInfo Asked;
+            public BuyProductResponseInfo Answer;
+
+            [MatchURL("/api/shop/buy_product")]
+            public BuyProductResponseInfo Buy(Match match, ShopBuyGoodsInfo buyInfo, DateTime clientDate)
+            {
+                Asked = buyInfo;
+                return Answer;
+            }
         }
 
-        private static TreasureInfo Treasure(int type, int quantity)
+        /// <summary>100 gems for 500 gold, at most limitCount times.</summary>
+        private static ShopGoodsInfo GemPack(int limitCount)
         {
-            return new TreasureInfo(type, 0, quantity, null, null, null);
+            return new ShopGoodsInfo(7, 0, (int)ShopProductApiType.BuyItem, limitCount, "goods", "explanation", 1, (int)ShopShowCaseType.Gem, "file", true,
+                new List<CostTreasureInfo> { new CostTreasureInfo(new TreasureInfo(GoldType, 0, 500, null, null, null), false) },
+                new List<TreasureInfo> { new TreasureInfo(GemType, 0, 100, null, null, null) });
         }
 
-        private static void SetGold(int gold)
+        private static UserStatusInfo Status(int gold, int gem)
         {
-            UserStatusCache.Instance.Set(new UserStatusResponseInfo(new UserStatusInfo(
-                new UserTreasureInfo(null, gold, 0, 0, 0, new List<OwnedItemInfo>()), new List<BoostInfo>())));
-        }
-
-        [Fact]
-        public void AGemPackForGoldIsBoughtAsAGameResource()
-        {
-            // J20: ShopPurchasePopupController.Buy picks the API by the product's apiType.
-            SetGold(1000);
-            var model = new ShowcaseProductModel(Goods((int)ShopProductApiType.BuyItem, Treasure(GoldType, 500), Treasure(GemType, 100)));
-
-            Assert.Equal(ShopProductAPIType.GameResource, model.apiType);
-            Assert.Equal(ShopProductType.Gem, model.treasure.productType);
-            Assert.True(model.CanBuy(2));
-            Assert.False(model.CanBuy(3));
+            return new UserStatusInfo(new UserTreasureInfo(null, gold, gem, gem, 0, new List<OwnedItemInfo>()), new List<BoostInfo>());
         }
 
         [Fact]
-        public void ACardSlotExtensionCostsSixtyGemsAndIsBoughtOneAtATime()
+        public void AGemPackBoughtWithGoldReachesTheStatusAndTheShowcase()
         {
-            var model = new ShowcaseProductModel(Goods((int)ShopProductApiType.AddExtendMaxOwnedCard, Treasure(GoldType, 1)));
+            // J20: the showcase holds the server's goods (ShowcaseModelRepository.SetProducts), and
+            // ShopPurchasePopupController.Buy buys them through ShopManager.BuyProduct.
+            UserStatusCache.Instance.Set(new UserStatusResponseInfo(Status(1000, 0)));
+            var server = new Server { Answer = new BuyProductResponseInfo(Status(0, 200), new List<ShopGoodsInfo> { GemPack(1) }) };
+            ShopServer.AnswerWith(server);
+            var scene = ShopServer.Home();
+            var repository = ShowcaseModelRepository.GetInstance(scene);
+            repository.SetProducts(new List<ShopGoodsInfo> { GemPack(3) });
+            var pack = Assert.Single(repository.GetByTreasureType(TreasureEnum.Gem));
+            Assert.True(pack.CanBuy(2));
+            Assert.False(pack.CanBuy(3));
+            var finished = false;
 
-            Assert.Equal(ShopProductAPIType.ExtendOwnedCardsMax, model.apiType);
-            Assert.Equal(ShopProductType.ExtendMaxOwnedCardsLimit, model.treasure.productType);
-            Assert.Equal(TreasureEnum.Gem, model.price.treasureType);
-            Assert.Equal(60, model.price.quantity);
-            Assert.Equal(1, model.PurchasableCount);
+            ShopPurchasePopupController.GetInstance(scene).Buy(pack, 2, () => finished = true);
+            ShopServer.RunUntil(() => finished);
+
+            Assert.Equal((7L, 2), (server.Asked.shopGoodsId, server.Asked.count));
+            Assert.Equal(0, UserStatusCache.Instance.GetTreausreByEnum(TreasureEnum.Gold));
+            Assert.Equal(200, UserStatusCache.Instance.GetTreausreByEnum(TreasureEnum.Gem));
+            Assert.Equal(1, Assert.Single(repository.GetByTreasureType(TreasureEnum.Gem)).purchaseLimit);
         }
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Belretec.Common.Cache;
-using Elrezo.Concurrent;
 using Belretec.Common.Enum;
 using Belretec.Common.Storage;
 using Belretec.Network;
@@ -10,6 +9,7 @@ using Belretec.Network.API.Models;
 using Belretec.Network.API.Models.Responses;
 using Belretec.Summon.UI.Entrance;
 using Belretec.Summon.UI.Models;
+using Elrezo.Concurrent;
 using Game.Tests.Card;
 using UnityEngine;
 using UnityEngine.SceneManagement;
