@@ -6,6 +6,7 @@ using Belretec.Network;
 using Belretec.Network.API;
 using Belretec.Network.API.Models;
 using Belretec.Payment.Models;
+using Prime31;
 using Elrezo;
 using Elrezo.Concurrent;
 using static Elrezo.FileIO.Dir;
