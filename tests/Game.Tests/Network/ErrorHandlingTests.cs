@@ -139,6 +139,8 @@ namespace Game.Tests.Network
             }
             finally
             {
+                // The singleton made here would hand its observers on to later tests' requests.
+                UnityEngine.Object.DestroyImmediate(controller.gameObject);
                 NetworkMaster.Instance.ResetAPIErrorHandler();
             }
         }
