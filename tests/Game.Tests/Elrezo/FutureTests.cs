@@ -17,6 +17,8 @@ namespace Game.Tests.Elrezo
             failed.OnError(e => seen = e);
 
             Assert.Throws<InvalidOperationException>(() => failed.Get(5f));
+            // A callback registered before the error runs on the failing thread, after Get wakes.
+            System.Threading.SpinWait.SpinUntil(() => seen != null, 5000);
             Assert.False(mapped);
             Assert.IsType<InvalidOperationException>(seen);
 
