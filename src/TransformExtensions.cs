@@ -418,6 +418,13 @@ public static class TransformExtensions {
 	}
 
 	/// <summary>
+	/// Re-parents under the transform of a component, keeping the world position.
+	/// </summary>
+	public static void SetParent(this Transform me, Component parent) {
+		me.SetParent(parent.transform);
+	}
+
+	/// <summary>
 	/// Counts children by activeSelf, so a child that is switched on counts even when an ancestor
 	/// is inactive.
 	/// </summary>

@@ -23,7 +23,7 @@ namespace Belretec.Battle
     // リーグプレートを操作する関数のアニメーションを起動させる
     [SerializeField] AnimatorHelper animator;
 
-    [SerializeField] List<Common.UI.UICanvas.InheritedSortingLayerShift> sortingLayerShiftList;
+    [SerializeField] List<UICanvas.InheritedSortingLayerShift> sortingLayerShiftList;
 
     protected LeaguePlate plate; // インスタンス ( Prefab から Instatiate された物 )
 

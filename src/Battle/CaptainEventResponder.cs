@@ -98,7 +98,7 @@ namespace Belretec.Battle
 
         protected bool IsOnCaptainPortrait(PointerEventData eventData)
         {
-            return UIUtility.IsOnRectTransform(rectTransform, eventData.position);
+            return rectTransform.IsOnRectTransform(eventData.position);
         }
     }
 }

@@ -92,7 +92,7 @@ namespace Belretec.Battle
 
         protected void Start()
         {
-            PaperWindowInstantiater.CreateWindow(paper);
+            paper.CreateWindow();
         }
 
         /// <summary>

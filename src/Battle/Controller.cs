@@ -11,7 +11,7 @@ using static Belretec.Battle.BackupScene;
 using UnityEngine;
 
 namespace Belretec.Battle {
-    public abstract class Controller : MonoBehaviour, ILogicalCloneInitableGeneric, ILogicalCloneInitable<Controller> {
+    public abstract class Controller : MonoBehaviour, ILogicalCloneInitable<Controller> {
         [SerializeField] private Singletons singletons;
 
         /// <summary>
@@ -60,6 +60,9 @@ namespace Belretec.Battle {
             PerformingTurn,
             IsBattleTest,
             WaitingForCaptainDetail,
+
+            // The single player controller names the state before the battle starts so.
+            None = Undefined,
         };
 
         protected class OneTurn {
@@ -444,7 +447,7 @@ namespace Belretec.Battle {
 
             // A result set by the main loop takes precedence. Otherwise play continues until
             // turnCount reaches maxTurnCount, and then the turn-limit verdict is applied.
-            if (gameOver == BattlePlayerStatus.Playing) {
+            if (gameOver == BattlePlayerStatus.Undefined) {
                 if (currentTurn.turnCount < Singletons.battleParameters.maxTurnCount) {
                     BeginTurn();
                 }

@@ -418,7 +418,7 @@ namespace Belretec.Battle
 			}
 
 			ProcessingIndicatorController.Instance.Message = WaitingOpponentMessage;
-			this.waitingOpponentInfo = ProcessingIndicatorController.Instance.StartProcessing(this, string.Empty, true);
+			this.waitingOpponentInfo = ProcessingIndicatorController.Instance.StartProcessing();
 		}
 
 		protected void HideIndicator()

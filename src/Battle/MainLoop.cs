@@ -159,7 +159,7 @@ namespace Belretec.Battle
 
         private bool CheckGameOver()
         {
-            if (getGameOver() != BattlePlayerStatus.Playing)
+            if (getGameOver() != BattlePlayerStatus.Undecided)
             { return true; }
             return false;
         }

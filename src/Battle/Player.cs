@@ -11,7 +11,7 @@ namespace Belretec.Battle
     /// Battle-side participant: holds a camp of captains, an optional GUI and a name, and can be
     /// logically cloned for simulation.
     /// </summary>
-    public class Player : MonoBehaviour, ILogicalCloneInitableGeneric, ILogicalCloneInitable<Player>
+    public class Player : MonoBehaviour, ILogicalCloneInitable<Player>
     {
         [SerializeField]
         Singletons singletons;

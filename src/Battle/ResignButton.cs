@@ -30,7 +30,7 @@ namespace Belretec.Battle {
     /// </summary>
     public void ForceClosePopup() {
       if (popUp != null) {
-        popUp.CloseCanvas();
+        popUp.CloseScreen();
         popUp = null;
       }
     }

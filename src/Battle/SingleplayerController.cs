@@ -87,7 +87,7 @@ namespace Belretec.Battle
 		{
 			// Going to the background pauses only a live battle; no pause is shown before start,
 			// after game over or in battle test.
-			if(pauseStatus && CurrentControlState != ControlState.GameOver && CurrentControlState != ControlState.Undefined && CurrentControlState != ControlState.IsBattleTest) {
+			if(pauseStatus && CurrentControlState != ControlState.GameOver && CurrentControlState != ControlState.None && CurrentControlState != ControlState.IsBattleTest) {
 				PauseStart();
 			}
 		}

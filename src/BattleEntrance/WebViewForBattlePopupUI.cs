@@ -41,7 +41,7 @@ namespace Belretec.BattleEntrance
 			closeButton.onClick.AddListener(Close);
 			// The canvas is hidden at once and shown again, and the web view is laid out and
 			// loaded only after the show completes.
-			canvasSwitch.Hide(true, null);
+			canvasSwitch.Hide(true);
 			canvasSwitch.Show(false, () =>
 			{
 				gameObject.SetActive(true);

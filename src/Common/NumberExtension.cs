@@ -1,7 +1,7 @@
 namespace Belretec.Common
 {
     /// <summary>
-    /// Numbers as the UI shows them.
+    /// Numbers as the UI shows them, and ids as the storages check them.
     /// </summary>
     public static class NumberExtension
     {
@@ -11,6 +11,14 @@ namespace Belretec.Common
         public static string ToSeparatedNumber(this int value)
         {
             return value.ToString("#,0");
+        }
+
+        /// <summary>
+        /// Same as BaseStorageData.IsValidId: zero and above are ids.
+        /// </summary>
+        public static bool IsValidId(this long id)
+        {
+            return Storage.BaseStorageData.IsValidId(id);
         }
     }
 }

@@ -7,6 +7,12 @@ namespace Belretec.Quest
     {
         ForStageArea,
         ForStage,
-        ForBoss
+        ForBoss,
+
+        // The stage select screen and the stage symbols name the same two frames so.
+        NormalFrame = ForStage,
+        BossFrame = ForBoss,
+        Stage = ForStage,
+        BossStage = ForBoss,
     }
 }

@@ -467,7 +467,7 @@ namespace Belretec.Quest
 
             var isBoss = group.data.isBoss;
             this.stageFaceicon.SetIcon(symbol.CardSprite);
-            this.stageFaceicon.SetFrame(isBoss ? StageFaceIconType.ForBoss : StageFaceIconType.ForStage);
+            this.stageFaceicon.SetFrame(isBoss ? StageFaceIconType.BossFrame : StageFaceIconType.NormalFrame);
         }
         
         /// <summary>

@@ -326,7 +326,7 @@ namespace Belretec.Quest
         {
             return new AnimationBlockLibrary.SingleAnimation(() => {
                 this.icon = Instantiate(this.faceIconPrefab);
-                this.icon.SetFrame((isBoss == false) ? StageFaceIconType.ForStage : StageFaceIconType.ForBoss);
+                this.icon.SetFrame((isBoss == false) ? StageFaceIconType.Stage : StageFaceIconType.BossStage);
                 this.icon.transform.SetParent(parentTransform, false);
                 // First sibling puts the icon behind badges and text under the same parent.
                 this.icon.transform.SetAsFirstSibling();

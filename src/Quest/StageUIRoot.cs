@@ -163,7 +163,7 @@ namespace Belretec.Quest
 			var ui = CanvasStack.GetInstance(gameObject.scene).OpenCanvasPrefab<StageSelectUIRoot>(stageSelectUIRootPrefab);
 			ui.transform.SetAsFirstSibling();
 			areaUIRoot.transform.SetAsFirstSibling();
-			ui.Canvas.sortingOrder = areaUIRoot.Canvas.sortingOrder + 5;
+			ui.canvas.sortingOrder = areaUIRoot.canvas.sortingOrder + 5;
 			return ui;
 		}
 

@@ -401,7 +401,7 @@ namespace Belretec.Quest {
                     // Needs both a valid scenario id and that the cleared stage lies in this map
                     // with all areas cleared. So the flag is set only by the clear that finishes
                     // the map, not on later visits.
-                    this.isNeedClearMapScenario = BaseStorageData.IsValidId(data.clearScenarioId) && IsClearCheck(clearStageId);
+                    this.isNeedClearMapScenario = data.clearScenarioId.IsValidId() && IsClearCheck(clearStageId);
 
                     // マップの物語が無いマップに、ローカルストレージが設定されているのは気持ち悪いので
                     // 物語が存在するときのみに設定する

@@ -5,7 +5,7 @@ namespace Belretec.Battle.LogicalClone
     /// registers the source with cm, and may still point at source objects until
     /// UpdateLogicalCloneReferences runs.
     /// </summary>
-    public interface ILogicalCloneInitable<T>
+    public interface ILogicalCloneInitable<T> : ILogicalCloneInitableGeneric
     {
         void LogicalCloneInit(T source, LogicalCloneManager cm);
     }

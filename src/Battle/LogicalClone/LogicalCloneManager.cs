@@ -18,7 +18,15 @@ namespace Belretec.Battle.LogicalClone
             dict[o] = n;
         }
 
+        /// <summary>
+        /// The clone of o, with T taken from o.
+        /// </summary>
         public T GetNew<T>(T o) where T : class
+        {
+            return GetNew<T>((object)o);
+        }
+
+        public T GetNew<T>(object o) where T : class
         {
             if (o == null)
                 return null;

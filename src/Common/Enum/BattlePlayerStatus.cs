@@ -10,6 +10,10 @@ namespace Belretec.Common.Enum
 		Playing,
 		LeftWin,
 		RightWin,
-		Draw
+		Draw,
+
+		// The battle's controller and main loop name the undecided status so.
+		Undefined = Playing,
+		Undecided = Playing,
 	}
 }

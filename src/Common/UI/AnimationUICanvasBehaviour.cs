@@ -42,6 +42,14 @@ namespace Belretec.Common.UI
         }
 
         /// <summary>
+        /// Closes the canvas at once, without the close animation.
+        /// </summary>
+        public virtual void CloseScreen()
+        {
+            CloseCanvas();
+        }
+
+        /// <summary>
         /// Closes the canvas with its close animation, then runs the callback.
         /// </summary>
         public void Close(Action callback = null)

@@ -73,11 +73,19 @@ namespace Belretec.Common.UI
         /// <summary>
         /// Whether a screen point lies on the rect, seen through the camera of its canvas.
         /// </summary>
-        public static bool IsOnRectTransform(RectTransform rectTransform, Vector2 screenPosition)
+        public static bool IsOnRectTransform(this RectTransform rectTransform, Vector2 screenPosition)
         {
             var canvas = rectTransform.GetComponentInParent<Canvas>();
             var camera = canvas != null && canvas.renderMode != RenderMode.ScreenSpaceOverlay ? canvas.worldCamera : null;
             return RectTransformUtility.RectangleContainsScreenPoint(rectTransform, screenPosition, camera);
+        }
+
+        /// <summary>
+        /// Puts a paper window (PaperWindowInstantiater) into the rect.
+        /// </summary>
+        public static RectTransform CreateWindow(this RectTransform parentTransform)
+        {
+            return PaperWindowInstantiater.CreateWindow(parentTransform);
         }
     }
 }

@@ -10,18 +10,26 @@ namespace Belretec.Common.UI.UICanvas
     [RequireComponent(typeof(Canvas))]
     public class UICanvasBehaviour : MonoBehaviour
     {
-        private Canvas canvas;
+        private Canvas canvasComponent;
 
         public Canvas Canvas
         {
             get
             {
-                if (canvas == null)
+                if (canvasComponent == null)
                 {
-                    canvas = GetComponent<Canvas>();
+                    canvasComponent = GetComponent<Canvas>();
                 }
-                return canvas;
+                return canvasComponent;
             }
+        }
+
+        /// <summary>
+        /// The same canvas as Canvas.
+        /// </summary>
+        public Canvas canvas
+        {
+            get { return Canvas; }
         }
 
         /// <summary>

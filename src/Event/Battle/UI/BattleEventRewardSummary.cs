@@ -40,7 +40,7 @@ namespace Belretec.Event.Battle.UI
         {
             if (paperTransform != null)
             {
-                PaperWindowInstantiater.CreateWindow(paperTransform);
+                paperTransform.CreateWindow();
             }
 
             // 現在のポイント
