@@ -1,8 +1,14 @@
+using System;
 using System.Collections.Generic;
+using Belretec.Common;
 using Belretec.Common.Cache;
+using Belretec.Common.Enum;
+using Belretec.Common.Storage;
 using Belretec.Network.API.Models;
 using Belretec.Network.API.Models.Responses;
 using Belretec.Quest;
+using Game.Tests.Battle;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Game.Tests.Shop
@@ -31,6 +37,50 @@ namespace Game.Tests.Shop
             Assert.False(checker.IsOpened(new List<long> { 1051, 1052 }));
             Assert.False(checker.IsOpened(new List<long> { 1053 }));
             Assert.True(checker.IsOpened(new List<long>()));
+        }
+
+        [Fact]
+        public void OnTheStageTreeAStageOpensOnceItsRequiredStageIsCleared()
+        {
+            // J9: StageUIRoot.Show loads the stage tree of the mode, syncs it and updates it for the difficulty.
+            GameServer.SetMaster<StageMapStorage, StageMapData>(new StageMapData { id = 1, questModeId = (int)QuestMode.Normal, enabled = true, clearScenarioId = -1 });
+            GameServer.SetMaster<StageAreaStorage, StageAreaData>(new StageAreaData { id = 10, mapId = 1, stageType = 2, enabled = true, startScenarioId = -1, clearScenarioId = -1 });
+            GameServer.SetMaster<StageGroupStorage, StageGroupData>(
+                new StageGroupData { id = 100, areaId = 10, clearScenarioId = -1 }, new StageGroupData { id = 101, areaId = 10, clearScenarioId = -1 });
+            GameServer.SetMaster<StageStorage, StageData>(
+                new StageData { id = 1001, groupId = 100, difficulty = 1 }, new StageData { id = 1002, groupId = 101, difficulty = 1 });
+            GameServer.SetMaster<StageRequirementStorage, StageRequirementData>(new StageRequirementData { id = 1, stageId = 1002, openStageId = 1001 });
+            GameServer.SetMaster<StageGroupRequirementStorage, StageGroupRequirementData>();
+            GameServer.SetMaster<StageAreaRequirementStorage, StageAreaRequirementData>();
+            GameServer.SetMaster<StageMapDifficultyRequirementStorage, StageMapDifficultyRequirementData>();
+            if (!ScenePath.Quest.GetScene().isLoaded)
+            {
+                SceneManager.CreateScene(ScenePath.Quest.sceneName);
+            }
+            // The area is the event's quest. No one is logged in, so the sync's batch call asks for
+            // nothing and the caches keep the server's answers the test sets.
+            AllEventsCache.Instance.Set(new AllEventsResponseInfo(new AllEventInfo(
+                new List<EventInfo> { new EventInfo(5, DateTime.Now.AddDays(-1), DateTime.Now.AddDays(1), 0) }, new List<BannerInfo>(), new List<EffectInfo>(),
+                new List<BattleEventInfo>(), new List<LimitedQuestInfo> { new LimitedQuestInfo(1, 5, 10, 100, 1001) }, new List<LimitedGachaInfo>())));
+            var repository = StageDataRepository.Instance;
+
+            Func<long, bool> isOpened = stageId =>
+            {
+                repository.LoadAllStage(QuestMode.Normal);
+                var synced = false;
+                repository.Sync().Execute(() => synced = true);
+                GameServer.RunUntil(() => synced);
+                repository.UpdateState(1).Execute();
+                return repository.GetIndex(stageId).Get().stage.isOpened;
+            };
+
+            SetRecords(new StageRecordInfo(1001, true, false));
+            Assert.True(isOpened(1001));
+            Assert.False(isOpened(1002));
+
+            SetRecords(new StageRecordInfo(1001, false, true));
+            Assert.True(isOpened(1002));
+            Assert.True(repository.GetMap(1).Get().areaList[0].isOpened);
         }
     }
 }
