@@ -106,13 +106,5 @@ namespace Belretec.Common.UI
         public virtual void OnModalClickWhenOpening()
         {
         }
-
-        /// <summary>
-        /// Closes the screen with its close animation; a part of a larger screen may do nothing.
-        /// </summary>
-        public virtual void CloseScreen()
-        {
-            Hide(null);
-        }
     }
 }
