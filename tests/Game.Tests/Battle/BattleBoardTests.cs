@@ -8,6 +8,7 @@ using Belretec.Common.Storage;
 using Belretec.Network;
 using Belretec.Network.API.Models;
 using Elrezo.Json;
+using Game.Tests.Card;
 using UnityEngine;
 using Xunit;
 
@@ -115,8 +116,8 @@ namespace Game.Tests.Battle
         {
             // J11: in a stage battle SingleplayerController has its AIBrainRunner decide the
             // opponent's operation on a copy of the battle; the operation goes out as an event.
-            GameServer.SetMaster<AIParameterStorage, AIParameterData>(new AIParameterData { id = 7, aiType = 1, parameterId = 70 });
-            GameServer.SetMaster<BasicAIParameterStorage, BasicAIParameterData>(new BasicAIParameterData
+            CardMaster.SetMaster<AIParameterStorage, AIParameterData>(new AIParameterData { id = 7, aiType = 1, parameterId = 70 });
+            CardMaster.SetMaster<BasicAIParameterStorage, BasicAIParameterData>(new BasicAIParameterData
             {
                 id = 70, energeticHealthRatioPermill = 500, skillWeightPermill = 1200, passiveWeightPermill = 800, quitOperationCount = 2, maxOperationCount = 3,
             });
@@ -131,7 +132,7 @@ namespace Game.Tests.Battle
 
             PlayerOperation operation = null;
             runner.DecideOperation(decided => operation = decided);
-            GameServer.RunUntil(() => operation != null);
+            EngineScenes.RunUntil(() => operation != null);
 
             Assert.NotNull(operation);
             Assert.Equal(hash, battle.singletons.controller.CalculateHash());

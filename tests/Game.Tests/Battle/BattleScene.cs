@@ -124,11 +124,7 @@ namespace Game.Tests.Battle
         /// <summary>The factories the battle scene loads, with a square and a soldier to copy.</summary>
         private static void MakeFactories()
         {
-            var scene = ScenePath.Battle.GetScene();
-            if (!scene.isLoaded)
-            {
-                scene = SceneManager.CreateScene(ScenePath.Battle.sceneName);
-            }
+            var scene = EngineScenes.Open(ScenePath.Battle);
             if (Factories.Instance != null)
             {
                 return;

@@ -3,6 +3,7 @@ using Belretec.Common.Cache;
 using Belretec.Common.Storage;
 using Belretec.Network.API.Models;
 using Belretec.Network.API.Models.Responses;
+using Game.Tests.Card;
 using Xunit;
 
 namespace Game.Tests.Battle
@@ -19,7 +20,7 @@ namespace Game.Tests.Battle
         public void TheRateFindsItsLeagueAndWhetherTheNextBattleMovesIt()
         {
             // J8: the battle entrance's league plate and the league report read the league from the rate.
-            GameServer.SetMaster<LeagueStorage, LeagueData>(League(1, 0, true), League(2, 5), League(3, 10), League(4, 20));
+            CardMaster.SetMaster<LeagueStorage, LeagueData>(League(1, 0, true), League(2, 5), League(3, 10), League(4, 20));
             var leagues = LeagueStorage.Instance;
 
             Assert.Equal(new[] { 1, 2, 3, 3, 4 }, new[] { leagues.GetLeague(4), leagues.GetLeague(5), leagues.GetLeague(10), leagues.GetLeague(19), leagues.GetLeague(25) });

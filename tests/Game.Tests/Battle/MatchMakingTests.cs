@@ -28,10 +28,10 @@ namespace Game.Tests.Battle
         {
             // J10: the versus deck select opens the waiting screen with GetArgPre, and LoadBattle pairs.
             CardMaster.SetPlayer();
-            GameServer.SetMaster<FormationPositionStorage, FormationPositionData>(
+            CardMaster.SetMaster<FormationPositionStorage, FormationPositionData>(
                 Position(1, SelfFormation, 0, (int)UnitColor.Red, 2, 0), Position(2, SelfFormation, 1, (int)UnitColor.Blue, 3, 0),
                 Position(3, OpponentFormation, 0, (int)UnitColor.Red, 1, 1), Position(4, OpponentFormation, 1, (int)UnitColor.Blue, 4, 1));
-            GameServer.SetMaster<LeagueStorage, LeagueData>(
+            CardMaster.SetMaster<LeagueStorage, LeagueData>(
                 new LeagueData { id = 1, lowerBoundRate = 0, turnTime = 20 }, new LeagueData { id = 2, lowerBoundRate = 10, turnTime = 15, aiParameterId = 7 });
             UserInfoCache.Instance.Set(new UserResponseInfo(new UserInfo { rate = 3 }));
             DecksCache.Instance.Set(new AllDecksResponseInfo(new List<DeckInfo>
@@ -43,10 +43,10 @@ namespace Game.Tests.Battle
                 }),
             }));
             LastUseDeckStorage.Instance.Save(new LastUseDeckData(LastUseDeckData.Battle, 2));
-            var server = GameServer.Install();
-            server.Answer("/api/battle/battle_pairing_request", new BattlePairingRequestResponseInfo(77, 1234));
-            server.Answer("/api/battle/battle_pairing_accept", new BattlePairingAcceptResponseInfo(false, new BattlePairingOpponentInfo(9, "rival", 12,
-                new List<CaptainColorOpponentInfo> { new CaptainColorOpponentInfo((int)UnitColor.Blue, CardMaster.Hero, 40, 1, 0) }, OpponentFormation)));
+            using var server = TestServer.Start();
+            server.Answers["/api/battle/battle_pairing_request"] = new BattlePairingRequestResponseInfo(77, 1234);
+            server.Answers["/api/battle/battle_pairing_accept"] = new BattlePairingAcceptResponseInfo(false, new BattlePairingOpponentInfo(9, "rival", 12,
+                new List<CaptainColorOpponentInfo> { new CaptainColorOpponentInfo((int)UnitColor.Blue, CardMaster.Hero, 40, 1, 0) }, OpponentFormation));
 
             var root = new GameObject("MatchMaking").AddComponent<MatchMakingRootMulti>();
             var arg = root.GetArgPre();
@@ -56,15 +56,15 @@ namespace Game.Tests.Battle
 
             var paired = false;
             root.StartCoroutine(root.LoadBattle(arg, () => paired = true));
-            GameServer.RunUntil(() => paired);
+            EngineScenes.RunUntil(() => paired);
 
             Assert.True(paired);
-            Assert.Equal(new[] { "/api/battle/battle_pairing_request", "/api/battle/battle_pairing_accept" }, server.Requests.ConvertAll(r => r.Key));
-            var sent = server.Requests[0].Value;
+            Assert.Equal(new[] { "/api/battle/battle_pairing_request", "/api/battle/battle_pairing_accept" }, server.Asked);
+            var sent = server.Sent[0];
             Assert.Contains("\"deckName\":\"last used\"", sent);
             Assert.Contains("\"color\":" + (int)UnitColor.Blue + ",\"ownedCardId\":" + CardMaster.OwnedOther + ",\"layoutOrder\":1", sent);
             Assert.Contains("\"color\":" + (int)UnitColor.Red + ",\"ownedCardId\":" + CardMaster.OwnedRare + ",\"layoutOrder\":0", sent);
-            Assert.Contains("\"battleId\":77", server.Requests[1].Value);
+            Assert.Contains("\"battleId\":77", server.Sent[1]);
 
             Assert.Equal(77, arg.battleId);
             Assert.Equal(1234, arg.randomSeed);

@@ -1,23 +1,15 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
-using System.Text;
 using Belretec.Common;
 using Belretec.Common.Cache;
 using Belretec.Common.Storage;
-using Belretec.Network;
-using Belretec.Network.API;
 using Belretec.Network.API.Models;
 using Belretec.Network.API.Models.Responses;
-using Elrezo.Concurrent;
-using Elrezo.Concurrent.Factory;
-using Elrezo.Http;
 using Elrezo.Migrate;
 using Elrezo.Sqlite;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using Xunit;
 
 namespace Game.Tests.Card
 {
@@ -50,16 +42,7 @@ namespace Game.Tests.Card
 
         static void MakeMaster()
         {
-            var path = ScenePath.IndependentSingletonMonoBehaviours;
-            if (!path.GetScene().isLoaded)
-            {
-                SceneManager.LoadSceneAsync(path.sceneName, LoadSceneMode.Additive);
-                for (var i = 0; i < 10 && !path.GetScene().isLoaded; i++)
-                {
-                    PlayerLoopRunner.RunFrame();
-                }
-            }
-
+            EngineScenes.LoadSingletons();
             File.Delete(StorageRoot.StorageSqlitePath);
             File.Delete(StorageRoot.StorageKeySqlitePath);
             var key = new DB(StorageRoot.StorageKeySqlitePath);
@@ -120,52 +103,28 @@ namespace Game.Tests.Card
             FlauntCardsCache.Instance.Set(new FlauntOwnedCardResponseInfo(new List<DeckCardInfo> { new DeckCardInfo { ownedCardId = InFavourite } }));
         }
 
+        /// <summary>
+        /// Puts the rows of one master table into the master, in place of those it held, and has
+        /// its storage read them afresh.
+        /// </summary>
+        public static void SetMaster<TStorage, TData>(params TData[] rows)
+            where TStorage : BaseStorage<TStorage, TData> where TData : BaseStorageData, new()
+        {
+            SetPlayer();
+            var db = OneSceneSingletonMonoBehaviour<StorageRoot>.Instance.Database;
+            new AutoTable(db).AutoCreate<TData>();
+            var table = db.GetOperation<TData>();
+            db.Database.ExecuteNonQuery("DELETE FROM " + table.Converter.TableName);
+            foreach (var row in rows)
+            {
+                table.Insert(row);
+            }
+            BaseStorage<TStorage, TData>.Instance.Clear();
+        }
+
         public static OwnedCardInfo OwnedCard(long ownedCardId)
         {
             return OwnedCardsCache.Instance.SafeGetById(ownedCardId).Get();
-        }
-
-        /// <summary>
-        /// The server as the card routes meet it: each path answers the entry the test gives for
-        /// it, and the bodies sent are kept by path. Disposing logs the player out again.
-        /// </summary>
-        public class Server : AbstractHttpClient, IDisposable
-        {
-            readonly Dictionary<string, string> entries;
-            public readonly Dictionary<string, string> Sent = new Dictionary<string, string>();
-
-            public Server(Dictionary<string, string> entries)
-            {
-                this.entries = entries;
-            }
-
-            public override Future<Response> Send(HttpMethod method, string path, Dictionary<string, string> headers, byte[] data)
-            {
-                Sent[path] = data == null ? "" : Encoding.UTF8.GetString(data);
-                var body = "{\"resultCode\":1,\"entry\":" + entries[path] + "}";
-                return FutureFactory.Success(new Response(new Request(method.ToString(), path, data)) { status = 200, bytes = Encoding.UTF8.GetBytes(body) });
-            }
-
-            public void Dispose()
-            {
-                NetworkMaster.Instance.Logout();
-            }
-        }
-
-        /// <summary>
-        /// Logs the player in, as after NetworkMaster.Login, with the managers talking to a server
-        /// that gives these answers.
-        /// </summary>
-        public static Server Serve(Dictionary<string, string> entries)
-        {
-            PlayerPrefs.SetInt("Config.Mode", 5);
-            NetworkMaster.Instance.InitAsDummyMode();
-            NetworkMaster.Instance.LoginData.SetSessionKey("session");
-            var server = new Server(entries);
-            typeof(NetworkMaster).GetField("client", BindingFlags.NonPublic | BindingFlags.Instance)
-                .SetValue(NetworkMaster.Instance, new BelretecClient(server, NetworkMaster.Instance.Jsonizer));
-            NetworkMaster.Instance.CleanManager();
-            return server;
         }
 
         /// <summary>
@@ -175,11 +134,7 @@ namespace Game.Tests.Card
         /// </summary>
         public static T HomeRoot<T>() where T : MonoBehaviour
         {
-            var scene = ScenePath.Home.GetScene();
-            if (!scene.isLoaded)
-            {
-                scene = SceneManager.CreateScene(ScenePath.Home.sceneName);
-            }
+            var scene = EngineScenes.Open(ScenePath.Home);
             foreach (var old in UnityEngine.Object.FindObjectsOfType<T>())
             {
                 UnityEngine.Object.DestroyImmediate(old.gameObject);
@@ -189,18 +144,6 @@ namespace Game.Tests.Card
             var root = gameObject.AddComponent<T>();
             root.enabled = false;
             return root;
-        }
-
-        /// <summary>
-        /// Plays frames until done holds.
-        /// </summary>
-        public static void Wait(Func<bool> done)
-        {
-            for (var frame = 0; frame < 100 && !done(); frame++)
-            {
-                PlayerLoopRunner.RunFrame();
-            }
-            Assert.True(done());
         }
 
         /// <summary>

@@ -63,12 +63,13 @@ namespace Game.Tests.Card
             Assert.Equal(new List<long> { OwnedOtherVersion }, consumes);
 
             var answer = "{\"newOwnedCardInfo\":" + Json(new OwnedCardInfo(Owned, Hero, 500, 3, false, 1)) + "}";
-            using (var server = Serve(new Dictionary<string, string> { ["/api/user_card/composite"] = answer }))
+            using (var server = TestServer.Start(1, session: true))
             {
+                server.Answers["/api/user_card/composite"] = answer;
                 var composite = NetworkMaster.Instance.UserCardManager.Composite(Owned, consumes);
-                Wait(() => composite.Done);
+                EngineScenes.RunUntil(() => composite.Done);
                 OwnedCardsCache.Instance.Composite(composite.Result, consumes);
-                Assert.Contains("104", server.Sent["/api/user_card/composite"]);
+                Assert.Contains("104", server.Body("/api/user_card/composite"));
             }
             Assert.True(OwnedCardsCache.Instance.SafeGetById(OwnedOtherVersion).IsEmpty);
             Assert.Equal(500, OwnedCard(Owned).exp);

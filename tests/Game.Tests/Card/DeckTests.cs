@@ -35,12 +35,13 @@ namespace Game.Tests.Card
             manager.SelectPaletteItem(Owned);
             Assert.True(manager.IsDeckChanged());
 
-            using (var server = Serve(new Dictionary<string, string> { ["/api/user_card/set/deck_params"] = "{}" }))
+            using (var server = TestServer.Start(1, session: true))
             {
+                server.Answers["/api/user_card/set/deck_params"] = "{}";
                 var saved = false;
                 root.SaveDeck(1, bench.GetSelectionList(), result => saved = result.Success);
-                Wait(() => saved);
-                Assert.Contains("\"ownedCardId\":101", server.Sent["/api/user_card/set/deck_params"]);
+                EngineScenes.RunUntil(() => saved);
+                Assert.Contains("\"ownedCardId\":101", server.Body("/api/user_card/set/deck_params"));
             }
             Assert.True(DecksCache.Instance.IsOwnedCardIncluding(Owned));
             Assert.False(DecksCache.Instance.IsOwnedCardIncluding(InDeck));
@@ -60,10 +61,11 @@ namespace Game.Tests.Card
         public void TheFavouriteDeckIsReplacedAsAWhole()
         {
             // J13: the favourite deck editor saves through UserCardManager.SetFlauntParams.
-            using (Serve(new Dictionary<string, string> { ["/api/user_card/set/flaunt_deck"] = "{}" }))
+            using (var server = TestServer.Start(1, session: true))
             {
+                server.Answers["/api/user_card/set/flaunt_deck"] = "{}";
                 var saved = NetworkMaster.Instance.UserCardManager.SetFlauntParams(new List<long> { OwnedRare, -1 });
-                Wait(() => saved.Done);
+                EngineScenes.RunUntil(() => saved.Done);
             }
 
             Assert.True(FlauntCardsCache.Instance.IsOwnedCardIncluding(OwnedRare));

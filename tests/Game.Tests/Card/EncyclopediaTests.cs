@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using Belretec.Card.UI.Encyclopedia;
 using Belretec.Common.Cache;
 using Belretec.Common.UI;
@@ -28,29 +27,27 @@ namespace Game.Tests.Card
             // released captains);
             // an evolution's answer registers the new card, which the detector's backup lacks.
             var evolved = "{\"newOwnedCardInfo\":" + Json(new OwnedCardInfo(Owned, HeroRare, 0, 1, false, 1)) + "}";
-            using (Serve(new Dictionary<string, string>
+            using (var server = TestServer.Start(1, session: true))
             {
-                ["/api/user_card/encyclopedia"] = "{\"cardIds\":[1,4]}",
-                ["/api/user_card/evolution"] = evolved,
-            }))
-            {
+                server.Answers["/api/user_card/encyclopedia"] = "{\"cardIds\":[1,4]}";
+                server.Answers["/api/user_card/evolution"] = evolved;
                 EncyclopediaCache.Instance.IsDirty = true;
                 var counter = new GameObject("counter");
                 counter.AddComponent<EncyclopediaScrollCounter>().counter = counter.AddComponent<Text>();
-                Wait(() => counter.GetComponent<Text>().text == "2/5");
+                EngineScenes.RunUntil(() => counter.GetComponent<Text>().text == "2/5");
 
                 var detector = new NewCardDetector();
                 detector.BackupEnchyclopedia();
                 Result<EvolutionResponseInfo> evolution = null;
                 CoroutineRunner.Instance.SafeStartCoroutine(NetworkMaster.Instance.UserCardManager.EvolutionEnumerator(Owned, r => evolution = r));
-                Wait(() => evolution != null);
+                EngineScenes.RunUntil(() => evolution != null);
 
                 Assert.True(EncyclopediaCache.Instance.Exists(HeroRare));
                 Assert.False(detector.ExistsInBackupedEncyclopedia(HeroRare));
                 Assert.True(detector.ExistsInBackupedEncyclopedia(Hero));
                 counter = new GameObject("counter again");
                 counter.AddComponent<EncyclopediaScrollCounter>().counter = counter.AddComponent<Text>();
-                Wait(() => counter.GetComponent<Text>().text == "3/5");
+                EngineScenes.RunUntil(() => counter.GetComponent<Text>().text == "3/5");
             }
         }
     }

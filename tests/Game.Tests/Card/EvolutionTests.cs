@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using Belretec.Card.UI.Evolution;
 using Belretec.Common.Cache;
 using Belretec.Common.UI;
@@ -36,22 +35,20 @@ namespace Game.Tests.Card
 
             var evolved = new OwnedCardInfo(Owned, HeroRare, 0, 1, false, 1);
             var broken = new OwnedCardInfo(Owned, HeroRare, 0, 1, false, 3);
-            using (Serve(new Dictionary<string, string>
+            using (var server = TestServer.Start(1, session: true))
             {
-                ["/api/user_card/evolution"] = "{\"newOwnedCardInfo\":" + Json(evolved) + "}",
-                ["/api/user_card/limit_break"] = "{\"newOwnedCardInfo\":" + Json(broken) + "}",
-            }))
-            {
+                server.Answers["/api/user_card/evolution"] = "{\"newOwnedCardInfo\":" + Json(evolved) + "}";
+                server.Answers["/api/user_card/limit_break"] = "{\"newOwnedCardInfo\":" + Json(broken) + "}";
                 Result<EvolutionResponseInfo> evolution = null;
                 CoroutineRunner.Instance.SafeStartCoroutine(NetworkMaster.Instance.UserCardManager.EvolutionEnumerator(Owned, r => evolution = r));
-                Wait(() => evolution != null);
+                EngineScenes.RunUntil(() => evolution != null);
                 Assert.Equal(HeroRare, OwnedCard(Owned).cardId);
                 // Card 2 has no evolution, but a rarity above its own is there to break into.
                 Assert.Equal(EvolutionActionType.LimitBreak, typeOf(Owned));
 
                 Result<LimitBreakResponseInfo> limitBreak = null;
                 CoroutineRunner.Instance.SafeStartCoroutine(NetworkMaster.Instance.UserCardManager.LimitBreakEnumerator(Owned, r => limitBreak = r));
-                Wait(() => limitBreak != null);
+                EngineScenes.RunUntil(() => limitBreak != null);
             }
             Assert.Equal(3, OwnedCard(Owned).limitLevelRarityId);
             Assert.Equal(EvolutionActionType.Unavailable, typeOf(Owned));

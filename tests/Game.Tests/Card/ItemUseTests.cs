@@ -29,13 +29,14 @@ namespace Game.Tests.Card
             // J21: ItemMaster.CallAPI sends an experience item for the chosen card; the answer sets
             // the card and the items left.
             var answer = "{\"quantity\":3,\"ownedCard\":" + Json(new OwnedCardInfo(Owned, Hero, 1200, 1, false, 1)) + "}";
-            using (var server = Serve(new Dictionary<string, string> { ["/api/item/use/for/card"] = answer }))
+            using (var server = TestServer.Start(1, session: true))
             {
+                server.Answers["/api/item/use/for/card"] = answer;
                 var used = false;
                 var target = new ItemTargetCard(OwnedCard(Owned)) { quantity = 2 };
                 ItemMaster.CallAPI(new ItemData { itemType = (int)ItemType.AddExp1 }, target, new Scene(), () => used = true, null);
-                Wait(() => used);
-                Assert.Contains("101", server.Sent["/api/item/use/for/card"]);
+                EngineScenes.RunUntil(() => used);
+                Assert.Contains("101", server.Body("/api/item/use/for/card"));
             }
             Assert.Equal(1200, OwnedCard(Owned).exp);
             Assert.Equal(3, OwnedItemsCache.Instance.SafeGetById((int)ItemType.AddExp1).Get().quantity);
@@ -45,7 +46,7 @@ namespace Game.Tests.Card
         [Fact]
         public void AnUnknownItemKindSendsNothing()
         {
-            using (var server = Serve(new Dictionary<string, string>()))
+            using (var server = TestServer.Start(1, session: true))
             {
                 var answered = false;
                 ItemMaster.CallAPI(new ItemData { itemType = 9999 }, new ItemTargetCard(OwnedCard(Owned)), new Scene(), () => answered = true, () => answered = true);

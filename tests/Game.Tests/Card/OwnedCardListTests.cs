@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using Belretec.Card.UI.OwnedCardList;
 using Belretec.Common.Cache;
@@ -22,17 +21,18 @@ namespace Game.Tests.Card
         {
             // J16: OwnedCardListRoot.ChangeLock sends UserCardManager.Lock; the answer changes the
             // locks in the cache, and the lock filter then picks the locked cards.
-            using (var server = Serve(new Dictionary<string, string> { ["/api/user_card/lock"] = "{}" }))
+            using (var server = TestServer.Start(1, session: true))
             {
+                server.Answers["/api/user_card/lock"] = "{}";
                 var root = new GameObject("owned cards").AddComponent<OwnedCardListRoot>();
                 root.enabled = false;
                 root.InitLockingLists();
 
                 Assert.True(root.ChangeLock(Owned));
-                Wait(() => OwnedCard(Owned).locked);
-                Assert.Contains("101", server.Sent["/api/user_card/lock"]);
+                EngineScenes.RunUntil(() => OwnedCard(Owned).locked);
+                Assert.Contains("101", server.Body("/api/user_card/lock"));
                 Assert.False(root.ChangeLock(OwnedLocked));
-                Wait(() => !OwnedCard(OwnedLocked).locked);
+                EngineScenes.RunUntil(() => !OwnedCard(OwnedLocked).locked);
             }
 
             var filter = new OwnedCardInfoFilterLock();

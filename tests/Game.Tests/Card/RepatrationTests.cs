@@ -55,12 +55,13 @@ namespace Game.Tests.Card
             UserStatusCache.Instance.Set(new UserStatusResponseInfo(new UserStatusInfo(
                 new UserTreasureInfo(null, 100, 0, 0, 0, new List<OwnedItemInfo>()), new List<BoostInfo>())));
             var answer = "{\"userStatus\":{\"userTreasureInfo\":{\"gold\":700,\"gem\":0,\"freeGem\":0,\"paidGem\":0,\"items\":[]},\"boosts\":[]}}";
-            using (var server = Serve(new Dictionary<string, string> { ["/api/user_card/sell"] = answer }))
+            using (var server = TestServer.Start(1, session: true))
             {
+                server.Answers["/api/user_card/sell"] = answer;
                 Result<SellResponseInfo> sale = null;
                 CoroutineRunner.Instance.SafeStartCoroutine(NetworkMaster.Instance.UserCardManager.SellEnumerator(manager.GetDefinedBenchCardIdList(), r => sale = r));
-                Wait(() => sale != null);
-                Assert.Contains("102", server.Sent["/api/user_card/sell"]);
+                EngineScenes.RunUntil(() => sale != null);
+                Assert.Contains("102", server.Body("/api/user_card/sell"));
             }
             Assert.Equal(700, UserStatusCache.Instance.SafeGet().Get().userStatusInfo.userTreasureInfo.gold);
             Assert.True(OwnedCardsCache.Instance.SafeGetById(OwnedRare).IsEmpty);

@@ -1,5 +1,4 @@
 using Belretec.Common.Storage.Local;
-using Game.Tests.Home;
 using UnityEngine;
 using Xunit;
 

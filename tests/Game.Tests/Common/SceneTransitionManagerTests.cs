@@ -18,10 +18,7 @@ namespace Game.Tests.Common
         public void TheStartLoadsTheIndependentSceneWhereTheSceneTransitionManagerMakesItself()
         {
             SceneTransitionManager.LoadIndependentSingletonMonoBehavioursScene();
-            for (var i = 0; i < 10 && !SceneTransitionManager.IsLoadedIndependentSingletonMonoBehavioursScene(); i++)
-            {
-                PlayerLoopRunner.RunFrame();
-            }
+            EngineScenes.RunUntil(SceneTransitionManager.IsLoadedIndependentSingletonMonoBehavioursScene);
 
             Assert.True(SceneTransitionManager.IsLoadedIndependentSingletonMonoBehavioursScene());
             var manager = SceneTransitionManager.Instance;

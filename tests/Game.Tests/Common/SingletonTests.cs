@@ -27,19 +27,11 @@ namespace Game.Tests.Common
         [Fact]
         public void AnIndependentSingletonMakesItselfInTheSingletonsScene()
         {
-            var path = ScenePath.IndependentSingletonMonoBehaviours;
-            if (!path.GetScene().isLoaded)
-            {
-                SceneManager.LoadSceneAsync(path.sceneName, LoadSceneMode.Additive);
-                for (var i = 0; i < 10 && !path.GetScene().isLoaded; i++)
-                {
-                    PlayerLoopRunner.RunFrame();
-                }
-            }
+            EngineScenes.LoadSingletons();
 
             var instance = StartSingleton.Instance;
             Assert.NotNull(instance);
-            Assert.Equal(path.GetScene(), instance.gameObject.scene);
+            Assert.Equal(ScenePath.IndependentSingletonMonoBehaviours.GetScene(), instance.gameObject.scene);
             Assert.Same(instance, StartSingleton.Instance);
         }
 

@@ -28,17 +28,6 @@ namespace Game.Tests.Elrezo
             }
         }
 
-        class StatusClient : AbstractHttpClient
-        {
-            public override global::Elrezo.Concurrent.Future<Response> Send(HttpMethod method, string path, Dictionary<string, string> headers, byte[] body)
-            {
-                var r = new Response(new Request(method.ToString(), path, body));
-                r.status = int.Parse(path.Substring(1));
-                r.bytes = System.Text.Encoding.UTF8.GetBytes("{\"resultCode\":9}");
-                return global::Elrezo.Concurrent.Factory.FutureFactory.Success(r);
-            }
-        }
-
         [Fact]
         public void AReplyIsReadIntoTheRequestedClassAndAnUnknownPathFails()
         {
@@ -61,10 +50,12 @@ namespace Game.Tests.Elrezo
         [Fact]
         public void ClientAndServerErrorsFailTheFutureAfterTheHandlerSeesThem()
         {
-            var client = new EntryClient(new StatusClient());
+            var server = new TestServer { Status = 404, Reply = "{\"resultCode\":9}" };
+            var client = new EntryClient(server);
 
             var clientError = Assert.IsType<NetworkException>(client.Post<LeagueData>("/404").Wait(5f).Error);
             Assert.Equal(404, clientError.httpStatusCode);
+            server.Status = 503;
             var serverError = Assert.IsType<InternalServerError>(client.Post<LeagueData>("/503", new LeagueData()).Wait(5f).Error);
             Assert.Equal("{\"resultCode\":9}", serverError.responseBody);
             Assert.Equal(new[] { 404, 503 }, client.handled.ConvertAll(r => r.status));

@@ -2,15 +2,12 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Belretec.Common.Storage;
-using Belretec.Common.UI;
 using Belretec.Home;
 using Belretec.Home.UI.HomeEntrance;
 using Belretec.Login;
 using Belretec.Network;
 using Belretec.Network.API.Models;
 using Belretec.Network.API.Models.Responses;
-using Elrezo.Migrate;
-using Elrezo.Sqlite;
 using Game.Tests.Card;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -24,26 +21,16 @@ namespace Game.Tests.Home
     {
         private const string Check = "/api/multi/wrapped_sequential", Receive = "/api/user/receive_login_bonus";
 
-        private static bool rowsMade;
-
         /// <summary>
         /// Day 2 of the login bonus is three of item 7, "Potion"; day 9 has no bonus.
         /// </summary>
         private static void MakeBonusRows()
         {
-            CardMaster.SetPlayer();
-            if (rowsMade) return;
-            var db = new DB(StorageRoot.StorageSqlitePath);
-            new AutoTable(db).AutoCreate<LoginBonusData>();
-            new AutoTable(db).AutoCreate<LoginBonusCardData>();
-            new AutoTable(db).AutoCreate<LoginBonusTileData>();
-            new AutoTable(db).AutoCreate<LoginBonusItemData>();
-            new AutoTable(db).AutoCreate<ItemData>();
-            db.GetOperation<LoginBonusData>().Insert(new LoginBonusData { id = 20, sequence = 2, treasureType = 5, quantity = 3, title = "Day 2", body = "Potions" });
-            db.GetOperation<LoginBonusItemData>().Insert(new LoginBonusItemData { id = 1, loginBonusId = 20, itemType = 7 });
-            db.GetOperation<ItemData>().Insert(new ItemData { id = 7, itemType = 7, name = "Potion" });
-            db.Close();
-            rowsMade = true;
+            CardMaster.SetMaster<LoginBonusStorage, LoginBonusData>(new LoginBonusData { id = 20, sequence = 2, treasureType = 5, quantity = 3, title = "Day 2", body = "Potions" });
+            CardMaster.SetMaster<LoginBonusItemStorage, LoginBonusItemData>(new LoginBonusItemData { id = 1, loginBonusId = 20, itemType = 7 });
+            CardMaster.SetMaster<ItemStorage, ItemData>(new ItemData { id = 7, itemType = 7, name = "Potion" });
+            CardMaster.SetMaster<LoginBonusCardStorage, LoginBonusCardData>();
+            CardMaster.SetMaster<LoginBonusTileStorage, LoginBonusTileData>();
         }
 
         private static WrappedSequentialResponseInfo Checked(bool received)
@@ -53,10 +40,7 @@ namespace Game.Tests.Home
 
         private static PlaneUIDecider Decide(PlaneUIDecider decider)
         {
-            var done = false;
-            CoroutineRunner.Instance.SafeStartCoroutine(decider.Decide(), () => done = true);
-            HomeServer.RunUntil(() => done);
-            Assert.True(done);
+            EngineScenes.Run(decider.Decide());
             return decider;
         }
 
@@ -109,7 +93,7 @@ namespace Game.Tests.Home
         {
             // J7: the home decider, the login bonus screen and the way on to the home entrance.
             MakeBonusRows();
-            using var server = HomeServer.LogIn(7001);
+            using var server = TestServer.Start(7001);
             server.Answers[Check] = Checked(false);
             server.Answers[Receive] = new ReceiveLoginBonusResponseInfo(2, new PresentBoxInfo { id = 31, treasureType = 5, quantity = 3 });
             var homeArgument = new HomeEntranceUIArgument(showNews: true);
@@ -121,7 +105,7 @@ namespace Game.Tests.Home
             try
             {
                 var (plane, root, texts) = OpenBonusScreen(scene, decider.UIArg);
-                HomeServer.RunUntil(() => root.IsPrepared);
+                EngineScenes.RunUntil(() => root.IsPrepared);
                 Assert.Equal(new[] { "Day 2", "Potions", "Potionx3" }, texts.Select(text => text.text));
 
                 root.ClickBackButton();
@@ -139,7 +123,7 @@ namespace Game.Tests.Home
         [Fact]
         public void TheBonusIsCheckedOncePerDayAndUser()
         {
-            using var server = HomeServer.LogIn(7002);
+            using var server = TestServer.Start(7002);
             server.Answers[Check] = Checked(true);
 
             Assert.Equal(PlaneUIName.HomeEntrance, Decide(PlaneUIDecider.HomeDecider()).UIName);
@@ -157,14 +141,14 @@ namespace Game.Tests.Home
         public void AHandedBonusForADayWithoutOneGoesStraightOnHome()
         {
             MakeBonusRows();
-            using var server = HomeServer.LogIn(7004);
+            using var server = TestServer.Start(7004);
             server.Answers[Check] = Checked(true);
 
             var scene = SceneManager.CreateScene("LoginBonusTests.NoBonus");
             try
             {
                 var (plane, root, texts) = OpenBonusScreen(scene, new LoginBonusArgument(new ReceiveLoginBonusResponseInfo(9, null)));
-                HomeServer.RunUntil(() => Opened(plane).UIName == PlaneUIName.HomeEntrance);
+                EngineScenes.RunUntil(() => Opened(plane).UIName == PlaneUIName.HomeEntrance);
 
                 Assert.True(root.IsPrepared);
                 Assert.All(texts, text => Assert.Equal(string.Empty, text.text));

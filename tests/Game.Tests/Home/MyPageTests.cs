@@ -32,13 +32,13 @@ namespace Game.Tests.Home
         public void ARenameIsKeptInTheProfileAndTheStoredAccountAndALeadingSpaceIsNeverSent()
         {
             // J24: the name saved from My page (MyPageUIRoot.SaveName) or ModifyNameUI.
-            using var server = HomeServer.LogIn(7101);
+            using var server = TestServer.Start(7101);
             server.Answers["/api/user/modify_name"] = new ModifyNameResponseInfo(User("Nine Tails"));
             UserInfoCache.Instance.Set(new UserResponseInfo(User("user7101")));
 
             var saved = false;
             CoroutineRunner.Instance.SafeStartCoroutine(NetworkMaster.Instance.UserManager.ModifyNameEnumerator("Nine Tails", result => saved = result.Success));
-            HomeServer.RunUntil(() => saved);
+            EngineScenes.RunUntil(() => saved);
 
             Assert.Equal("Nine Tails", UserInfoCache.Instance.SafeGet().Get().userInfo.userName);
             Assert.Equal("Nine Tails", new LoginData().UserName);
@@ -71,7 +71,7 @@ namespace Game.Tests.Home
         public void TheBattleLogHoldsTheHistoriesInTheServersOrder()
         {
             // J24: the rows BattleLogUIRoot lists, from MyPageManager.BattleLogRequest.
-            using var server = HomeServer.LogIn(7102);
+            using var server = TestServer.Start(7102);
             var card = new BattleHistoryCardInfo { cardId = 1, color = 2, living = true };
             server.Answers["/api/battle/histories"] = new HistoriesResponseInfo(new List<BattleHistoryInfo>
             {
@@ -81,7 +81,7 @@ namespace Game.Tests.Home
 
             List<BattleHistoryInfo> rows = null;
             CoroutineRunner.Instance.SafeStartCoroutine(NetworkMaster.Instance.MyPageManager.BattleLogRequest().CoComplete(result => rows = result.Result.histories));
-            HomeServer.RunUntil(() => rows != null);
+            EngineScenes.RunUntil(() => rows != null);
 
             Assert.Equal(new[] { "Rival", "Friend" }, rows.Select(row => row.enemyName));
             Assert.Equal(new[] { 42L, 43L }, rows.Select(row => row.enemyUserId));

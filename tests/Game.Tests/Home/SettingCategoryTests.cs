@@ -55,11 +55,7 @@ namespace Game.Tests.Home
         public void TheSelectedTabShowsItsPanelAndTheOthersHideTheirs()
         {
             // J26: the tabs of the settings popup, told by SettingCategoryManager of the home scene.
-            var scene = ScenePath.Home.GetScene();
-            if (!scene.isLoaded)
-            {
-                scene = SceneManager.CreateScene(ScenePath.Home.sceneName);
-            }
+            var scene = EngineScenes.Open(ScenePath.Home);
             try
             {
                 var sound = Tab(scene, SettingCategory.Sound);

@@ -1,20 +1,11 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
-using System.Text;
 using Belretec.Common;
 using Belretec.Common.Cache;
 using Belretec.Common.Storage;
-using Belretec.Common.UI;
 using Belretec.Island;
-using Belretec.Network;
-using Belretec.Network.API;
 using Belretec.Network.API.Models;
 using Belretec.Network.API.Models.Responses;
-using Elrezo.Concurrent;
-using Elrezo.Concurrent.Factory;
-using Elrezo.Http;
-using Elrezo.Migrate;
 using Game.Tests.Card;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -38,66 +29,28 @@ namespace Game.Tests.Island
 
         public static void Make()
         {
-            CardMaster.SetPlayer();
-            var db = OneSceneSingletonMonoBehaviour<StorageRoot>.Instance.Database;
-            new AutoTable(db).AutoCreate<TileData>();
-            new AutoTable(db).AutoCreate<CastleData>();
-            new AutoTable(db).AutoCreate<LeagueData>();
-            var tiles = db.GetOperation<TileData>();
-            tiles.UpdateOrInsert(new TileData { id = GoldPlant, tileType = (int)TileType.Other, treasureType = TreasureType.Gold, maxStockpile = 1000, secondsToProduceMax = 3600, file = "plant" });
-            var castles = db.GetOperation<CastleData>();
+            var castles = new List<CastleData>();
+            var tiles = new List<TileData> { new TileData { id = GoldPlant, tileType = (int)TileType.Other, treasureType = TreasureType.Gold, maxStockpile = 1000, secondsToProduceMax = 3600, file = "plant" } };
             for (var castle = 1; castle <= 2; castle++)
             {
-                castles.UpdateOrInsert(new CastleData { id = castle, firstTileId = castle * 100 + 1, secondTileId = castle * 100 + 2, thirdTileId = castle * 100 + 3, marionetteCount = 3 });
+                castles.Add(new CastleData { id = castle, firstTileId = castle * 100 + 1, secondTileId = castle * 100 + 2, thirdTileId = castle * 100 + 3, marionetteCount = 3 });
                 for (var slot = 1; slot <= 3; slot++)
                 {
-                    tiles.UpdateOrInsert(new TileData { id = castle * 100 + slot, tileType = (int)TileType.Castle, treasureType = TreasureType.Ration, file = "castle" });
+                    tiles.Add(new TileData { id = castle * 100 + slot, tileType = (int)TileType.Castle, treasureType = TreasureType.Ration, file = "castle" });
                 }
             }
-            var leagues = db.GetOperation<LeagueData>();
-            leagues.UpdateOrInsert(new LeagueData { id = 1, name = "Bronze", lowerBoundRate = 0, isBeginner = true, castleId = 2, aiParameterId = 900000000000 });
-            leagues.UpdateOrInsert(new LeagueData { id = 2, name = "Silver", lowerBoundRate = 100, castleId = 1, aiParameterId = 7 });
-            leagues.UpdateOrInsert(new LeagueData { id = 3, name = "Gold", lowerBoundRate = 200, castleId = 9, aiParameterId = 8 });
+            CardMaster.SetMaster<TileStorage, TileData>(tiles.ToArray());
+            CardMaster.SetMaster<CastleStorage, CastleData>(castles.ToArray());
+            CardMaster.SetMaster<LeagueStorage, LeagueData>(
+                new LeagueData { id = 1, name = "Bronze", lowerBoundRate = 0, isBeginner = true, castleId = 2, aiParameterId = 900000000000 },
+                new LeagueData { id = 2, name = "Silver", lowerBoundRate = 100, castleId = 1, aiParameterId = 7 },
+                new LeagueData { id = 3, name = "Gold", lowerBoundRate = 200, castleId = 9, aiParameterId = 8 });
         }
     }
 
     /// <summary>
-    /// The game server as the island meets it: each path answers what the test put there, and
-    /// every request is kept.
-    /// </summary>
-    internal class IslandServer : AbstractHttpClient
-    {
-        public readonly Dictionary<string, object> Answers = new Dictionary<string, object>();
-        public readonly List<string> Requests = new List<string>();
-
-        public override Future<Response> Send(HttpMethod method, string path, Dictionary<string, string> headers, byte[] data)
-        {
-            Requests.Add(path + " " + (data == null ? string.Empty : Encoding.UTF8.GetString(data)));
-            var response = new Response(new Request(method.ToString(), path, data));
-            if (Answers.TryGetValue(path, out var entry))
-            {
-                var json = NetworkMaster.Instance.Jsonizer.ToJson(new Dictionary<string, object> { { "resultCode", 1 }, { "entry", entry } });
-                response.status = 200;
-                response.bytes = Encoding.UTF8.GetBytes(json);
-            }
-            else
-            {
-                response.status = 404;
-                response.bytes = Encoding.UTF8.GetBytes("{\"resultCode\":0,\"message\":\"\"}");
-            }
-            return FutureFactory.Success(response);
-        }
-
-        public int Count(string path)
-        {
-            return Requests.FindAll(request => request.StartsWith(path + " ")).Count;
-        }
-    }
-
-    /// <summary>
-    /// The player's island scene with the objects its scene file holds, logged in on the offline
-    /// client whose requests go to the test's own server, and the caches the scene's first fetches
-    /// fill.
+    /// The player's island scene with the objects its scene file holds, logged in on the test's own
+    /// server, and the caches the scene's first fetches fill.
     /// </summary>
     internal sealed class IslandScene : IDisposable
     {
@@ -105,7 +58,7 @@ namespace Game.Tests.Island
 
         public static readonly RationInfo Ration = new RationInfo(100, new DateTime(2026, 1, 1, 12, 0, 0));
 
-        public readonly IslandServer Server = new IslandServer();
+        public readonly TestServer Server;
         private readonly Scene scene;
 
         public IslandScene(int gold = 1000, int rate = IslandMaster.Rate)
@@ -114,13 +67,7 @@ namespace Game.Tests.Island
             UserInfoCache.Instance.Set(new UserResponseInfo(new UserInfo(1, "player", string.Empty, 200, 50, 0, 0, rate, string.Empty, 0, rate)));
             UserStatusCache.Instance.Set(new UserStatusResponseInfo(new UserStatusInfo(Treasure(gold), new List<BoostInfo>())));
             OwnedItemsCache.Instance.Set(new OwnedItemsResponseInfo(new List<OwnedItemInfo>()));
-
-            PlayerPrefs.SetInt("Config.Mode", 5);
-            NetworkMaster.Instance.InitAsDummyMode();
-            NetworkMaster.Instance.LoginData.SetSessionKey("session");
-            typeof(NetworkMaster).GetField("client", BindingFlags.NonPublic | BindingFlags.Instance)
-                .SetValue(NetworkMaster.Instance, new BelretecClient(Server, NetworkMaster.Instance.Jsonizer));
-            NetworkMaster.Instance.CleanManager();
+            Server = TestServer.Start(1, session: true);
 
             scene = SceneManager.CreateScene(ScenePath.Island.sceneName);
             foreach (var type in new[] { typeof(IslandSceneRoot), typeof(IslandAPI), typeof(IslandError), typeof(IslandVariables), typeof(ClientTileRepository), typeof(ClientItemRepository), typeof(ClientTreasure), typeof(ChangeHistory) })
@@ -148,34 +95,26 @@ namespace Game.Tests.Island
         public void Begin(List<OwnedTileInfo> tiles, params OwnedTilePositionInfo[] positions)
         {
             Server.Answers[OwnedTiles] = new OwnedTilesResponseInfo(tiles, new List<OwnedTilePositionInfo>(positions));
-            Run(OwnedTilesCache.Instance.ForceUpdateCache());
+            EngineScenes.Run(OwnedTilesCache.Instance.ForceUpdateCache());
             IslandUtility.SetClientTilesFromOwnedTilesCache();
             IslandUtility.SetClientTreasureFromUserStatusCache();
             IslandUtility.SetClientItemsFromOwnedItemsCache();
         }
 
         /// <summary>
-        /// Plays frames until the routine and the island's calls (the refetches after a check
-        /// among them) have been done for a few frames.
+        /// Plays frames until the island's calls (the refetches after a check among them) have
+        /// been done for a few frames.
         /// </summary>
-        public void Run(System.Collections.IEnumerator routine = null)
+        public void Run()
         {
-            var done = routine == null;
-            if (!done)
-            {
-                CoroutineRunner.Instance.SafeStartCoroutine(routine, () => done = true);
-            }
-            for (int frame = 0, quiet = 0; frame < 200 && quiet < 5; frame++)
-            {
-                PlayerLoopRunner.RunFrame();
-                quiet = done && !IslandAPI.Instance.IsWaiting ? quiet + 1 : 0;
-            }
+            var quiet = 0;
+            EngineScenes.RunUntil(() => (quiet = IslandAPI.Instance.IsWaiting ? 0 : quiet + 1) > 5);
         }
 
         public void Dispose()
         {
             SceneManager.UnloadScene(scene);
-            NetworkMaster.Instance.Logout();
+            Server.Dispose();
         }
     }
 }

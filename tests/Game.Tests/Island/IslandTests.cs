@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Belretec.Common;
 using Belretec.Common.Cache;
 using Belretec.Common.Enum;
@@ -43,12 +44,12 @@ namespace Game.Tests.Island
                 IslandAPI.Instance.Pick(Now, new List<long> { 2 });
                 island.Run();
 
-                Assert.Contains(island.Server.Requests, request => request.StartsWith(IslandScene.Pick + " {\"pickOwnedTileIds\":[2]"));
+                Assert.StartsWith("{\"pickOwnedTileIds\":[2]", island.Server.Body(IslandScene.Pick));
                 Assert.Equal(100, OwnedTilesCache.Instance.SafeGetById(2).Get().carryOver);
                 Assert.Equal(999_999_999, UserStatusCache.Instance.SafeGet().Get().userStatusInfo.userTreasureInfo.gold);
                 // The check after the pick finds the client as the server has it: nothing is fetched
                 // again, no tile is rebuilt and no error is raised.
-                Assert.Equal(1, island.Server.Count(IslandScene.OwnedTiles));
+                Assert.Single(island.Server.Asked, IslandScene.OwnedTiles);
                 Assert.Same(plant, ClientTileRepository.Instance.Get(2).Get());
                 Assert.False(IslandError.Instance.HasError);
             }
@@ -144,7 +145,8 @@ namespace Game.Tests.Island
                 TileCommandWithdrawal.Withdraw(2);
                 island.Run();
 
-                var move = Assert.Single(island.Server.Requests, request => request.StartsWith(IslandScene.Move));
+                Assert.Single(island.Server.Asked, IslandScene.Move);
+                var move = island.Server.Body(IslandScene.Move);
                 Assert.Contains("\"ownedTileId\":3", move);
                 Assert.DoesNotContain("\"ownedTileId\":2", move);
                 Assert.True(Cached(2).IsInvisible);
@@ -178,7 +180,7 @@ namespace Game.Tests.Island
                     IslandAPI.Instance.Pick(Now, new List<long> { 2 });
                     island.Run();
 
-                    Assert.Equal(1 + pick, island.Server.Count(IslandScene.OwnedTiles));
+                    Assert.Equal(1 + pick, island.Server.Asked.Count(path => path == IslandScene.OwnedTiles));
                     Assert.Equal(5 * pick, Client(2).CarryOver);
                 }
                 Assert.False(IslandError.Instance.HasError);
@@ -210,8 +212,8 @@ namespace Game.Tests.Island
                 IslandAPI.Instance.Pick(Now, new List<long> { 3 });
                 island.Run();
 
-                Assert.Single(island.Server.Requests, request => request.StartsWith(IslandScene.Pick));
-                Assert.Equal(1, island.Server.Count(IslandScene.OwnedTiles));
+                Assert.Single(island.Server.Asked, IslandScene.Pick);
+                Assert.Single(island.Server.Asked, IslandScene.OwnedTiles);
             }
         }
     }

@@ -1,16 +1,11 @@
 using System;
 using System.Collections.Generic;
-using System.Text;
 using Belretec.Network;
 using Belretec.Network.API;
 using Belretec.Network.API.Models.Responses;
 using Elrezo;
 using Elrezo.Concurrent;
-using Elrezo.Concurrent.Factory;
 using Elrezo.Http;
-using Elrezo.Json;
-using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Game.Tests.Network
@@ -18,31 +13,6 @@ namespace Game.Tests.Network
     [Collection("Shop caches")]
     public class APIRequestTests
     {
-        /// <summary>Answers every request with one status and body, as the server would.</summary>
-        internal class FixedServer : AbstractHttpClient
-        {
-            private readonly int status;
-            private readonly string body;
-
-            public readonly Dictionary<string, string> Headers = new Dictionary<string, string>();
-
-            public FixedServer(int status, string body)
-            {
-                this.status = status;
-                this.body = body;
-            }
-
-            public override Future<Response> Send(HttpMethod method, string path, Dictionary<string, string> headers, byte[] data)
-            {
-                var response = new Response(new Request(method.ToString(), path, data)) { status = status, bytes = Encoding.UTF8.GetBytes(body) };
-                foreach (var header in Headers)
-                {
-                    response.headers[header.Key] = header.Value;
-                }
-                return FutureFactory.Success(response);
-            }
-        }
-
         /// <summary>The scene's error handler, recording which outcome each failure reached.</summary>
         private class RecordingHandler : SimpleAPIErrorHandler, IAPIErrorHandler
         {
@@ -66,12 +36,9 @@ namespace Game.Tests.Network
 
         private static (Result<UserResponseInfo>, List<string>) Ask(int status, string body, bool checkResources = false, string latestHash = null)
         {
-            if (!SceneManager.GetSceneByName("IndependentSingletonMonoBehaviours").isLoaded)
-            {
-                SceneManager.CreateScene("IndependentSingletonMonoBehaviours");
-            }
+            EngineScenes.LoadSingletons();
             var handler = new RecordingHandler { CheckResources = checkResources };
-            var server = new FixedServer(status, body);
+            var server = new TestServer { Status = status, Reply = body };
             if (latestHash != null)
             {
                 // The server names the latest resource databases in every reply.
@@ -82,15 +49,9 @@ namespace Game.Tests.Network
             NetworkMaster.Instance.APIErrorHandler = handler;
             try
             {
-                var jsonizer = Jsonizer.Default;
-                jsonizer.RegisterTemplate(new InfoTypeHintTemplate(jsonizer.Repo));
                 // UserCall.User, as UserManager.UserInfo sends it.
-                var future = new Belretec.Network.API.Calls.UserCall(new BelretecClient(server, jsonizer)).User().Call(true);
-                for (var frame = 0; frame < 100 && !future.Done; frame++)
-                {
-                    PlayerLoopRunner.RunFrame();
-                }
-                Assert.True(future.Done);
+                var future = new Belretec.Network.API.Calls.UserCall(server.Client()).User().Call(true);
+                EngineScenes.RunUntil(() => future.Done);
                 return (future, handler.Outcomes);
             }
             finally

@@ -3,7 +3,6 @@ using Belretec.Network;
 using Belretec.Network.API.Dummies;
 using Elrezo.Http;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Game.Tests.Network
@@ -17,19 +16,12 @@ namespace Game.Tests.Network
         [Fact]
         public void InOfflineModeTheManagersAreAnsweredByTheOfflineClient()
         {
-            if (!SceneManager.GetSceneByName("IndependentSingletonMonoBehaviours").isLoaded)
-            {
-                SceneManager.CreateScene("IndependentSingletonMonoBehaviours");
-            }
+            EngineScenes.LoadSingletons();
             PlayerPrefs.SetInt("Config.Mode", 5);
             NetworkMaster.Instance.InitAsDummyMode();
 
             var user = NetworkMaster.Instance.UserManager.UserInfo();
-            var waited = System.Diagnostics.Stopwatch.StartNew();
-            while (!user.Done && waited.Elapsed.TotalSeconds < 10)
-            {
-                PlayerLoopRunner.RunFrame();
-            }
+            EngineScenes.RunUntil(() => user.Done);
 
             Assert.True(user.Success);
             Assert.Equal("belretec", user.Result.userInfo.userName);

@@ -1,23 +1,14 @@
 using System.Linq;
 using Belretec.Network;
-using Belretec.Network.API;
 using Belretec.Network.API.Models;
 using Belretec.Network.API.Models.Responses;
 using Elrezo.Json;
-using UnityEngine;
 using Xunit;
 
 namespace Game.Tests.Network
 {
     public class ResponseRoutingTests
     {
-        private static Jsonizer HintJsonizer()
-        {
-            var jsonizer = Jsonizer.Default;
-            jsonizer.RegisterTemplate(new InfoTypeHintTemplate(jsonizer.Repo));
-            return jsonizer;
-        }
-
         [Fact]
         public void EveryModelIsRegisteredUnderItsOwnClassName()
         {
@@ -37,23 +28,21 @@ namespace Game.Tests.Network
         {
             // The caches batch their requests into /api/multi/wrapped_sequential; the answers come back
             // as one list of hinted results, and MultiManager offers each to every request.
-            Game.Tests.Home.EngineScenes.LoadSingletons();
-            var server = new APIRequestTests.FixedServer(200, "{\"resultCode\":1,\"entry\":{\"infoType\":\"WrappedSequentialResponseInfo\",\"results\":["
+            EngineScenes.LoadSingletons();
+            var server = new TestServer();
+            server.Answers["/api/multi/wrapped_sequential"] = "{\"infoType\":\"WrappedSequentialResponseInfo\",\"results\":["
                 + "{\"infoType\":\"UserStatusResponseInfo\",\"userStatusInfo\":{\"infoType\":\"UserStatusInfo\",\"userTreasureInfo\":{\"infoType\":\"UserTreasureInfo\",\"gold\":300,\"gem\":5,\"freeGem\":5,\"paidGem\":0,\"items\":[]},\"boosts\":[]}},"
                 + "{\"infoType\":\"StatusesResponseInfo\",\"statuses\":[{\"infoType\":\"MissionStatusInfo\",\"id\":4,\"missionId\":40,\"status\":1,\"progress\":[]}]}"
-                + "]}}");
+                + "]}";
 
             UserStatusResponseInfo status = null;
             StatusesResponseInfo missions = null;
             var statusCalls = 0;
-            var routine = new MultiManager(new BelretecClient(server, HintJsonizer())).WrappedSequentialCR(
+            var routine = new MultiManager(server.Client()).WrappedSequentialCR(
                 new UserManager(null).makeUserStatusRequestInfo().OnSuccess(r => { status = r; statusCalls++; }),
                 new MissionManager(null).makeStatusesRequestInfo().OnSuccess(r => missions = r),
                 new UserCardManager(null).makeOwnedCardsRequestInfo().OnSuccess(r => Assert.Fail("no owned cards were answered")));
-            for (var frame = 0; frame < 100 && routine.MoveNext(); frame++)
-            {
-                PlayerLoopRunner.RunFrame();
-            }
+            EngineScenes.RunUntil(() => !routine.MoveNext());
 
             Assert.Equal(1, statusCalls);
             Assert.Equal(300, status.userStatusInfo.userTreasureInfo.gold);

@@ -10,8 +10,6 @@ using Belretec.Network.API.Dummies;
 using Belretec.Network.API.Models;
 using Belretec.Network.API.Models.Responses;
 using Belretec.PresentBox;
-using Elrezo.Migrate;
-using Elrezo.Sqlite;
 using Game.Tests.Card;
 using UnityEngine;
 using Xunit;
@@ -22,8 +20,6 @@ namespace Game.Tests.Shop
     public class MissionTests
     {
         private const int Daily = 0, Once = 3;
-
-        static bool made;
 
         /// <summary>The claim route of the server, keeping the mission statuses claimed.</summary>
         public class Server
@@ -46,23 +42,11 @@ namespace Game.Tests.Shop
         /// </summary>
         public MissionTests()
         {
-            CardMaster.SetPlayer();
-            if (!made)
-            {
-                var db = new DB(StorageRoot.StorageSqlitePath);
-                new AutoTable(db).AutoCreate<MissionData>();
-                new AutoTable(db).AutoCreate<MissionRequireData>();
-                new AutoTable(db).AutoCreate<MissionRewardData>();
-                foreach (var (id, frequency) in new[] { (40L, Daily), (41L, Once), (42L, Once), (43L, Daily) })
-                {
-                    db.GetOperation<MissionData>().Insert(new MissionData { id = id, sortingOrder = id, missionFrequencyType = frequency, title = "mission" + id });
-                    db.GetOperation<MissionRequireData>().Insert(new MissionRequireData { id = id * 10, missionId = id, quota = 3 });
-                    db.GetOperation<MissionRewardData>().Insert(new MissionRewardData { id = id * 10, missionId = id,
-                        treasureType = (int)(id == 40 ? TreasureEnum.Gem : TreasureEnum.Gold), quantity = id == 40 ? 50 : 1000 });
-                }
-                db.Close();
-                made = true;
-            }
+            var missions = new[] { (id: 40L, frequency: Daily), (id: 41L, frequency: Once), (id: 42L, frequency: Once), (id: 43L, frequency: Daily) };
+            CardMaster.SetMaster<MissionStorage, MissionData>(missions.Select(m => new MissionData { id = m.id, sortingOrder = m.id, missionFrequencyType = m.frequency, title = "mission" + m.id }).ToArray());
+            CardMaster.SetMaster<MissionRequireStorage, MissionRequireData>(missions.Select(m => new MissionRequireData { id = m.id * 10, missionId = m.id, quota = 3 }).ToArray());
+            CardMaster.SetMaster<MissionRewardStorage, MissionRewardData>(missions.Select(m => new MissionRewardData { id = m.id * 10, missionId = m.id,
+                treasureType = (int)(m.id == 40 ? TreasureEnum.Gem : TreasureEnum.Gold), quantity = m.id == 40 ? 50 : 1000 }).ToArray());
             MissionStatusCache.Instance.Set(new StatusesResponseInfo(new List<MissionStatusInfo>
             {
                 new MissionStatusInfo(1, 40, (int)MissionStatusType.UnderChallenge, new List<MissionProgressInfo> { new MissionProgressInfo(400, 3) }),
@@ -107,10 +91,10 @@ namespace Game.Tests.Shop
                 Answer = new MissionRewardReceivesResponseInfo(new MissionRewardInfo(new List<RewardTreasureInfo> { gems }),
                     new UserTreasureInfo(null, 0, 150, 150, 0, new List<OwnedItemInfo> { new OwnedItemInfo((int)ItemType.AddExp1, 2) })),
             };
-            ShopServer.AnswerWith(server);
+            using var offline = TestServer.Start(1).Mount(server);
             MissionRewardReceivesResponseInfo answer = null;
 
-            ShopServer.Run(NetworkMaster.Instance.MissionManager.MissionRewardReceivesEnumerator(new List<long> { 1 }, result => answer = result.Result));
+            EngineScenes.Run(NetworkMaster.Instance.MissionManager.MissionRewardReceivesEnumerator(new List<long> { 1 }, result => answer = result.Result));
 
             Assert.Equal(new long[] { 1 }, server.Claimed);
             Assert.Equal(150, UserStatusCache.Instance.GetTreausreByEnum(TreasureEnum.Gem));

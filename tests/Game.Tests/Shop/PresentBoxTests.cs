@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Belretec.Common;
 using Belretec.Common.Cache;
 using Belretec.Network;
 using Belretec.Network.API.Dummies;
@@ -107,18 +108,18 @@ namespace Game.Tests.Shop
                 Answer = new ReceiveResponseInfo(new List<PresentBoxInfo> { Present(1, Card, true) }, new List<RewardTreasureInfo> { card },
                     new UserTreasureInfo(null, 0, 0, 0, 0, new List<OwnedItemInfo>())),
             };
-            ShopServer.AnswerWith(server);
-            ShopServer.Home();
+            using var offline = TestServer.Start(1).Mount(server);
+            EngineScenes.Open(ScenePath.Home);
             var box = PresentBoxCache.Instance;
             box.Clear();
             List<long> listed = null;
-            ShopServer.Run(box.GetList(1, result => listed = result.PresentBoxIds,
+            EngineScenes.Run(box.GetList(1, result => listed = result.PresentBoxIds,
                 new PresentBoxFilter(SelectingPresentBoxCategory.All, SelectingPresentBoxGroup.BeforeReceive)));
             Assert.Equal(new long[] { 1 }, listed);
             Assert.True(PresentBoxUIUtility.CanGetCards(1));
             Assert.False(PresentBoxUIUtility.CanGetCards(2));
 
-            ShopServer.Run(NetworkMaster.Instance.PresentManager.ReceiveEnumerator(listed, result => box.Overwrite(result.Result.presentBoxList)));
+            EngineScenes.Run(NetworkMaster.Instance.PresentManager.ReceiveEnumerator(listed, result => box.Overwrite(result.Result.presentBoxList)));
 
             Assert.Equal(new long[] { 1 }, server.Claimed);
             Assert.Equal(CardMaster.OtherHero, CardMaster.OwnedCard(110).cardId);

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
+using Belretec.Common;
 using Belretec.Common.Cache;
 using Belretec.Common.Enum;
 using Belretec.Network.API.Dummies;
@@ -39,15 +40,15 @@ namespace Game.Tests.Shop
         /// <summary>The shop's purchase controller, once it and the store's listener have started.</summary>
         private static ShopPurchasePopupController Shop()
         {
-            var shop = ShopPurchasePopupController.GetInstance(ShopServer.Home());
-            ShopServer.RunUntil(() => PurchaseController.Instance.IsDatabaseInitialized);
+            var shop = ShopPurchasePopupController.GetInstance(EngineScenes.Open(ScenePath.Home));
+            EngineScenes.RunUntil(() => PurchaseController.Instance.IsDatabaseInitialized);
             return shop;
         }
 
         [Fact]
         public void ARealMoneyProductStaysUnpaid()
         {
-            ShopServer.AnswerWith(new Server());
+            using var offline = TestServer.Start(1).Mount(new Server());
             UserStatusCache.Instance.Set(new UserStatusResponseInfo(Status(100)));
             var pack = new ShowcaseProductModel(new PaymentItemInfo { platformItemId = "gem_100", price = 120, gem = 100 }, 0);
             bool paid = false, failed = false;
@@ -67,7 +68,7 @@ namespace Game.Tests.Shop
             // store's inventory answer sends a purchase never verified to the server
             // (PurchaseEventListnerAndroid.CheckUnFinishedOperations) and consumes it.
             var server = new Server { Answer = new PaymentGoogleVerifyResponseInfo(Status(1100), null, new List<PaymentItemInfo>()) };
-            ShopServer.AnswerWith(server);
+            using var offline = TestServer.Start(1).Mount(server);
             UserStatusCache.Instance.Set(new UserStatusResponseInfo(Status(100)));
             // The purchase history is kept in a file from one run to the next, so each run has its own order.
             var orderId = Guid.NewGuid().ToString();
@@ -80,7 +81,7 @@ namespace Game.Tests.Shop
             List<ProductItem> products = null;
             try
             {
-                ShopServer.Run(Shop().GetProductItems(new List<PaymentItemInfo> { new PaymentItemInfo { platformItemId = "gem_1000" } }, p => products = p));
+                EngineScenes.Run(Shop().GetProductItems(new List<PaymentItemInfo> { new PaymentItemInfo { platformItemId = "gem_1000" } }, p => products = p));
             }
             finally
             {

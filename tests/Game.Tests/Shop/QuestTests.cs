@@ -7,8 +7,7 @@ using Belretec.Common.Storage;
 using Belretec.Network.API.Models;
 using Belretec.Network.API.Models.Responses;
 using Belretec.Quest;
-using Game.Tests.Battle;
-using UnityEngine.SceneManagement;
+using Game.Tests.Card;
 using Xunit;
 
 namespace Game.Tests.Shop
@@ -43,20 +42,17 @@ namespace Game.Tests.Shop
         public void OnTheStageTreeAStageOpensOnceItsRequiredStageIsCleared()
         {
             // J9: StageUIRoot.Show loads the stage tree of the mode, syncs it and updates it for the difficulty.
-            GameServer.SetMaster<StageMapStorage, StageMapData>(new StageMapData { id = 1, questModeId = (int)QuestMode.Normal, enabled = true, clearScenarioId = -1 });
-            GameServer.SetMaster<StageAreaStorage, StageAreaData>(new StageAreaData { id = 10, mapId = 1, stageType = 2, enabled = true, startScenarioId = -1, clearScenarioId = -1 });
-            GameServer.SetMaster<StageGroupStorage, StageGroupData>(
+            CardMaster.SetMaster<StageMapStorage, StageMapData>(new StageMapData { id = 1, questModeId = (int)QuestMode.Normal, enabled = true, clearScenarioId = -1 });
+            CardMaster.SetMaster<StageAreaStorage, StageAreaData>(new StageAreaData { id = 10, mapId = 1, stageType = 2, enabled = true, startScenarioId = -1, clearScenarioId = -1 });
+            CardMaster.SetMaster<StageGroupStorage, StageGroupData>(
                 new StageGroupData { id = 100, areaId = 10, clearScenarioId = -1 }, new StageGroupData { id = 101, areaId = 10, clearScenarioId = -1 });
-            GameServer.SetMaster<StageStorage, StageData>(
+            CardMaster.SetMaster<StageStorage, StageData>(
                 new StageData { id = 1001, groupId = 100, difficulty = 1 }, new StageData { id = 1002, groupId = 101, difficulty = 1 });
-            GameServer.SetMaster<StageRequirementStorage, StageRequirementData>(new StageRequirementData { id = 1, stageId = 1002, openStageId = 1001 });
-            GameServer.SetMaster<StageGroupRequirementStorage, StageGroupRequirementData>();
-            GameServer.SetMaster<StageAreaRequirementStorage, StageAreaRequirementData>();
-            GameServer.SetMaster<StageMapDifficultyRequirementStorage, StageMapDifficultyRequirementData>();
-            if (!ScenePath.Quest.GetScene().isLoaded)
-            {
-                SceneManager.CreateScene(ScenePath.Quest.sceneName);
-            }
+            CardMaster.SetMaster<StageRequirementStorage, StageRequirementData>(new StageRequirementData { id = 1, stageId = 1002, openStageId = 1001 });
+            CardMaster.SetMaster<StageGroupRequirementStorage, StageGroupRequirementData>();
+            CardMaster.SetMaster<StageAreaRequirementStorage, StageAreaRequirementData>();
+            CardMaster.SetMaster<StageMapDifficultyRequirementStorage, StageMapDifficultyRequirementData>();
+            EngineScenes.Open(ScenePath.Quest);
             // The area is the event's quest. No one is logged in, so the sync's batch call asks for
             // nothing and the caches keep the server's answers the test sets.
             AllEventsCache.Instance.Set(new AllEventsResponseInfo(new AllEventInfo(
@@ -69,7 +65,7 @@ namespace Game.Tests.Shop
                 repository.LoadAllStage(QuestMode.Normal);
                 var synced = false;
                 repository.Sync().Execute(() => synced = true);
-                GameServer.RunUntil(() => synced);
+                EngineScenes.RunUntil(() => synced);
                 repository.UpdateState(1).Execute();
                 return repository.GetIndex(stageId).Get().stage.isOpened;
             };

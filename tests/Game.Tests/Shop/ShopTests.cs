@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
+using Belretec.Common;
 using Belretec.Common.Cache;
 using Belretec.Common.Enum;
 using Belretec.Network.API.Dummies;
@@ -51,8 +52,8 @@ namespace Game.Tests.Shop
             // ShopPurchasePopupController.Buy buys them through ShopManager.BuyProduct.
             UserStatusCache.Instance.Set(new UserStatusResponseInfo(Status(1000, 0)));
             var server = new Server { Answer = new BuyProductResponseInfo(Status(0, 200), new List<ShopGoodsInfo> { GemPack(1) }) };
-            ShopServer.AnswerWith(server);
-            var scene = ShopServer.Home();
+            using var offline = TestServer.Start(1).Mount(server);
+            var scene = EngineScenes.Open(ScenePath.Home);
             var repository = ShowcaseModelRepository.GetInstance(scene);
             repository.SetProducts(new List<ShopGoodsInfo> { GemPack(3) });
             var pack = Assert.Single(repository.GetByTreasureType(TreasureEnum.Gem));
@@ -61,7 +62,7 @@ namespace Game.Tests.Shop
             var finished = false;
 
             ShopPurchasePopupController.GetInstance(scene).Buy(pack, 2, () => finished = true);
-            ShopServer.RunUntil(() => finished);
+            EngineScenes.RunUntil(() => finished);
 
             Assert.Equal((7L, 2), (server.Asked.shopGoodsId, server.Asked.count));
             Assert.Equal(0, UserStatusCache.Instance.GetTreausreByEnum(TreasureEnum.Gold));

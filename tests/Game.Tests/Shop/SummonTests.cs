@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Belretec.Common;
 using Belretec.Common.Cache;
 using Belretec.Common.Enum;
 using Belretec.Common.Storage;
@@ -75,14 +76,14 @@ namespace Game.Tests.Shop
                 .SetValue(OwnedTilesCache.Instance, null);
             var card = new RewardTreasureInfo(new TreasureInfo((int)TreasureEnum.Card, 0, 1, null, null, null), false, null,
                 new OwnedCardInfo(501, CardMaster.Hero, 0, 1, false, 1));
-            ShopServer.AnswerWith(new Server
+            using var offline = TestServer.Start(1).Mount(new Server
             {
                 Answer = new DrawGachaResponseInfo(new GachaTreasureInfo(new List<RewardTreasureInfo> { card }),
                     new List<GachaStatusInfo> { new GachaStatusInfo(21, 2) }, Status(200)),
             });
             Result<DrawGachaResponseInfo> result = null;
 
-            ShopServer.Run(NetworkMaster.Instance.GachaManager.DrawGachaEnumerator(21, r => result = r));
+            EngineScenes.Run(NetworkMaster.Instance.GachaManager.DrawGachaEnumerator(21, r => result = r));
 
             Assert.True(result.Success);
             Assert.Equal(200, UserStatusCache.Instance.GetTreausreByEnum(TreasureEnum.Gem));
@@ -94,14 +95,14 @@ namespace Game.Tests.Shop
         public void AGachaOfAnEndedEventIsRefusedBeforeAnyRequest()
         {
             var server = new Server();
-            ShopServer.AnswerWith(server);
+            using var offline = TestServer.Start(1).Mount(server);
             SetGems(300);
             var now = DateTime.Now;
             AllEventsCache.Instance.Set(new AllEventsResponseInfo(new AllEventInfo(
                 new List<EventInfo> { new EventInfo(1, now.AddDays(-7), now.AddMinutes(-1), 0), new EventInfo(2, now.AddDays(-7), now.AddDays(7), 0) },
                 new List<BannerInfo>(), new List<EffectInfo>(), new List<BattleEventInfo>(), new List<LimitedQuestInfo>(), new List<LimitedGachaInfo>())));
             var screen = new GameObject("summon");
-            SceneManager.MoveGameObjectToScene(screen, ShopServer.Home());
+            SceneManager.MoveGameObjectToScene(screen, EngineScenes.Open(ScenePath.Home));
             var root = screen.AddComponent<SummonEntranceRoot>();
             try
             {

@@ -1,12 +1,9 @@
-using System.Collections.Generic;
 using Belretec.Common;
 using Belretec.Common.Storage;
 using Belretec.Common.Storage.Local;
 using Belretec.Network;
 using Belretec.User;
-using Elrezo.Migrate;
 using Game.Tests.Card;
-using Game.Tests.Home;
 using Xunit;
 
 namespace Game.Tests.Title
@@ -14,27 +11,10 @@ namespace Game.Tests.Title
     [Collection("Engine")]
     public class AccountTests
     {
-        static bool hasNGWord;
-
-        /// <summary>
-        /// The card master, with one NG word added to it.
-        /// </summary>
-        private static void SetMaster()
-        {
-            CardMaster.SetPlayer();
-            if (!hasNGWord)
-            {
-                var db = OneSceneSingletonMonoBehaviour<StorageRoot>.Instance.Database;
-                new AutoTable(db).AutoCreate<NGWordData>();
-                db.GetOperation<NGWordData>().Insert(new NGWordData { id = 1, word = "bad" });
-                hasNGWord = true;
-            }
-        }
-
         [Fact]
         public void ANameIsRefusedWhenEmptyTooShortOrHoldingAnNGWord()
         {
-            SetMaster();
+            CardMaster.SetMaster<NGWordStorage, NGWordData>(new NGWordData { id = 1, word = "bad" });
 
             Assert.False(UserUtility.ValidateUserName("", out var empty));
             Assert.Equal("名前を入力してください", empty);
@@ -50,19 +30,17 @@ namespace Game.Tests.Title
         public void SigningUpStoresTheAccountTheServerAnswers()
         {
             // J2: the tutorial's last step signs the player up with the stored name.
-            SetMaster();
-            var server = TitleServer.Start(new Dictionary<string, string>
-            {
-                { "/api/tutorial/tutorial_finish", "{\"id\":42,\"consumerKey\":\"key-42\",\"consumerSecret\":\"secret-42\",\"sessionKey\":\"session-42\"}" },
-            });
-            EngineScenes.Title();
+            CardMaster.SetMaster<NGWordStorage, NGWordData>(new NGWordData { id = 1, word = "bad" });
+            using var server = TestServer.Start();
+            server.Answers["/api/tutorial/tutorial_finish"] = "{\"id\":42,\"consumerKey\":\"key-42\",\"consumerSecret\":\"secret-42\",\"sessionKey\":\"session-42\"}";
+            EngineScenes.Open(ScenePath.Title);
             var data = TutorialStatusStorage.Instance.GetTutorialStatusData();
             data.userName = "captain";
             data.Save();
             bool? signedUp = null;
 
             UserConductor.Instance.SignUp(() => signedUp = true, () => signedUp = false);
-            TitleServer.RunFramesUntil(() => signedUp.HasValue);
+            EngineScenes.RunUntil(() => signedUp.HasValue);
 
             Assert.True(signedUp);
             Assert.Equal(new[] { "/api/tutorial/tutorial_finish" }, server.Asked);

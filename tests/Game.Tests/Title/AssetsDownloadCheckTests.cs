@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
@@ -11,7 +10,6 @@ using Belretec.Network.API;
 using Elrezo.FileIO;
 using Elrezo.Migrate;
 using Elrezo.Sqlite;
-using Game.Tests.Home;
 using UnityEngine;
 using Xunit;
 
@@ -77,12 +75,13 @@ namespace Game.Tests.Title
             var versions = new CurrentVersionList();
             versions.SetDownloadedHash("current", current.GetHash128().ToMd5String());
             versions.SetDownloadedHash("stale", new AssetBundleModel("stale", 9, 9, 9, 9).GetHash128().ToMd5String());
-            var server = TitleServer.Start(new Dictionary<string, string> { { "/api/resource/version_all", Versions(Md5(BundlePath), Md5(RawDataPath)) } });
+            using var server = TestServer.Start();
+            server.Answers["/api/resource/version_all"] = Versions(Md5(BundlePath), Md5(RawDataPath));
 
             bool? isCompleted = null;
             var checker = new GameObject("checker").AddComponent<AssetsDownloadChecker>();
             checker.StartCoroutine(checker.CheckPreload(ret => isCompleted = ret));
-            TitleServer.RunFramesUntil(() => isCompleted.HasValue);
+            EngineScenes.RunUntil(() => isCompleted.HasValue);
 
             // Both databases are at the server's version, so nothing is fetched (a fetch would fail
             // here and the check would not answer).
@@ -96,28 +95,22 @@ namespace Game.Tests.Title
         public void ACheckWithNoDatabasesFetchesThemBeforeReadingAList()
         {
             ClearLists();
-            var server = TitleServer.Start(new Dictionary<string, string> { { "/api/resource/version_all", Versions("0123456789abcdef0123456789abcdef", "fedcba9876543210fedcba9876543210") } });
+            using var server = TestServer.Start();
+            server.Answers["/api/resource/version_all"] = Versions("0123456789abcdef0123456789abcdef", "fedcba9876543210fedcba9876543210");
             var handler = new DownloadErrorHandler();
             NetworkMaster.Instance.APIErrorHandler = handler;
 
-            try
-            {
-                bool? isCompleted = null;
-                var checker = new GameObject("checker").AddComponent<AssetsDownloadChecker>();
-                checker.StartCoroutine(checker.CheckPreload(ret => isCompleted = ret));
-                TitleServer.RunFramesUntil(() => handler.HasFailed);
+            bool? isCompleted = null;
+            var checker = new GameObject("checker").AddComponent<AssetsDownloadChecker>();
+            checker.StartCoroutine(checker.CheckPreload(ret => isCompleted = ret));
+            EngineScenes.RunUntil(() => handler.HasFailed);
 
-                // The resource host cannot be reached here, so Bundle.sqlite cannot be fetched:
-                // the error handler is told and no list is opened.
-                Assert.Equal(new[] { "/api/resource/version_all/2" }, server.Asked);
-                Assert.True(handler.HasFailed);
-                Assert.Null(isCompleted);
-                Assert.False(File.Exists(BundlePath));
-            }
-            finally
-            {
-                NetworkMaster.Instance.ResetAPIErrorHandler();
-            }
+            // The resource host cannot be reached here, so Bundle.sqlite cannot be fetched: the
+            // error handler is told and no list is opened.
+            Assert.Equal(new[] { "/api/resource/version_all/2" }, server.Asked);
+            Assert.True(handler.HasFailed);
+            Assert.Null(isCompleted);
+            Assert.False(File.Exists(BundlePath));
         }
     }
 }

@@ -1,7 +1,6 @@
 using System.Reflection;
 using Belretec.Common;
 using Belretec.Common.HandingOver;
-using Game.Tests.Home;
 using UnityEngine;
 using Xunit;
 
@@ -21,7 +20,7 @@ namespace Game.Tests.Title
             // J3: TitleSceneFacade.TakeOver starts the new device's side. The popups are prefabs,
             // which are not here, so the steps are read from the manager's state.
             EngineScenes.LoadSingletons();
-            var manager = SingletonMonoBehaviour<HandingOverManager>.GetInstance(EngineScenes.Title());
+            var manager = SingletonMonoBehaviour<HandingOverManager>.GetInstance(EngineScenes.Open(ScenePath.Title));
 
             manager.SetHandingOverDestinationDevice();
             PlayerLoopRunner.RunFrame();

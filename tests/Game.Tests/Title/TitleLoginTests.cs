@@ -1,11 +1,9 @@
-using System.Collections.Generic;
 using System.Linq;
 using Belretec.Common;
 using Belretec.Common.Storage.Local;
 using Belretec.Home;
 using Belretec.Network;
 using Belretec.Title;
-using Game.Tests.Home;
 using Xunit;
 
 namespace Game.Tests.Title
@@ -17,8 +15,9 @@ namespace Game.Tests.Title
         public void APlayerPastThePolicyAndTheTutorialLogsInAndGoesHome()
         {
             // J1: a tap on the title runs TitleSceneFacade.DoNext.
-            var server = TitleServer.Start(new Dictionary<string, string> { { "/api/user/login", "{\"sessionKey\":\"session-1\"}" } });
-            EngineScenes.Title();
+            using var server = TestServer.Start();
+            server.Answers["/api/user/login"] = "{\"sessionKey\":\"session-1\"}";
+            EngineScenes.Open(ScenePath.Title);
             var transition = SceneTransitionManager.Instance;
             transition.Init(ScenePath.Title);
             var root = OneSceneSingletonMonoBehaviour<TitleSceneRoot>.Instance;
@@ -34,7 +33,7 @@ namespace Game.Tests.Title
             try
             {
                 root.Facade.StartCoroutine(root.Facade.DoNext(() => canceled = true));
-                TitleServer.RunFramesUntil(() => ScenePath.Home.GetScene().isLoaded && !ScenePath.Title.GetScene().isLoaded);
+                EngineScenes.RunUntil(() => ScenePath.Home.GetScene().isLoaded && !ScenePath.Title.GetScene().isLoaded);
 
                 // The notifications set up after the login ask for their caches next.
                 Assert.Equal("/api/user/login", server.Asked.First());
@@ -46,10 +45,8 @@ namespace Game.Tests.Title
             }
             finally
             {
-                // As Home's root does once it has started; Home's scene settings put in its own
-                // error handler.
+                // As Home's root does once it has started.
                 transition.CompleteAndCloseLoading();
-                NetworkMaster.Instance.ResetAPIErrorHandler();
             }
         }
     }

@@ -1,6 +1,5 @@
 using Belretec.Common.Storage.Local;
 using Belretec.Tutorial;
-using Game.Tests.Home;
 using Xunit;
 
 namespace Game.Tests.Title
