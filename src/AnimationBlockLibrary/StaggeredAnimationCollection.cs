@@ -54,7 +54,11 @@ namespace AnimationBlockLibrary
 				parallel.Add(requests[i]);
 			}
 
-			originalParrallel.Execute(callback);
+			originalParrallel.Execute(() =>
+			{
+				executing = false;
+				callback.SafeCall();
+			});
 		}
 	}
 }
