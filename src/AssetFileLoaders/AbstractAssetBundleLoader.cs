@@ -32,7 +32,8 @@ namespace AssetFileLoaders
         }
 
         /// <summary>
-        /// True while any Load call has started and its onLoaded callback has not yet run.
+        /// True while any Load call has started and neither its onLoaded nor its onFailed callback
+        /// has yet run.
         /// </summary>
         public bool IsLoading
         {
@@ -44,7 +45,7 @@ namespace AssetFileLoaders
 
         /// <summary>
         /// The coroutine runs on the given MonoBehaviour, so it stops if that object is disabled or
-        /// destroyed. The count goes up here and down only inside the success callback.
+        /// destroyed. The count goes up here and down inside the success or failure callback.
         /// </summary>
         public void Load<T>(MonoBehaviour mb, DownloadModel downloadModel, Action<T> onLoaded, Action<string> onFailed) where T : UnityEngine.Object
         {
@@ -53,7 +54,11 @@ namespace AssetFileLoaders
             {
                 onLoaded.SafeCall(obj);
                 loadingCount--;
-            }, onFailed));
+            }, (path) =>
+            {
+                onFailed.SafeCall(path);
+                loadingCount--;
+            }));
         }
 
         /// <summary>
