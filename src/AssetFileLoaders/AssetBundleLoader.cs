@@ -192,9 +192,15 @@ namespace AssetFileLoaders
               yield break;
             }
           }
+          else
+          {
+            Debug.LogErrorFormat(@"#Asset# Cannot load asset bundle: {0}, {1}", bundlePath, filePath);
+            if (onFailed != null) onFailed();
+            yield break;
+          }
         }
 
-        // If the asset is neither T nor a GameObject, neither onLoad nor onFailed is called.
+        // Reached only after onLoad has been called.
         yield break;
       }
     }
@@ -263,6 +269,7 @@ namespace AssetFileLoaders
       else
       {
         Debug.LogErrorFormat("cannot set asset bundle: {0}", bundlePath);
+        if (bundle != null) bundle.Unload(false);
       }
     }
   }
