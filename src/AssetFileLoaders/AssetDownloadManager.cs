@@ -61,8 +61,8 @@ namespace AssetFileLoaders
 
         public bool IsLoading
         {
-            // True only when both loaders are busy at the same time.
-            get { return assetBundleLoader.IsLoading && rawdataLoader.IsLoading; }
+            // True while either loader is busy.
+            get { return assetBundleLoader.IsLoading || rawdataLoader.IsLoading; }
         }
 
         protected virtual void Awake()
