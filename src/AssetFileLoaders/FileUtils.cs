@@ -15,6 +15,11 @@ namespace AssetFileLoaders
     /// </summary>
     public static IEnumerator WirteBytesAsync(string path, byte[] data, Action onSucces, Action onFailed)
     {
+      var dir = Path.GetDirectoryName(path);
+      if (!string.IsNullOrEmpty(dir))
+      {
+        Directory.CreateDirectory(dir);
+      }
       var fs = new FileStream(path, FileMode.Create);
       bool isFailed = false;
       try
