@@ -122,7 +122,8 @@ namespace AssetFileLoaders
             }
 
             // The hash is recorded only after the write succeeds, so a partial file is never
-            // marked current. Loading still goes ahead after a write failure.
+            // marked current. A write failure ends the coroutine without loading.
+            bool writeFailed = false;
             yield return FileUtils.WirteBytesAsync(target, data, () =>
             {
                 this.versionList.SetDownloadedHash(this.DownloadingPath, this.downloadingBundleHash.ToMd5String());
@@ -131,7 +132,13 @@ namespace AssetFileLoaders
                 this.Postpone();
                 this.unloadImmediately = false;
                 this.isDownloading = false;
+                writeFailed = true;
             });
+
+            if (writeFailed)
+            {
+                yield break;
+            }
 
             yield return LoadAssetBundleFromFile(target);
         }
@@ -151,7 +158,11 @@ namespace AssetFileLoaders
                 yield return null;
             }
             this.bundle = request.assetBundle;
-            if (!this.unloadImmediately)
+            if (this.bundle == null)
+            {
+                this.Postpone();
+            }
+            else if (!this.unloadImmediately)
             {
                 this.Downloaded();
             }
