@@ -90,8 +90,9 @@ namespace AssetFileLoaders
                     && System.IO.File.Exists(filePath)
                )
             {
-                // When the file is already current, this returns without calling Downloaded or
-                // Postpone, so the controller still counts the task as in flight.
+                // When the file is already current, this reports it as downloaded and returns
+                // without starting a new download.
+                this.Downloaded();
                 return;
             }
 
@@ -134,8 +135,9 @@ namespace AssetFileLoaders
                 yield break;
             }
 
-            // The hash is recorded only after a successful write. Downloaded is still called after
-            // a write failure unless unloadImmediately is set.
+            // The hash is recorded only after a successful write. A write failure ends the
+            // coroutine without reporting the file as downloaded.
+            bool writeFailed = false;
             yield return FileUtils.WirteBytesAsync(target, data, () =>
             {
                 this.versionList.SetDownLoadedRawDataHash(this.DownloadingPath, this.rawDataHash);
@@ -144,7 +146,13 @@ namespace AssetFileLoaders
                 this.Postpone();
                 this.unloadImmediately = false;
                 this.isDownloading = false;
+                writeFailed = true;
             });            
+
+            if (writeFailed)
+            {
+                yield break;
+            }
 
             if (!this.unloadImmediately)
             {
