@@ -259,10 +259,10 @@ namespace Belretec.Battle.AI
             if (comboPlace.Count <= 0) comboPlace = FindNewComboArea();
             yield return null;
 
-            // Needs strictly more unfixed soldiers than cells to fill: with 2 soldiers and 2 empty
+            // Needs at least as many unfixed soldiers as cells to fill: with 1 soldier and 2 empty
             // cells nothing is planned. Leaving operations null lets the caller fall back to an
             // overflow move.
-            if (unfixedSelfUnits[color].Count <= comboPlace.Count) yield break;
+            if (comboPlace.Count <= 0 || unfixedSelfUnits[color].Count < comboPlace.Count) yield break;
 
             playerOperation.operations = new List<PlayerOperation.Operation>();
 
@@ -300,12 +300,12 @@ namespace Belretec.Battle.AI
                         ret.Add(cell.location);
                     }
                 }
-                // If the vertical search collected nothing because the row is already full,
-                // restCount is 0 or less and this returns an empty list; the caller then treats
-                // the result as no extension found and looks for a new row.
-                if (ret.Count >= restCount) return ret;
-                // Horizontal cells are appended to whatever the vertical pass left in ret, so a
-                // partial vertical run counts toward this total.
+                // A vertical row that is already full yields no cells here, so the search goes on
+                // to the horizontal direction and then to the other fixed units.
+                if (restCount > 0 && ret.Count >= restCount) return ret;
+                // The horizontal pass starts from an empty list, so a partial vertical run does
+                // not count toward this total.
+                ret.Clear();
                 restCount = 3 - fixedCell.model.horizontalConnectingCount;
                 if (restCount > 0 && fixedCell.model.horizontalCapacity >= 3)
                 {
@@ -319,7 +319,7 @@ namespace Belretec.Battle.AI
                         ret.Add(cell.location);
                     }
                 }
-                if (ret.Count >= restCount) return ret;
+                if (restCount > 0 && ret.Count >= restCount) return ret;
             }
 
             ret.Clear();
@@ -329,22 +329,22 @@ namespace Belretec.Battle.AI
         private List<Square.SquareLoc> FindNewComboArea()
         {
             var ret = new List<Square.SquareLoc>();
-            // The first cell is only a start marker; the three collected cells lie below or to the
-            // right of it, so the start cell itself stays unfilled.
+            // The three collected cells start at the first cell and run below it or to the right
+            // of it.
             foreach (var first in pathFindingField.AllSquaresOwnerTopToBottom())
             {
                 if (!first.model.IsUnfixed) continue;
 
                 ret.Clear();
                 Cell<PathFindingModel> cell;
-                for (cell = first.OwnerBottom; ret.Count < 3 && IsUnfixed(cell); cell = cell.OwnerBottom)
+                for (cell = first; ret.Count < 3 && IsUnfixed(cell); cell = cell.OwnerBottom)
                 {
                     ret.Add(cell.location);
                 }
                 if (ret.Count >= 3) return ret;
 
                 ret.Clear();
-                for (cell = first.OwnerRight; ret.Count < 3 && IsUnfixed(cell); cell = cell.OwnerRight)
+                for (cell = first; ret.Count < 3 && IsUnfixed(cell); cell = cell.OwnerRight)
                 {
                     ret.Add(cell.location);
                 }
@@ -388,16 +388,16 @@ namespace Belretec.Battle.AI
                 {
                     var topCell = fixedCell.OwnerTop;
                     // Steps over this player's own fixed soldiers to the first cell past the row;
-                    // reserved cells are not skipped and may be returned.
+                    // only a free cell is returned.
                     while (topCell != null && topCell.model.IsFixed)
                         topCell = topCell.OwnerTop;
-                    if (topCell != null && !topCell.model.IsOpponent)
+                    if (topCell != null && topCell.model.IsUnfixed)
                         return topCell.location;
 
                     var bottomCell = fixedCell.OwnerBottom;
                     while (bottomCell != null && bottomCell.model.IsFixed)
                         bottomCell = bottomCell.OwnerBottom;
-                    if (bottomCell != null && !bottomCell.model.IsOpponent)
+                    if (bottomCell != null && bottomCell.model.IsUnfixed)
                         return bottomCell.location;
                 }
                 conn = fixedCell.model.horizontalConnectingCount;
@@ -407,13 +407,13 @@ namespace Belretec.Battle.AI
                     var rightCell = fixedCell.OwnerRight;
                     while (rightCell != null && rightCell.model.IsFixed)
                         rightCell = rightCell.OwnerRight;
-                    if (rightCell != null && !rightCell.model.IsOpponent)
+                    if (rightCell != null && rightCell.model.IsUnfixed)
                         return rightCell.location;
 
                     var leftCell = fixedCell.OwnerLeft;
                     while (leftCell != null && leftCell.model.IsFixed)
                         leftCell = leftCell.OwnerLeft;
-                    if (leftCell != null && !leftCell.model.IsOpponent)
+                    if (leftCell != null && leftCell.model.IsUnfixed)
                         return leftCell.location;
                 }
             }
