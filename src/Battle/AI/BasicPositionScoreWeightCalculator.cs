@@ -160,7 +160,7 @@ namespace Belretec.Battle.AI
             if (aim.captainAimType == BasicAIBrain.CaptainAimType.Defend)
             {
                 // 生存中の3機は守備意識が高いため紙防御をするように縛りを持たせている
-                return this.selfAliveCaptainCount == 2 ? -1.0f : -1.0f / (this.selfAliveCaptainCount - 2); // とも捨て(ノードレス)にしないように重みを減らす
+                return this.selfAliveCaptainCount <= 2 ? -1.0f : -1.0f / (this.selfAliveCaptainCount - 2); // とも捨て(ノードレス)にしないように重みを減らす
             }
 
             // The multiplier runs from 0.8 at full health to 1.8 at zero health, so threats to
@@ -181,8 +181,8 @@ namespace Belretec.Battle.AI
             var aim = this.captainAims[target.Color];
             if  (aim.captainAimType == BasicAIBrain.CaptainAimType.Defend)
             {
-                // The count of 2 branch gives -1 no matter what skillWeight is.
-                return this.selfAliveCaptainCount == 2 ? -1.0f : -this.skillWeight / (this.selfAliveCaptainCount - 2); // とも捨て(ノードレス)にしないように重みを減らす
+                // The count of 2 or fewer branch gives -1 no matter what skillWeight is.
+                return this.selfAliveCaptainCount <= 2 ? -1.0f : -this.skillWeight / (this.selfAliveCaptainCount - 2); // とも捨て(ノードレス)にしないように重みを減らす
             }
             return -this.skillWeight * (1.8f - (float)target.captain.Health / target.captain.BaseHealth);
         }
