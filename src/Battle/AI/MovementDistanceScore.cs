@@ -31,7 +31,7 @@ namespace Belretec.Battle.AI
         public void SetEvaluationFunction(Func<int, float> evaluationFunction)
         {
             if (evaluationFunction == null)
-                evalFunc = (int d) => -(d * d) / 5 + 5;
+                evalFunc = (int d) => -(d * d) / 5f + 5;
             else
                 evalFunc = evaluationFunction;
         }
