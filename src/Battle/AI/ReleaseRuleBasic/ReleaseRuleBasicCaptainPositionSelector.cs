@@ -183,9 +183,9 @@ namespace Belretec.Battle.AI.ReleaseRuleBasic
             switch (targetAimType)
             {
                 case BasicAIBrain.CaptainAimType.Defend:
-                    // Divides by count minus 2, so exactly 2 alive captains is treated separately
-                    // to avoid dividing by zero; fewer than 2 gives a positive weight.
-                    if (selfAliveCaptainCount == 2)
+                    // Divides by count minus 2, so 2 or fewer alive captains are treated separately
+                    // to avoid dividing by zero or giving a positive weight.
+                    if (selfAliveCaptainCount <= 2)
                     {
                         return -1;
                     }
@@ -205,7 +205,7 @@ namespace Belretec.Battle.AI.ReleaseRuleBasic
             switch (targetAimType)
             {
                 case BasicAIBrain.CaptainAimType.Defend:
-                    if (selfAliveCaptainCount == 2)
+                    if (selfAliveCaptainCount <= 2)
                     {
                         return -1;
                     }
