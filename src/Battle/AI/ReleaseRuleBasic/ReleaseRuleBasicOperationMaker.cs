@@ -100,6 +100,9 @@ namespace Belretec.Battle.AI.ReleaseRuleBasic {
                             canIncreaseColors.Remove(color);
                         } else if (operations.Count + playerOperation.operations.Count < MaxOperationCount) {
                             operations.AddRange(playerOperation.operations);
+                        } else {
+                            // The moves are already applied to the working field, so planning stops here.
+                            canIncreaseColors.Clear();
                         }
                         break;
                     }
@@ -328,7 +331,7 @@ namespace Belretec.Battle.AI.ReleaseRuleBasic {
             }
             yield return null;
             // ユニット数が足りなかったら終了
-            if (unfixedSelfUnits[color].Count <= comboPlace.Count) {
+            if (comboPlace.Count <= 0 || unfixedSelfUnits[color].Count < comboPlace.Count) {
                 yield break;
             }
             // 有りそうな配置が見付かった場合はPlayerOperationを初期化して巡回する
@@ -370,7 +373,7 @@ namespace Belretec.Battle.AI.ReleaseRuleBasic {
                 }
                 // Vertical is tried first. An unreachable line resets ret before horizontal is
                 // tried.
-                if (ret.Count >= need) {
+                if (need > 0 && ret.Count >= need) {
                     return ret;
                 }
                 ret.Clear();
@@ -384,7 +387,7 @@ namespace Belretec.Battle.AI.ReleaseRuleBasic {
                         ret.Add(c.location);
                     }
                 }
-                if (ret.Count >= need) {
+                if (need > 0 && ret.Count >= need) {
                     return ret;
                 }
             }
@@ -405,7 +408,7 @@ namespace Belretec.Battle.AI.ReleaseRuleBasic {
                 }
                 // 心棒繋ぎ
                 ret.Clear();
-                for (var c = cell.OwnerBottom; ret.Count < 3 && IsUnfixed(c); c = c.OwnerBottom) {
+                for (var c = cell; ret.Count < 3 && IsUnfixed(c); c = c.OwnerBottom) {
                     ret.Add(c.location);
                 }
                 if (ret.Count >= 3) {
@@ -413,7 +416,7 @@ namespace Belretec.Battle.AI.ReleaseRuleBasic {
                 }
                 // 横棒繋ぎ
                 ret.Clear();
-                for (var c = cell.OwnerRight; ret.Count < 3 && IsUnfixed(c); c = c.OwnerRight) {
+                for (var c = cell; ret.Count < 3 && IsUnfixed(c); c = c.OwnerRight) {
                     ret.Add(c.location);
                 }
                 if (ret.Count >= 3) {
@@ -465,16 +468,16 @@ namespace Belretec.Battle.AI.ReleaseRuleBasic {
                 var count = cell.model.verticalConnectingCount;
                 var capacity = cell.model.verticalCapacity;
                 // Only lines already holding 3 or more with spare capacity are extended. Fixed
-                // cells are skipped to reach the first non-fixed, non-opponent cell.
+                // cells are skipped to reach the first cell past them, taken only when free.
                 if (count >= 3 && capacity > count) {
                     var c = cell.OwnerTop;
                     for (; c != null && c.model.IsFixed; c = c.OwnerTop) { }
-                    if (c != null && !c.model.IsOpponent) {
+                    if (c != null && c.model.IsUnfixed) {
                         return c.location;
                     }
                     var cb = cell.OwnerBottom;
                     for (; cb != null && cb.model.IsFixed; cb = cb.OwnerBottom) { }
-                    if (cb != null && !cb.model.IsOpponent) {
+                    if (cb != null && cb.model.IsUnfixed) {
                         return cb.location;
                     }
                 }
@@ -484,12 +487,12 @@ namespace Belretec.Battle.AI.ReleaseRuleBasic {
                 if (count >= 3 && capacity > count) {
                     var c = cell.OwnerRight;
                     for (; c != null && c.model.IsFixed; c = c.OwnerRight) { }
-                    if (c != null && !c.model.IsOpponent) {
+                    if (c != null && c.model.IsUnfixed) {
                         return c.location;
                     }
                     var cl = cell.OwnerLeft;
                     for (; cl != null && cl.model.IsFixed; cl = cl.OwnerLeft) { }
-                    if (cl != null && !cl.model.IsOpponent) {
+                    if (cl != null && cl.model.IsUnfixed) {
                         return cl.location;
                     }
                 }
