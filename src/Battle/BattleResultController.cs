@@ -85,7 +85,7 @@ namespace Belretec.Battle
 
 		private void PlayResultEffect(BattleResultType resultType, Action callback)
 		{
-			if ( resultType == BattleResultType.WinByTurnCount || resultType == BattleResultType.LoseByTurnCount || resultType == BattleResultType.DrawByTurnCount )
+			if ( Singletons.battleGUI != null && ( resultType == BattleResultType.WinByTurnCount || resultType == BattleResultType.LoseByTurnCount || resultType == BattleResultType.DrawByTurnCount ) )
 			{
 				Singletons.battleGUI.AllTurnEnd(callback);
 				return;
