@@ -326,15 +326,15 @@ namespace Belretec.Battle
             PassiveSkill prefab = null;
             anim.Add(new SingleAnimation(callback =>
             {
-                // callback runs only when the asset is found. If the load finds nothing, this
-                // sequence and Init never finish.
+                // callback runs whether or not the asset is found. A missing prefab is reported
+                // in the next step.
                 this.StartCoroutine(AssetFileLoaders.AssetDownloadManager.Instance.LoadAsync<GameObject>(data.PrefabPath, objOption =>
                 {
                     if (objOption.IsDefined)
                     {
                         prefab = objOption.Get().GetComponent<PassiveSkill>();
-                        callback();
                     }
+                    callback();
                 }));
             }));
 
@@ -964,9 +964,13 @@ namespace Belretec.Battle
 
             anim.Add(callback => unit.ReserveToUseSkill(callback));
             anim.Add(UpdateVisibleSkillChargeRaw(0));
-            // gui is not null-checked here, unlike the other GUI calls, so priming expects the GUI
-            // to exist.
-            anim.Add(callback => gui.SkillTapped().Execute(callback));
+            anim.Add(callback =>
+            {
+                if (gui != null)
+                    gui.SkillTapped().Execute(callback);
+                else
+                    callback();
+            });
 
             return anim;
         }
