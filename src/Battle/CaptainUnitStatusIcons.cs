@@ -36,9 +36,9 @@ namespace Belretec.Battle
 
 		private void Start()
 		{
-			// Negative spacing overlaps holders; e.g. size 40 and realSpacing 10 give -30, so each
-			// next holder starts 10 units on.
-			layoutGroup.spacing = -iconPreferredSize + realSpacing;
+			// Negative spacing overlaps holders; e.g. size 40 and realSpacing 10 give -70 for holders
+			// of twice the icon size, so each next holder starts 10 units on.
+			layoutGroup.spacing = -2.0f * iconPreferredSize + realSpacing;
 		}
 
 		public void AddStatusIcon(int sortingOrder, bool isPermanent, StatusIcon si)
