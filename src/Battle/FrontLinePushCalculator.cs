@@ -183,7 +183,7 @@ namespace Belretec.Battle {
         }
         foreach (var kvp in resultPerPlayer) {
           if (result == null) {
-            result = kvp.Value;
+            result = new HashSet<ColumnSplit>(kvp.Value);
           } else {
             result.IntersectWith(kvp.Value);
           }
