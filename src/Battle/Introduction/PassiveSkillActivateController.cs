@@ -251,7 +251,7 @@ namespace Belretec.Battle.Introduction
                         effects.Add(captain, effect);
                         // Parented without a worldPositionStays argument, then placed at the
                         // captain's passive effect anchor in world space.
-                        effect.transform.SetParent(this);
+                        effect.transform.SetParent(transform);
                         effect.transform.position = captain.PassiveEffectPosition.transform.position;
 
                         effect.Fade().Execute(callback);
