@@ -105,9 +105,11 @@ namespace Belretec.Battle.Introduction
                 numberText.text = Mathf.Abs(current).ToString();
                 currentTime = Time.time - startTime;
             }
-            // Writes the target with its own sign, unlike the loop, which shows the absolute value
-            // beside a separate operator.
-            numberText.text = target.ToString();
+            // Writes the target the same way as the loop: the absolute value beside a separate
+            // operator, with the matching font.
+            numberText.font = target < 0 ? minusFont : plusFont;
+            operatorText.text = target < 0 ? "-" : "+";
+            numberText.text = Mathf.Abs(target).ToString();
             currentNumberAnim = null;
             currentCallback = null;
             callback.SafeCall();
