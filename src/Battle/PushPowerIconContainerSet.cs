@@ -59,10 +59,10 @@ namespace Belretec.Battle
             sequential.Add(containers[0].Container.Increment());
             for (int i = 0; i < containers.Count - 1; ++i)
             {
-                // The row carries once it holds as many icons as the next row's Cost, so each
+                // The row carries once its icons are worth the next row's Cost, so each
                 // row's Cost must be a multiple of the one before it. With costs 1 and 5, the
                 // fifth unit icon empties row 0 into one icon of row 1.
-                if (containers[i].Container.Count >= containers[i + 1].Cost)
+                if (containers[i].Container.Count * containers[i].Cost >= containers[i + 1].Cost)
                 {
                     var parallel = new ParallelAnimationCollection();
                     sequential.Add(parallel);
