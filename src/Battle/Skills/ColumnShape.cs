@@ -107,8 +107,8 @@ namespace Belretec.Battle.Skills
 
             // Min and max extremes come from left-player fronts, so for the right player they swap
             // meaning. Max push becomes the smallest left-front value. If no column was on the
-            // board, the Range pick throws.
-            if (filterType == FilterType.PushedExtreme)
+            // board, no column is picked.
+            if (filterType == FilterType.PushedExtreme && minExtremes.Count != 0)
             {
                 int column = -1;
                 var player = filterPusher == Pusher.Caster ? caster.Player : caster.Player.OtherPlayer;
@@ -240,12 +240,12 @@ namespace Belretec.Battle.Skills
             List<int> candidates = GetInverseCandidatesFilteredNone(target, inverted);
             for (int i = candidates.Count - 1; i >= 0; i--)
                 for (int j = 0; j < columns.Length; j++)
-                    if ((pushedExtremeType == PushedExtremeType.Max) && tooBigColumns.Contains(candidates[i] + columns[j]))
+                    if ((pushedExtremeType == PushedExtremeType.Max) && tooBigColumns.Contains(inverted ? candidates[i] - columns[j] : candidates[i] + columns[j]))
                     {
                         candidates.RemoveAt(i);
                         break;
                     }
-                    else if (pushedExtremeType == PushedExtremeType.Min && tooSmallColumns.Contains(candidates[i] + columns[j]))
+                    else if (pushedExtremeType == PushedExtremeType.Min && tooSmallColumns.Contains(inverted ? candidates[i] - columns[j] : candidates[i] + columns[j]))
                     {
                         candidates.RemoveAt(i);
                         break;
