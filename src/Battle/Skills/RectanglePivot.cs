@@ -24,15 +24,19 @@ namespace Belretec.Battle.Skills
                     return new RectangleShape.RectanglePivot(caster.Square.location);
                 case PivotType.Unit:
                     // Unit picks a random unit inside targetShape as the corner.
-                    return new RectangleShape.RectanglePivot(GetFromUnitTarget().location);
+                    Square unitSquare = GetFromUnitTarget();
+                    if (unitSquare == null)
+                        return null;
+                    return new RectangleShape.RectanglePivot(unitSquare.location);
             }
         }
 
         private Square GetFromUnitTarget()
         {
             var targets = unitTarget.GetTarget(targetShape.GetShape()).target;
-            // Range(0, Count) draws an index below Count, so this throws when the target shape
-            // holds no units.
+            // Range(0, Count) draws an index below Count; an empty target shape yields no square.
+            if (targets.Count == 0)
+                return null;
             Unit target = targets[caster.Singletons.random.Range(0, targets.Count)];
             return target.Square;
         }

@@ -32,6 +32,9 @@ namespace Belretec.Battle.Skills
         {
             var pivot = this.pivot.GetPivot();
             var response = new ShapeResponse<RectangleShapeShape>();
+            // A unit pivot with no unit to stand on gives no pivot, and the shape holds no square.
+            if (pivot == null)
+                return response;
             bool inverted = caster.Player == Singletons.players.RightPlayer;
             response.shape.width = width;
             response.shape.height = height;
