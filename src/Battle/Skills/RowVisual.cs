@@ -96,7 +96,7 @@ namespace Belretec.Battle.Skills
                             // Only units that have an entry in individualAnims are animated. Other
                             // occupied squares are skipped, so a lookup in individualSetEndVisuals
                             // is assumed to succeed for the same keys.
-                            if (square.unit != null && individualAnims.ContainsKey(square.unit)) // if there's a unit in the square
+                            if (square != null && square.unit != null && individualAnims.ContainsKey(square.unit)) // if there's a unit in the square
                             {
                                 var unit = square.unit;
                                 parAnimCol2.Add(ApplyIndividualVisual(unit, individualAnims[unit], individualSetEndVisuals[unit]));
@@ -121,7 +121,7 @@ namespace Belretec.Battle.Skills
                         int xActual = GetX(x);
 
                         Square square = caster.Field.GetNormalSquare(xActual, yActual);
-                        if (square.unit != null && individualAnims.ContainsKey(square.unit)) // if there's a unit in the square
+                        if (square != null && square.unit != null && individualAnims.ContainsKey(square.unit)) // if there's a unit in the square
                         {
                             var unit = square.unit;
                             parAnimCol2.Add(ApplyIndividualVisual(unit, individualAnims[unit], individualSetEndVisuals[unit]));
@@ -144,7 +144,7 @@ namespace Belretec.Battle.Skills
                         int xActual = GetX(x);
 
                         Square square = caster.Field.GetNormalSquare(xActual, yActual);
-                        if (square.unit != null && individualAnims.ContainsKey(square.unit)) // if there's a unit in the square
+                        if (square != null && square.unit != null && individualAnims.ContainsKey(square.unit)) // if there's a unit in the square
                         {
                             unitsToAnimateIndividually.Add(square.unit);
                         }
@@ -214,7 +214,7 @@ namespace Belretec.Battle.Skills
                             int xActual = GetX(x);
 
                             Square square = caster.Field.GetNormalSquare(xActual, yActual);
-                            if (square.unit != null && individualAnims.ContainsKey(square.unit))
+                            if (square != null && square.unit != null && individualAnims.ContainsKey(square.unit))
                             {
                                 // calculating a single unit's hit animation
                                 var unit = square.unit;
@@ -233,7 +233,7 @@ namespace Belretec.Battle.Skills
                     {
                         var xActual = GetX(x);
                         Square square = caster.Field.GetNormalSquare(xActual, yActual);
-                        if (square.unit != null && individualAnims.ContainsKey(square.unit))
+                        if (square != null && square.unit != null && individualAnims.ContainsKey(square.unit))
                         {
                             var unit = square.unit;
                             return ApplyIndividualVisual(unit, individualAnims[unit], individualSetEndVisuals[unit]);
@@ -253,7 +253,7 @@ namespace Belretec.Battle.Skills
                     {
                         int xActual = GetX(x);
                         Square square = caster.Field.GetNormalSquare(xActual, yActual);
-                        if (square.unit != null && individualAnims.ContainsKey(square.unit))
+                        if (square != null && square.unit != null && individualAnims.ContainsKey(square.unit))
                         {
                             unitsToAnimateIndividually.Add(square.unit);
                         }
