@@ -26,11 +26,16 @@ namespace Belretec.Battle.Skills
         {
             var seq = new SequentialAnimationCollection();
 
+            var par = new ParallelAnimationCollection();
             seq.Add((Action callback) =>
             {
-                areaVisual().AddAnimationEventOneTimeListener(callback);
+                areaVisual().AddAnimationEventOneTimeListener(() =>
+                {
+                    par.Add(action());
+                    callback();
+                });
             });
-            seq.Add(action());
+            seq.Add(par);
 
             return seq;
         }
