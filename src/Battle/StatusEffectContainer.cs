@@ -149,7 +149,7 @@ namespace Belretec.Battle {
         public AnimationBlock Remove( StatusEffectGeneric statusEffect ) {
             // Remembers the old targets so they can be told to recache after removal. An unknown
             // effect gives an empty set, and no target gets notified.
-            if ( !statusEffects.TryGetValue( statusEffect, out var atLast ) ) {
+            if ( !statusEffects.TryGetValue( statusEffect, out var atLast ) || atLast == null ) {
                 atLast = new LinkedHashSet< IIsStatusEffectTarget >();
             }
 
@@ -202,9 +202,12 @@ namespace Belretec.Battle {
 
             // A null value means nothing was cached yet, so it counts as having no previous
             // targets.
-            var setAtLast = statusEffects[ key ];
-            if ( setAtLast == null ) {
-                setAtLast = new LinkedHashSet< IIsStatusEffectTarget >();
+            var oldSet = statusEffects[ key ];
+            var setAtLast = new LinkedHashSet< IIsStatusEffectTarget >();
+            if ( oldSet != null ) {
+                foreach ( var oldTarget in oldSet ) {
+                    setAtLast.Add( oldTarget );
+                }
             }
 
             statusEffects[ key ] = value;
