@@ -264,9 +264,9 @@ namespace Belretec.Battle.Tutorial {
         }
 
         private void EmphasizeCaptainGUI(CaptainGUI captainGUI, string layerName = EmphasizeLayerName) {
-            // GetOrAddComponent always returns a Canvas, so the block below does not run as the
-            // code stands.
-            Canvas captainCanvas = captainGUI.GetOrAddComponent<Canvas>();
+            // A panel without its own Canvas gets one here, together with a raycaster so that it
+            // still receives taps.
+            Canvas captainCanvas = captainGUI.GetComponent<Canvas>();
 
             if (captainCanvas == null) {
                 Canvas parent = captainGUI.GetComponentInParent<Canvas>();
