@@ -213,11 +213,11 @@ namespace Belretec.Card
         }
 
         /// <summary>
-        /// This returns Key, the action id, and not Value.
+        /// This returns Value, the weight, and not Key.
         /// </summary>
         private static int GetWeight(KeyValuePair<int /* action */, int /* weight */> pair)
         {
-            return pair.Key;
+            return pair.Value;
         }
 
         /// <summary>
