@@ -92,9 +92,10 @@ namespace Belretec.Card.UI.CardDetail
 
 		/// <summary>
 		/// -1 means nothing shown yet, so the first SetCardId or SetOwned call always runs; the
-		/// same card id again is ignored.
+		/// same card id again is ignored, and for SetOwnedCardId the same owned card id.
 		/// </summary>
 		private long selectingCardId = -1;
+		private long selectingOwnedCardId = -1;
 
 		private bool isInitialized = false;
 
@@ -274,12 +275,13 @@ namespace Belretec.Card.UI.CardDetail
 			// after the errors above are logged.
 			var cardId = cardOption.Get().id;
 
-			// Compares card ids, not owned ids, so two owned copies of the same card do not
-			// refresh the screen or the lock tab.
-			if(selectingCardId == cardId) {
+			// Compares both card ids and owned ids, so another owned copy of the same card still
+			// refreshes the screen and the lock tab.
+			if(selectingCardId == cardId && selectingOwnedCardId == ownedCardId) {
 				return;
 			}
 			selectingCardId = cardId;
+			selectingOwnedCardId = ownedCardId;
 
 			SetRarityTabByOwnedCard(ownedCardInfoOption);
 			SetRarityState(cardOption);
