@@ -122,7 +122,7 @@ namespace Belretec.Card.UI.Comparizon
 
             nameText.text = heroName;
             
-            // Each Build instantiates a new thumbnail under cardImage; none is removed here.
+            // Each Build instantiates a new thumbnail under cardImage, replacing the previous one.
             SetCardImage(newTarget ?? oldTarget, showCardStar);
 
             this.SetSkill(cardOption, experience, mainSkillParts, passiveSkillParts);
@@ -151,6 +151,10 @@ namespace Belretec.Card.UI.Comparizon
         private void SetCardImage(OwnedCardInfo ownedCardInfo, bool showStar)
         {
             if (ownedCardInfo == null) { return; }
+            if (thumbnailCardBuilder != null)
+            {
+                Destroy(thumbnailCardBuilder.gameObject);
+            }
             thumbnailCardBuilder = ThumbnailCardAssets.Instance.InstantiateThumbnailCard(cardImage.transform);
             thumbnailCardBuilder.SetStar(showStar);
             thumbnailCardBuilder.SetThumbnailByOwnedCardInfo(ownedCardInfo);
