@@ -145,8 +145,9 @@ namespace Belretec.Card.UI.Composition
 			selectionManager.UpdateSolvent();
 			cardScrollCounters.ForEach(c => c.UpdateCounter());
 
-			// InitUI runs again after every composition, so this handler is added once per call
-			// and can be attached more than once.
+			// InitUI runs again after every composition, so this handler is removed before it is
+			// added and stays attached only once.
+			StateChanging -= OnChangeState;
 			StateChanging += OnChangeState;
 			ChangeState(StateNormal);
 		}
