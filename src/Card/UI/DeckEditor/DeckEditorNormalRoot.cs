@@ -209,14 +209,14 @@ namespace Belretec.Card.UI.DeckEditor
             }
 
             /// <summary>
-            /// When both cards are already in the deck, this returns 1 in either order, so the sort
-            /// order among them is not consistent.
+            /// When both cards are already in the deck, this returns 0, so they count as equal
+            /// and both sort after every free card.
             /// </summary>
             public int Compare(OwnedCardInfo a, OwnedCardInfo b)
             {
                 if (this.currentDeck.Contains(a.id))
                 {
-                    return 1;
+                    return this.currentDeck.Contains(b.id) ? 0 : 1;
                 }
                 if (this.currentDeck.Contains(b.id))
                 {
