@@ -206,6 +206,9 @@ namespace Belretec.Card.UI.Evolution
             experienceGaugeForEvolution.SetDestination(0, 1);
 
             alreadyMaxRarity.enabled = false;
+            CannotEvolveMessage.enabled = false;
+            rpForEvolutionArea.alpha = 1f;
+            expForEvolutionArea.alpha = 1f;
 
             if(wholeCardBuilder != null)
             {
