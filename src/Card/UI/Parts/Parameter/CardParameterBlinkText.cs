@@ -66,9 +66,9 @@ namespace Belretec.Card.UI.Parts.Parameter
         {
             IsBlinking = true;
             textField.text = text;
-            yield return StartCoroutine(Fade(FadeIn, 0f, 1f));
+            yield return Fade(FadeIn, 0f, 1f);
             yield return new WaitForSeconds(Interval);
-            yield return StartCoroutine(Fade(FadeOut, 1f, 0f));
+            yield return Fade(FadeOut, 1f, 0f);
             IsBlinking = false;
         }
 
