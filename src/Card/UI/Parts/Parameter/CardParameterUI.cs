@@ -33,8 +33,9 @@ namespace Belretec.Card.UI.Parts.Parameter
             // Init must run before Build, since Build reads the parts that Init copies in.
             builder.Init();
 
-            // Unlike the other overloads, builderSource is not recreated here, so any new-state
+            // As in the other overloads, builderSource is recreated here, so no new-state
             // data from an earlier Set call stays in it.
+            builderSource = new CardParameterBuilderSource();
             OwnedCardSource cardSource = GetOwnedCardSource(card);
 
             //  ビルド入力情報の生成
@@ -100,8 +101,10 @@ namespace Belretec.Card.UI.Parts.Parameter
             long? newMaxLevel = null,
             long? newLimitBreak = null)
         {
-            // As in Set(long), the existing builderSource is reused rather than replaced.
+            // As in Set(long), builderSource is replaced rather than reused.
             builder.Init();
+
+            builderSource = new CardParameterBuilderSource();
 
             //  ビルド入力情報の生成
             builderSource.SetBaseCardData(
