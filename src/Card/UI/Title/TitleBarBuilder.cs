@@ -82,6 +82,11 @@ namespace Belretec.Card.UI.Title
     private string loadedImagePath = string.Empty;
 
     /// <summary>
+    /// 最後に表示を要求された画像のパス(文字列表示中はnull)
+    /// </summary>
+    private string requestedImagePath;
+
+    /// <summary>
     /// タイトルに文字列を表示する
     /// </summary>
     /// <param name="title">タイトルに表示する文字列</param>
@@ -93,6 +98,7 @@ namespace Belretec.Card.UI.Title
       // Text and image titles are exclusive; the image is switched off so a prior image title does
       // not stay behind the text.
       this.titleImage.enabled = false;
+      this.requestedImagePath = null;
 
       this.SetSubTitle(subTitle);
     }
@@ -105,6 +111,7 @@ namespace Belretec.Card.UI.Title
     public void InitByImagePath(string path, string subTitle = "")
     {
       this.titleText.enabled = false;
+      this.requestedImagePath = path;
       this.SetSubTitle(subTitle);
 
       // Repeating the last loaded path reuses the sprite already on the image instead of loading
@@ -119,9 +126,14 @@ namespace Belretec.Card.UI.Title
       // On failure it stays hidden.
       this.titleImage.enabled = false;
 
-      // The callback may run after later calls; a slower earlier load can overwrite a newer title.
+      // The callback may run after later calls; it is ignored unless this path is still the requested title.
       this.StartCoroutine(AssetDownloadManager.Instance.LoadAsync<Sprite>(path, (Option<Sprite> spriteOption) =>
       {
+        if (this.requestedImagePath != path)
+        {
+          return;
+        }
+
         if (spriteOption.IsDefined)
         {
           // 画像取得に成功した場合のみpathを登録する
