@@ -322,7 +322,11 @@ namespace Belretec.Common.AssetBundleYard
                 // Every waiting callback runs even if earlier ones throw; the collected exceptions
                 // are rethrown together only after the bookkeeping below is finished.
                 var exceptions = new List<Exception>();
-                foreach (var callcack in callbacksDictionary[path])
+                var callbacks = callbacksDictionary[path];
+                // Removed before any deferred release, so a request arriving after this point
+                // starts a fresh load instead of joining a finished one.
+                callbacksDictionary.Remove(path);
+                foreach (var callcack in callbacks)
                 {
                     try
                     {
@@ -335,15 +339,15 @@ namespace Belretec.Common.AssetBundleYard
                     }
                 }
 
-                // Removed before any deferred release, so a request arriving after this point
-                // starts a fresh load instead of joining a finished one.
-                callbacksDictionary.Remove(path);
-                // If the load failed, nothing is in bundleDictionary and ReleaseBundleByPath will
-                // throw, leaving the path in releaseReservation.
+                // If the load failed, nothing is in bundleDictionary and there is nothing to
+                // release.
                 if (releaseReservation.Contains(path))
                 {
-                    ReleaseBundleByPath(path);
                     releaseReservation.Remove(path);
+                    if (bundleDictionary.ContainsKey(path))
+                    {
+                        ReleaseBundleByPath(path);
+                    }
                 }
 
                 if (exceptions.Count > 0)
