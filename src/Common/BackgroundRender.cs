@@ -90,6 +90,7 @@ namespace Belretec.Common
             canvasScaler.referenceResolution = baseSprite.rect.size;
             // Texture size follows the sprite rect, floored to whole pixels. Example: 750.6 wide
             // gives 750.
+            texture.Release();
             texture.width = Mathf.FloorToInt(baseSprite.rect.width);
             texture.height = Mathf.FloorToInt(baseSprite.rect.height);
             texture.enableRandomWrite = false;

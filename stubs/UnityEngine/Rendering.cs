@@ -78,6 +78,8 @@ namespace UnityEngine
         public RenderTexture(int width, int height, int depth, RenderTextureFormat format) { this.width = width; this.height = height; }
 
         public bool enableRandomWrite { get; set; }
+
+        public void Release() { }
     }
 
     public sealed class Sprite : Object
