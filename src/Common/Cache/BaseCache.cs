@@ -292,6 +292,7 @@ namespace Belretec.Common.Cache
             if (future == null) {
                 yield break;
             }
+            var failed = false;
             yield return
             CoroutineRunner.Instance.SafeDoOnNextFrame(
                 future.CoComplete(result =>
@@ -309,14 +310,17 @@ namespace Belretec.Common.Cache
                             callback.Invoke(info);
                         }
                     }
+                    else
+                    {
+                        failed = true;
+                    }
                 })
             );
 
-            // With needWaitSync set, a failed fetch leaves this loop waiting until some other
-            // update succeeds.
+            // With needWaitSync set, this waits until an update succeeds or this fetch fails.
             if (needWaitSync)
             {
-                while (!isSynchronized)
+                while (!isSynchronized && !failed)
                 {
                     yield return null;
                 }
