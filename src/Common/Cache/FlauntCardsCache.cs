@@ -48,6 +48,9 @@ namespace Belretec.Common.Cache {
                 DeckCardInfo deckCardInfo = new DeckCardInfo(i, ownedCardId);
                 list.Add(deckCardInfo);
             }
+            if (info == null) {
+                info = new FlauntOwnedCardResponseInfo();
+            }
             info.cards = list;
             AfterUpdate();
         }
