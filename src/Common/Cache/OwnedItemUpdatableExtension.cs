@@ -36,7 +36,7 @@ namespace Belretec.Common.Cache
 			}
 		}
 
-		protected internal interface IUpdateAccessor
+		internal interface IUpdateAccessor
 		{
 			void Overwrite(OwnedItemInfo newItemInfo);
 		}
