@@ -15,6 +15,7 @@ namespace Belretec.Common.Cache
 		where TInfo : class
     {
         private long lastAPICallTicks;
+        private long completedAPICallTicks;
         private object lockObject = new object();
 
         protected StrictCache() : base() { }
@@ -39,6 +40,11 @@ namespace Belretec.Common.Cache
                 CoroutineRunner.Instance.SafeStartCoroutine(
                     future.CoComplete(result =>
                     {
+                        lock (lockObject) {
+                            if (lastAPICallTicks == thisAPICallTicks) {
+                                completedAPICallTicks = thisAPICallTicks;
+                            }
+                        }
                         if (result.Success)
                         {
                             lock (lockObject) {
@@ -68,11 +74,13 @@ namespace Belretec.Common.Cache
         }
 
         private IEnumerator WaitSync(Action<TInfo> callback) {
-            while (!isSynchronized)
+            while (!isSynchronized && completedAPICallTicks != lastAPICallTicks)
             {
                 yield return null;
             }
-            callback(info);
+            if (isSynchronized) {
+                callback(info);
+            }
         }
     }
 }
