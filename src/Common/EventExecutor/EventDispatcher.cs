@@ -22,6 +22,7 @@ namespace Belretec.Common.EventExecutor
 		/// 開始用パブリックメソッド
         public void Run() {
 			// Each call starts another draining loop. Stop ends all of them.
+			running = true;
 			StartCoroutine(RunCR());
 		}
 		
