@@ -89,7 +89,12 @@ namespace Belretec.Common
         private static void ResetTime()
         {
             startTime = Time.realtimeSinceStartup;
-            if (Time.deltaTime > TargetDeltaTime)
+            if (Application.targetFrameRate <= 0)
+            {
+                // Without a target frame rate there is nothing to compare against, so the budget
+                // stays as it is.
+            }
+            else if (Time.deltaTime > TargetDeltaTime)
             {
                 // Overruns are penalised twice as hard. For example, a 0.020 frame against a
                 // 0.0167 target cuts the budget by about 0.0066.
