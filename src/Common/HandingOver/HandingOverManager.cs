@@ -342,9 +342,14 @@ namespace Belretec.Common.HandingOver
                 }
                 else
                 {
-                    // A failure that the bad-request handler did not consume changes no state, so
-                    // the flow stays in Verify.
+                    // A failure that the bad-request handler did not consume ends the flow as a
+                    // failure.
                     Debug.Log(" " + result.ErrorCode());
+                    if (nextState == State.Verify)
+                    {
+                        handingOverResult = HandingOverResult.Fail;
+                        ChangeState(State.VerifyFinish);
+                    }
                 }
             }));
         }
