@@ -29,7 +29,10 @@ namespace Belretec.Common.Localization
                 var message = localize.GetValueOrDefault(key, null);
                 // Converts literal backslash-n sequences into real line breaks, the same way error
                 // messages are handled.
-                text.text = message.Replace("\\n", "\n");
+                if (message != null)
+                {
+                    text.text = message.Replace("\\n", "\n");
+                }
             }
         }
     }
