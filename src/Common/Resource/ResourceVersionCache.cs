@@ -74,9 +74,9 @@ namespace Belretec.Common.Resource
                 var bundleOpt = dictionary.GetValueOpt("bundle").Map(v => v.version);
                 var resourceOpt = dictionary.GetValueOpt("resource").Map(v => v.version);
                 var rawDataOpt = dictionary.GetValueOpt("rawdata").Map(v => v.version);
-                // Returns None while a sync is pending or when the bundle or resource entry is
-                // absent.
-                if (bundleOpt.IsDefined && resourceOpt.IsDefined)
+                // Returns None while a sync is pending or when the bundle, resource or rawdata
+                // entry is absent.
+                if (bundleOpt.IsDefined && resourceOpt.IsDefined && rawDataOpt.IsDefined)
                 {
                     return Option<ResourceVersionData>.Some(new ResourceVersionData(bundleOpt.Get(), resourceOpt.Get(), rawDataOpt.Get()));
                 }
