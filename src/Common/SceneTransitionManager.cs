@@ -591,12 +591,13 @@ namespace Belretec.Common
                     ActivateScene(scene);
                 }
                 // A replace load unloads every scene that is loaded or loading except
-                // CurrentScene, including a canceled one still marked LoadingCanceled.
+                // CurrentScene. A canceled one still marked LoadingCanceled is left to its own
+                // coroutine, which unloads it once its async load finishes.
                 if (loadInfo.loadState == LoadState.LoadingReplace)
                 {
                     foreach (var otherScene in sceneInfos.Values)
                     {
-                        if (GetLoadInfo(otherScene).loadState == LoadState.NotLoaded)
+                        if (GetLoadInfo(otherScene).loadState == LoadState.NotLoaded || GetLoadInfo(otherScene).loadState == LoadState.LoadingCanceled)
                         {
                             continue;
                         }
@@ -610,10 +611,10 @@ namespace Belretec.Common
                 else if(loadInfo.loadState == LoadState.LoadingTwin)
                 {
                     // A twin load keeps both twin scenes and unloads the rest, so at most two
-                    // managed scenes stay loaded.
+                    // managed scenes stay loaded; a canceled one is left to its own coroutine.
                     foreach (var otherScene in sceneInfos.Values)
                     {
-                        if (GetLoadInfo(otherScene).loadState == LoadState.NotLoaded)
+                        if (GetLoadInfo(otherScene).loadState == LoadState.NotLoaded || GetLoadInfo(otherScene).loadState == LoadState.LoadingCanceled)
                         {
                             continue;
                         }
@@ -819,6 +820,10 @@ namespace Belretec.Common
 
         public void TwinPrepareSecondScene(ScenePath scenePath, LoadingScreen loadingScreen = null, object sceneArg = null, Action callback = null)
         {
+            if (InTwinMode && CurrentScene != twinFirstScene)
+            {
+                ExitTwinMode();
+            }
             if (!InTwinMode)
             {
                 EnterTwinMode();
