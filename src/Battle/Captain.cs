@@ -287,11 +287,11 @@ namespace Belretec.Battle
                 parallelGroup.Execute(callback);
             }));
 
-            // When the skill handler reports no skill, the skill object is dropped. Every skill
-            // check relies on skill being null in that case.
+            // When the skill handler reports no skill, or the skill could not be created, the
+            // skill object is dropped. Every skill check relies on skill being null in that case.
             anim.Add(new SingleAnimation(() =>
             {
-                if (skillHandler.IsNoSkill)
+                if (skillHandler.IsNoSkill || skill == null)
                 {
                     skill = null;
                 }

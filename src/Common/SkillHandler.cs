@@ -115,6 +115,11 @@ namespace Belretec.Common
                     {
                         // If loading failed, SkillPrefab is still null here; only an error was
                         // logged.
+                        if (SkillPrefab == null)
+                        {
+                            callback?.Invoke(null);
+                            return;
+                        }
                         var skill = UnityEngine.Object.Instantiate(SkillPrefab);
                         // Stats are set before InitSkill so subclass setup sees the cost already
                         // applied.
