@@ -172,7 +172,7 @@ namespace Belretec.Common.Sounds.CriWare
                     // same cue; SE and voice sheets stay loaded.
                     if (audio.sound.Type == SoundType.BGM)
                     {
-                        var otherSound = playing.Values.Where(a => a.sound.IsSameCue(audio.sound)).FirstOrDefault();
+                        var otherSound = playing.Values.Where(a => a.sound.Type == SoundType.BGM && a.sound.CueSheet == audio.sound.CueSheet).FirstOrDefault();
                         if (otherSound == null)
                         {
                             UnloadCueSheet(audio.sound.Type, audio.sound.CueSheet);
@@ -599,7 +599,7 @@ namespace Belretec.Common.Sounds.CriWare
                 if (playing.sound.IsSameCue(bgm))
                 {
                     // 同一BGMかつ停止中の場合はキャンセルして再生再開させる
-                    if (playing.onFinish != null)
+                    if (playing.stopping || playing.onFinish != null)
                     {
                         playing.onFinish = null;
                         return StartBGM(bgm, attackTime);
@@ -636,7 +636,8 @@ namespace Belretec.Common.Sounds.CriWare
             var future = FutureFactory.NewFuture<Option<CriAtomExPlayback>>();
             if (playing != null)
             {
-                if (playing.sound.IsSameCue(bgm))
+                // A same cue that is fading out is waited for like any other BGM.
+                if (playing.sound.IsSameCue(bgm) && !playing.stopping)
                 {
                     future.SetResult(Option.Some(playing.playback));
                 }
@@ -795,6 +796,7 @@ namespace Belretec.Common.Sounds.CriWare
             public CriAtomSource source;
             public bool useExternalSource;
             public Action onFinish;
+            public bool stopping;
             public PlayingAudio(ISoundPlayable sound, CriAtomExPlayback playback, CriAtomSource source, bool useExternalSource, Action onFinish)
             {
                 this.sound = sound;
@@ -821,6 +823,7 @@ namespace Belretec.Common.Sounds.CriWare
                     }
                 }
 
+                stopping = true;
                 playback.Stop();
             }
         }
