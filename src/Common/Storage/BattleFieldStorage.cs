@@ -15,10 +15,10 @@ namespace Belretec.Common.Storage
         {
             // Public stages are taken in id order, because GetAll sorts the list.
             var datas = this.GetDataByPublic(true);
-            // The counter starts at (source % count) + 1 and counts down to 0, so it picks index
+            // The counter starts at source % count and counts down to 0, so it picks index
             // source % count. For count 3 and source 4, that is index 1. A negative source leaves
             // the counter below 0, and the method falls back to the first stage.
-            var @base = (source % datas.Count()) + 1;
+            var @base = source % datas.Count();
             foreach (var data in datas)
             {
                 if (@base == 0) return data;
