@@ -296,6 +296,7 @@ namespace Belretec.Common.Talk
             // while the window is visible.
             if (currentAlpha < nextAlpha)
             {
+                this.SwapPortraitArea(nextScene);
                 this.BuildTextArea(nextScene);
                 this.portraitManager.Move(prevScene, nextScene, true, () =>
                 {
@@ -309,7 +310,13 @@ namespace Belretec.Common.Talk
             else
             {
                 var currentSide = this.CurrentSide();
-                if (currentSide != this.GetPortraitAreaSide(nextScene))
+                if (currentSide != this.GetPortraitAreaSide(nextScene) && nextAlpha == 0)
+                {
+                    this.SwapPortraitArea(nextScene);
+                    this.BuildTextArea(nextScene);
+                    this.portraitManager.Move(prevScene, nextScene, true, callback);
+                }
+                else if (currentSide != this.GetPortraitAreaSide(nextScene))
                 {
                     // Switching sides needs the window hidden first. The swap, rebuild and instant
                     // move happen while it is invisible.
