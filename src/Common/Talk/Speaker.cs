@@ -54,6 +54,10 @@ namespace Belretec.Common.Talk
                 {
                     loadingCount -= 1;
                     HeroThumbnail = spriteOpt.GetOrElse(null);
+                    if (!isCaptain)
+                    {
+                        StudentThumbnail = HeroThumbnail;
+                    }
                 }));
             }
 
@@ -69,8 +73,8 @@ namespace Belretec.Common.Talk
             }
             else
             {
-                // Copied while the hero load may still be pending, so this can stay null even
-                // after HeroThumbnail arrives.
+                // Copied while the hero load may still be pending; the hero callback copies it
+                // again once HeroThumbnail arrives.
                 StudentThumbnail = HeroThumbnail;
             }
 
