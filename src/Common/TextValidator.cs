@@ -22,7 +22,7 @@ namespace Belretec.Common
         private static TextValidator.Validation cachedTrimValidation;
 
         private TextValidator() {
-            this.regexPictgraph = new Regex("[(\\p{IsHighSurrogates})(\\p{IsLowSurrogates})(\\u20E3)(\\uFE0F)]");
+            this.regexPictgraph = new Regex("[\\p{IsHighSurrogates}\\p{IsLowSurrogates}\\u20E3\\uFE0F]");
             this.regexTag = new Regex("<([0-9a-zA-Z /=#!%\\x2b\\x2d]|\\x22.*\\x22|\\x27.*\\x27)+>|<!\\x2d\\x2d.*\\x2d\\x2d>");
         }
 
