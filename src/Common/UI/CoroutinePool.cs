@@ -92,7 +92,7 @@ namespace Belretec.Common.UI
 
         private IEnumerator DoCallbackAfterEndOfRoutine(IEnumerator routine, Action callback)
         {
-            yield return this.StartCoroutine(routine);
+            yield return routine;
             callback.SafeCall();
         }
 
