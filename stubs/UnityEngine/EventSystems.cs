@@ -69,6 +69,11 @@ namespace UnityEngine.EventSystems
         public void Clear() { this = default(RaycastResult); }
     }
 
+    public abstract class PointerInputModule
+    {
+        public const int kMouseLeftId = -1;
+    }
+
     public class PointerEventData : BaseEventData
     {
         public enum InputButton { Left, Right, Middle }

@@ -112,7 +112,7 @@ namespace Belretec.Common.UI.Input.Single {
 		#region Actions
 		public Action<PointerEventData, IPointerEventGenerator> DoPointerEventByGenerator( PointerEventState state ) {
 			return ( eventData, generator ) => {
-				// Only pointer id 0 (the first touch or the left mouse button) is accepted; other
+				// Only the first touch or the left mouse button is accepted; other
 				// fingers are ignored entirely.
 				if ( !this.IsFirstPointer( eventData ) ) {
 					return;
@@ -244,7 +244,7 @@ namespace Belretec.Common.UI.Input.Single {
 		/// <returns>The pointer.</returns>
 		/// <param name="eventData">Event data.</param>
 		bool IsFirstPointer( PointerEventData eventData ) {
-			return eventData.pointerId == FirstPointerId;
+			return eventData.pointerId == FirstPointerId || eventData.pointerId == PointerInputModule.kMouseLeftId;
 		}
 
 		bool CheckIgnoringGeneratorList( IPointerEventGenerator generator, string eventName ) {
