@@ -92,8 +92,12 @@ namespace Belretec.Common.UI.Page
         {
             if (CurrentPage >= PageCount)
             {
-                CurrentPage = PageCount - 1;
-                Jump(CurrentPage);
+                int lastPage = PageCount - 1;
+                if (lastPage < 0)
+                {
+                    CurrentPage = lastPage;
+                }
+                Jump(lastPage);
             }
         }
 
@@ -170,12 +174,13 @@ namespace Belretec.Common.UI.Page
         {
             // Close current page
 
-            pageBuilder.OnPageClose(CurrentPage, pageId, PageCount);
+            int prevPage = CurrentPage;
+            pageBuilder.OnPageClose(prevPage, pageId, PageCount);
             CurrentPage = pageId;
 
             // Geneate new page
 
-            pageBuilder.OnPageOpen(CurrentPage, pageId, PageCount);
+            pageBuilder.OnPageOpen(prevPage, pageId, PageCount);
 
             OnPageChange();
         }
