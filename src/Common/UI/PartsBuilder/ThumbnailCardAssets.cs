@@ -397,7 +397,7 @@ namespace Belretec.Common.UI.PartsBuilder {
       // Anything outside the accepted range logs an error and returns null, which the builder
       // assigns as the decoration material.
       int count = sprites.Length;
-      if (count <= 0 || count >= 8) {
+      if (count <= 0 || count > 8) {
         Debug.LogError($"request {count} sprites material (valid sprite count: 1-8)");
         return null;
       }
