@@ -34,16 +34,19 @@ namespace Belretec.Common.UI.PartsBuilder
                 thumbnailImage.sprite = rationSprite;
                 thumbnailImage.enabled = true;
                 loadedPath = string.Empty;
+                loadingPath = string.Empty;
                 break;
             case (int)TreasureEnum.Gold:
                 thumbnailImage.sprite = goldSprite;
                 thumbnailImage.enabled = true;
                 loadedPath = string.Empty;
+                loadingPath = string.Empty;
                 break;
             case (int)TreasureEnum.Gem:
                 thumbnailImage.sprite = gemSprite;
                 thumbnailImage.enabled = true;
                 loadedPath = string.Empty;
+                loadingPath = string.Empty;
                 break;
             case (int)TreasureEnum.Item:
                 Option<ItemData> itemOption = ItemStorage.Instance.GetDataByItemType(reward.TreasureItemType);
@@ -70,6 +73,11 @@ namespace Belretec.Common.UI.PartsBuilder
                     // late does not overwrite the newer icon.
                     if ( loadingPath != path )
                     {
+                        return;
+                    }
+                    if ( spriteOption.IsEmpty )
+                    {
+                        loadingPath = string.Empty;
                         return;
                     }
                     thumbnailImage.sprite = spriteOption.Get();
