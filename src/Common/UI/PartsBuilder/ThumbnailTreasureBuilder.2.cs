@@ -109,7 +109,7 @@ namespace Belretec.Common.UI.PartsBuilder {
 					iconPath,
 					(Option<Sprite> spriteOption) => {
 						// On a failed load, the icon image is left inactive.
-						if (spriteOption.IsDefined) {
+						if (spriteOption.IsDefined && loadedIconPath == iconPath) {
 							iconImage.sprite = spriteOption.Get ();
 							iconImage.gameObject.SetActive (true);
 						}
