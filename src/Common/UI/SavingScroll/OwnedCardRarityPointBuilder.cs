@@ -10,10 +10,12 @@ namespace Belretec.Common.UI.SavingScroll
 
 		public void Init(int rarityPoint)
 		{
-			// Zero or negative points hide the background; the text is then left as it was.
+			// Zero or negative points hide the background and clear the text.
 			var existsRarityPoint = rarityPoint > 0;
 			if (existsRarityPoint) {
 				pointText.text = "+" + rarityPoint;
+			} else {
+				pointText.text = "";
 			}
 			backgroundImage.enabled = existsRarityPoint;
 		}
