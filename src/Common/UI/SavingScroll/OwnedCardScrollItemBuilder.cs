@@ -136,8 +136,10 @@ namespace Belretec.Common.UI.SavingScroll
 
 		protected void OnUpdatedHandler(long ownedCardId)
 		{
-			// Any update for another card clears a pending redraw of this one.
-			doUpdate = (ownedCardId == this.Id);
+			// An update for this card marks a pending redraw; updates for other cards leave it as is.
+			if (ownedCardId == this.Id) {
+				doUpdate = true;
+			}
 		}
 
 		/// <summary>
