@@ -78,6 +78,7 @@ namespace Belretec.Common.UI.SavingScroll
             // set up handlers if set scroll view already.
             if (scrollView != null)
             {
+                RemoveEventHandlers();
                 AddEventHandlers();
                 scrollView.UpdatePosition();
             }
