@@ -384,12 +384,12 @@ namespace Belretec.Common.UI {
                 }
                 return;
             }
-            // Created lazily on first use. The later Build call does not reactivate it, so it
-            // stays inactive once it has been hidden.
+            // Created lazily on first use. It is reactivated here in case it was hidden earlier.
             if (this.productionTypeThumbnail == null) {
                 this.productionTypeThumbnail = GameObject.Instantiate(this.thumbnailProductionTypePrefab);
                 this.productionTypeThumbnail.transform.SetParent(this.productionParent, false);
             }
+            this.productionTypeThumbnail.gameObject.SetActive(true);
             this.productionTypeThumbnail.Build(tileOption.Get());
         }
 
