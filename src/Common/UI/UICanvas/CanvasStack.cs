@@ -496,9 +496,8 @@ namespace Belretec.Common.UI.UICanvas
                 }
                 else
                 {
-                    // Reads the camera stack even when only popups exist, in which case that stack
-                    // may be empty.
-                    var topCanvas = cameraModeStack.Peek();
+                    // Reads the camera stack, or the popup stack when only popups exist.
+                    var topCanvas = CameraModeCount > 0 ? cameraModeStack.Peek() : cameraModePopupStack.Peek();
                     modalPanelCanvas.worldCamera = topCanvas.Canvas.worldCamera;
                     modalPanelCanvas.sortingOrder = ModalPanelCanvasSortingOrder;
                 }
