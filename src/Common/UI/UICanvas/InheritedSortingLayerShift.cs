@@ -71,9 +71,10 @@ namespace Belretec.Common.UI.UICanvas
 
 		private Canvas GetParentCanvas( GameObject panel )
 		{
-			// GetComponentInParent also checks this object first, so a Canvas on this same object
-			// would be found as its own parent.
-			return panel.GetComponentInParent<Canvas>();
+			// GetComponentInParent also checks the object it is called on first, so the search starts
+			// from the parent to keep a Canvas on this same object from being found as its own parent.
+			Transform parent = panel.transform.parent;
+			return parent == null ? null : parent.GetComponentInParent<Canvas>();
 		}
 	}
 }
