@@ -48,11 +48,11 @@ namespace Belretec.Common.UI
             {
                 gameObject.SetActive(true);
                 // Anchors give a fraction of the screen and margins are authored for a 1080-high
-                // layout. For example, on a 2160-high screen with anchorMin.y 0.1 and a margin of
+                // layout. For example, on a 2160-high screen with anchorMax.y 0.9 and a margin of
                 // 20, top is 216 + 40 = 256 pixels.
-                webViewPanel.top = Mathf.FloorToInt((Screen.height * frameRectTransform.anchorMin.y) + ((float)windowMarginTop * Screen.height / 1080f));
-                // Bottom is measured from the screen edge, hence 1 - anchorMax.y.
-                webViewPanel.bottom = Mathf.FloorToInt((Screen.height * (1 - frameRectTransform.anchorMax.y)) + ((float)windowMarginBottom * Screen.height / 1080f));
+                webViewPanel.top = Mathf.FloorToInt((Screen.height * (1 - frameRectTransform.anchorMax.y)) + ((float)windowMarginTop * Screen.height / 1080f));
+                // Anchor y counts from the bottom edge, hence anchorMin.y for the bottom.
+                webViewPanel.bottom = Mathf.FloorToInt((Screen.height * frameRectTransform.anchorMin.y) + ((float)windowMarginBottom * Screen.height / 1080f));
                 // Horizontal margins scale against a 1920-wide layout in the same way.
                 webViewPanel.left = Mathf.FloorToInt((Screen.width * frameRectTransform.anchorMin.x) + ((float)windowMarginLeft * Screen.width / 1920f));
                 webViewPanel.right = Mathf.FloorToInt((Screen.width * (1 - frameRectTransform.anchorMax.x)) + ((float)windowMarginRight * Screen.width / 1920f));
