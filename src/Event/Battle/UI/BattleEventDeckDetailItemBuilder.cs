@@ -61,6 +61,7 @@ namespace Belretec.Event.Battle.UI
             thumbnailCardBuilder.BottomText.text = ownedCardInfo.Level.ToString();
             thumbnailCardBuilder.Build();
             // カードプレビュー用
+            singleTouchEventTrigger.onLongPress.RemoveAllListeners();
             singleTouchEventTrigger.onLongPress.AddListener(() =>
             {
                 CardDetailUI.OpenByOwnedCardInfo(
