@@ -105,9 +105,8 @@ namespace Belretec.Event.Battle.UI
             for (int i = 0; i < rankingUserInfo.cards.Count; i++)
             {
                 var cardInfo = rankingUserInfo.cards[i];
-                // Built with UndefinedId and a limit level of 0, unlike the item builder, which
-                // passes the card's limitLevelRarityId.
-                var ownedCardInfo = new OwnedCardInfo(OwnedCardInfo.UndefinedId, cardInfo.cardId, cardInfo.exp, cardInfo.rarityPoint, false, 0);
+                // Built with UndefinedId and, like the item builder, the card's limitLevelRarityId.
+                var ownedCardInfo = new OwnedCardInfo(OwnedCardInfo.UndefinedId, cardInfo.cardId, cardInfo.exp, cardInfo.rarityPoint, false, cardInfo.limitLevelRarityId);
                 cardListData[cardInfo.color] = ownedCardInfo;
             }
             FormationDetailUI.Open(cardListData, gameObject.scene);
