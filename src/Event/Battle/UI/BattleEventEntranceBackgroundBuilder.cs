@@ -74,6 +74,7 @@ namespace Belretec.Event.Battle.UI
             // finished.
             if (now.After(eventInfo.startDate) && now.Before(eventInfo.endDate))
             {
+                battleButton.gameObject.SetActive(true);
                 yield return StartCoroutine(AssetDownloadManager.Instance.LoadAsync<Sprite>(StringExtension.Fmt(ButtonImagePath, path), (spriteOption) =>
                 {
                     if (spriteOption.IsDefined)
@@ -98,7 +99,7 @@ namespace Belretec.Event.Battle.UI
             }
             else
             {
-                // The battle button is hidden here and is never re-activated in the open branch.
+                // The battle button is hidden here and is re-activated in the open branch.
                 battleButton.gameObject.SetActive(false);
                 yield return StartCoroutine(AssetDownloadManager.Instance.LoadAsync<Sprite>(StringExtension.Fmt(FinishedImagePath, path), (spriteOption) =>
                 {
