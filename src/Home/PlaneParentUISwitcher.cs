@@ -322,6 +322,7 @@ namespace Belretec.Home {
                 }
 
                 Destroy(currentUIObject);
+                currentUISwitch = null;
             }
         }
 
@@ -458,7 +459,7 @@ namespace Belretec.Home {
             {
                 SceneTransitionManager.Instance.CompleteAndCloseLoading(null);
             }
-            currentUISwitch.DoAfterOpenUI();
+            currentUISwitch?.DoAfterOpenUI();
 
             if (uiParameter.ShouldStopVoice)
             {
