@@ -293,10 +293,13 @@ namespace Belretec.Home.Tutorial
             coll.Add((cb) =>
             {
                 var rem = removeOriginalEvent;
-                AddButtonEvent(target, () =>
+                UnityAction handler = null;
+                handler = () =>
                 {
+                    target.button.onClick.RemoveListener(handler);
                     cb();
-                }, rem);
+                };
+                AddButtonEvent(target, handler, rem);
             });
             coll.Add(anims.Item2);
             coll.Add(() =>
