@@ -88,8 +88,8 @@ namespace Belretec.Island
             // Blocks further input at once so the close cannot start twice while the animation
             // plays.
             rootCanvasGroup.blocksRaycasts = false;
-            // If Close runs before Start has finished loading, cardUI is still null and the close
-            // coroutine fails.
+            // If Close runs before Start has finished loading, the close coroutine waits until
+            // cardUI is in place.
             StartCoroutine(WaitForClosing());
         }
 
@@ -98,6 +98,9 @@ namespace Belretec.Island
         /// </summary>
         private IEnumerator WaitForClosing()
         {
+            //カードUIの生成完了を待つ
+            while (cardUI == null) yield return null;
+
             //閉じるアニメーション開始
             animator.SetBool("IsOpen", false);
 
