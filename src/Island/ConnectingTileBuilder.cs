@@ -40,9 +40,10 @@ namespace Belretec.Island
                 throw new InvalidOperationException();
             }
             // The tile object is only re-instantiated when the main tile id differs from the
-            // previous vicinity. A first build always counts as changed because no vicinity was
-            // stored yet.
-            mainTileIdChanged = this.vicinity == null || this.vicinity.MainTileId != vicinity.MainTileId;
+            // previous vicinity, or an earlier change has not been instantiated yet. A first build
+            // always counts as changed because no vicinity was stored yet.
+            mainTileIdChanged = mainTileIdChanged || this.vicinity == null
+                || this.vicinity.MainTileId != vicinity.MainTileId;
             this.vicinity = vicinity;
             ResistWorks();
         }
@@ -165,6 +166,7 @@ namespace Belretec.Island
             {
                 Debug.LogError("cannot find mesh renderer: " + vicinity.MainTileId);
             }
+            mainTileIdChanged = false;
             return false;
         }
 
