@@ -39,6 +39,7 @@ namespace UnityEngine
             if (denominator < 1e-15f) return 0f;
             return (float)Math.Acos(Mathf.Clamp(Dot(from, to) / denominator, -1f, 1f)) * Mathf.Rad2Deg;
         }
+        public static float SignedAngle(Vector2 from, Vector2 to) { return from.x * to.y - from.y * to.x < 0f ? -Angle(from, to) : Angle(from, to); }
         public static float SqrMagnitude(Vector2 a) { return a.sqrMagnitude; }
 
         public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }

@@ -174,11 +174,10 @@ namespace Belretec.Island.Effect.Evolution
             {
                 var pos1 = builders[0].transform.localPosition;
                 var pos2 = builders[1].transform.localPosition;
-                // Two tiles: the shift is half the gap from tile 0 to tile 1 on x and z (z stored
-                // in y). For example, x values 0 and 2 give a shift of +1, so the tiles end at 1
-                // and 3.
-                diff.x = -(pos1.x - pos2.x) / 2.0f;
-                diff.y = -(pos1.z - pos2.z) / 2.0f;
+                // Two tiles: the shift is the midpoint of their x/z points (z stored in y). For
+                // example, x values 0 and 2 give a shift of +1, so the tiles end at -1 and 1.
+                diff.x = (pos1.x + pos2.x) / 2.0f;
+                diff.y = (pos1.z + pos2.z) / 2.0f;
             }
             else if (builders.Count == 3)
             {
@@ -196,12 +195,20 @@ namespace Belretec.Island.Effect.Evolution
                 var triangleSizes = new List<float>();
                 // Four or more: a fan of triangles from the origin through each pair of
                 // neighbours. Each triangle's centroid is weighted by its signed area (half the
-                // cross product), giving the area centroid. If the areas sum to zero, the division
-                // is by zero.
-                for (var i = 0; i < builders.Count - 1; i++)
+                // cross product), giving the area centroid. Tiles are taken in angular order
+                // around the origin, with any tile at the origin last.
+                var mean = builders.Aggregate(Vector3.zero, (s, b) => s + b.transform.localPosition);
+                var meanDir = new Vector2(mean.x, mean.z);
+                var ordered = builders.OrderBy(b =>
                 {
-                    var pos1 = builders[i].transform.localPosition;
-                    var pos2 = builders[i + 1].transform.localPosition;
+                    var p = b.transform.localPosition;
+                    var v = new Vector2(p.x, p.z);
+                    return v == Vector2.zero ? float.MaxValue : Vector2.SignedAngle(meanDir, v);
+                }).ToList();
+                for (var i = 0; i < ordered.Count - 1; i++)
+                {
+                    var pos1 = ordered[i].transform.localPosition;
+                    var pos2 = ordered[i + 1].transform.localPosition;
                     outerPoints.Add(CalcTriangeCenter(new Vector2(pos1.x, pos1.z), new Vector2(pos2.x, pos2.z)));
                     triangleSizes.Add((pos1.x * pos2.z - pos1.z * pos2.x) / 2.0f);
                 }
