@@ -84,8 +84,8 @@ namespace Belretec.Island.Effect.Evolution
             var builder = Instantiate(simpleTileBuilderPrefab);
             builder.Init(tileId, parent.gameObject);
 
-            // Polls each frame until the model loads. A tile whose asset never loads keeps this
-            // coroutine waiting.
+            // Polls each frame until the load ends. A tile whose asset fails to load is built
+            // without a model.
             while (builder.IsBuilt == false)
             {
                 yield return null;

@@ -28,9 +28,12 @@ namespace Belretec.Island.Effect.Evolution
         {
             transform.SetParent(parent.transform, worldPositionStays: false);
             // The callback also runs when loading failed or found no data; model3dObject then
-            // stays null and instantiating it fails.
+            // stays null and no tile object is instantiated.
             CoroutineRunner.Instance.SafeStartCoroutine(LoadAssetAsync(tileId), () => {
-                InstantiateTileObject();
+                if (model3dObject != null)
+                {
+                    InstantiateTileObject();
+                }
                 isBuilt = true;
             });
         }
