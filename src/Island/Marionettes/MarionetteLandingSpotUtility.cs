@@ -52,7 +52,7 @@ namespace Belretec.Island.Marionettes
                 });
 
             // if Sum == 0, return empty
-            if (tileWeightDic.Select(a => a.Value).Aggregate((_1, _2) => _1 + _2) <= 0)
+            if (tileWeightDic.Select(a => a.Value).Aggregate(0f, (_1, _2) => _1 + _2) <= 0)
             {
                 return Option<LandingSpot>.None();
             }
