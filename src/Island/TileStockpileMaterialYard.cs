@@ -36,9 +36,12 @@ namespace Belretec.Island {
         }
 
         /// <summary>
-        /// Nothing to release per material.
+        /// Destroys the material copy made for this path.
         /// </summary>
         protected override void ReleaseBundle(string path, Material material) {
+            if (material != null) {
+                Destroy(material);
+            }
         }
     }
 }
