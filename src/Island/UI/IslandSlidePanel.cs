@@ -99,8 +99,9 @@ namespace Belretec.Island.UI {
 
             var maybeOwnedCards =
                 OwnedCardsCache.Instance.SafeGetAll();
-            // An empty owned list is not checked here, so Random.Range(0, 0) gives index 0.
-            if (maybeOwnedCards.IsDefined) {
+            // An empty owned list yields None, since Random.Range(0, 0) gives index 0.
+            if (maybeOwnedCards.IsDefined &&
+                maybeOwnedCards.Value.Count > 0) {
                 return new Some<long>(
                     maybeOwnedCards
                         .Value[Random.Range(
