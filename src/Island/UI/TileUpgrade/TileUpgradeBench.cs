@@ -108,10 +108,9 @@ namespace Belretec.Island.UI.TileUpgrade
                 interval = preferedInterval;
             }
             
-            // Centering always uses preferedInterval, even when the gap was reduced or set to zero
-            // above.
+            // Centering uses the gap chosen above, whether preferred, reduced or set to zero.
             var totalWidth
-                = maxAsFloat * ThumbnailSize + (maxAsFloat - 1.0f) * preferedInterval;
+                = maxAsFloat * ThumbnailSize + (maxAsFloat - 1.0f) * interval;
 
             var centerRatio = (indexAsFloat + 0.5f);
 
