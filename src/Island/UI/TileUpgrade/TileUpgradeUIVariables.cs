@@ -105,6 +105,8 @@ Debug.LogWarning("### Start OnClientTilesChanged - " + GetType().Name);
             // both listeners see a consistent pair.
             SelectingOwnedTileIds.Set(SelectingOwnedTileIds.Enumerable.Intersect(selectableOwnedTileIds).ToList());
             SelectableOwnedTileIds.Set(selectableOwnedTileIds);
+            // Set again so selection listeners also see the replaced selectable list.
+            SelectingOwnedTileIds.Set(SelectingOwnedTileIds.Enumerable.ToList());
         }
 
         public void ClearSelectingOwnedTileIds()
