@@ -20,8 +20,9 @@ namespace Belretec.Island {
 		/// the user status UI.
 		/// </summary>
 		protected override IEnumerator DoLateStart() {
+			this.currentBaseUIName = this.GetUIName(IslandSceneRoot.Instance.CurrentState);
 			PlaneParentUIRoot.OpenPlaneParentUIExceptForHomeScene(
-				PlaneUIDecider.SimpleDecider(this.GetUIName(IslandSceneRoot.Instance.CurrentState), null),
+				PlaneUIDecider.SimpleDecider(this.currentBaseUIName, null),
 				this.gameObject.scene,
 				(uis) => uis.UserStatusUI.gameObject.AddComponent<UserStatusUIExtensionForIslandScene>()
 			);
@@ -65,8 +66,8 @@ namespace Belretec.Island {
 		}
 
 		/// <summary>
-		/// The same screen is never reopened. currentBaseUIName starts at IslandHome, so a first
-		/// change to a home state opens nothing.
+		/// The same screen is never reopened. currentBaseUIName is set to the starting screen in
+		/// DoLateStart.
 		/// </summary>
 		private void OpenUI(PlaneUIName uiName) {
 			if (this.currentBaseUIName == uiName) {
