@@ -22,12 +22,13 @@ namespace Belretec.Item.UI.ItemSelector
 
         private bool is_prepared = false;
         public bool IsPrepared { get => is_prepared; }
+        private bool is_started = false;
 
         public event System.Action onItemUpdated;
 
         /// <summary>
         /// Runs Start as a coroutine so the caller can wait on it. Unity also calls Start itself,
-        /// so the setup can run twice.
+        /// but the setup runs only once; a later call waits until it is prepared.
         /// </summary>
         public Coroutine Init()
         {
@@ -36,6 +37,15 @@ namespace Belretec.Item.UI.ItemSelector
 
         public IEnumerator Start()
         {
+            if (is_started)
+            {
+                while (!is_prepared)
+                {
+                    yield return null;
+                }
+                yield break;
+            }
+            is_started = true;
             // Waits one frame so the parent's layout, and rect.height below, are ready before the
             // UI is built.
             yield return null;
