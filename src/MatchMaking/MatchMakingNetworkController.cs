@@ -75,9 +75,14 @@ namespace Belretec.MatchMaking
             else
             {
                 Future<CreateUserResponseInfo> future = NetworkMaster.Instance.CreateUser();
-                // The create-user result is read without checking Success.
+                // As on login failure, a failed create-user request does not invoke the callback.
                 yield return(StartCoroutine(future.CoComplete((Result<CreateUserResponseInfo> result) =>
                     {
+                        if (!result.Success)
+                        {
+                            Debug.Log("Create new user failed");
+                            return;
+                        }
                         Debug.LogFormat("Create new user: id={0}", result.Result.id);
                         callback.SafeCall();
                     })));
@@ -296,19 +301,17 @@ namespace Belretec.MatchMaking
         }
 
         /// <summary>
-        /// With nothing in flight, no leave request is sent and onSuccess runs at once.
+        /// Stops any request still in flight, then always sends a leave request; onSuccess runs once it completes.
         /// </summary>
         public void LeaveRoomRequest(string roomCode, Action onSuccess)
         {
-            if (currentCoroutine == null)
-            {
-                onSuccess.SafeCall();
-                return;
-            }
             Future<LeaveCodeResponseInfo> future = NetworkMaster.Instance.BattleRestManager.LeaveCode(roomCode);
             // The pending request is stopped after the leave future is created, so its completion
             // callback will not run.
-            StopCoroutine(currentCoroutine);
+            if (currentCoroutine != null)
+            {
+                StopCoroutine(currentCoroutine);
+            }
             currentCoroutine = StartCoroutine(future.CoComplete((Result<LeaveCodeResponseInfo> result) =>
             {
                 currentCoroutine = null;
