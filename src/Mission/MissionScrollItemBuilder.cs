@@ -80,9 +80,9 @@ namespace Belretec.Mission
 			stateHolder.Status.SetValue(statusInfo.StatusOnClient);
 			SetNewNotification(statusInfo);
 			SetRewardObjectsActive(statusInfo);
-			// Same status id as last time: skip the heavier text, progress, timer and reward
+			// Same status id as last time: skip the title, explanation and frequency image
 			// rebuild.
-			if (displayedId == missionStatusId) { return; }
+			bool sameId = (displayedId == missionStatusId);
 			displayedId = missionStatusId;
 			long missionId = statusInfo.missionId;
 			Option<MissionData> dataOption = MissionStorage.Instance.GetDataById(missionId);
@@ -92,8 +92,11 @@ namespace Belretec.Mission
 				return;
 			}
 			MissionData missionData = dataOption.Get();
-			SetMissionDataText(missionData);
-			SetFrequencyTypeImage(missionData.missionFrequencyType);
+			if (!sameId)
+			{
+				SetMissionDataText(missionData);
+				SetFrequencyTypeImage(missionData.missionFrequencyType);
+			}
 			SetProgress(missionData, statusInfo);
 			SetTimeCounter(missionData, statusInfo);
 			SetRewards(missionData, statusInfo);
