@@ -47,7 +47,8 @@ namespace Belretec.MyPage
 			InstantiateUI();
 			MyPageManager myPageManager = NetworkMaster.Instance.MyPageManager;
 			Elrezo.Concurrent.Future<HistoriesResponseInfo> future = myPageManager.BattleLogRequest();
-			yield return StartCoroutine(future.CoComplete(r => { BattleLogList = r.Result.histories; }));
+			yield return StartCoroutine(future.CoComplete(r => { BattleLogList = (r != null && r.Result != null) ? r.Result.histories : null; }));
+			if (BattleLogList == null) { BattleLogList = new List<BattleHistoryInfo>(); }
 
 			// Scroll ids are list indices 0..Count-1, not battle ids, so items look rows up by
 			// position in BattleLogList.
