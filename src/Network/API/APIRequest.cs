@@ -370,7 +370,7 @@ namespace Belretec.Network.API
                         {
                             if (!Belretec.Common.Resource.ResourceVersionUtility.HasAllResources(bundleSqliteHash, resourceSqliteHash, rawDataSqliteHash))
                             {
-                                var res = EmptyResponse(Elrezo.Http.HttpMethod.POST, path, bodyObject);
+                                var res = EmptyResponse(method, path, bodyObject);
                                 return Elrezo.Concurrent.Factory.FutureFactory.Error<T>(new ResourceVersionError(res));
                             }
                         }
@@ -536,9 +536,8 @@ namespace Belretec.Network.API
                 }
                 else if (e is TimeoutException)
                 {
-                    // The timeout retry uses the fields from the latest Send instead of the retry
-                    // info.
-                    action = errorHandler.OnTimeOutError(client, jsonizer, method, path, bodyObject, f =>
+                    // The timeout retry uses the request stored in the retry info.
+                    action = errorHandler.OnTimeOutError(client, jsonizer, info.method, info.path, info.bodyObject, f =>
                     {
                         if (!info.isSilent)
                         {
