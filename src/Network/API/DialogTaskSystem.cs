@@ -59,14 +59,14 @@ namespace Belretec.Network.API
             public abstract bool IsSame(DialogTask task);
 
             /// <summary>
-            /// isSilent is not stored by either constructor, so the field stays false for every
-            /// task regardless of the argument passed.
+            /// Both constructors store isSilent as passed by the caller.
             /// </summary>
             protected DialogTask(string path, Action onOK, bool isSilent = false)
             {
                 this.path = path;
                 this.onOK = onOK;
                 this.onCancel = null;
+                this.isSilent = isSilent;
             }
 
             protected DialogTask(string path, Action onOK, Action onCancel, bool isSilent = false)
@@ -74,6 +74,7 @@ namespace Belretec.Network.API
                 this.path = path;
                 this.onOK = onOK;
                 this.onCancel = onCancel;
+                this.isSilent = isSilent;
             }
 
             /// <summary>
@@ -468,6 +469,7 @@ namespace Belretec.Network.API
             }
 
             bool isSuccess = false;
+            currentTask = task;
             // Giving a cancel handler makes Open choose the choice dialog; without one a
             // single-button dialog is shown.
             if (task.onCancel != null)
@@ -479,10 +481,11 @@ namespace Belretec.Network.API
                 isSuccess = task.Open(this, ConsumeOnOk);
             }
 
-            // On failure currentTask stays null, so the same task is retried on the next DoNext.
-            if (isSuccess)
+            // On failure currentTask is reset to null, so the same task is retried on the next
+            // DoNext.
+            if (!isSuccess)
             {
-                currentTask = task;
+                currentTask = null;
             }
         }
 
@@ -588,8 +591,12 @@ namespace Belretec.Network.API
             if (DoesHaveTask(path, errorCode))
             {
                 // A matching dialog is already queued, so this call is only queued silently and
-                // completed when that dialog is answered. Its future is never set.
-                AddTask(path, errorCode, onFinish, true);
+                // completed when that dialog is answered.
+                AddTask(path, errorCode, () =>
+                {
+                    ret.SetError(null);
+                    onFinish.SafeCall();
+                }, true);
                 return Option<Future<Response>>.Some(ret);
             }
 
@@ -744,9 +751,13 @@ namespace Belretec.Network.API
 
             if (this.DoesHaveTask(path, errorCode))
             {
-                // A duplicate is queued silently; its future never completes because its OK
-                // handler does nothing.
-                AddTask(path, errorCode, () => { }, true);
+                // A duplicate is queued silently; it resends its own request when the shown
+                // dialog is answered.
+                AddTask(path, errorCode, () =>
+                {
+                    request.OnFinish = r => ret.SetResult(r.response);
+                    request.Send();
+                }, onCancel == null ? null : () => onCancel.SafeCall(ret), true);
                 return Option<Future<Response>>.Some(ret);
             }
             else
@@ -797,7 +808,24 @@ namespace Belretec.Network.API
             // always merge.
             if (this.DoesHaveTask(path, ErrorCode.NetworkError))
             {
-                AddTask(path, ErrorCode.NetworkError, () => { }, true);
+                // A duplicate is queued silently; it resends its own request when the shown
+                // dialog is answered.
+                AddTask(path, ErrorCode.NetworkError, () =>
+                {
+                    var future = ForceRetry(client, jsonizer, method, path, bodyObject).Get();
+                    future.OnComplete(result =>
+                    {
+                        if (result.Success)
+                        {
+                            ret.SetResult(result.Result);
+                        }
+                        else
+                        {
+                            ret.SetError(result.Error);
+                        }
+                    });
+                    callback.SafeCall(future);
+                }, onCancel == null ? (Action)null : () => onCancel.SafeCall(ret), true);
                 return Option<Future<Response>>.Some(ret);
             }
             else
@@ -848,7 +876,13 @@ namespace Belretec.Network.API
 
             if (this.DoesHaveTask(path, dialog))
             {
-                AddTaskFirst(path, dialog, () => { }, true);
+                // A duplicate is queued silently; it resends its own request when the shown
+                // dialog is answered.
+                AddTaskFirst(path, dialog, () =>
+                {
+                    request.OnFinish = r => ret.SetResult(r.response);
+                    request.Send();
+                }, true);
                 return Option<Future<Response>>.Some(ret);
             }
             else
