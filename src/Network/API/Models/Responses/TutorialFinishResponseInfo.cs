@@ -21,14 +21,14 @@ namespace Belretec.Network.API.Models.Responses {
         }
 
         public override string ToString() {
-            // The output includes consumerSecret and sessionKey as plain text, so anything that
-            // logs this object also logs those values.
+            // The output masks consumerSecret and sessionKey, so anything that logs this object
+            // does not reveal those values.
             return string.Concat("TutorialFinishResponseInfo ( ",
                                                                "id: ",             id,
                                                                ", consumerKey: ",  consumerKey,
                                                                ", consumerSecret: ",
-                                                                                   consumerSecret,
-                                                               ", sessionKey: ",   sessionKey,
+                                                                                   "***",
+                                                               ", sessionKey: ",   "***",
                                                                ")"                 );
         }
     }
