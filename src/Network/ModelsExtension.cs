@@ -77,8 +77,8 @@ public class AutoRetryFuture<T> : FutureImpl<T> {
 	public AutoRetryFuture( Future<T> baseFuture, RecoverFuture<T> recoverFuture, HttpMethod method, string path, object bodyObject, bool isSilent = false, Func<Exception,bool> errorCheck = null ){
 		this.recoverFuture = recoverFuture;
 		info = new AutoRetryFutureInfo( method, path, bodyObject, isSilent );
-		// Only the first attempt gets errorCheck; retries are registered without it, so a later
-		// failure reaches errorCheck as null.
+		// The first attempt is registered with errorCheck, and each retry is registered with the
+		// same errorCheck.
 		SetFuture( baseFuture, errorCheck );
 	}
 	public AutoRetryFuture( Future<T> baseFuture, HttpMethod method, string path, object bodyObject, bool isSilent = false, Func<Exception,bool> errorCheck = null ) : this( baseFuture, null, method, path, bodyObject, isSilent, errorCheck ){
@@ -123,7 +123,7 @@ public class AutoRetryFuture<T> : FutureImpl<T> {
 				++retryCount;
 				// The new attempt is chained the same way, so retries continue until one succeeds
 				// or recovery returns None.
-				SetFuture( newFuture.Get() );
+				SetFuture( newFuture.Get(), errorCheck );
 			}else{
 				if( !Done ) SetError( error );
 			}
