@@ -65,6 +65,7 @@ namespace Belretec.Network {
 			this.paymentManager     = null;
 			this.operationManager   = null;
 			this.multiManager       = null;
+			this.myPageManager      = null;
 			this.missionManager     = null;
 			this.itemManager        = null;
 			this.gachaManager       = null;
@@ -222,8 +223,12 @@ namespace Belretec.Network {
 						onSuccess();
 					} else {
 						UnityEngine.Debug.LogWarning("Login failed !!");
-						// A null result would throw here, because the check above lets null
-						// through to this branch.
+						// A null result reaches this branch too, so it is reported as a failure
+						// without error handling.
+						if (result == null) {
+							onFailed.SafeCall();
+							return;
+						}
 						result.ErrorHandling(errorCode =>
 						{
 							onFailed.SafeCall();
