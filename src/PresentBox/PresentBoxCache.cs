@@ -158,6 +158,7 @@ namespace Belretec.PresentBox {
 				if (response == null)
 				{
 					Debug.LogError("cannot get present box info list");
+					controller.FinishProcessing(info);
 					yield break;
 				}
 				List<PresentBoxInfo> resultList = response.PresentBoxList;
