@@ -57,6 +57,10 @@ namespace Belretec.PresentBox {
                 return row;
             }).ToList();
 
+            if (rows.Count == 0) {
+                return;
+            }
+
             // Every row except the last is aligned on the widest count column so those columns
             // line up.
             var maxRightBlockWidth = rows.Select(row => row.RightBlockPreferedWidth).Max();
