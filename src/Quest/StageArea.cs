@@ -168,9 +168,9 @@ namespace Belretec.Quest
 
         protected override bool IsOpenedCheck(long clearStageId = -1)
         {
-            // Returns false for any area not in the limited quest list, before requirements are
-            // checked.
-            if (!this.map.repository.LimitedQuestList.Any<LimitedQuestInfo>(limitedQuest => limitedQuest.areaId == this.data.id))
+            // Returns false for a time-limited area not in the limited quest list, before
+            // requirements are checked.
+            if ((this.data.stageType == 2) && !this.map.repository.LimitedQuestList.Any<LimitedQuestInfo>(limitedQuest => limitedQuest.areaId == this.data.id))
             {
                 return false;
             }
