@@ -322,6 +322,14 @@ namespace Belretec.Quest
             }
             else
             {
+                if (isOpened)
+                {
+                    foreach (var img in GetComponentsInChildren<Image>().Concat(GetComponents<Image>()))
+                    {
+                        if (img.color == Color.gray) img.color = Color.white;
+                    }
+                }
+
                 SetOpenedBySecret(true);
 
                 if (!isOpened)
@@ -390,12 +398,12 @@ namespace Belretec.Quest
         }
 
         /// <summary>
-        /// The argument is ignored. Visibility comes only from the area's own opened and clear
-        /// flags, so ShowClearEffect shows the badge only if stageArea.isClear is already true.
+        /// Visible only when the argument and the area's own opened and clear flags are all true,
+        /// so ShowClearEffect shows the badge only if stageArea.isClear is already true.
         /// </summary>
         protected virtual void SetClear(bool isClear)
         {
-            var flag = (stageArea.isOpened && stageArea.isClear);
+            var flag = (isClear && stageArea.isOpened && stageArea.isClear);
             clearImage.enabled = flag;
             flagImage.enabled = flag;
         }
@@ -480,6 +488,7 @@ namespace Belretec.Quest
 		{
 			// Waits one frame before starting the load.
 			yield return null;
+			if (icon == null) icon = faceIcon;
 
 			yield return StartCoroutine(AssetFileLoaders.AssetDownloadManager.Instance.LoadAsync<Sprite>(card.CardHeroThumbnailImagePath, (Option<Sprite> spriteOpt) =>
             {
