@@ -434,9 +434,9 @@ namespace Belretec.Quest
                 StartCoroutine(AssetFileLoaders.AssetDownloadManager.Instance.LoadAsync<Sprite>(this.stageArea.data.MapImageFullPath, spriteOpt =>
                 {
                     spriteOpt.Foreach(this.CreateRenderTexture);
-                    // Get() is also called when the option is empty; the callback still runs, so
-                    // the load block always completes.
-                    this.stageSprite = spriteOpt.Get();
+                    // The sprite is kept only when the option has one; the callback still runs,
+                    // so the load block always completes.
+                    spriteOpt.Foreach(sprite => this.stageSprite = sprite);
                     callback();
                 }));
             });
