@@ -464,10 +464,13 @@ namespace Belretec.Quest {
 
             if (clearStageId > 0) {
                 if (requirementAll.Count > 0 && requirementAll.Exists (r => r.openStageId == clearStageId)) {
-                    // Treats the cleared stage as satisfied by dropping its requirement rows. When
-                    // the stage gates no difficulty of this map, the result is 1, so no new
-                    // difficulty is reported for it.
-                    return GetMaxDifficulty (requirementAll.Where (r => r.openStageId != clearStageId).ToList ());
+                    // Treats the cleared stage as satisfied by dropping its requirement rows, and
+                    // counts difficulties gated only by it as open. When the stage gates no
+                    // difficulty of this map, the result is 1, so no new difficulty is reported for it.
+                    var soleDifficulties = requirementAll.GroupBy (r => r.difficulty)
+                        .Where (grp => grp.All (r => r.openStageId == clearStageId))
+                        .Select (grp => grp.Key);
+                    return Math.Max (GetMaxDifficulty (requirementAll.Where (r => r.openStageId != clearStageId).ToList ()), soleDifficulties.DefaultIfEmpty (1).Max ());
                 } else {
                     return 1;
                 }
