@@ -37,7 +37,7 @@ namespace Belretec.Settings
         }
 
         /// <summary>
-        /// The callback is never invoked here; callers must not wait on it. The stored flag is
+        /// The callback is invoked once the stored flag is cleared. The stored flag is
         /// cleared even when no sign-out call was made.
         /// </summary>
         public static void SignOut(Action callback)
@@ -54,6 +54,7 @@ namespace Belretec.Settings
             }
 
             LocalSetting.IsAuthenticatedGooglePlayGames = false;
+            callback.SafeCall();
         }
         
         public static System.Collections.IEnumerator SignOutEnumerator(Action callback)
