@@ -53,12 +53,12 @@ namespace Belretec.Settings.UI.Popup
             // Any type other than BGM or SE falls back to the voice volume.
             slider.value = type switch
             {
-                SoundType.BGM => LocalSetting.BGMVolume,
-                SoundType.SE => LocalSetting.SEVolume,
-                _ => LocalSetting.VoiceVolume
+                SoundType.BGM => LocalSetting.BGMIsMuting ? 0 : LocalSetting.BGMVolume,
+                SoundType.SE => LocalSetting.SEIsMuting ? 0 : LocalSetting.SEVolume,
+                _ => LocalSetting.VoiceIsMuting ? 0 : LocalSetting.VoiceVolume
             };
-            // Pushes the stored volume to the sound manager on open, so playback matches the
-            // slider before the user touches it.
+            // Pushes the shown volume (0 while muted) to the sound manager on open, so playback
+            // matches the slider before the user touches it.
             OneSceneSingletonMonoBehaviour<SoundManager>.Instance.SetVolume(type, slider.value);
             percentageText.text = "{0}%".Fmt(Mathf.FloorToInt(slider.value * 100));
             UpdateMuteButton();
