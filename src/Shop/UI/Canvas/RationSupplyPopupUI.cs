@@ -181,10 +181,20 @@ namespace Belretec.Shop.UI.Canvas
             paper.SetAsFirstSibling();
 
             // Can be null if no ration product fits costType; SetUpWithProduct reads
-            // model.treasure and model.price, so an empty list would fail there.
+            // model.treasure and model.price, so it is skipped and only cancel is offered.
             useProduct = GetRationRecoveryProductModel();
 
-            SetUpWithProduct(useProduct);
+            if (useProduct != null)
+            {
+                SetUpWithProduct(useProduct);
+            }
+            else
+            {
+                cancelButton.onClick.RemoveAllListeners();
+                cancelButton.onClick.AddListener(Cancel);
+                okButton.gameObject.SetActive(false);
+                buyGemButton.gameObject.SetActive(false);
+            }
 
             Show();
         }
