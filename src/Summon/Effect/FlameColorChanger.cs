@@ -88,6 +88,7 @@ namespace Belretec.Summon.Effect {
             }
 
             Appear(flames[DefaultColorId].flameParticle);
+            CurrentColorId = DefaultColorId;
         }
 
 
