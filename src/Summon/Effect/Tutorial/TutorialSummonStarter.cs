@@ -44,10 +44,10 @@ namespace Belretec.Summon.Effect.Tutorial
             if (argOpt.IsEmpty)
             {
                 Debug.LogError("cannot get scene argument {0}".Fmt(typeof(TutorialSummon).Name));
-                // Without a scene argument the battle tutorial is started, yet the coroutine does
-                // not stop, so the effect still loads and may start the battle tutorial a second
-                // time.
+                // Without a scene argument the battle tutorial is started and the coroutine stops,
+                // so the effect is not loaded.
                 NextTutorial(arg.firstCaptain);
+                yield break;
             }
 
             SummonEffectRoot root = null;
