@@ -165,6 +165,10 @@ namespace Belretec.Summon.UI.Parts
                 return;
             }
             needUpdate = false;
+            if (gachaModel == null)
+            {
+                return;
+            }
 
             // Only the badge is refreshed here; cost, enabled state and ticket count change only
             // on the next Build.
