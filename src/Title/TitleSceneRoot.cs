@@ -27,8 +27,8 @@ namespace Belretec.Title
 		public TitleSceneFacade Facade { get { return facade; } }
 
 		/// <summary>
-		/// Busy-waits on the main thread until the splash screen ends, which blocks input during
-		/// that time.
+		/// Loads the independent singleton scene; Start waits frame by frame until the splash
+		/// screen ends, which holds back input during that time.
 		/// </summary>
 		private void Awake()
 		{
@@ -37,14 +37,14 @@ namespace Belretec.Title
 			if (facade == null) facade = gameObject.AddComponent<TitleSceneFacade>();
 
 			SceneTransitionManager.LoadIndependentSingletonMonoBehavioursScene();
-
-			// スプラッシュが表示されている間はタッチを停止しておく
-			while (Application.isShowingSplashScreen) { }
 		}
 
 		// HomeScene は TitleScene の下に配置して、読込終了後に TitleScene を閉じるかもしれないので Start
 		private IEnumerator Start()
 		{
+			// スプラッシュが表示されている間はタッチを停止しておく
+			while (Application.isShowingSplashScreen) { yield return null; }
+
 			while (!SceneTransitionManager.IsLoadedIndependentSingletonMonoBehavioursScene()) { yield return null; }
 
 			if (SceneTransitionManager.Instance.LoadingScreen != null)
