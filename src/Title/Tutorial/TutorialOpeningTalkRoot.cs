@@ -93,8 +93,8 @@ namespace Belretec.Title.Tutorial
 		{
 			cardTalkManager.Play();
 
-			// Every Play call adds another touch listener, so after EndTalk a single touch can
-			// call Next twice.
+			// Each Play call replaces the touch listener, so a single touch calls Next once.
+			touchSingleTouchEventTrigger.PointerClick.RemoveAllListeners();
 			touchSingleTouchEventTrigger.PointerClick.AddListener(eventData =>
 			{
 				cardTalkManager.Next();
