@@ -96,16 +96,16 @@ namespace Belretec.Tutorial.FirstCharacter
             int CENTER_IN_COUNT = (CARD_COUNT - 1) / 2;
             firstCardIds        = tutorialFirstCardIds;
 
-            // The pool holds at least visibleCount cards plus one spare per side, so a card can be
-            // recycled off one end before a gap shows on the other.
+            // The pool holds at least visibleCount cards plus the two fade slots and one spare per
+            // side, so a card can be recycled off one end before a gap shows on the other.
             int FILL_CARD_COUNT = FillCardCount();
-            for (int i = 0; i < Mathf.Max(visibleCount, FILL_CARD_COUNT) + 2; i++)
+            for (int i = 0; i < Mathf.Max(visibleCount, FILL_CARD_COUNT) + 4; i++)
             {
                 FirstCardRoot card = Instantiate(firstCardPrefab);
 
-                // Logical index spread so the pool is centred on the middle card; with 7 pool
-                // cards and centre 2, j runs from -1 to 5.
-                int j = CENTER_IN_COUNT - (Mathf.Max(visibleCount, FILL_CARD_COUNT) + 2) / 2 + i;
+                // Logical index spread so the pool is centred on the middle card; with 9 pool
+                // cards and centre 2, j runs from -2 to 6.
+                int j = CENTER_IN_COUNT - (Mathf.Max(visibleCount, FILL_CARD_COUNT) + 4) / 2 + i;
 
                 firstCards.Add(card);
                 card.transform.SetParent(cardAreaParent, false);
