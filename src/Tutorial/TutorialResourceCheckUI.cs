@@ -40,9 +40,7 @@ namespace Belretec.Tutorial
         {
             TutorialResourceCheckUI ui = CanvasStack.GetInstance(scene).OpenCanvasByFullPath<TutorialResourceCheckUI>(PrefabPath);
 
-            // The download UI opens together with this canvas so Begin can show it without further
-            // setup.
-            ui.downloadUI = Title.Tutorial.AssetsDownloadUI.OpenWithGraphicTips(GraphicTipsType.All);
+            // The download UI is opened by Begin only when a download is needed.
 
             return ui;
         }
@@ -71,6 +69,7 @@ namespace Belretec.Tutorial
             // ダウンロード未完了の場合はダウンロードUI表示
             if (!isCompleted)
             {
+                downloadUI = Title.Tutorial.AssetsDownloadUI.OpenWithGraphicTips(GraphicTipsType.All);
                 yield return downloadUI.Begin();
             }
         }
