@@ -164,6 +164,7 @@ namespace Belretec.User
 		{
 			isCompleted = false;
 			isProcessing = false;
+			EnableButton(true);
 		}
 
 		public void SetCreateUserCallback(System.Action<string> success, System.Action failed = null)
