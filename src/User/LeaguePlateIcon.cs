@@ -28,7 +28,7 @@ namespace Belretec.User
 			var ratio = Math.Abs(rectTransform.rect.width) < Single.Epsilon
 			|| Math.Abs(rectTransform.rect.height) < Single.Epsilon
 				? 1
-				: Mathf.Min(maxWidth / rectTransform.rect.width, maxHeight / rectTransform.rect.height);
+				: Mathf.Max(maxWidth / rectTransform.rect.width, maxHeight / rectTransform.rect.height);
 			
 			foreach (var image in images)
 			{
