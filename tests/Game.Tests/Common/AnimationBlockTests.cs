@@ -62,6 +62,23 @@ namespace Game.Tests.Common
         }
 
         [Fact]
+        public void AStaggeredCollectionStopsExecutingOnceItsStepsHaveFinished()
+        {
+            // The first step starts at once, so no object is needed to wait on.
+            Action finish = null;
+            var staggered = new StaggeredAnimationCollection(null, 0.5f);
+            staggered.Add(done => finish = done);
+            var finished = false;
+
+            staggered.Execute(() => finished = true);
+            Assert.True(staggered.Executing);
+            finish();
+
+            Assert.True(finished);
+            Assert.False(staggered.Executing);
+        }
+
+        [Fact]
         public void AnEmptySequenceFinishesAtOnce()
         {
             var finished = false;
