@@ -94,6 +94,21 @@ namespace Game.Tests.Network
         }
 
         [Fact]
+        public void ADialogAnsweredAsItOpensIsSettledAndTheNextOneShows()
+        {
+            // The maintenance and ban screens come through DontRetryWithAnyDialog; their dialog is
+            // handed its OK and may call it at once.
+            var dialogs = new RecordingDialogs();
+            var answered = dialogs.DontRetryWithAnyDialog(onOk => onOk()).Get();
+            dialogs.AddTask("/api/user/user", ErrorCode.NetworkError, null);
+
+            dialogs.DoNext();
+            Assert.True(answered.Done);
+            dialogs.DoNext();
+            Assert.Equal(new object[] { ErrorCode.NetworkError }, dialogs.Opened);
+        }
+
+        [Fact]
         public void AResultTellsAServerCodeFromAFailureTheHandlerHasShown()
         {
             // Screens read a failed call through ErrorHandling: a server result code is theirs to show, any other
