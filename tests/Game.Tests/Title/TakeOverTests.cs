@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Reflection;
 using Belretec.Common;
 using Belretec.Common.HandingOver;
@@ -34,6 +35,29 @@ namespace Game.Tests.Title
 
             Assert.Equal("LoginFinish", Field(manager, "currentState").ToString());
             Assert.Equal(HandingOverResult.Cancel, Field(manager, "handingOverResult"));
+        }
+
+        [Fact]
+        public void AVerifyTheServerFailsEndsTheOldDevicesTakeOverAsAFailure()
+        {
+            // J3: the old device's side, from Island/Etc/Parts/HandingOverButton. The server fails
+            // the verification with an error that is no bad request.
+            using var server = TestServer.Start(7, true);
+            server.Status = 500;
+            var manager = SingletonMonoBehaviour<HandingOverManager>.GetInstance(EngineScenes.Open(ScenePath.Title));
+
+            manager.SetHandingOverSourceDevice();
+            PlayerLoopRunner.RunFrame();
+            Assert.Equal("VerifyConfirm", Field(manager, "currentState").ToString());
+
+            // The Google sign-in has handed over its token.
+            typeof(HandingOverManager).GetField("idToken", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(manager, "token");
+            var state = typeof(HandingOverManager).GetField("nextState", BindingFlags.NonPublic | BindingFlags.Instance);
+            state.SetValue(manager, System.Enum.Parse(state.FieldType, "Verify"));
+            EngineScenes.RunUntil(() => Field(manager, "currentState").ToString() == "VerifyFinish");
+
+            Assert.Equal("/api/user/verify_google_account", server.Asked.Last());
+            Assert.Equal(HandingOverResult.Fail, Field(manager, "handingOverResult"));
         }
     }
 }
