@@ -112,6 +112,23 @@ namespace Game.Tests.Battle
         }
 
         [Fact]
+        public void WhenNoSplitFitsBothSidesThePlayerWithFewerWorkableSplitsBuysLess()
+        {
+            // J11: the columns take 4, 3, 4, 4, 3 and 4 pushes from either side, so the right
+            // player's 19 fit only in five or six columns, and the left player's 4 not in the rest.
+            var battle = BattleScene.Board(7);
+            var players = battle.singletons.players;
+            var desired = new Dictionary<Player, int> { { players.LeftPlayer, 4 }, { players.RightPlayer, 19 } };
+
+            var pushes = FrontLinePushCalculator.GetPossiblePushes(battle.singletons, ref desired);
+
+            Assert.Equal(4, desired[players.LeftPlayer]);
+            Assert.Equal(18, desired[players.RightPlayer]);
+            Assert.NotEmpty(pushes);
+            Assert.All(pushes, push => Assert.Equal(4, push.dict.Values.Where(v => v > 0).Sum()));
+        }
+
+        [Fact]
         public void TheAIPlaysOnItsCloneAndItsOperationReachesTheOtherSideIntact()
         {
             // J11: in a stage battle SingleplayerController has its AIBrainRunner decide the
