@@ -78,5 +78,33 @@ namespace Game.Tests.Shop
             Assert.True(isOpened(1002));
             Assert.True(repository.GetMap(1).Get().areaList[0].isOpened);
         }
+
+        [Fact]
+        public void AnAreaOutsideTheEventsOpensWithNoLimitedQuestNamingIt()
+        {
+            // J9: only a time-limited area (stage type 2) waits for the event's limited quest list.
+            CardMaster.SetMaster<StageMapStorage, StageMapData>(new StageMapData { id = 1, questModeId = (int)QuestMode.Normal, enabled = true, clearScenarioId = -1 });
+            CardMaster.SetMaster<StageAreaStorage, StageAreaData>(new StageAreaData { id = 10, mapId = 1, stageType = 1, enabled = true, startScenarioId = -1, clearScenarioId = -1 });
+            CardMaster.SetMaster<StageGroupStorage, StageGroupData>(new StageGroupData { id = 100, areaId = 10, clearScenarioId = -1 });
+            CardMaster.SetMaster<StageStorage, StageData>(new StageData { id = 1001, groupId = 100, difficulty = 1 });
+            CardMaster.SetMaster<StageRequirementStorage, StageRequirementData>();
+            CardMaster.SetMaster<StageGroupRequirementStorage, StageGroupRequirementData>();
+            CardMaster.SetMaster<StageAreaRequirementStorage, StageAreaRequirementData>();
+            CardMaster.SetMaster<StageMapDifficultyRequirementStorage, StageMapDifficultyRequirementData>();
+            EngineScenes.Open(ScenePath.Quest);
+            AllEventsCache.Instance.Set(new AllEventsResponseInfo(new AllEventInfo(new List<EventInfo>(), new List<BannerInfo>(), new List<EffectInfo>(),
+                new List<BattleEventInfo>(), new List<LimitedQuestInfo>(), new List<LimitedGachaInfo>())));
+            SetRecords();
+            var repository = StageDataRepository.Instance;
+
+            repository.LoadAllStage(QuestMode.Normal);
+            var synced = false;
+            repository.Sync().Execute(() => synced = true);
+            EngineScenes.RunUntil(() => synced);
+            repository.UpdateState(1).Execute();
+
+            Assert.True(repository.GetMap(1).Get().areaList[0].isOpened);
+            Assert.True(repository.GetIndex(1001).Get().stage.isOpened);
+        }
     }
 }
