@@ -50,5 +50,19 @@ namespace Game.Tests.Card
                 EngineScenes.RunUntil(() => counter.GetComponent<Text>().text == "3/5");
             }
         }
+
+        [Fact]
+        public void AFetchTheServerRefusesEndsTheWaitOnTheCache()
+        {
+            // J17: EncyclopediaRoot waits on the cache's update before it lists the cards; the
+            // server here has no answer for the encyclopedia.
+            using (var server = TestServer.Start(1, session: true))
+            {
+                EncyclopediaCache.Instance.IsDirty = true;
+                EngineScenes.Run(EncyclopediaCache.Instance.UpdateCache());
+
+                Assert.Contains("/api/user_card/encyclopedia", server.Asked);
+            }
+        }
     }
 }
