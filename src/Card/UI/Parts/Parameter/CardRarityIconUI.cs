@@ -39,6 +39,7 @@ namespace Belretec.Card.UI.Parts.Parameter
         public void Set(long card)
         {
             builder.Init();
+            builderSource = new CardParameterBuilderSource();
             var source = GetOwnedCardSource(card);
             builderSource.SetBaseCardData(
                 source.cardOption, source.experience, source.rarityPoint, source.maxLevel, source.limitBreak);
@@ -48,6 +49,7 @@ namespace Belretec.Card.UI.Parts.Parameter
         public void Set(OwnedCardInfo oldOwnedCardInfo, OwnedCardInfo newOwnedCardInfo)
         {
             builder.Init();
+            builderSource = new CardParameterBuilderSource();
             builderSource.SetBaseCardData(
                 oldOwnedCardInfo.CardData,
                 oldOwnedCardInfo.exp, oldOwnedCardInfo.rarityPoint, oldOwnedCardInfo.MaxLevel, oldOwnedCardInfo.LimitBreak);
@@ -91,6 +93,7 @@ namespace Belretec.Card.UI.Parts.Parameter
             long? newLimitBreak = null)
         {
             builder.Init();
+            builderSource = new CardParameterBuilderSource();
             builderSource.SetBaseCardData(oldCardOption, oldExperience, oldRarityPoint, oldMaxLevel, oldLimitBreak);
 
             // new card data is applied only when newCardOption is given; the other new values are
