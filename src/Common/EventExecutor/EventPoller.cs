@@ -31,6 +31,7 @@ namespace Belretec.Common.EventExecutor
 		
         /// 開始用パブリックメソッド
 		public void Run() {
+			running = true;
 			StartCoroutine(RunCR());
 		}
 		
