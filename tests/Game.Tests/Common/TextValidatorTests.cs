@@ -37,6 +37,12 @@ namespace Game.Tests.Common
         }
 
         [Fact]
+        public void RoundBracketsAreNoPictographs()
+        {
+            Assert.True(Validator.Validate("name(2)", Validator.PictgraphValidation()));
+        }
+
+        [Fact]
         public void RulesStopAtTheFirstFailure()
         {
             var calls = 0;
