@@ -1,5 +1,7 @@
 using System;
+using System.Collections;
 using Belretec.Common;
+using Belretec.Common.UI;
 using Belretec.Common.UI.SceneTransition;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -25,6 +27,29 @@ namespace Game.Tests.Common
             Assert.NotNull(manager);
             Assert.Equal(ScenePath.IndependentSingletonMonoBehaviours.GetScene(), manager.gameObject.scene);
             Assert.Same(manager, SceneTransitionManager.Instance);
+        }
+
+        [Fact]
+        public void ASceneCoroutineStopsBeforeTheNextSceneLoads()
+        {
+            EngineScenes.LoadSingletons();
+            var steps = 0;
+            IEnumerator Count()
+            {
+                while (true)
+                {
+                    steps++;
+                    yield return null;
+                }
+            }
+            CoroutineRunner.Instance.SafeStartSceneCoroutine(Count());
+            EngineScenes.RunUntil(() => steps > 1);
+
+            CoroutineRunner.Instance.OnBeforeSceneLoadEvent(null, null);
+            var stoppedAt = steps;
+            PlayerLoopRunner.RunFrame();
+            PlayerLoopRunner.RunFrame();
+            Assert.Equal(stoppedAt, steps);
         }
     }
 }
