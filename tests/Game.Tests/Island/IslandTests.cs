@@ -4,10 +4,16 @@ using System.Linq;
 using Belretec.Common;
 using Belretec.Common.Cache;
 using Belretec.Common.Enum;
+using Belretec.Common.Storage;
 using Belretec.Island;
+using Belretec.Island.Effect.Evolution;
+using Belretec.Island.Marionettes;
 using Belretec.Island.UI.TileCommand;
 using Belretec.Network.API.Models;
 using Belretec.Network.API.Models.Responses;
+using Game.Tests.Card;
+using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Game.Tests.Island
@@ -214,6 +220,42 @@ namespace Game.Tests.Island
 
                 Assert.Single(island.Server.Asked, IslandScene.Pick);
                 Assert.Single(island.Server.Asked, IslandScene.OwnedTiles);
+            }
+        }
+        [Fact]
+        public void AMarionetteFindsNoLandingSpotWhileNoTileOfTheIslandIsShown()
+        {
+            using (var island = new IslandScene())
+            {
+                CardMaster.SetMaster<PersonalityStorage, PersonalityData>();
+                CardMaster.SetMaster<CardPersonalityStorage, CardPersonalityData>();
+                CardMaster.SetMaster<MarionetteDemeanorStorage, MarionetteDemeanorData>();
+                island.Begin(new List<OwnedTileInfo> { IslandScene.Tile(1, IslandMaster.Castle, Now), IslandScene.Tile(2, IslandMaster.GoldPlant, Now) },
+                    new OwnedTilePositionInfo(1, 0, 0), new OwnedTilePositionInfo(2, 2, 0));
+                // The tiles are on the island, but none of them is shown yet.
+                var shown = new GameObject(nameof(DisplayTileRepository));
+                SceneManager.MoveGameObjectToScene(shown, EngineScenes.Open(ScenePath.Island));
+                shown.AddComponent<DisplayTileRepository>();
+                var marionette = new GameObject(nameof(Marionette)).AddComponent<Marionette>();
+
+                Assert.True(MarionetteLandingSpotUtility.GetEmptyLandingSpot(marionette).IsEmpty);
+                UnityEngine.Object.DestroyImmediate(marionette.gameObject);
+            }
+        }
+
+        [Fact]
+        public void ATileOfTheUpgradeEffectWhoseModelCannotBeLoadedIsBuiltWithoutIt()
+        {
+            using (new IslandScene())
+            {
+                var parent = new GameObject("base tiles");
+                var builder = new GameObject(nameof(SimpleTileBuilder)).AddComponent<SimpleTileBuilder>();
+
+                // No asset bundle can be loaded here, so the plant's model is not found.
+                builder.Init(IslandMaster.GoldPlant, parent);
+                EngineScenes.RunUntil(() => builder.IsBuilt);
+                Assert.Null(builder.MeshRenderer);
+                UnityEngine.Object.DestroyImmediate(parent);
             }
         }
     }
