@@ -34,8 +34,8 @@ namespace Belretec.Network.API.Models.Responses
 				+ " ( "
 				+ "id: " + id
 				+ ", consumerKey: " + consumerKey
-				+ ", consumerSecret: " + consumerSecret
-				+ ", sessionKey: " + sessionKey
+				+ ", consumerSecret: " + "***"
+				+ ", sessionKey: " + "***"
 				+ ")";
 			return item;
 		}
