@@ -23,7 +23,7 @@ namespace Belretec.Network.API.Models.Responses
 		{
 			var item = "LoginResponseInfo"
 				+ " ( "
-				+ "sessionKey: " + sessionKey
+				+ "sessionKey: " + "***"
 				+ ")";
 			return item;
 		}
