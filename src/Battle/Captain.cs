@@ -287,11 +287,11 @@ namespace Belretec.Battle
                 parallelGroup.Execute(callback);
             }));
 
-            // When the skill handler reports no skill, the skill object is dropped. Every skill
-            // check relies on skill being null in that case.
+            // When the skill handler reports no skill, or the skill could not be created, the
+            // skill object is dropped. Every skill check relies on skill being null in that case.
             anim.Add(new SingleAnimation(() =>
             {
-                if (skillHandler.IsNoSkill)
+                if (skillHandler.IsNoSkill || skill == null)
                 {
                     skill = null;
                 }
@@ -326,15 +326,15 @@ namespace Belretec.Battle
             PassiveSkill prefab = null;
             anim.Add(new SingleAnimation(callback =>
             {
-                // callback runs only when the asset is found. If the load finds nothing, this
-                // sequence and Init never finish.
+                // callback runs whether or not the asset is found. A missing prefab is reported
+                // in the next step.
                 this.StartCoroutine(AssetFileLoaders.AssetDownloadManager.Instance.LoadAsync<GameObject>(data.PrefabPath, objOption =>
                 {
                     if (objOption.IsDefined)
                     {
                         prefab = objOption.Get().GetComponent<PassiveSkill>();
-                        callback();
                     }
+                    callback();
                 }));
             }));
 
@@ -964,9 +964,13 @@ namespace Belretec.Battle
 
             anim.Add(callback => unit.ReserveToUseSkill(callback));
             anim.Add(UpdateVisibleSkillChargeRaw(0));
-            // gui is not null-checked here, unlike the other GUI calls, so priming expects the GUI
-            // to exist.
-            anim.Add(callback => gui.SkillTapped().Execute(callback));
+            anim.Add(callback =>
+            {
+                if (gui != null)
+                    gui.SkillTapped().Execute(callback);
+                else
+                    callback();
+            });
 
             return anim;
         }
