@@ -75,9 +75,8 @@ namespace Belretec.Island
             //リフト中ブロックIDを空にして通常編集状態に戻す
             IslandVariables.Instance.EditingOwnedTileId.SetValue(null);
 
-            // Back to the normal editing state. 23 is the lifting state used elsewhere in these
-            // files.
-            IslandSceneRoot.Instance.ChangeState(21);
+            // Back to the normal editing state.
+            IslandSceneRoot.Instance.ChangeState(IslandState.NormalEditing);
         }
 
         /// <summary>
@@ -109,7 +108,7 @@ namespace Belretec.Island
             IslandUtility.ConfirmEditingAndWaitAPIFinished(delegate
             {
                 // Only after the API call finishes does the scene leave editing.
-                IslandSceneRoot.Instance.ChangeState(11);
+                IslandSceneRoot.Instance.ChangeState(IslandState.NormalHome);
             });
         }
 
@@ -135,7 +134,7 @@ namespace Belretec.Island
             //最初のレコードの状態に戻す
             ChangeRecord.SetChangeRecordToClientTiles(ChangeHistory.Instance.FirstRecord);
 
-            IslandSceneRoot.Instance.ChangeState(11);
+            IslandSceneRoot.Instance.ChangeState(IslandState.NormalHome);
         }
 
         /// <summary>
@@ -232,7 +231,7 @@ namespace Belretec.Island
 
             this.PlaceLiftingTile(ownedTileId);
             // The scene moves to state 23 after the tile is placed.
-            IslandSceneRoot.Instance.ChangeState(23);
+            IslandSceneRoot.Instance.ChangeState(IslandState.PlacingEditing);
         }
 
         #region 戻るボタン

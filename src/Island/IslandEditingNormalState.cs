@@ -18,7 +18,7 @@ namespace Belretec.Island
             //リフト中ブロックIDを更新して移動中状態に上げる
             IslandVariables.Instance.EditingOwnedTileId.SetValue(ownedTileId);
 
-            IslandSceneRoot.Instance.ChangeState(23);
+            IslandSceneRoot.Instance.ChangeState(IslandState.PlacingEditing);
         }
 
         /// <summary>

@@ -58,7 +58,7 @@ namespace Belretec.Island {
 				return PlaneUIName.IslandHome;
 			} else if (IslandStateFunctions.IsEditingState(state)) {
 				return PlaneUIName.IslandEditing;
-			} else if (state == 31) {
+			} else if (state == IslandState.PeekingFriend) {
 				return PlaneUIName.IslandFriend;
 			} else {
 				return PlaneUIName.IslandHidden;

@@ -54,7 +54,7 @@ namespace Belretec.Island.UI.IslandEditing {
             int newState
         ) {
             needUpdate =
-                newState == 22;
+                newState == IslandState.LiftingEditing;
             if(!needUpdate) {
                 ClearEnteringAreaIndication();
             }
