@@ -99,7 +99,7 @@ namespace Belretec.MyPage
                 // Slot 2 of LastUseDeckStorage is the entry this screen writes on close; the
                 // stored id picks the deck to show first, and deckId stays 0 (favourites) when
                 // nothing is stored.
-                var latestDeckDataOption = LastUseDeckStorage.Instance.GetDataById(2);
+                var latestDeckDataOption = LastUseDeckStorage.Instance.GetDataById(LastUseDeckData.MyPage);
                 if (latestDeckDataOption.IsDefined) {
                     deckId = (int)latestDeckDataOption.Get().lastUseDeckId;
                 }

@@ -14,13 +14,13 @@ namespace Belretec.MyPage {
             // one.
             if (NeedToSaveLatestDeck()) {
                 // Id 2 matches the slot that MyPageUIRoot.Start reads.
-                LastUseDeckStorage.Instance.Save(new LastUseDeckData(2L, (long)MyPageUIRoot.Instance.DeckId));
+                LastUseDeckStorage.Instance.Save(new LastUseDeckData(LastUseDeckData.MyPage, (long)MyPageUIRoot.Instance.DeckId));
             }
             return base.Close();
         }
         
         private bool NeedToSaveLatestDeck() {
-            var latestDeckData = LastUseDeckStorage.Instance.GetDataById(2);
+            var latestDeckData = LastUseDeckStorage.Instance.GetDataById(LastUseDeckData.MyPage);
             if (latestDeckData.IsEmpty) {
                 return true;
             }

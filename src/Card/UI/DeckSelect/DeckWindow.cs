@@ -153,7 +153,7 @@ namespace Belretec.Card.UI.DeckSelect {
             if (argumentOpt.IsDefined) {
                 return this.deckScrollSetup.CorrectToIndex(argumentOpt.Get().InitialSelfDeckId);
             }
-            var lastUseDeck = LastUseDeckStorage.Instance.GetOrAddDataById(1L);
+            var lastUseDeck = LastUseDeckStorage.Instance.GetOrAddDataById(LastUseDeckData.Battle);
             var lastUseDeckIndex = DeckIdToIndex(lastUseDeck.lastUseDeckId);
             return lastUseDeckIndex;
         }
@@ -164,7 +164,7 @@ namespace Belretec.Card.UI.DeckSelect {
         public virtual void SaveSelectingDeckIndex(int index) {
             // Stores a deck id rather than the raw page index, so a wrapped index like -1 is saved
             // as deck 5.
-            var lastUseDeck = new LastUseDeckData(1L, IndexToDeckId(index));
+            var lastUseDeck = new LastUseDeckData(LastUseDeckData.Battle, IndexToDeckId(index));
             LastUseDeckStorage.Instance.Save(lastUseDeck);
         }
 

@@ -21,7 +21,7 @@ namespace Belretec.Common.Storage.Local
 				/// </summary>
 				public TutorialStatusData GetTutorialStatusData()
 				{
-            return GetDataById((long) 1).Map((data) => {
+            return GetDataById(TutorialStatusData.StatusId).Map((data) => {
                     return data;
                 }).GetOrElse(() => {
                     return new TutorialStatusData();

@@ -64,7 +64,7 @@ namespace Belretec.Network.API.Models
         {
             get
             {
-                var lastUseDeckData = LastUseDeckStorage.Instance.GetOrAddDataById(1);
+                var lastUseDeckData = LastUseDeckStorage.Instance.GetOrAddDataById(LastUseDeckData.Battle);
                 return lastUseDeckData.lastUseDeckId;
             }
         }
