@@ -14,7 +14,7 @@ namespace Belretec.MyPage {
             // one.
             if (NeedToSaveLatestDeck()) {
                 // Id 2 matches the slot that MyPageUIRoot.Start reads.
-                LastUseDeckStorage.Instance.Save(new LastUseDeckData(LastUseDeckData.MyPage, (long)MyPageUIRoot.Instance.DeckId));
+                LastUseDeckStorage.Instance.Save(new LastUseDeckData(LastUseDeckData.MyPage, MyPageUIRoot.Instance.DeckId));
             }
             return base.Close();
         }
