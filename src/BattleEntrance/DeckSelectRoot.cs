@@ -105,19 +105,19 @@ namespace Belretec.BattleEntrance
             int stateMode;
             switch (startMode) {
             case PlaneUIName.DeckSelectForQuest:
-                stateMode = 2;
+                stateMode = DeckSelectUIState.Quest;
                 break;
             case PlaneUIName.DeckSelectForVersus:
-                stateMode = 1;
+                stateMode = DeckSelectUIState.Versus;
                 break;
             case PlaneUIName.DeckSelectForVersusByCode:
-                stateMode = 3;
+                stateMode = DeckSelectUIState.VersusByCode;
                 break;
             // An unknown UI name falls back to state 0, which SetChildRoot maps to the quest
             // state.
             default:
                 Debug.LogError("unexpected PlaneUIName: " + startMode);
-                stateMode = 0;
+                stateMode = DeckSelectUIState.Undefined;
                 break;
             }
             this.attackButton.SetDeckSelectMode(stateMode);
@@ -128,7 +128,7 @@ namespace Belretec.BattleEntrance
 
             // Quest parameters are applied only when an argument was passed; without one the quest
             // state keeps whatever parameters it already has.
-            if (stateMode == 2) {
+            if (stateMode == DeckSelectUIState.Quest) {
                 var arg = SingletonMonoBehaviour<PlaneParentUIRoot>
                     .GetInstance(this.gameObject.scene)
                     .GetUIArgument<DeckSelectQuestArgument>();
@@ -193,7 +193,7 @@ namespace Belretec.BattleEntrance
             // State 0 falls to the default branch, so the fallback mode shows the versus layout
             // even though its child is the quest state.
             switch (state) {
-            case 2:
+            case DeckSelectUIState.Quest:
                 this.subtitleText.text = "クエストに使うデッキを選択してください";
 
                 this.questNoticeObject.gameObject.SetActive(true);
@@ -229,7 +229,7 @@ namespace Belretec.BattleEntrance
                     this.isPrepared = true;
                 });
                 break;
-            case 3:
+            case DeckSelectUIState.VersusByCode:
                 this.subtitleText.text = "対人バトルに使うデッキを選択してください";
 
                 this.questNoticeObject.gameObject.SetActive(false);
@@ -352,7 +352,7 @@ namespace Belretec.BattleEntrance
         /// </summary>
         public override int DefaultState
         {
-            get { return 0; }
+            get { return DeckSelectUIState.Undefined; }
         }
 
         /// <summary>
@@ -362,10 +362,10 @@ namespace Belretec.BattleEntrance
         {
             // Keys 0 and 2 both resolve to the same DeckSelectQuestState component through
             // GetOrAddComponent. The keys must match the numbers used in Init and Start.
-            childDictionary.Add(0, this.GetOrAddComponent<DeckSelectQuestState>());
-            childDictionary.Add(2, this.GetOrAddComponent<DeckSelectQuestState>());
-            childDictionary.Add(1, this.GetOrAddComponent<DeckSelectVersusState>());
-            childDictionary.Add(3, this.GetOrAddComponent<DeckSelectVersusByCodeSutate>());
+            childDictionary.Add(DeckSelectUIState.Undefined, this.GetOrAddComponent<DeckSelectQuestState>());
+            childDictionary.Add(DeckSelectUIState.Quest, this.GetOrAddComponent<DeckSelectQuestState>());
+            childDictionary.Add(DeckSelectUIState.Versus, this.GetOrAddComponent<DeckSelectVersusState>());
+            childDictionary.Add(DeckSelectUIState.VersusByCode, this.GetOrAddComponent<DeckSelectVersusByCodeSutate>());
         }
     }
 }
