@@ -38,7 +38,7 @@ namespace Belretec.Card.UI.Evolution
     {
         public static EvolutionUIRoot Instance => OneSceneSingletonMonoBehaviourInstanceGetter<EvolutionUIRoot>.GetInstance();
 
-        public override int DefaultState => 1;
+        public override int DefaultState => EvolutionState.Normal;
 
         /// <summary>
         ///     UI全体を囲む四角形。これ以外のものがここからはみ出さないようにする。
@@ -185,7 +185,7 @@ namespace Belretec.Card.UI.Evolution
         protected override void SetChildRoot()
         {
             // Key 1 matches DefaultState, so the screen opens in this normal state.
-            childDictionary.Add(1, gameObject.AddComponent<EvolutionUINormalState>());
+            childDictionary.Add(EvolutionState.Normal, gameObject.AddComponent<EvolutionUINormalState>());
         }
 
         /// <summary>
