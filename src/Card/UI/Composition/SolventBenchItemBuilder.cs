@@ -28,7 +28,7 @@ namespace Belretec.Card.UI.Composition
         /// </summary>
         protected override bool IsShowSelectingCover()
         {
-            return CompositionRoot.Instance.selectionManager.State == 3;
+            return CompositionRoot.Instance.selectionManager.State == CompositionSelectionState.Solvent;
         }
     }
 }

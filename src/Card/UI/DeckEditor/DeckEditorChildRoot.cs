@@ -20,7 +20,7 @@ namespace Belretec.Card.UI.DeckEditor
         public override void ClickBackButton()
         {
             int state = DeckEditorRoot.Instance.selectionManager.State;
-            if (state != 0)
+            if (state != Selection.SelectionState.None)
             {
                 DeckEditorRoot.Instance.selectionManager.ChangeStateNone();
             }

@@ -35,7 +35,7 @@ namespace Belretec.Card.UI.DeckEditor
 
         private void OnSelectionStateChanging(int newState)
         {
-            base.gameObject.SetActive(newState != 0);
+            base.gameObject.SetActive(newState != Selection.SelectionState.None);
         }
 
         /// <summary>

@@ -17,7 +17,7 @@ namespace Belretec.Card.UI.DeckEditor
         {
             base.SaveFlaunt(delegate {
                 int state = DeckEditorRoot.Instance.selectionManager.State;
-                if (state != 0)
+                if (state != Selection.SelectionState.None)
                 {
                     DeckEditorRoot.Instance.selectionManager.ChangeStateNone();
                 }

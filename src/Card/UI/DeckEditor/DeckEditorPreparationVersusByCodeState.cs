@@ -28,7 +28,7 @@ namespace Belretec.Card.UI.DeckEditor
             // A non-zero selection state means a slot or palette pick is in progress; back first
             // cancels that pick and stays on this screen.
             var selectionState = DeckEditorRoot.Instance.selectionManager.State;
-            if (selectionState != 0)
+            if (selectionState != SelectionState.None)
             {
                 DeckEditorRoot.Instance.selectionManager.ChangeStateNone();
                 return;

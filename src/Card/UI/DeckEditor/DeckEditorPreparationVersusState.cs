@@ -28,7 +28,7 @@ namespace Belretec.Card.UI.DeckEditor
             // A non-zero selection state means a pick is in progress; back only cancels it, with
             // no save and no transition.
             var selectionState = DeckEditorRoot.Instance.selectionManager.State;
-            if (selectionState != 0)
+            if (selectionState != SelectionState.None)
             {
                 DeckEditorRoot.Instance.selectionManager.ChangeStateNone();
                 return;

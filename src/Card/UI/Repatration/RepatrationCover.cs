@@ -54,7 +54,7 @@ namespace Belretec.Card.UI.Repatration
 
         private bool IsActive(int mainState, int selectionState)
         {
-            return selectionState != (int) SelectionState.None || (mainState != 1);
+            return selectionState != SelectionState.None || (mainState != RepatrationState.Normal);
         }
 
         /// <summary>
