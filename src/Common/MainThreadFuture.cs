@@ -115,22 +115,22 @@ namespace Belretec.Common
 
       public MapT Get()
       {
-         return ((Future<MapT>) wrappedFuture).Get();
+         return wrappedFuture.Get();
       }
 
       public MapT Get(float timeoutSec)
       {
-         return ((Future<MapT>) wrappedFuture).Get(timeoutSec);
+         return wrappedFuture.Get(timeoutSec);
       }
 
       public Future<MapT> Wait()
       {
-         return ((Future<MapT>) wrappedFuture).Wait();
+         return wrappedFuture.Wait();
       }
 
       public Future<MapT> Wait(float timeoutSec)
       {
-         return ((Future<MapT>) wrappedFuture).Wait(timeoutSec);
+         return wrappedFuture.Wait(timeoutSec);
       }
 
       public void OnComplete(Action<Result> callback)
@@ -140,17 +140,17 @@ namespace Belretec.Common
 
       public void OnComplete(Action<Result<MapT>> callback)
       {
-         ((Future<MapT>) wrappedFuture).OnComplete(callback);
+         wrappedFuture.OnComplete(callback);
       }
 
       public void OnSuccess(Action<object> callback)
       {
-         ((Future) wrappedFuture).OnSuccess(callback);
+         wrappedFuture.OnSuccess(callback);
       }
 
       public void OnSuccess(Action<MapT> callback)
       {
-         ((Future<MapT>) wrappedFuture).OnSuccess(callback);
+         wrappedFuture.OnSuccess(callback);
       }
 
       public void OnError(Action<Exception> callback)
@@ -195,7 +195,7 @@ namespace Belretec.Common
 
       public IEnumerator CoComplete(Action<Result<MapT>> callback)
       {
-         return ((Future<MapT>) wrappedFuture).CoComplete(callback);
+         return wrappedFuture.CoComplete(callback);
       }
 
       public IEnumerator CoComplete(float timeoutSec, Action<Result> callback)
@@ -205,7 +205,7 @@ namespace Belretec.Common
 
       public IEnumerator CoComplete(float timeoutSec, Action<Result<MapT>> callback)
       {
-         return ((Future<MapT>) wrappedFuture).CoComplete(timeoutSec, callback);
+         return wrappedFuture.CoComplete(timeoutSec, callback);
       }
 
       public bool Done => wrappedFuture.Done;

@@ -60,22 +60,22 @@ namespace Belretec.Network
 
         object Future.Get()
         {
-            return ((Future<T>) wrappedFuture).Get();
+            return wrappedFuture.Get();
         }
 
         object Future.Get(float timeoutSec)
         {
-            return ((Future<T>) wrappedFuture).Get(timeoutSec);
+            return wrappedFuture.Get(timeoutSec);
         }
 
         Future Future.Wait()
         {
-            return ((Future<T>) wrappedFuture).Wait();
+            return wrappedFuture.Wait();
         }
 
         Future Future.Wait(float timeoutSec)
         {
-            return ((Future<T>) wrappedFuture).Wait(timeoutSec);
+            return wrappedFuture.Wait(timeoutSec);
         }
 
         void Future.OnComplete(Action<Result> callback)
@@ -85,7 +85,7 @@ namespace Belretec.Network
 
         void Future.OnSuccess(Action<object> callback)
         {
-            ((Future) wrappedFuture).OnSuccess(callback);
+            wrappedFuture.OnSuccess(callback);
         }
 
         void Future.OnError(Action<Exception> callback)
@@ -119,20 +119,20 @@ namespace Belretec.Network
 	 
 		#region Future<T>実装
 		public bool Done => wrappedFuture.Done;
-	    public T Get() => ((Future<T>) wrappedFuture).Get();
-        public T Get(float timeoutSec) => ((Future<T>) wrappedFuture).Get(timeoutSec);
-	    public Future<T> Wait() => ((Future<T>) wrappedFuture).Wait();
-        public Future<T> Wait(float timeoutSec) => ((Future<T>) wrappedFuture).Wait(timeoutSec);
+	    public T Get() => wrappedFuture.Get();
+        public T Get(float timeoutSec) => wrappedFuture.Get(timeoutSec);
+	    public Future<T> Wait() => wrappedFuture.Wait();
+        public Future<T> Wait(float timeoutSec) => wrappedFuture.Wait(timeoutSec);
 
 
 	    public void OnComplete(Action<Result<T>> callback)
 	    {
-		    ((Future<T>) wrappedFuture).OnComplete(callback);
+		    wrappedFuture.OnComplete(callback);
 	    }
 
 		public void OnSuccess(Action<T> callback)
 	    {
-		    ((Future<T>) wrappedFuture).OnSuccess(callback);
+		    wrappedFuture.OnSuccess(callback);
 	    }
 
 	    public void OnError(Action<Exception> callback)
@@ -179,7 +179,7 @@ namespace Belretec.Network
             }
             else
             {
-                CoroutineRunner.Instance.SafeStartCoroutine(((Future<T>) wrappedFuture).CoComplete(timeoutSec, FutureCallback));
+                CoroutineRunner.Instance.SafeStartCoroutine(wrappedFuture.CoComplete(timeoutSec, FutureCallback));
             }
 
             return  innerFuture.CoComplete(callback);
@@ -197,7 +197,7 @@ namespace Belretec.Network
             }
             else
             {
-                CoroutineRunner.Instance.SafeStartCoroutine(((Future<T>) wrappedFuture).CoComplete(timeoutSec, FutureCallback));
+                CoroutineRunner.Instance.SafeStartCoroutine(wrappedFuture.CoComplete(timeoutSec, FutureCallback));
             }
 
             return ((Future)innerFuture).CoComplete(callback);
