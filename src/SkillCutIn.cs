@@ -80,7 +80,7 @@ public class SkillCutIn : MonoBehaviour
       if (objOption.IsDefined) {
         // If the asset is missing, the sprite is cleared so the previous captain's card is not
         // shown.
-        cardImage.sprite = objOption.Get() as Sprite;
+        cardImage.sprite = objOption.Get();
       } else {
         cardImage.sprite = null;
       }

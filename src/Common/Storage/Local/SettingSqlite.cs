@@ -26,13 +26,13 @@ namespace Belretec.Common.Storage.Local {
 		/// listed, and the SettingDataId constructor throws on them.
 		/// </summary>
 		static readonly Dictionary<long, SettingDataType> types = new Dictionary<long, SettingDataType> {
-			{(long)SettingDataId.BGMVolume, new SettingDataType (typeof(float), (float)1f)},
+			{(long)SettingDataId.BGMVolume, new SettingDataType (typeof(float), 1f)},
 			{(long)SettingDataId.BGMIsMuting, new SettingDataType (typeof(bool), false)},
-			{(long)SettingDataId.SEVolume, new SettingDataType (typeof(float), (float)1f)},
+			{(long)SettingDataId.SEVolume, new SettingDataType (typeof(float), 1f)},
 			{(long)SettingDataId.SEIsMuting, new SettingDataType (typeof(bool), false)},
-			{(long)SettingDataId.VoiceVolume, new SettingDataType (typeof(float), (float)1f)},
+			{(long)SettingDataId.VoiceVolume, new SettingDataType (typeof(float), 1f)},
 			{(long)SettingDataId.VoiceIsMuting, new SettingDataType (typeof(bool), false)},
-			{(long)SettingDataId.FrameRate, new SettingDataType (typeof(int), (int)1)},
+			{(long)SettingDataId.FrameRate, new SettingDataType (typeof(int), 1)},
 			{(long)SettingDataId.NotifyOperationMessage, new SettingDataType (typeof(bool), true)},
 			{(long)SettingDataId.NotifyRationFull, new SettingDataType (typeof(bool), true)},
 			{(long)SettingDataId.NotifyAllTileFull, new SettingDataType (typeof(bool), true)},
@@ -48,7 +48,7 @@ namespace Belretec.Common.Storage.Local {
 		public SettingData (SettingDataId id) {
 			this.id = (long)id;
 			// The default is stored as text so GetValue can parse it back by the listed type.
-			value = types [(long)this.id].defaultValue.ToString ();
+			value = types [this.id].defaultValue.ToString ();
 		}
 
 		public void SetValue (object value) {

@@ -60,7 +60,7 @@ namespace Belretec.Common.UI.SceneTransition
             }
             if (existingScreen != null)
             {
-                ((LoadingScreen)screen).OldScreen = existingScreen;
+                screen.OldScreen = existingScreen;
             }
             // The screen is moved out of the active scene, so it lives on through scene loads
             // until Close or DoLoading removes it.

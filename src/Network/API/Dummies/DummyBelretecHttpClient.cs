@@ -147,11 +147,11 @@ namespace Belretec.Network.API.Dummies
                         int offset = 1;
                         if (firstParameter.ParameterType == typeof(string))
                         {
-                            args[0] = path as string;
+                            args[0] = path;
                         }
                         else if (firstParameter.ParameterType == typeof(Match))
                         {
-                            args[0] = match as Match;
+                            args[0] = match;
                         }
                         else
                         {
