@@ -195,7 +195,7 @@ namespace Belretec.Battle
 			{
 				if (weapon == null)
 				{
-					weapon = (Weapon)Instantiate(castedSource.weapon);
+					weapon = Instantiate(castedSource.weapon);
 					weapon.transform.parent = transform;
 					weapon.transform.localPosition = Vector3.zero;
 					weapon.transform.localRotation = Quaternion.identity;
@@ -1197,8 +1197,8 @@ namespace Belretec.Battle
 					if (!RemoveAnimDone)
 					{
 						RemoveAnimDone = true;
-						AnimatorHelper ah = ((AnimatorHelper)Instantiate(
-							Factories.Instance.colors.captainUnitDeadEffects.Get(color)));
+						AnimatorHelper ah = Instantiate(
+							Factories.Instance.colors.captainUnitDeadEffects.Get(color));
 						ah.transform.position = transform.position;
 						ah.AddAnimationEventOneTimeListener(() =>
 							{
@@ -1231,7 +1231,7 @@ namespace Belretec.Battle
 			Lightball lightball = null;
 			ret.Add((Action callback) => 
 				{
-					lightball = (Lightball)Instantiate(
+					lightball = Instantiate(
 					Factories.Instance.colors.captainDeadLightballEffects.Get(color));
 					lightball.transform.position = transform.position;
 					lightball.transform.rotation = transform.rotation;

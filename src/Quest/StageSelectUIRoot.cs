@@ -527,7 +527,7 @@ namespace Belretec.Quest
                     if( !prefabOpt.IsNullOrEmpty() )
                     {
                         var prefab   = prefabOpt.Get();
-                        var instance = GameObject.Instantiate(prefab) as StageInstantiator;
+                        var instance = GameObject.Instantiate(prefab);
 
                         // stageSymbol 取得
                         StageSymbol symbol = instance.CreateStageSymbol(parentTransform);

@@ -33,7 +33,7 @@ namespace Belretec.Battle.Tutorial
         {
             var prefab = Resources.Load<GameObject>("Prefabs/Battle/Controller/TutorialController");
 
-            var go = Instantiate(prefab) as GameObject;
+            var go = Instantiate(prefab);
             var controller = go.GetComponent<TutorialController>();
             return controller;
         }

@@ -206,7 +206,7 @@ namespace Belretec.Common.UI.UICanvas
                 return null;
             }
 
-            GameObject gameObject = (GameObject)Instantiate(canvasPrefab);
+            GameObject gameObject = Instantiate(canvasPrefab);
 
             OpenCanvas(gameObject);
             return gameObject;
