@@ -291,7 +291,7 @@ namespace Belretec.Battle {
             else {
                 var dd1 = new Dictionary<DialogueData, float>();
                 foreach (var d in dd) {
-                    dd1.Add(d, (float)d.ratio);
+                    dd1.Add(d, d.ratio);
                 }
                 // When dialogue exists, one entry is drawn weighted by its ratio at play time, so
                 // the choice can differ on each run.

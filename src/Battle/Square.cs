@@ -70,7 +70,7 @@ namespace Belretec.Battle
             /// </summary>
             public float Distance(SquareLoc other)
             {
-                return Mathf.Sqrt(Mathf.Pow((float)(x - other.x), 2) + Mathf.Pow((float)(y - other.y), 2));
+                return Mathf.Sqrt(Mathf.Pow(x - other.x, 2) + Mathf.Pow(y - other.y, 2));
             }
 
             public static float Distance(SquareLoc something, SquareLoc otherthing)

@@ -48,13 +48,13 @@ namespace Belretec.BattleEntrance
 				// The web view is 1408/1920 of the screen width with a 1408:880 aspect. For
 				// example, a 1920x1080 screen gives 1408x880, with 100 px margins above and below
 				// and 256 px on the left and right.
-				var rate = (float)Screen.width*1408f/1920f;
+				var rate = Screen.width*1408f/1920f;
 				var height = 880 * rate / 1408f;
 				int joint = 0;
-				webViewPanel.top = (int)((float)Screen.height - height)/2 - joint;
-				webViewPanel.bottom = (int)((float)Screen.height - height) / 2 + joint;
-				webViewPanel.left = (int)((float)Screen.width - rate)/2;
-				webViewPanel.right = (int)((float)Screen.width - rate)/2;
+				webViewPanel.top = (int)(Screen.height - height)/2 - joint;
+				webViewPanel.bottom = (int)(Screen.height - height) / 2 + joint;
+				webViewPanel.left = (int)(Screen.width - rate)/2;
+				webViewPanel.right = (int)(Screen.width - rate)/2;
 				webViewPanel.Load(url);
 			});
 		}

@@ -226,7 +226,7 @@ namespace Belretec.Card
         /// </summary>
         private static float GetCastedWeight(KeyValuePair<int /* action */, int /* weight */> pair)
         {
-            return (float)pair.Value;
+            return pair.Value;
         }
     }
 }

@@ -521,7 +521,7 @@ namespace Belretec.Island
             long accumulateDuration = IslandUtility.CalcProduceSeconds(CarryOver, LastPick, clientDate, boostTime);
             // Elapsed production, boost included, is kept as carry-over seconds and capped at one
             // full stockpile.
-            CarryOver = Math.Min(accumulateDuration, (long)data.SecondsToProduceMax);
+            CarryOver = Math.Min(accumulateDuration, data.SecondsToProduceMax);
         }
 
         void IClientTileUpdateAccessor.ConfirmTakingOut(DateTime clientDate)

@@ -29,7 +29,7 @@ namespace Belretec.User
 				{
 					// Ids past the prefab count share the last badge: with 5 prefabs, id 7 gives
 					// index 5.
-					int index = (int)Math.Min((long)iconSetting.iconPrefabs.Count, league.id);
+					int index = (int)Math.Min(iconSetting.iconPrefabs.Count, league.id);
 
 					if (currentIndex != null && currentIndex.Value == index)
 					{

@@ -28,7 +28,7 @@ namespace Belretec.Common.Cache
 		protected override long GetKey(OwnedItemInfo value)
 		{
 			// The itemType enum value serves as the numeric key.
-			return (long)value.itemType;
+			return value.itemType;
 		}
 
 		protected override List<OwnedItemInfo> GetList(OwnedItemsResponseInfo data)
@@ -61,7 +61,7 @@ namespace Belretec.Common.Cache
 			}
 			foreach (OwnedItemInfo item in info.ownedItems)
 			{
-				list.Add((long)item.itemType);
+				list.Add(item.itemType);
 			}
 			return list;
 		}

@@ -30,14 +30,14 @@ namespace Belretec.Island.Marionettes
                     var tileNodesOption = TileNodesYard.Instance.Get(clientTile.TileId);
                     if (tileNodesOption.IsEmpty)
                     {
-                        return (float)ZeroRate;
+                        return ZeroRate;
                     }
 
                     var attributes = tileNodesOption.Get().ExistingAttributes;
                     // A tile with no attributes gets the normal weight of 100.
                     if (attributes.Length <= 0)
                     {
-                        return (float)NormalRate;
+                        return NormalRate;
                     }
                     var rate = attributes.Where(attribute => preferences.ContainsKey((int)attribute)).Select(attribute => preferences[(int)attribute])
                         .OrderByDescending(preference => preference).FirstOrDefault();
@@ -46,7 +46,7 @@ namespace Belretec.Island.Marionettes
                     // 250. Only tiles without node data get zero.
                     if (rate < NormalRate)
                     {
-                        return (float)NormalRate;
+                        return NormalRate;
                     }
                     return (float)rate;
                 });

@@ -131,11 +131,11 @@ namespace Belretec.Card.UI.CardDetail
             // The dictionary is built in Start, so SetRarityTab before Start finds it null. Keys
             // are RarityState values 1 to 5.
             this.rarityTabImageDictionary = new Dictionary<long, Image>();
-            this.rarityTabImageDictionary.Add((long)RarityState.Hero, this.heroTabImage);
-            this.rarityTabImageDictionary.Add((long)RarityState.Rare, this.rareTabImage);
-            this.rarityTabImageDictionary.Add((long)RarityState.SuperRare, this.superRareTabImage);
-            this.rarityTabImageDictionary.Add((long)RarityState.Epic, this.epicTabImage);
-            this.rarityTabImageDictionary.Add((long)RarityState.Legend, this.legendTabImage);
+            this.rarityTabImageDictionary.Add(RarityState.Hero, this.heroTabImage);
+            this.rarityTabImageDictionary.Add(RarityState.Rare, this.rareTabImage);
+            this.rarityTabImageDictionary.Add(RarityState.SuperRare, this.superRareTabImage);
+            this.rarityTabImageDictionary.Add(RarityState.Epic, this.epicTabImage);
+            this.rarityTabImageDictionary.Add(RarityState.Legend, this.legendTabImage);
         }
 
         #endregion

@@ -183,7 +183,7 @@ namespace Belretec.Event.Battle.UI
                     {
                         // Ids are the indices 0..Count-1, which lets GetRankingUserInfo index the
                         // list directly.
-                        rankingIdList.Add((long)i);
+                        rankingIdList.Add(i);
                     }
 
                 }

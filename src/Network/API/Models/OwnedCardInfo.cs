@@ -141,7 +141,7 @@ namespace Belretec.Network.API.Models
                 // resolve.
                 if (LimitBreak > 0)
                 {
-                    maxLevel = (long) LimitLevelRarityData.Map(r => r.maxLevel).Get();
+                    maxLevel = LimitLevelRarityData.Map(r => r.maxLevel).Get();
                 }
                 else
                 {
