@@ -312,7 +312,7 @@ namespace Belretec.Battle
                     KillAnimDone = true;
 
                     var animCollection = new SequentialAnimationCollection();
-                        animCollection.Add((AnimationBlock)new SingleAnimation(callback2 =>
+                        animCollection.Add(new SingleAnimation(callback2 =>
                         {
                             unitBody.EnterPoseAnim(SoldierBody.Pose.Death).Execute(callback2);
                         }));

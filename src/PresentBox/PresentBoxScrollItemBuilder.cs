@@ -104,7 +104,7 @@ namespace Belretec.PresentBox
                 thumbnailTreasure.transform.SetParent(thumbnailTreasureParent, false);
             }
 
-            thumbnailTreasure.Build((ITreasureIconOwner)presentBoxInfo);
+            thumbnailTreasure.Build(presentBoxInfo);
 
             foreach (var button in buttons)
             {

@@ -321,7 +321,7 @@ namespace Belretec.Quest {
             // Areas update first and in parallel. The map step runs only after all of them call
             // back, since map state is read after area state is current.
             animation.Add(new SingleAnimation (callback => {
-                new ParallelAnimationCollection(((IEnumerable) areaList).Cast<StageMap.IStageAccessor> ().Select (area => { 
+                new ParallelAnimationCollection(areaList.Cast<StageMap.IStageAccessor> ().Select (area => { 
                     return area.UpdateState (difficulty);
                 }).ToList ()).Execute (callback);
             }));
@@ -339,7 +339,7 @@ namespace Belretec.Quest {
             var animation = new SequentialAnimationCollection ();
 
             animation.Add (new SingleAnimation (callback => {
-                new ParallelAnimationCollection(((IEnumerable) areaList).Cast<StageMap.IStageAccessor>().Select (area => { 
+                new ParallelAnimationCollection(areaList.Cast<StageMap.IStageAccessor>().Select (area => { 
                     return area.CheckAdditionalEffect (clearStageId);
                 }).ToList ()).Execute (callback);
             }));

@@ -123,7 +123,7 @@ namespace Belretec.Card.Effect.Composition
 
         protected override void OnCloseLoading()
         {
-            ((ISoundPlayable)flareSound).Play();
+            flareSound.Play();
         }
 
         private void OnDisable()

@@ -116,7 +116,7 @@ namespace Belretec.Card.Effect.Evolution
         {
             if (flareSound != null)
             {
-                ((ISoundPlayable)flareSound).Play();
+                flareSound.Play();
             }
         }
 
