@@ -6,8 +6,8 @@ public static class DebugMethods
 	{
 		// With portion 0.2 the split point sits 80% of the way along, so the last fifth is drawn
 		// red as the head.
-		Vector3 tmp = Vector3.Lerp(start, end, 1f - portion);
-		Debug.DrawLine(start, tmp, Color.white, duration);
-		Debug.DrawLine(tmp, end, Color.red, duration);
+		Vector3 splitPoint = Vector3.Lerp(start, end, 1f - portion);
+		Debug.DrawLine(start, splitPoint, Color.white, duration);
+		Debug.DrawLine(splitPoint, end, Color.red, duration);
 	}
 }

@@ -133,8 +133,8 @@ namespace Belretec.Battle {
         foreach (var kvp in powers) {
           var reallyPossiblePowerSplits = new List<PowerSplit>();
           playerToPossiblePowerSplits.Add(kvp.Key, reallyPossiblePowerSplits);
-          foreach (var poweah in kvp.Value[desiredNumberOfPurchases[kvp.Key]]) {
-            reallyPossiblePowerSplits.Add(poweah);
+          foreach (var powerSplit in kvp.Value[desiredNumberOfPurchases[kvp.Key]]) {
+            reallyPossiblePowerSplits.Add(powerSplit);
           }
         }
         // Each column belongs to exactly one player in a split, so the two players' entries never

@@ -44,13 +44,13 @@ namespace Belretec.Battle {
                 // spawn animation has played.
                 soldierPoolPair.Item1.RemoveLogical();
 
-                var sss = new AnimationBlockLibrary.SequentialAnimationCollection();
-                ret.Add( sss );
+                var sequence = new AnimationBlockLibrary.SequentialAnimationCollection();
+                ret.Add( sequence );
                 {
                     var ss = soldierPoolPair;
-                    sss.Add( ss.Item2 );
+                    sequence.Add( ss.Item2 );
                 }
-                sss.Add(
+                sequence.Add(
                         () => {
                             soldierPoolPair.Item1.RemovePhysical();
 

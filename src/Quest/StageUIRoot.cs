@@ -413,10 +413,10 @@ namespace Belretec.Quest
 					gameObject.scene,
 					uis =>
 					{
-						var USUI = uis.UserStatusUI;
-						OverwritePlusAction(USUI.RationPlusButton);
-						OverwritePlusAction(USUI.GoldPlusButton);
-						OverwritePlusAction(USUI.GemPlusButton);
+						var userStatusUI = uis.UserStatusUI;
+						OverwritePlusAction(userStatusUI.RationPlusButton);
+						OverwritePlusAction(userStatusUI.GoldPlusButton);
+						OverwritePlusAction(userStatusUI.GemPlusButton);
 						callback?.Invoke();
 					});
 			});

@@ -52,8 +52,8 @@ namespace Belretec.Battle.Skills
 
 				for (int col = 0; col < this.caster.Field.Width; col++)
 				{
-					Square tmp = this.caster.Field.GetNormalSquare(col, row);
-					if (tmp != null) returnedSquares.Add(tmp);
+					Square square = this.caster.Field.GetNormalSquare(col, row);
+					if (square != null) returnedSquares.Add(square);
 				}
 			}
 
@@ -94,8 +94,8 @@ namespace Belretec.Battle.Skills
 
 				for (int col = 0; col < this.caster.Field.Width; col++)
 				{
-					Square tmp = this.caster.Field.GetNormalSquare(col, row);
-					if (tmp != null) ret.squares.Add(tmp);
+					Square square = this.caster.Field.GetNormalSquare(col, row);
+					if (square != null) ret.squares.Add(square);
 				}
 			}
 

@@ -184,18 +184,18 @@ namespace Belretec.Common.Storage
         string GetConditions(Dictionary<string, List<long>> otherTableFieldAndIdListPairs)
         {
             var str = new StringBuilder();
-            var andyan = " AND ";
+            var andSeparator = " AND ";
 
             foreach (var otherTableFieldAndIdListPair in otherTableFieldAndIdListPairs)
             {
                 var condition = this.GetCondition(otherTableFieldAndIdListPair);
                 if (condition.IsNullOrEmpty()) continue;
                 str.Append(condition);
-                str.Append(andyan);
+                str.Append(andSeparator);
             }
             // 最後の AND はいらないので消す
             if (0 < str.Length)
-                str.Remove(str.Length - andyan.Length, andyan.Length);
+                str.Remove(str.Length - andSeparator.Length, andSeparator.Length);
 
             return str.ToString();
         }

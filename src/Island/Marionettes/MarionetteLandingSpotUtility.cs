@@ -83,13 +83,13 @@ namespace Belretec.Island.Marionettes
                 {
                     return NormalRate;
                 }
-                var aaa = node.attributes
+                var nodePreferences = node.attributes
                     .Where(attribute => preferences.ContainsKey((int)attribute))
                     .Select(attribute => preferences[(int)attribute])
                     .OrderByDescending(preference => preference);
-                if (aaa.Count() > 0)
+                if (nodePreferences.Count() > 0)
                 {
-                    return aaa.First();
+                    return nodePreferences.First();
                 }
                 return NormalRate;
             });

@@ -14,16 +14,16 @@ namespace Belretec.Card.UI.DeckDetail
 
         public override void Build(long deckId)
         {
-            var dd = DecksCache.Instance.SafeGetById(deckId);
+            var deckOption = DecksCache.Instance.SafeGetById(deckId);
             // A missing deck only logs an error and leaves the name text as it was.
-            if (dd.IsEmpty)
+            if (deckOption.IsEmpty)
             {
                 Debug.LogError(CardErrorMessage.CannotFindDeckInfo(deckId));
             }
             else
             {
-                var ddd = dd.Get();
-                deckNameText.text = ddd.name;
+                var deck = deckOption.Get();
+                deckNameText.text = deck.name;
             }
         }
     }

@@ -27,15 +27,15 @@ namespace Belretec.Summon.UI.Parts
         /// </summary>
         public void Init(List<GachaModel> gachaModelList)
         {
-            var currentTokkiIndex = 0;
-            for (; currentTokkiIndex < gachaModelList.Count; currentTokkiIndex += 1)
+            var buttonIndex = 0;
+            for (; buttonIndex < gachaModelList.Count; buttonIndex += 1)
             {
-                buttons.Storage.GetItemByIndex(currentTokkiIndex).gameObject.SetActive(true);
+                buttons.Storage.GetItemByIndex(buttonIndex).gameObject.SetActive(true);
             }
 
-            for (; currentTokkiIndex < buttons.Storage.Count; currentTokkiIndex += 1)
+            for (; buttonIndex < buttons.Storage.Count; buttonIndex += 1)
             {
-                buttons.Storage.GetItemByIndex(currentTokkiIndex).gameObject.SetActive(false);
+                buttons.Storage.GetItemByIndex(buttonIndex).gameObject.SetActive(false);
             }
         }
     }
