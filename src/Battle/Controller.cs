@@ -267,11 +267,11 @@ namespace Belretec.Battle {
         protected virtual AnimationBlock BeginVoiceAnim() {
             var sc = new SequentialAnimationCollection();
 
-            var dd = TalkSearchResult.GetDialogueDataList(Situation.BattleStart);
+            var dialogueDataList = TalkSearchResult.GetDialogueDataList(Situation.BattleStart);
 
             // When no BattleStart dialogue is found, one captain per side is picked with equal
             // weight, and the two voices play one after the other.
-            if (dd.IsNullOrEmpty()) {
+            if (dialogueDataList.IsNullOrEmpty()) {
                 var bsdescLeft = new Dictionary<Captain, float>();
                 foreach (var captain in
                     Singletons.players.SelfPlayer.camp.GetAllCaptains()) {
@@ -289,14 +289,14 @@ namespace Belretec.Battle {
                     PlayVoice(Situation.BattleStart, true));
             }
             else {
-                var dd1 = new Dictionary<DialogueData, float>();
-                foreach (var d in dd) {
-                    dd1.Add(d, (float)d.ratio);
+                var dialogueWeights = new Dictionary<DialogueData, float>();
+                foreach (var d in dialogueDataList) {
+                    dialogueWeights.Add(d, (float)d.ratio);
                 }
                 // When dialogue exists, one entry is drawn weighted by its ratio at play time, so
                 // the choice can differ on each run.
                 sc.Add(callback => {
-                    var dialogueData = WeightedRandomDrawer<DialogueData>.Draw(dd1, UnityEngine.Random.Range);
+                    var dialogueData = WeightedRandomDrawer<DialogueData>.Draw(dialogueWeights, UnityEngine.Random.Range);
                     dialogueData.Sound.Play(callback);
                 });
             }
