@@ -47,8 +47,7 @@ namespace Belretec.Battle {
                 var sequence = new AnimationBlockLibrary.SequentialAnimationCollection();
                 ret.Add( sequence );
                 {
-                    var ss = soldierPoolPair;
-                    sequence.Add( ss.Item2 );
+                    sequence.Add( soldierPoolPair.Item2 );
                 }
                 sequence.Add(
                         () => {

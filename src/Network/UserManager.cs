@@ -204,8 +204,7 @@ namespace Belretec.Network
 							{
 								// The cache is replaced with a fresh UserResponseInfo built from
 								// the returned user info, rather than updated in place.
-								var tmp = new UserResponseInfo(result.Result.userInfo);
-								UserInfoCache.Instance.Set(tmp);
+								UserInfoCache.Instance.Set(new UserResponseInfo(result.Result.userInfo));
 							}
 							onComplete.SafeCall(result);
 						});	

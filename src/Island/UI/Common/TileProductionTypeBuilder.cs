@@ -76,8 +76,7 @@ namespace Belretec.Island.UI.Common
                           // Castles use CastleTreasure so the FieldCastle type drives the name and
                           // icon, rather than the tile's own treasure data.
                           if (tile.IsCastle){
-                              Belretec.Treasure.ITreasureIconOwner tmp = new CastleTreasure();
-                              treasureOwner = tmp;
+                              treasureOwner = new CastleTreasure();
                           }
                           else{
                               treasureOwner = tile;
