@@ -20,7 +20,7 @@ namespace Game.Tests.Battle
         [Fact]
         public void TheSeedsBoardGivesTheMovesAndMatchesOfItsColoursAndAHashBothSidesAgreeOn()
         {
-            // J11: each turn the controller offers the player's swaps, finds those that make a line
+            // Each turn the controller offers the player's swaps, finds those that make a line
             // and sends the board's hash with its operation; the other side rebuilds the board
             // from the seed of the pairing.
             var battle = BattleScene.Board(7);
@@ -86,7 +86,7 @@ namespace Game.Tests.Battle
         [Fact]
         public void APushSpreadsEachSidesPurchasesOverItsColumnsWithinWhatEachColumnAllows()
         {
-            // J11: the front-line pushes the players bought are placed by FrontLinePushCalculator.
+            // The front-line pushes the players bought are placed by FrontLinePushCalculator.
             var battle = BattleScene.Board(7);
             var players = battle.singletons.players;
             var field = battle.singletons.field;
@@ -114,7 +114,7 @@ namespace Game.Tests.Battle
         [Fact]
         public void WhenNoSplitFitsBothSidesThePlayerWithFewerWorkableSplitsBuysLess()
         {
-            // J11: the columns take 4, 3, 4, 4, 3 and 4 pushes from either side, so the right
+            // The columns take 4, 3, 4, 4, 3 and 4 pushes from either side, so the right
             // player's 19 fit only in five or six columns, and the left player's 4 not in the rest.
             var battle = BattleScene.Board(7);
             var players = battle.singletons.players;
@@ -131,7 +131,7 @@ namespace Game.Tests.Battle
         [Fact]
         public void TheAIPlaysOnItsCloneAndItsOperationReachesTheOtherSideIntact()
         {
-            // J11: in a stage battle SingleplayerController has its AIBrainRunner decide the
+            // In a stage battle SingleplayerController has its AIBrainRunner decide the
             // opponent's operation on a copy of the battle; the operation goes out as an event.
             CardMaster.SetMaster<AIParameterStorage, AIParameterData>(new AIParameterData { id = 7, aiType = 1, parameterId = 70 });
             CardMaster.SetMaster<BasicAIParameterStorage, BasicAIParameterData>(new BasicAIParameterData

@@ -17,7 +17,7 @@ namespace Game.Tests.Battle
         [Fact]
         public void BothSidesDrawTheSameFromTheSeedOfThePairing()
         {
-            // J10/J11: both clients seed their BattleRandom with the seed the pairing gives, and
+            // Both clients seed their BattleRandom with the seed the pairing gives, and
             // the operations they exchange are checked against states built from its draws.
             var self = NewRandom(20261213);
             var opponent = NewRandom(20261213);
@@ -37,7 +37,7 @@ namespace Game.Tests.Battle
         [Fact]
         public void TheAIsCloneDrawsWithoutMovingTheBattlesSequence()
         {
-            // J11: the AI plays on a logical clone; its draws must leave the battle's own draws,
+            // The AI plays on a logical clone; its draws must leave the battle's own draws,
             // which the other side reproduces, as they were.
             var battle = NewRandom(99);
             var twin = NewRandom(99);

@@ -12,7 +12,7 @@ namespace Game.Tests.Battle
         [Fact]
         public void AVersusResultCountsTheEventPointsThisBattleAdded()
         {
-            // J12: during a battle event the result carries each event's total points; the result
+            // During a battle event the result carries each event's total points; the result
             // screen shows what this battle added to the records read before it.
             var response = new ResultResponseInfo
             {

@@ -19,7 +19,7 @@ namespace Game.Tests.Battle
         [Fact]
         public void TheRateFindsItsLeagueAndWhetherTheNextBattleMovesIt()
         {
-            // J8: the battle entrance's league plate and the league report read the league from the rate.
+            // The battle entrance's league plate and the league report read the league from the rate.
             CardMaster.SetMaster<LeagueStorage, LeagueData>(League(1, 0, true), League(2, 5), League(3, 10), League(4, 20));
             var leagues = LeagueStorage.Instance;
 
@@ -40,7 +40,7 @@ namespace Game.Tests.Battle
         [Fact]
         public void VersusOpensOnceItsOpeningStageIsCleared()
         {
-            // J8: VersusButtonKeeper shows the versus buttons from the stage records.
+            // VersusButtonKeeper shows the versus buttons from the stage records.
             StageRecordsCache.Instance.Set(new StageRecordsResponseInfo(new List<StageRecordInfo> { new StageRecordInfo(1031, true, false) }));
             Assert.False(StageRecordsCache.Instance.IsVersusModeOpened());
 

@@ -12,7 +12,7 @@ namespace Game.Tests.Battle
         [Fact]
         public void TheClonedPlayerAndCaptainPointAtTheCloneAndLeaveTheSourceAlone()
         {
-            // J11: AIBrainRunner has LogicalCloner copy the battle, and the AI plays its moves on
+            // AIBrainRunner has LogicalCloner copy the battle, and the AI plays its moves on
             // the copy; every copied object must point at the other copies, not at the battle.
             var source = new BattleScene();
             var sourceCaptain = source.AddCaptain(UnitColor.Red, 1000, 200);

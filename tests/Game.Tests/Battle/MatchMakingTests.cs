@@ -26,7 +26,7 @@ namespace Game.Tests.Battle
         [Fact]
         public void ARandomMatchSendsTheLastUsedDeckAndBuildsTheBattleFromTheServersPairing()
         {
-            // J10: the versus deck select opens the waiting screen with GetArgPre, and LoadBattle pairs.
+            // The versus deck select opens the waiting screen with GetArgPre, and LoadBattle pairs.
             CardMaster.SetPlayer();
             CardMaster.SetMaster<FormationPositionStorage, FormationPositionData>(
                 Position(1, SelfFormation, 0, (int)UnitColor.Red, 2, 0), Position(2, SelfFormation, 1, (int)UnitColor.Blue, 3, 0),

@@ -32,7 +32,7 @@ namespace Game.Tests.Battle
         [Fact]
         public void ADamageBuffRaisesTheCaptainsDamageUntilItsTurnsRunOut()
         {
-            // J11: a skill (AddStatusEffectOneCaptain) gives a captain a status effect for some
+            // A skill (AddStatusEffectOneCaptain) gives a captain a status effect for some
             // turns; MainLoop ticks it every turn and the captain's damage reads it.
             var scene = new BattleScene();
             var captain = scene.AddCaptain(UnitColor.Red, 1000, 200);

@@ -21,7 +21,7 @@ namespace Game.Tests.Card
         [Fact]
         public void ACardComposesWithItsOwnLineAndAFeedCardWithItsWeapon()
         {
-            // J14: the composition screen pairs solvent and bench cards by these rules.
+            // The composition screen pairs solvent and bench cards by these rules.
             Assert.True(OwnedCardInfo.CanComposit(OwnedCard(Owned), OwnedCard(OwnedLocked)));
             Assert.False(OwnedCardInfo.CanComposit(OwnedCard(Owned), OwnedCard(OwnedOtherVersion)));
             Assert.False(OwnedCardInfo.CanComposit(OwnedCard(Owned), OwnedCard(OwnedOther)));
@@ -38,7 +38,7 @@ namespace Game.Tests.Card
         [Fact]
         public void TheMaterialsAreChosenByTheRulesAndTheCompositionUsesThemUp()
         {
-            // J14: with a card chosen, the select manager offers only fitting materials and picks
+            // With a card chosen, the select manager offers only fitting materials and picks
             // them itself; the composite answer then replaces the card (as CompositionRoot applies
             // it) and the materials leave the cache.
             var root = HomeRoot<CompositionRoot>();

@@ -20,7 +20,7 @@ namespace Game.Tests.Card
         [Fact]
         public void AnEditedDeckIsSavedAndTheCacheHoldsIt()
         {
-            // J13: the deck editor puts a card into a slot, then DeckEditorRoot.SaveDeck sends
+            // The deck editor puts a card into a slot, then DeckEditorRoot.SaveDeck sends
             // set/deck_params and the deck cache takes the saved cards.
             var root = HomeRoot<DeckEditorNormalRoot>();
             var manager = root.selectionManager = root.gameObject.AddComponent<DeckEditorSelectManager>();
@@ -60,7 +60,7 @@ namespace Game.Tests.Card
         [Fact]
         public void TheFavouriteDeckIsReplacedAsAWhole()
         {
-            // J13: the favourite deck editor saves through UserCardManager.SetFlauntParams.
+            // The favourite deck editor saves through UserCardManager.SetFlauntParams.
             using (var server = TestServer.Start(1, session: true))
             {
                 server.Answers["/api/user_card/set/flaunt_deck"] = "{}";

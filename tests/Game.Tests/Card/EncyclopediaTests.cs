@@ -23,7 +23,7 @@ namespace Game.Tests.Card
         [Fact]
         public void ACardMetByEvolutionIsCountedAndToldApartAsNew()
         {
-            // J17: the counter fetches the encyclopedia and counts it against the enabled cards (the
+            // The counter fetches the encyclopedia and counts it against the enabled cards (the
             // released captains);
             // an evolution's answer registers the new card, which the detector's backup lacks.
             var evolved = "{\"newOwnedCardInfo\":" + Json(new OwnedCardInfo(Owned, HeroRare, 0, 1, false, 1)) + "}";
@@ -54,7 +54,7 @@ namespace Game.Tests.Card
         [Fact]
         public void AFetchTheServerRefusesEndsTheWaitOnTheCache()
         {
-            // J17: EncyclopediaRoot waits on the cache's update before it lists the cards; the
+            // EncyclopediaRoot waits on the cache's update before it lists the cards; the
             // server here has no answer for the encyclopedia.
             using (var server = TestServer.Start(1, session: true))
             {

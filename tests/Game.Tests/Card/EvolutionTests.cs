@@ -22,7 +22,7 @@ namespace Game.Tests.Card
         [Fact]
         public void ACardEvolvesThenBreaksItsLimitUntilNothingIsLeft()
         {
-            // J15: the evolution screen picks evolution or limit break for the chosen card, and
+            // The evolution screen picks evolution or limit break for the chosen card, and
             // UserCardManager applies either answer to the cache.
             var variables = new GameObject("evolution").AddComponent<EvolutionUIVariables>();
             variables.Init();

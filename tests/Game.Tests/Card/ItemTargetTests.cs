@@ -16,7 +16,7 @@ namespace Game.Tests.Card
         [Fact]
         public void EachItemKindChoosesItsTargetTheWayTheItemUseJobExpects()
         {
-            // J21: boosts need no target, experience items need an owned card, rations a supply order.
+            // Boosts need no target, experience items need an owned card, rations a supply order.
             Assert.IsType<TargetSelectorNon>(SelectorFor((int)ItemType.ExpBoost1));
             Assert.IsType<TargetSelectorNon>(SelectorFor((int)ItemType.RationBoost4));
             Assert.IsType<TargetSelectorCard>(SelectorFor((int)ItemType.AddExp3));

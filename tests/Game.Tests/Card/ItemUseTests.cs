@@ -26,7 +26,7 @@ namespace Game.Tests.Card
         [Fact]
         public void AnExperienceItemUsedOnACardUpdatesTheCardAndTheItemsLeft()
         {
-            // J21: ItemMaster.CallAPI sends an experience item for the chosen card; the answer sets
+            // ItemMaster.CallAPI sends an experience item for the chosen card; the answer sets
             // the card and the items left.
             var answer = "{\"quantity\":3,\"ownedCard\":" + Json(new OwnedCardInfo(Owned, Hero, 1200, 1, false, 1)) + "}";
             using (var server = TestServer.Start(1, session: true))

@@ -19,7 +19,7 @@ namespace Game.Tests.Card
         [Fact]
         public void ATappedLockIsSentAndTheCacheFollowsTheAnswer()
         {
-            // J16: OwnedCardListRoot.ChangeLock sends UserCardManager.Lock; the answer changes the
+            // OwnedCardListRoot.ChangeLock sends UserCardManager.Lock; the answer changes the
             // locks in the cache, and the lock filter then picks the locked cards.
             using (var server = TestServer.Start(1, session: true))
             {

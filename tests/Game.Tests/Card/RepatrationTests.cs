@@ -36,7 +36,7 @@ namespace Game.Tests.Card
         [Fact]
         public void CardsInADeckOrLockedCannotBeSoldAndTheSoldOnesLeave()
         {
-            // J18: RepatrationUIRoot offers only cards outside every deck and unlocked.
+            // RepatrationUIRoot offers only cards outside every deck and unlocked.
             Assert.True(manager.CanSelectPalette(Owned));
             Assert.False(manager.CanSelectPalette(InDeck));
             Assert.False(manager.CanSelectPalette(InFavourite));

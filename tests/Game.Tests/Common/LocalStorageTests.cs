@@ -5,7 +5,7 @@ using Xunit;
 namespace Game.Tests.Common
 {
     /// <summary>
-    /// J28: local storage (Local.sqlite) keeps what was saved once its connection is closed.
+    /// Local storage (Local.sqlite) keeps what was saved once its connection is closed.
     /// </summary>
     [Collection("Engine")]
     public class LocalStorageTests

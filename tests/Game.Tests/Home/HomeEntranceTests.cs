@@ -15,7 +15,7 @@ namespace Game.Tests.Home
         [Fact]
         public void TheFeaturedCardIsAFavouriteElseAnOwnedCardDrawnByItsRarityPoints()
         {
-            // J6: the card the home entrance shows (HomeEntranceStarter.SetOwnedCardId).
+            // The card the home entrance shows (HomeEntranceStarter.SetOwnedCardId).
             CardMaster.SetPlayer();
             Assert.Equal(CardMaster.InFavourite, HomeEntranceCardUtility.GetDisplayingOwnedCardId().Get());
 

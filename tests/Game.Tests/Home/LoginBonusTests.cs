@@ -91,7 +91,7 @@ namespace Game.Tests.Home
         [Fact]
         public void TheDaysFirstHomeOpensTheBonusWhichIsReceivedShownAndLeftForHome()
         {
-            // J7: the home decider, the login bonus screen and the way on to the home entrance.
+            // The home decider, the login bonus screen and the way on to the home entrance.
             MakeBonusRows();
             using var server = TestServer.Start(7001);
             server.Answers[Check] = Checked(false);

@@ -31,7 +31,7 @@ namespace Game.Tests.Home
         [Fact]
         public void ARenameIsKeptInTheProfileAndTheStoredAccountAndALeadingSpaceIsNeverSent()
         {
-            // J24: the name saved from My page (MyPageUIRoot.SaveName) or ModifyNameUI.
+            // The name saved from My page (MyPageUIRoot.SaveName) or ModifyNameUI.
             using var server = TestServer.Start(7101);
             server.Answers["/api/user/modify_name"] = new ModifyNameResponseInfo(User("Nine Tails"));
             UserInfoCache.Instance.Set(new UserResponseInfo(User("user7101")));
@@ -70,7 +70,7 @@ namespace Game.Tests.Home
         [Fact]
         public void TheBattleLogHoldsTheHistoriesInTheServersOrder()
         {
-            // J24: the rows BattleLogUIRoot lists, from MyPageManager.BattleLogRequest.
+            // The rows BattleLogUIRoot lists, from MyPageManager.BattleLogRequest.
             using var server = TestServer.Start(7102);
             var card = new BattleHistoryCardInfo { cardId = 1, color = 2, living = true };
             server.Answers["/api/battle/histories"] = new HistoriesResponseInfo(new List<BattleHistoryInfo>

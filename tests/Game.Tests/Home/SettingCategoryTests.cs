@@ -54,7 +54,7 @@ namespace Game.Tests.Home
         [Fact]
         public void TheSelectedTabShowsItsPanelAndTheOthersHideTheirs()
         {
-            // J26: the tabs of the settings popup, told by SettingCategoryManager of the home scene.
+            // The tabs of the settings popup, told by SettingCategoryManager of the home scene.
             var scene = EngineScenes.Open(ScenePath.Home);
             try
             {

@@ -9,7 +9,7 @@ using Xunit;
 namespace Game.Tests.Island
 {
     /// <summary>
-    /// J25 editing: the undo records that ChangeHistory keeps of the client tiles.
+    /// Editing: the undo records that ChangeHistory keeps of the client tiles.
     /// </summary>
     public class ChangeRecordTests
     {

@@ -19,7 +19,7 @@ using Xunit;
 namespace Game.Tests.Island
 {
     /// <summary>
-    /// J25: the player's island, from the owned tiles the server sends to the picks and moves sent
+    /// The player's island, from the owned tiles the server sends to the picks and moves sent
     /// back and the integrity check that follows each.
     /// </summary>
     [Collection("Engine")]

@@ -59,7 +59,7 @@ namespace Game.Tests.Shop
         [Fact]
         public void TheListOpensOnTheMissionsToClaimAndOnlyCompletedOnesAreClaimable()
         {
-            // J23: MissionUIVariables picks the tabs and lists the missions; the page's claim button takes the
+            // MissionUIVariables picks the tabs and lists the missions; the page's claim button takes the
             // completed ones (MissionUINormalState.ClickGetRewardsOnPageButton).
             var variables = new GameObject("mission").AddComponent<MissionUIVariables>();
             variables.Init();
@@ -80,7 +80,7 @@ namespace Game.Tests.Shop
         [Fact]
         public void AClaimedRewardReachesTheTreasureAndIsCountedAsReceivedInFull()
         {
-            // J23: the claim goes through MissionManager.MissionRewardReceivesEnumerator; the result screen counts
+            // The claim goes through MissionManager.MissionRewardReceivesEnumerator; the result screen counts
             // the master's rewards against the answer's to tell whether some went to the present box.
             UserStatusCache.Instance.Set(new UserStatusResponseInfo(new UserStatusInfo(
                 new UserTreasureInfo(null, 0, 100, 100, 0, new List<OwnedItemInfo>()), new List<BoostInfo>())));

@@ -60,7 +60,7 @@ namespace Game.Tests.Shop
         [Fact]
         public void EachCategoryTabSelectsItsTreasures()
         {
-            // J22: the box opens on every unreceived gift (PresentBoxUIVariables.Init); the tabs narrow it.
+            // The box opens on every unreceived gift (PresentBoxUIVariables.Init); the tabs narrow it.
             Assert.Equal(new long[] { 1, 2, 3, 4, 6 }, Ids(new PresentBoxFilter(SelectingPresentBoxCategory.All, SelectingPresentBoxGroup.BeforeReceive)));
             Assert.Equal(new long[] { 1 }, Ids(new PresentBoxFilter(SelectingPresentBoxCategory.Captain, SelectingPresentBoxGroup.BeforeReceive)));
             Assert.Equal(new long[] { 2 }, Ids(new PresentBoxFilter(SelectingPresentBoxCategory.Island, SelectingPresentBoxGroup.BeforeReceive)));
@@ -92,7 +92,7 @@ namespace Game.Tests.Shop
         [Fact]
         public void ACardPresentIsClaimedWhileTheCardListHasRoomForIt()
         {
-            // J22: PresentBoxCache lists the unreceived box from the server; a claim asks whether the cards fit
+            // PresentBoxCache lists the unreceived box from the server; a claim asks whether the cards fit
             // (PresentBoxUIUtility.CanGetCards), goes through PresentManager.ReceiveEnumerator, and the claiming
             // state then overwrites the box with the answer's presents.
             // Eight of the player's owned cards count (captains only), and nine fit.

@@ -64,7 +64,7 @@ namespace Game.Tests.Shop
         [Fact]
         public void APurchaseLeftInTheStoresInventoryIsVerifiedAndConsumed()
         {
-            // J20: the shop asks the store for its products (ShopPurchasePopupController.GetProductItems); the
+            // The shop asks the store for its products (ShopPurchasePopupController.GetProductItems); the
             // store's inventory answer sends a purchase never verified to the server
             // (PurchaseEventListnerAndroid.CheckUnFinishedOperations) and consumes it.
             var server = new Server { Answer = new PaymentGoogleVerifyResponseInfo(Status(1100), null, new List<PaymentItemInfo>()) };

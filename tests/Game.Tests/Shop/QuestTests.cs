@@ -28,7 +28,7 @@ namespace Game.Tests.Shop
         [Fact]
         public void AStageOpensOnceEveryRequiredStageIsCleared()
         {
-            // J9: StageBase.IsOpenedCheck hands its requirement list to this rule.
+            // StageBase.IsOpenedCheck hands its requirement list to this rule.
             var checker = new Checker();
             SetRecords(new StageRecordInfo(1051, false, true), new StageRecordInfo(1052, true, false));
 
@@ -41,7 +41,7 @@ namespace Game.Tests.Shop
         [Fact]
         public void OnTheStageTreeAStageOpensOnceItsRequiredStageIsCleared()
         {
-            // J9: StageUIRoot.Show loads the stage tree of the mode, syncs it and updates it for the difficulty.
+            // StageUIRoot.Show loads the stage tree of the mode, syncs it and updates it for the difficulty.
             CardMaster.SetMaster<StageMapStorage, StageMapData>(new StageMapData { id = 1, questModeId = (int)QuestMode.Normal, enabled = true, clearScenarioId = -1 });
             CardMaster.SetMaster<StageAreaStorage, StageAreaData>(new StageAreaData { id = 10, mapId = 1, stageType = 2, enabled = true, startScenarioId = -1, clearScenarioId = -1 });
             CardMaster.SetMaster<StageGroupStorage, StageGroupData>(
@@ -82,7 +82,7 @@ namespace Game.Tests.Shop
         [Fact]
         public void AnAreaOutsideTheEventsOpensWithNoLimitedQuestNamingIt()
         {
-            // J9: only a time-limited area (stage type 2) waits for the event's limited quest list.
+            // Only a time-limited area (stage type 2) waits for the event's limited quest list.
             CardMaster.SetMaster<StageMapStorage, StageMapData>(new StageMapData { id = 1, questModeId = (int)QuestMode.Normal, enabled = true, clearScenarioId = -1 });
             CardMaster.SetMaster<StageAreaStorage, StageAreaData>(new StageAreaData { id = 10, mapId = 1, stageType = 1, enabled = true, startScenarioId = -1, clearScenarioId = -1 });
             CardMaster.SetMaster<StageGroupStorage, StageGroupData>(new StageGroupData { id = 100, areaId = 10, clearScenarioId = -1 });

@@ -48,7 +48,7 @@ namespace Game.Tests.Shop
         [Fact]
         public void AGemPackBoughtWithGoldReachesTheStatusAndTheShowcase()
         {
-            // J20: the showcase holds the server's goods (ShowcaseModelRepository.SetProducts), and
+            // The showcase holds the server's goods (ShowcaseModelRepository.SetProducts), and
             // ShopPurchasePopupController.Buy buys them through ShopManager.BuyProduct.
             UserStatusCache.Instance.Set(new UserStatusResponseInfo(Status(1000, 0)));
             var server = new Server { Answer = new BuyProductResponseInfo(Status(0, 200), new List<ShopGoodsInfo> { GemPack(1) }) };

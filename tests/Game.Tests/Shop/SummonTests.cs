@@ -57,7 +57,7 @@ namespace Game.Tests.Shop
         [Fact]
         public void TheDrawCountIsBoundByGemsAndByTheDrawsLeft()
         {
-            // J19: the summon confirm window and draw buttons ask GachaModel how often it can be drawn.
+            // The summon confirm window and draw buttons ask GachaModel how often it can be drawn.
             SetGems(250, new GachaStatusInfo(21, 4));
 
             Assert.Equal(1, Gacha(21, 100, 5).GetBuyableCount());
@@ -68,7 +68,7 @@ namespace Game.Tests.Shop
         [Fact]
         public void ADrawSpendsTheGemsAndGivesTheCardThoughTheTilesWereNeverLoaded()
         {
-            // J19: the summoning state draws through GachaManager.DrawGachaEnumerator; the summon screen loads
+            // The summoning state draws through GachaManager.DrawGachaEnumerator; the summon screen loads
             // no owned tiles before it.
             SetGems(300, new GachaStatusInfo(21, 1));
             CardMaster.SetPlayer();

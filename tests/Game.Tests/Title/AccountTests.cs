@@ -29,7 +29,7 @@ namespace Game.Tests.Title
         [Fact]
         public void SigningUpStoresTheAccountTheServerAnswers()
         {
-            // J2: the tutorial's last step signs the player up with the stored name.
+            // The tutorial's last step signs the player up with the stored name.
             CardMaster.SetMaster<NGWordStorage, NGWordData>(new NGWordData { id = 1, word = "bad" });
             using var server = TestServer.Start();
             server.Answers["/api/tutorial/tutorial_finish"] = "{\"id\":42,\"consumerKey\":\"key-42\",\"consumerSecret\":\"secret-42\",\"sessionKey\":\"session-42\"}";

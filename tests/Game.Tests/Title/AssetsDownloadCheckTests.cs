@@ -56,7 +56,7 @@ namespace Game.Tests.Title
         [Fact]
         public void TheCheckSkipsCurrentDatabasesAndFindsTheBundleThatIsNotCurrent()
         {
-            // J4: TitleSceneFacade.AssetsDownloadOnLaunch checks the preload assets. Two preload
+            // TitleSceneFacade.AssetsDownloadOnLaunch checks the preload assets. Two preload
             // bundles, one downloaded at its hash, the other at an older one.
             var manager = ClearLists();
             var bundles = new DB(BundlePath);

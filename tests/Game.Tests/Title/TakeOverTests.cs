@@ -18,7 +18,7 @@ namespace Game.Tests.Title
         [Fact]
         public void ATakeOverWithNoGoogleUserSignedInEndsAtTheLoginRefusal()
         {
-            // J3: TitleSceneFacade.TakeOver starts the new device's side. The popups are prefabs,
+            // TitleSceneFacade.TakeOver starts the new device's side. The popups are prefabs,
             // which are not here, so the steps are read from the manager's state.
             EngineScenes.LoadSingletons();
             var manager = SingletonMonoBehaviour<HandingOverManager>.GetInstance(EngineScenes.Open(ScenePath.Title));
@@ -40,7 +40,7 @@ namespace Game.Tests.Title
         [Fact]
         public void AVerifyTheServerFailsEndsTheOldDevicesTakeOverAsAFailure()
         {
-            // J3: the old device's side, from Island/Etc/Parts/HandingOverButton. The server fails
+            // The old device's side, from Island/Etc/Parts/HandingOverButton. The server fails
             // the verification with an error that is no bad request.
             using var server = TestServer.Start(7, true);
             server.Status = 500;

@@ -14,7 +14,7 @@ namespace Game.Tests.Title
         [Fact]
         public void APlayerPastThePolicyAndTheTutorialLogsInAndGoesHome()
         {
-            // J1: a tap on the title runs TitleSceneFacade.DoNext.
+            // A tap on the title runs TitleSceneFacade.DoNext.
             using var server = TestServer.Start();
             server.Answers["/api/user/login"] = "{\"sessionKey\":\"session-1\"}";
             EngineScenes.Open(ScenePath.Title);
@@ -26,7 +26,7 @@ namespace Game.Tests.Title
             application.isUserPolicyAccepted = true;
             application.Save();
             TutorialStatusStorage.Instance.UpdateStateCompleted();
-            // The asset check before the login is J4's.
+            // The asset check before the login is tested in AssetsDownloadCheckTests.
             root.Variables.assetsDownloaded.SetCompleted();
             var canceled = false;
 

@@ -29,7 +29,7 @@ namespace Game.Tests.Title
         [Fact]
         public void AFinishedTutorialNeedsNoLaunchDownload()
         {
-            // J5: the sign-up at the tutorial's end marks it finished.
+            // The sign-up at the tutorial's end marks it finished.
             TutorialStatusStorage.Instance.UpdateStateCompleted();
 
             Assert.Equal(TutorialState.Completed, TutorialStatusStorage.Instance.GetCurrentState());
