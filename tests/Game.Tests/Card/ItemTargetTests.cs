@@ -14,7 +14,7 @@ namespace Game.Tests.Card
         }
 
         [Fact]
-        public void EachItemKindChoosesItsTargetTheWayTheItemUseJobExpects()
+        public void EachItemKindChoosesTheTargetItsUseNeeds()
         {
             // Boosts need no target, experience items need an owned card, rations a supply order.
             Assert.IsType<TargetSelectorNon>(SelectorFor((int)ItemType.ExpBoost1));
