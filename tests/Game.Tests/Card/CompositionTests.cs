@@ -69,7 +69,7 @@ namespace Game.Tests.Card
                 var composite = NetworkMaster.Instance.UserCardManager.Composite(Owned, consumes);
                 EngineScenes.RunUntil(() => composite.Done);
                 OwnedCardsCache.Instance.Composite(composite.Result, consumes);
-                Assert.Contains("104", server.Body("/api/user_card/composite"));
+                Assert.Contains(OwnedOtherVersion.ToString(), server.Body("/api/user_card/composite"));
             }
             Assert.True(OwnedCardsCache.Instance.SafeGetById(OwnedOtherVersion).IsEmpty);
             Assert.Equal(500, OwnedCard(Owned).exp);

@@ -41,7 +41,7 @@ namespace Game.Tests.Card
                 var saved = false;
                 root.SaveDeck(1, bench.GetSelectionList(), result => saved = result.Success);
                 EngineScenes.RunUntil(() => saved);
-                Assert.Contains("\"ownedCardId\":101", server.Body("/api/user_card/set/deck_params"));
+                Assert.Contains("\"ownedCardId\":" + Owned, server.Body("/api/user_card/set/deck_params"));
             }
             Assert.True(DecksCache.Instance.IsOwnedCardIncluding(Owned));
             Assert.False(DecksCache.Instance.IsOwnedCardIncluding(InDeck));

@@ -36,7 +36,7 @@ namespace Game.Tests.Card
                 var target = new ItemTargetCard(OwnedCard(Owned)) { quantity = 2 };
                 ItemMaster.CallAPI(new ItemData { itemType = (int)ItemType.AddExp1 }, target, new Scene(), () => used = true, null);
                 EngineScenes.RunUntil(() => used);
-                Assert.Contains("101", server.Body("/api/item/use/for/card"));
+                Assert.Contains(Owned.ToString(), server.Body("/api/item/use/for/card"));
             }
             Assert.Equal(1200, OwnedCard(Owned).exp);
             Assert.Equal(3, OwnedItemsCache.Instance.SafeGetById((int)ItemType.AddExp1).Get().quantity);

@@ -30,7 +30,7 @@ namespace Game.Tests.Card
 
                 Assert.True(root.ChangeLock(Owned));
                 EngineScenes.RunUntil(() => OwnedCard(Owned).locked);
-                Assert.Contains("101", server.Body("/api/user_card/lock"));
+                Assert.Contains(Owned.ToString(), server.Body("/api/user_card/lock"));
                 Assert.False(root.ChangeLock(OwnedLocked));
                 EngineScenes.RunUntil(() => !OwnedCard(OwnedLocked).locked);
             }

@@ -61,7 +61,7 @@ namespace Game.Tests.Card
                 Result<SellResponseInfo> sale = null;
                 CoroutineRunner.Instance.SafeStartCoroutine(NetworkMaster.Instance.UserCardManager.SellEnumerator(manager.GetDefinedBenchCardIdList(), r => sale = r));
                 EngineScenes.RunUntil(() => sale != null);
-                Assert.Contains("102", server.Body("/api/user_card/sell"));
+                Assert.Contains(OwnedOther.ToString(), server.Body("/api/user_card/sell"));
             }
             Assert.Equal(700, UserStatusCache.Instance.SafeGet().Get().userStatusInfo.userTreasureInfo.gold);
             Assert.True(OwnedCardsCache.Instance.SafeGetById(OwnedRare).IsEmpty);
