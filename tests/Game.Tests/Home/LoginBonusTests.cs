@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using Belretec.Common.Enum;
 using Belretec.Common.Storage;
 using Belretec.Home;
 using Belretec.Home.UI.HomeEntrance;
@@ -26,7 +27,7 @@ namespace Game.Tests.Home
         /// </summary>
         private static void MakeBonusRows()
         {
-            CardMaster.SetMaster<LoginBonusStorage, LoginBonusData>(new LoginBonusData { id = 20, sequence = 2, treasureType = 5, quantity = 3, title = "Day 2", body = "Potions" });
+            CardMaster.SetMaster<LoginBonusStorage, LoginBonusData>(new LoginBonusData { id = 20, sequence = 2, treasureType = (int)TreasureEnum.Item, quantity = 3, title = "Day 2", body = "Potions" });
             CardMaster.SetMaster<LoginBonusItemStorage, LoginBonusItemData>(new LoginBonusItemData { id = 1, loginBonusId = 20, itemType = 7 });
             CardMaster.SetMaster<ItemStorage, ItemData>(new ItemData { id = 7, itemType = 7, name = "Potion" });
             CardMaster.SetMaster<LoginBonusCardStorage, LoginBonusCardData>();
@@ -95,7 +96,7 @@ namespace Game.Tests.Home
             MakeBonusRows();
             using var server = TestServer.Start(7001);
             server.Answers[Check] = Checked(false);
-            server.Answers[Receive] = new ReceiveLoginBonusResponseInfo(2, new PresentBoxInfo { id = 31, treasureType = 5, quantity = 3 });
+            server.Answers[Receive] = new ReceiveLoginBonusResponseInfo(2, new PresentBoxInfo { id = 31, treasureType = (int)TreasureEnum.Item, quantity = 3 });
             var homeArgument = new HomeEntranceUIArgument(showNews: true);
 
             var decider = Decide(PlaneUIDecider.HomeDecider(homeArgument));

@@ -19,7 +19,7 @@ namespace Game.Tests.Shop
     [Collection("Shop caches")]
     public class MissionTests
     {
-        private const int Daily = 0, Once = 3;
+        private const int Daily = MissionFrequencyTypeNumber.Daily, Once = MissionFrequencyTypeNumber.Normal;
 
         /// <summary>The claim route of the server, keeping the mission statuses claimed.</summary>
         public class Server

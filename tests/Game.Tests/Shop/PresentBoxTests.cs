@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Belretec.Common;
 using Belretec.Common.Cache;
+using Belretec.Common.Enum;
 using Belretec.Network;
 using Belretec.Network.API.Dummies;
 using Belretec.Network.API.Models;
@@ -16,7 +17,7 @@ namespace Game.Tests.Shop
     [Collection("Shop caches")]
     public class PresentBoxTests
     {
-        private const int Card = 3, Tile = 4, Item = 5, Gem = 10, Gold = 11, Ration = 12;
+        private const int Card = (int)TreasureEnum.Card, Tile = (int)TreasureEnum.Island, Item = (int)TreasureEnum.Item, Gem = (int)TreasureEnum.Gem, Gold = (int)TreasureEnum.Gold, Ration = (int)TreasureEnum.Ration;
 
         /// <summary>The present routes of the server: the unreceived box and the claim, keeping the ids claimed.</summary>
         public class Server

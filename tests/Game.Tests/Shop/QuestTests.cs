@@ -43,7 +43,7 @@ namespace Game.Tests.Shop
         {
             // StageUIRoot.Show loads the stage tree of the mode, syncs it and updates it for the difficulty.
             CardMaster.SetMaster<StageMapStorage, StageMapData>(new StageMapData { id = 1, questModeId = (int)QuestMode.Normal, enabled = true, clearScenarioId = -1 });
-            CardMaster.SetMaster<StageAreaStorage, StageAreaData>(new StageAreaData { id = 10, mapId = 1, stageType = 2, enabled = true, startScenarioId = -1, clearScenarioId = -1 });
+            CardMaster.SetMaster<StageAreaStorage, StageAreaData>(new StageAreaData { id = 10, mapId = 1, stageType = (int)StageType.Limited, enabled = true, startScenarioId = -1, clearScenarioId = -1 });
             CardMaster.SetMaster<StageGroupStorage, StageGroupData>(
                 new StageGroupData { id = 100, areaId = 10, clearScenarioId = -1 }, new StageGroupData { id = 101, areaId = 10, clearScenarioId = -1 });
             CardMaster.SetMaster<StageStorage, StageData>(
@@ -84,7 +84,7 @@ namespace Game.Tests.Shop
         {
             // Only a time-limited area (stage type 2) waits for the event's limited quest list.
             CardMaster.SetMaster<StageMapStorage, StageMapData>(new StageMapData { id = 1, questModeId = (int)QuestMode.Normal, enabled = true, clearScenarioId = -1 });
-            CardMaster.SetMaster<StageAreaStorage, StageAreaData>(new StageAreaData { id = 10, mapId = 1, stageType = 1, enabled = true, startScenarioId = -1, clearScenarioId = -1 });
+            CardMaster.SetMaster<StageAreaStorage, StageAreaData>(new StageAreaData { id = 10, mapId = 1, stageType = (int)StageType.Normal, enabled = true, startScenarioId = -1, clearScenarioId = -1 });
             CardMaster.SetMaster<StageGroupStorage, StageGroupData>(new StageGroupData { id = 100, areaId = 10, clearScenarioId = -1 });
             CardMaster.SetMaster<StageStorage, StageData>(new StageData { id = 1001, groupId = 100, difficulty = 1 });
             CardMaster.SetMaster<StageRequirementStorage, StageRequirementData>();

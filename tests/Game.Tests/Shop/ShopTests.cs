@@ -16,7 +16,7 @@ namespace Game.Tests.Shop
     [Collection("Shop caches")]
     public class ShopTests
     {
-        private const int GemType = 10, GoldType = 11;
+        private const int GemType = (int)TreasureEnum.Gem, GoldType = (int)TreasureEnum.Gold;
 
         /// <summary>The purchase route of the server, keeping what it was asked to sell.</summary>
         public class Server

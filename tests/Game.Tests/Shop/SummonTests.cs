@@ -21,7 +21,7 @@ namespace Game.Tests.Shop
     [Collection("Shop caches")]
     public class SummonTests
     {
-        private const int GemType = 10;
+        private const int GemType = (int)TreasureEnum.Gem;
 
         /// <summary>The draw route of the server, counting the draws it was asked for.</summary>
         public class Server
