@@ -21,7 +21,7 @@ namespace Game.Tests.Card
         [Fact]
         public void ACardComposesWithItsOwnLineAndAFeedCardWithItsWeapon()
         {
-            // J14: the composition screen pairs solvent and bench cards by these rules.
+            // The composition screen pairs solvent and bench cards by these rules.
             Assert.True(OwnedCardInfo.CanComposit(OwnedCard(Owned), OwnedCard(OwnedLocked)));
             Assert.False(OwnedCardInfo.CanComposit(OwnedCard(Owned), OwnedCard(OwnedOtherVersion)));
             Assert.False(OwnedCardInfo.CanComposit(OwnedCard(Owned), OwnedCard(OwnedOther)));
@@ -38,7 +38,7 @@ namespace Game.Tests.Card
         [Fact]
         public void TheMaterialsAreChosenByTheRulesAndTheCompositionUsesThemUp()
         {
-            // J14: with a card chosen, the select manager offers only fitting materials and picks
+            // With a card chosen, the select manager offers only fitting materials and picks
             // them itself; the composite answer then replaces the card (as CompositionRoot applies
             // it) and the materials leave the cache.
             var root = HomeRoot<CompositionRoot>();
@@ -69,7 +69,7 @@ namespace Game.Tests.Card
                 var composite = NetworkMaster.Instance.UserCardManager.Composite(Owned, consumes);
                 EngineScenes.RunUntil(() => composite.Done);
                 OwnedCardsCache.Instance.Composite(composite.Result, consumes);
-                Assert.Contains("104", server.Body("/api/user_card/composite"));
+                Assert.Contains(OwnedOtherVersion.ToString(), server.Body("/api/user_card/composite"));
             }
             Assert.True(OwnedCardsCache.Instance.SafeGetById(OwnedOtherVersion).IsEmpty);
             Assert.Equal(500, OwnedCard(Owned).exp);

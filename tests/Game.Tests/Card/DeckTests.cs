@@ -20,7 +20,7 @@ namespace Game.Tests.Card
         [Fact]
         public void AnEditedDeckIsSavedAndTheCacheHoldsIt()
         {
-            // J13: the deck editor puts a card into a slot, then DeckEditorRoot.SaveDeck sends
+            // The deck editor puts a card into a slot, then DeckEditorRoot.SaveDeck sends
             // set/deck_params and the deck cache takes the saved cards.
             var root = HomeRoot<DeckEditorNormalRoot>();
             var manager = root.selectionManager = root.gameObject.AddComponent<DeckEditorSelectManager>();
@@ -41,7 +41,7 @@ namespace Game.Tests.Card
                 var saved = false;
                 root.SaveDeck(1, bench.GetSelectionList(), result => saved = result.Success);
                 EngineScenes.RunUntil(() => saved);
-                Assert.Contains("\"ownedCardId\":101", server.Body("/api/user_card/set/deck_params"));
+                Assert.Contains("\"ownedCardId\":" + Owned, server.Body("/api/user_card/set/deck_params"));
             }
             Assert.True(DecksCache.Instance.IsOwnedCardIncluding(Owned));
             Assert.False(DecksCache.Instance.IsOwnedCardIncluding(InDeck));
@@ -60,7 +60,7 @@ namespace Game.Tests.Card
         [Fact]
         public void TheFavouriteDeckIsReplacedAsAWhole()
         {
-            // J13: the favourite deck editor saves through UserCardManager.SetFlauntParams.
+            // The favourite deck editor saves through UserCardManager.SetFlauntParams.
             using (var server = TestServer.Start(1, session: true))
             {
                 server.Answers["/api/user_card/set/flaunt_deck"] = "{}";

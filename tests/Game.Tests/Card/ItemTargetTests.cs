@@ -14,9 +14,9 @@ namespace Game.Tests.Card
         }
 
         [Fact]
-        public void EachItemKindChoosesItsTargetTheWayTheItemUseJobExpects()
+        public void EachItemKindChoosesTheTargetItsUseNeeds()
         {
-            // J21: boosts need no target, experience items need an owned card, rations a supply order.
+            // Boosts need no target, experience items need an owned card, rations a supply order.
             Assert.IsType<TargetSelectorNon>(SelectorFor((int)ItemType.ExpBoost1));
             Assert.IsType<TargetSelectorNon>(SelectorFor((int)ItemType.RationBoost4));
             Assert.IsType<TargetSelectorCard>(SelectorFor((int)ItemType.AddExp3));

@@ -36,7 +36,7 @@ namespace Game.Tests.Card
         [Fact]
         public void CardsInADeckOrLockedCannotBeSoldAndTheSoldOnesLeave()
         {
-            // J18: RepatrationUIRoot offers only cards outside every deck and unlocked.
+            // RepatrationUIRoot offers only cards outside every deck and unlocked.
             Assert.True(manager.CanSelectPalette(Owned));
             Assert.False(manager.CanSelectPalette(InDeck));
             Assert.False(manager.CanSelectPalette(InFavourite));
@@ -61,7 +61,7 @@ namespace Game.Tests.Card
                 Result<SellResponseInfo> sale = null;
                 CoroutineRunner.Instance.SafeStartCoroutine(NetworkMaster.Instance.UserCardManager.SellEnumerator(manager.GetDefinedBenchCardIdList(), r => sale = r));
                 EngineScenes.RunUntil(() => sale != null);
-                Assert.Contains("102", server.Body("/api/user_card/sell"));
+                Assert.Contains(OwnedOther.ToString(), server.Body("/api/user_card/sell"));
             }
             Assert.Equal(700, UserStatusCache.Instance.SafeGet().Get().userStatusInfo.userTreasureInfo.gold);
             Assert.True(OwnedCardsCache.Instance.SafeGetById(OwnedRare).IsEmpty);

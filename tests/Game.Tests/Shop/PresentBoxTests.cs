@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Belretec.Common;
 using Belretec.Common.Cache;
+using Belretec.Common.Enum;
 using Belretec.Network;
 using Belretec.Network.API.Dummies;
 using Belretec.Network.API.Models;
@@ -16,7 +17,7 @@ namespace Game.Tests.Shop
     [Collection("Shop caches")]
     public class PresentBoxTests
     {
-        private const int Card = 3, Tile = 4, Item = 5, Gem = 10, Gold = 11, Ration = 12;
+        private const int Card = (int)TreasureEnum.Card, Tile = (int)TreasureEnum.Island, Item = (int)TreasureEnum.Item, Gem = (int)TreasureEnum.Gem, Gold = (int)TreasureEnum.Gold, Ration = (int)TreasureEnum.Ration;
 
         /// <summary>The present routes of the server: the unreceived box and the claim, keeping the ids claimed.</summary>
         public class Server
@@ -60,7 +61,7 @@ namespace Game.Tests.Shop
         [Fact]
         public void EachCategoryTabSelectsItsTreasures()
         {
-            // J22: the box opens on every unreceived gift (PresentBoxUIVariables.Init); the tabs narrow it.
+            // The box opens on every unreceived gift (PresentBoxUIVariables.Init); the tabs narrow it.
             Assert.Equal(new long[] { 1, 2, 3, 4, 6 }, Ids(new PresentBoxFilter(SelectingPresentBoxCategory.All, SelectingPresentBoxGroup.BeforeReceive)));
             Assert.Equal(new long[] { 1 }, Ids(new PresentBoxFilter(SelectingPresentBoxCategory.Captain, SelectingPresentBoxGroup.BeforeReceive)));
             Assert.Equal(new long[] { 2 }, Ids(new PresentBoxFilter(SelectingPresentBoxCategory.Island, SelectingPresentBoxGroup.BeforeReceive)));
@@ -92,7 +93,7 @@ namespace Game.Tests.Shop
         [Fact]
         public void ACardPresentIsClaimedWhileTheCardListHasRoomForIt()
         {
-            // J22: PresentBoxCache lists the unreceived box from the server; a claim asks whether the cards fit
+            // PresentBoxCache lists the unreceived box from the server; a claim asks whether the cards fit
             // (PresentBoxUIUtility.CanGetCards), goes through PresentManager.ReceiveEnumerator, and the claiming
             // state then overwrites the box with the answer's presents.
             // Eight of the player's owned cards count (captains only), and nine fit.

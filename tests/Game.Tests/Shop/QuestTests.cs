@@ -28,7 +28,7 @@ namespace Game.Tests.Shop
         [Fact]
         public void AStageOpensOnceEveryRequiredStageIsCleared()
         {
-            // J9: StageBase.IsOpenedCheck hands its requirement list to this rule.
+            // StageBase.IsOpenedCheck hands its requirement list to this rule.
             var checker = new Checker();
             SetRecords(new StageRecordInfo(1051, false, true), new StageRecordInfo(1052, true, false));
 
@@ -41,9 +41,9 @@ namespace Game.Tests.Shop
         [Fact]
         public void OnTheStageTreeAStageOpensOnceItsRequiredStageIsCleared()
         {
-            // J9: StageUIRoot.Show loads the stage tree of the mode, syncs it and updates it for the difficulty.
+            // StageUIRoot.Show loads the stage tree of the mode, syncs it and updates it for the difficulty.
             CardMaster.SetMaster<StageMapStorage, StageMapData>(new StageMapData { id = 1, questModeId = (int)QuestMode.Normal, enabled = true, clearScenarioId = -1 });
-            CardMaster.SetMaster<StageAreaStorage, StageAreaData>(new StageAreaData { id = 10, mapId = 1, stageType = 2, enabled = true, startScenarioId = -1, clearScenarioId = -1 });
+            CardMaster.SetMaster<StageAreaStorage, StageAreaData>(new StageAreaData { id = 10, mapId = 1, stageType = (int)StageType.Limited, enabled = true, startScenarioId = -1, clearScenarioId = -1 });
             CardMaster.SetMaster<StageGroupStorage, StageGroupData>(
                 new StageGroupData { id = 100, areaId = 10, clearScenarioId = -1 }, new StageGroupData { id = 101, areaId = 10, clearScenarioId = -1 });
             CardMaster.SetMaster<StageStorage, StageData>(
@@ -82,9 +82,9 @@ namespace Game.Tests.Shop
         [Fact]
         public void AnAreaOutsideTheEventsOpensWithNoLimitedQuestNamingIt()
         {
-            // J9: only a time-limited area (stage type 2) waits for the event's limited quest list.
+            // Only a time-limited area (stage type 2) waits for the event's limited quest list.
             CardMaster.SetMaster<StageMapStorage, StageMapData>(new StageMapData { id = 1, questModeId = (int)QuestMode.Normal, enabled = true, clearScenarioId = -1 });
-            CardMaster.SetMaster<StageAreaStorage, StageAreaData>(new StageAreaData { id = 10, mapId = 1, stageType = 1, enabled = true, startScenarioId = -1, clearScenarioId = -1 });
+            CardMaster.SetMaster<StageAreaStorage, StageAreaData>(new StageAreaData { id = 10, mapId = 1, stageType = (int)StageType.Normal, enabled = true, startScenarioId = -1, clearScenarioId = -1 });
             CardMaster.SetMaster<StageGroupStorage, StageGroupData>(new StageGroupData { id = 100, areaId = 10, clearScenarioId = -1 });
             CardMaster.SetMaster<StageStorage, StageData>(new StageData { id = 1001, groupId = 100, difficulty = 1 });
             CardMaster.SetMaster<StageRequirementStorage, StageRequirementData>();

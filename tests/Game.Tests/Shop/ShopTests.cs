@@ -16,7 +16,7 @@ namespace Game.Tests.Shop
     [Collection("Shop caches")]
     public class ShopTests
     {
-        private const int GemType = 10, GoldType = 11;
+        private const int GemType = (int)TreasureEnum.Gem, GoldType = (int)TreasureEnum.Gold;
 
         /// <summary>The purchase route of the server, keeping what it was asked to sell.</summary>
         public class Server
@@ -48,7 +48,7 @@ namespace Game.Tests.Shop
         [Fact]
         public void AGemPackBoughtWithGoldReachesTheStatusAndTheShowcase()
         {
-            // J20: the showcase holds the server's goods (ShowcaseModelRepository.SetProducts), and
+            // The showcase holds the server's goods (ShowcaseModelRepository.SetProducts), and
             // ShopPurchasePopupController.Buy buys them through ShopManager.BuyProduct.
             UserStatusCache.Instance.Set(new UserStatusResponseInfo(Status(1000, 0)));
             var server = new Server { Answer = new BuyProductResponseInfo(Status(0, 200), new List<ShopGoodsInfo> { GemPack(1) }) };
