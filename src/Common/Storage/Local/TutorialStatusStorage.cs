@@ -83,7 +83,7 @@ namespace Belretec.Common.Storage.Local
 				public void UpdateStateCompleted()
 				{
             var data = GetTutorialStatusData();
-            data.currentState = 999999;
+            data.currentState = (int) Belretec.Tutorial.TutorialState.Completed;
             data.isCompleted = true;
             Save(data);
 				}
