@@ -71,13 +71,12 @@ namespace Belretec.Card.UI.Parts.Parameter
                     oldOwnedCardInfo.MaxLevel,
                     oldOwnedCardInfo.LimitBreak);
 
-            // Only when a new state is given are diffs shown; rarityPoint is cast to long to match
-            // SetNewCardData.
+            // Only when a new state is given are diffs shown.
             if (newOwnedCardInfo != null)
                 builderSource.SetNewCardData(
                     newOwnedCardInfo.CardData,
                     newOwnedCardInfo.exp,
-                    (long)newOwnedCardInfo.rarityPoint,
+                    newOwnedCardInfo.rarityPoint,
                     newOwnedCardInfo.MaxLevel,
                     newOwnedCardInfo.LimitBreak);
 
