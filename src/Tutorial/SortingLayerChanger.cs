@@ -22,8 +22,10 @@ namespace Belretec.Tutorial
             // Reverting first empties the dictionaries; without it Add would throw on a second
             // Apply and the originals would be overwritten.
             Revert();
-            Apply(sortingLayerIdPerRenderer, sortingLayerName);
+            // Skinned renderers are recorded before the general pass changes them, since Revert
+            // restores them from their own dictionary last.
             Apply(sortingLayerIdPerSkinnedMeshRenderer, sortingLayerName);
+            Apply(sortingLayerIdPerRenderer, sortingLayerName);
 
             foreach (var canvas in GetComponentsInChildren<Canvas>(true))
             {
@@ -39,8 +41,8 @@ namespace Belretec.Tutorial
         public void Apply(int sortingLayerID)
         {
             Revert();
-            Apply(sortingLayerIdPerRenderer, sortingLayerID);
             Apply(sortingLayerIdPerSkinnedMeshRenderer, sortingLayerID);
+            Apply(sortingLayerIdPerRenderer, sortingLayerID);
 
             foreach (var canvas in GetComponentsInChildren<Canvas>(true))
             {

@@ -1,4 +1,5 @@
 using Belretec.Common.UI.UICanvas;
+using Belretec.Tutorial;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -54,6 +55,34 @@ namespace Game.Tests.Common
                 Assert.True(detail.CloseCanvas());
                 Assert.Equal(1, stack.CameraModeCount);
                 Assert.True(screen.gameObject.activeSelf);
+            }
+            finally
+            {
+                SceneManager.UnloadScene(scene);
+            }
+        }
+
+        [Fact]
+        public void ASkinnedRendererGoesBackToItsOwnSortingLayerAfterAnEmphasis()
+        {
+            // The tutorial moves a target and its children to one sorting layer (SortingLayerChanger.Apply)
+            // and back again (Revert).
+            var scene = SceneManager.CreateScene("CanvasStackTests.SortingLayers");
+            try
+            {
+                var target = new GameObject("target");
+                SceneManager.MoveGameObjectToScene(target, scene);
+                var body = new GameObject("body");
+                body.transform.SetParent(target.transform);
+                var skinned = body.AddComponent<SkinnedMeshRenderer>();
+                skinned.sortingLayerID = 3;
+                var changer = target.AddComponent<SortingLayerChanger>();
+
+                changer.Apply(7);
+                Assert.Equal(7, skinned.sortingLayerID);
+
+                changer.Revert();
+                Assert.Equal(3, skinned.sortingLayerID);
             }
             finally
             {
