@@ -50,16 +50,17 @@ namespace Belretec.PresentBox {
                 else {
                     ReceiptResultUICanvas.OpenFromPresentBox(presentBoxInfoIds, gameObject.scene, () => {
                         // The box may already be gone when the dialog closes, so the root is
-                        // checked before its state is reset.
+                        // checked before its state is reset and the page reloaded. The reload
+                        // ends in Normal, so it starts only here, once the dialog has closed.
                         if (PresentBoxUIRoot.Instance != null) {
                             PresentBoxUIRoot.Instance.ChangeState(PresentBoxState.Normal);
+                            PresentBoxUIRoot.Instance.UIBuilder.RequestUpdate(PresentBoxUIRoot.Instance.Variables.CurrentPage.Value);
                         }
                     });
 
                     // The cache is overwritten before the reload, so the page shows the list the
                     // server returned.
                     PresentBoxCache.Instance.Overwrite(result.Result.presentBoxList);
-                    PresentBoxUIRoot.Instance.UIBuilder.RequestUpdate(PresentBoxUIRoot.Instance.Variables.CurrentPage.Value);
                 }
 
             }));
