@@ -20,7 +20,7 @@ namespace Game.Tests.Card
     public static class CardMaster
     {
         // Cards 1 and 2 are rarities of one line (1 evolves into 2), 6 another version of the same
-        // heroine, 4 a feed card of weapon 100, 5 no captain, 7 not released yet.
+        // heroine, 4 a feed card of weapon 100, 5 no captain, 7 not released yet. Card n costs 10n.
         public const long Hero = 1, HeroRare = 2, OtherHero = 3, Feed = 4, NoCaptain = 5, OtherVersion = 6, Unreleased = 7;
 
         // Owned cards: 101 (card 1), 102 (card 3), 103 (feed), 104 (other version), 105 (no
@@ -36,7 +36,7 @@ namespace Game.Tests.Card
             return new CardData
             {
                 id = id, heroId = heroId, rarityId = rarityId, weaponId = 100, cardVersionId = versionId,
-                isCaptain = captain, beginDate = DateTime.Now.AddDays(daysFromNow), file = "card" + id,
+                isCaptain = captain, beginDate = DateTime.Now.AddDays(daysFromNow), file = "card" + id, cost = (int)id * 10,
             };
         }
 

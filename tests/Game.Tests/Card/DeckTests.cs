@@ -3,6 +3,7 @@ using Belretec.Card.UI.DeckEditor;
 using Belretec.Card.UI.Selection;
 using Belretec.Common.Cache;
 using Belretec.Network;
+using Belretec.Network.API.Models;
 using Belretec.User;
 using Xunit;
 using static Game.Tests.Card.CardMaster;
@@ -46,6 +47,17 @@ namespace Game.Tests.Card
             Assert.True(DecksCache.Instance.IsOwnedCardIncluding(Owned));
             Assert.False(DecksCache.Instance.IsOwnedCardIncluding(InDeck));
             Assert.False(manager.IsDeckChanged());
+        }
+
+        [Fact]
+        public void TheDeckCostIsTheSumOfItsCardsCosts()
+        {
+            // Owned is card 1 (cost 10) and OwnedOther card 3 (cost 30).
+            var deck = new DeckInfo(1, "deck", 0, new List<DeckCardInfo>
+            {
+                new DeckCardInfo { ownedCardId = Owned }, new DeckCardInfo { ownedCardId = OwnedOther },
+            });
+            Assert.Equal(40, deck.totalCost);
         }
 
         [Fact]

@@ -70,8 +70,8 @@ namespace Belretec.Network.API.Models
         }
 
         /// <summary>
-        /// Logs each card that is missing from the owned-card cache, but the returned value is
-        /// never accumulated, so it is always 0.
+        /// Sum of the cards' costs; a card missing from the owned-card cache is logged and adds
+        /// nothing.
         /// </summary>
         public int totalCost
         {
@@ -86,6 +86,10 @@ namespace Belretec.Network.API.Models
                     {
                         Debug.LogError(CardErrorMessage.
                                        CannotFindOwnedCardInfo(cards[i].ownedCardId));
+                    }
+                    else
+                    {
+                        r += cardInfo.Get().CardData.Map(c => c.cost).GetOrElse(0);
                     }
                 }
                 return r;
