@@ -1,10 +1,14 @@
 using System.Collections.Generic;
+using System.Reflection;
+using Belretec.Card.UI.DeckDetail;
 using Belretec.Card.UI.DeckEditor;
 using Belretec.Card.UI.Selection;
 using Belretec.Common.Cache;
 using Belretec.Network;
 using Belretec.Network.API.Models;
 using Belretec.User;
+using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 using static Game.Tests.Card.CardMaster;
 
@@ -58,6 +62,13 @@ namespace Game.Tests.Card
                 new DeckCardInfo { ownedCardId = Owned }, new DeckCardInfo { ownedCardId = OwnedOther },
             });
             Assert.Equal(40, deck.totalCost);
+
+            // The deck detail writes the same total; an empty slot adds nothing.
+            var builder = new GameObject("deck cost").AddComponent<DeckCostBuilder>();
+            var costText = builder.gameObject.AddComponent<Text>();
+            typeof(DeckCostBuilder).GetField("costText", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(builder, costText);
+            builder.Build(new List<long> { Owned, OwnedOther, OwnedCardInfo.UndefinedId });
+            Assert.Equal("40", costText.text);
         }
 
         [Fact]

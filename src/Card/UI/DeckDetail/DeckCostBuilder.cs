@@ -31,6 +31,10 @@ namespace Belretec.Card.UI.DeckDetail
                     {
                         Debug.LogError(CardErrorMessage.CannotFindOwnedCardInfo(ownedCardIdList[i]));
                     }
+                    else
+                    {
+                        totalCost += oc.Get().CardData.Map(c => c.cost).GetOrElse(0);
+                    }
                 }
             }
 
