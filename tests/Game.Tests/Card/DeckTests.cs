@@ -2,8 +2,10 @@ using System.Collections.Generic;
 using System.Reflection;
 using Belretec.Card.UI.DeckDetail;
 using Belretec.Card.UI.DeckEditor;
+using Belretec.Card.UI.Parts.Parameter;
 using Belretec.Card.UI.Selection;
 using Belretec.Common.Cache;
+using Belretec.Common.UI.PartsBuilder;
 using Belretec.Network;
 using Belretec.Network.API.Models;
 using Belretec.User;
@@ -69,6 +71,24 @@ namespace Game.Tests.Card
             typeof(DeckCostBuilder).GetField("costText", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(builder, costText);
             builder.Build(new List<long> { Owned, OwnedOther, OwnedCardInfo.UndefinedId });
             Assert.Equal("40", costText.text);
+        }
+
+        [Fact]
+        public void AnEmptyDeckDetailSlotShowsNoCard()
+        {
+            // DeckCardsBenchItemBuilder hands an empty slot's null id to its detail builder; the
+            // card picture, name and parameter parts are the prefab's.
+            var builder = new GameObject("deck card").AddComponent<DeckDetailCardBuilder>();
+            var nameText = builder.gameObject.AddComponent<Text>();
+            var parameterUI = new GameObject("parameters").AddComponent<CardParameterUI>();
+            var fields = BindingFlags.NonPublic | BindingFlags.Instance;
+            typeof(CardParameterUI).GetField("builder", fields).SetValue(parameterUI, parameterUI.gameObject.AddComponent<CardParameterUIBuilder>());
+            typeof(DeckDetailCardBuilder).GetField("cardBuilder", fields).SetValue(builder, new GameObject("card").AddComponent<WholeCardBuilder>());
+            typeof(DeckDetailCardBuilder).GetField("mainNameText", fields).SetValue(builder, nameText);
+            typeof(DeckDetailCardBuilder).GetField("parameterUI", fields).SetValue(builder, parameterUI);
+
+            builder.SetOwnedCardId(null);
+            Assert.Equal("？？？", nameText.text);
         }
 
         [Fact]

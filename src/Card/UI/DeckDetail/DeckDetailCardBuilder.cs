@@ -60,7 +60,8 @@ namespace Belretec.Card.UI.DeckDetail
 
         public void SetOwnedCardId(long? ownedCardId)
         {
-            // A null id means an empty slot; the None branch shows no card.
+            // A null id means an empty slot; the None branch shows the no-browsable picture and
+            // placeholders instead of a card.
             if (ownedCardId.HasValue)
             {
                 base.SetOwnedCardId(ownedCardId.Value);
@@ -87,7 +88,14 @@ namespace Belretec.Card.UI.DeckDetail
 
         void SetCard(Option<CardData> cardOption, long? experience)
         {
-            cardBuilder.Build(cardOption.Get().id);
+            if (cardOption.IsEmpty)
+            {
+                cardBuilder.LoadNoBrowsableCard();
+            }
+            else
+            {
+                cardBuilder.Build(cardOption.Get().id);
+            }
             this.SetName(cardOption, mainNameText);
             this.SetSkill(cardOption, experience, mainSkillParts, passiveSkillParts);
         }
