@@ -18,6 +18,7 @@ namespace AssetFileLoaders
         /// </summary>
         private int    referenceCount; // ダウンロード開始から参照されている数減らしたら消えるように
         private Action onRelease;      // 誰からも使われなくなったらやるコールバック
+        private bool   isDownloaded;   // set when the download has finished, even one that gave no AssetBundle
 
         /// <summary>
         /// assetbundle1つと同じnameのキャッシュ持ち
@@ -35,6 +36,7 @@ namespace AssetFileLoaders
         public void SetAssetBundle(AssetBundle assetBundle)
         {
             this.AssetBundle = assetBundle;
+            this.isDownloaded = true;
         }
 
         /// <summary>
@@ -65,7 +67,7 @@ namespace AssetFileLoaders
         {
             get
             {
-                return this.AssetBundle != null;
+                return this.isDownloaded;
             }
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
@@ -23,6 +24,26 @@ namespace Game.Tests.Title
             public bool HasFailed;
 
             void IAPIErrorHandler.OnAssetDownloadError() => HasFailed = true;
+        }
+
+        /// <summary>
+        /// A download that finishes at once, as the engine's does, and hands over no bundle.
+        /// </summary>
+        private class NoBundleTask : AbstractAssetBundleDownloadTask
+        {
+            public NoBundleTask(AssetBundleModel model)
+            {
+                downloadingPath = model.bundlePath;
+                downloadingURL = "test://" + model.bundlePath;
+            }
+
+            public override bool IsDownloading => false;
+
+            public override void FireDownload() => Downloaded();
+
+            public override void SetRetry() { }
+
+            public override AssetBundle GetAssetBundle() => null;
         }
 
         private static readonly string BundlePath = Dir.ResourceDir.GetAbsolutePath("Bundle.sqlite");
@@ -111,6 +132,22 @@ namespace Game.Tests.Title
             Assert.True(handler.HasFailed);
             Assert.Null(isCompleted);
             Assert.False(File.Exists(BundlePath));
+        }
+
+        [Fact]
+        public void ABundleWhoseDownloadGivesNoBundleFailsTheLoad()
+        {
+            EngineScenes.LoadSingletons();
+            AssetDownloadController.Instance.ResetRequests();
+            var loader = new AssetBundleLoader(model => new NoBundleTask(model));
+            var download = new DownloadModel(new AssetBundleModel("broken", 1, 2, 3, 4), "broken/asset", new List<AssetBundleModel>());
+
+            string failedPath = null;
+            loader.Load<GameObject>(AssetDownloadManager.Instance, download, _ => { }, path => failedPath = path);
+            EngineScenes.RunUntil(() => failedPath != null);
+
+            Assert.Equal("broken", failedPath);
+            Assert.False(loader.IsLoading);
         }
     }
 }
