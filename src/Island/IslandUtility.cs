@@ -20,8 +20,8 @@ namespace Belretec.Island
     public static class IslandUtility
     {
         /// <summary>
-        /// Built once on first read and never rebuilt here, so castle moves after that are not
-        /// reflected.
+        /// Built on first read and kept until the island's tiles are loaded anew, so each island
+        /// shown has the area around its own castle.
         /// </summary>
         private static HashSet<HexagonalCoordinates> placableArea;
 
@@ -47,7 +47,8 @@ namespace Belretec.Island
         {
             get
             {
-                // Cached after the first build, so later calls return the same set instance.
+                // Cached after the first build, so later calls return the same set instance until
+                // the tiles are loaded again.
                 if (placableArea != null) return placableArea;
 
                 var result = OneSceneSingletonMonoBehaviour<ClientTileRepository>.Instance
@@ -450,6 +451,7 @@ namespace Belretec.Island
             // Clearing first makes the repository mirror the cache exactly, with no stale tiles
             // left.
             OneSceneSingletonMonoBehaviour<ClientTileRepository>.Instance.Clear();
+            placableArea = null;
 
             foreach (var serverTile in BaseCache<OwnedTilesCache, Belretec.Network.API.Models.Responses.OwnedTilesResponseInfo>.Instance.SafeGetAll())
             {
@@ -462,6 +464,7 @@ namespace Belretec.Island
         {
             Debug.LogWarning("### - before convert tiles: " + Time.realtimeSinceStartup * 1000);
             OneSceneSingletonMonoBehaviour<ClientTileRepository>.Instance.Clear();
+            placableArea = null;
             
             foreach (var ownedTileInfo in infos)
             {

@@ -139,6 +139,24 @@ namespace Game.Tests.Island
         }
 
         [Fact]
+        public void AFriendsIslandIsPlacedAroundItsOwnCastleAfterThePlayersIsland()
+        {
+            using (var island = new IslandScene())
+            {
+                island.Begin(new List<OwnedTileInfo> { IslandScene.Tile(1, IslandMaster.Castle, Now) }, new OwnedTilePositionInfo(1, 0, 0));
+                Assert.Contains(HexagonalCoordinates.Zero, IslandUtility.PlacableArea);
+
+                // As the peeking states load a friend's island, whose castle stands elsewhere.
+                var friendsCastle = new HexagonalCoordinates(20, 0);
+                IslandUtility.SetClientTilesFromInfos(new List<OwnedTileInfo> { IslandScene.Tile(7, IslandMaster.Castle, Now) },
+                    new List<OwnedTilePositionInfo> { new OwnedTilePositionInfo(7, 20, 0) });
+
+                Assert.Contains(friendsCastle, IslandUtility.PlacableArea);
+                Assert.DoesNotContain(HexagonalCoordinates.Zero, IslandUtility.PlacableArea);
+            }
+        }
+
+        [Fact]
         public void AWithdrawnTileLeavesTheIslandInTheCacheSoTheCheckAfterTheMoveFindsNoMismatch()
         {
             using (var island = new IslandScene())
