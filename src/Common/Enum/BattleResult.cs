@@ -24,6 +24,9 @@ namespace Belretec.Common.Enum
 				case 5: 	return true;
 				case 7: 	return true;
 				case 10: 	return true;
+				case 200: 	return true;
+				case 201: 	return true;
+				case 202: 	return true;
 				default: return false;
 			}
 		}

@@ -37,5 +37,12 @@ namespace Game.Tests.Battle
             Assert.Equal(new[] { 30, 30 }, model.addedEventPoints.ConvertAll(p => p.point));
             Assert.Equal(new long[] { 100, 200 }, model.addedEventPoints.ConvertAll(p => p.eventId));
         }
+
+        [Fact]
+        public void ALossByKillCountCountsAsALoss()
+        {
+            // The server reports a loss by the number of captains killed as 200 to 202.
+            Assert.True(BattleResult.Lose((int)BattleResultType.LoseInKill1));
+        }
     }
 }
