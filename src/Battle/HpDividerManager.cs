@@ -55,9 +55,9 @@ namespace Belretec.Battle {
         divider.fraction = f;
         divider.used = true;
 
-        // Each divider is turned about Z by its fraction value, taken as degrees, relative to the
-        // spot's own rotation.
-        divider.divider.transform.rotation = dividerSpot.rotation * Quaternion.Euler(0f, 0f, f);
+        // Each divider is turned about Z by its fraction of a full turn, clockwise as the radial
+        // fill runs, relative to the spot's own rotation.
+        divider.divider.transform.rotation = dividerSpot.rotation * Quaternion.Euler(0f, 0f, -360f * f);
         if (dividerRotationSpot != null) {
           var bladeTransform = divider.divider.transform.GetChild(0);
           bladeTransform.LookAt(dividerRotationSpot.position - bladeTransform.position, (bladeTransform.rotation * (-Vector3.forward)), Vector3.up, -Vector3.forward);

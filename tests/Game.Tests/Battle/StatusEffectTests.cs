@@ -1,5 +1,6 @@
 using Belretec.Battle;
 using Belretec.Battle.StatusEffects;
+using System.Collections.Generic;
 using System.Reflection;
 using Belretec.Common.Enum;
 using UnityEngine;
@@ -100,6 +101,21 @@ namespace Game.Tests.Battle
             Assert.Equal(950, guarded.Health);
             Assert.Equal(900, other.Health);
             Assert.Equal(1000, other.CalculateMaxHealth());
+        }
+
+        [Fact]
+        public void TheHealthGaugesDividersSpreadAroundItByTheirFractions()
+        {
+            // The captain's health gauge is marked at fractions of its fill; a quarter and a half
+            // of the gauge lie a quarter of a turn apart.
+            var manager = new GameObject("HpGauge").AddComponent<HpDividerManager>();
+            var spot = new GameObject("DividerSpot").transform;
+            typeof(HpDividerManager).GetField("dividerPrefab", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(manager, new GameObject("Divider"));
+            typeof(HpDividerManager).GetField("dividerSpot", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(manager, spot);
+
+            manager.SetDividerFractions(new List<float> { 0.25f, 0.5f }, new CaptainGUI.GaugeMinMax());
+
+            Assert.Equal(90f, Vector3.Angle(spot.GetChild(0).rotation * Vector3.up, spot.GetChild(1).rotation * Vector3.up), 1);
         }
     }
 }
