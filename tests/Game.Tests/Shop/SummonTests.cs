@@ -4,6 +4,7 @@ using Belretec.Common;
 using Belretec.Common.Cache;
 using Belretec.Common.Enum;
 using Belretec.Common.Storage;
+using Belretec.Common.UI.PartsBuilder;
 using Belretec.Network;
 using Belretec.Network.API.Dummies;
 using Belretec.Network.API.Models;
@@ -89,6 +90,42 @@ namespace Game.Tests.Shop
             Assert.Equal(200, UserStatusCache.Instance.GetTreausreByEnum(TreasureEnum.Gem));
             Assert.Equal(CardMaster.Hero, CardMaster.OwnedCard(501).cardId);
             Assert.Equal(1, Gacha(21, 100, 3).GetBuyableCount());
+        }
+
+        [Fact]
+        public void TheEntranceListsTheGachaOfTheEventsFetchedAsItOpens()
+        {
+            // Family 5 of category 2 is a gacha of event 1. The events cache has run out, so the
+            // summon screen fetches the events again as it opens.
+            CardMaster.SetMaster<GachaFamilyStorage, GachaFamilyData>(new GachaFamilyData { id = 5, gachaCategoryId = 2 });
+            CardMaster.SetMaster<GachaStorage, GachaData>(new GachaData { id = 21, gachaFamilyId = 5, treasureType = GemType, cost = 100, limitCount = -1, total = 10 });
+            CardMaster.SetMaster<GachaCategoryStorage, GachaCategoryData>(new GachaCategoryData { id = 2 });
+            SetGems(300);
+            var now = DateTime.Now;
+            AllEventsCache.Instance.IsDirty = true;
+            using var server = TestServer.Start(1, session: true);
+            server.Answers["/api/multi/wrapped_sequential"] = new WrappedSequentialResponseInfo(new List<ResponseInfoBase>
+            {
+                new AllEventsResponseInfo(new AllEventInfo(new List<EventInfo> { new EventInfo(1, now.AddDays(-1), now.AddDays(7), 0) },
+                    new List<BannerInfo>(), new List<EffectInfo>(), new List<BattleEventInfo>(), new List<LimitedQuestInfo>(),
+                    new List<LimitedGachaInfo> { new LimitedGachaInfo(1, 1, 5) })),
+            });
+            var screen = new GameObject("summon");
+            SceneManager.MoveGameObjectToScene(screen, EngineScenes.Open(ScenePath.Home));
+            screen.AddComponent<ThumbnailCardAssets>();
+            var root = screen.AddComponent<SummonEntranceRoot>();
+            var model = typeof(SummonEntranceRoot).GetField("entranceModel", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            try
+            {
+                EngineScenes.RunUntil(() => !AllEventsCache.Instance.IsNeedSync() && model.GetValue(root) != null);
+
+                var categories = ((GachaEntranceModel)model.GetValue(root)).categoryList;
+                Assert.Equal(new long[] { 2 }, categories.ConvertAll(category => category.gachaCategoryId));
+            }
+            finally
+            {
+                UnityEngine.Object.DestroyImmediate(screen);
+            }
         }
 
         [Fact]

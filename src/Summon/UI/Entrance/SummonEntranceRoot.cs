@@ -51,13 +51,12 @@ namespace Belretec.Summon.UI.Entrance
                 OwnedCardsCache.Instance.UpdateCacheRequest()
             ));
             
-            // Thumbnail preparation and model creation run while the cache requests are still in
-            // flight.
+            // Thumbnail preparation runs while the cache requests are still in flight.
             ThumbnailCardAssets.Instance.Prepare();
                 
-            entranceModel = new GachaEntranceModel();
-            
             yield return updateCacheCoroutine;
+            
+            entranceModel = new GachaEntranceModel();
 
             // Used when no argument was passed; SpeficiedGachaCategory then falls back to the open
             // category with the latest start date.
