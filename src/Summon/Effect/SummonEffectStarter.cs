@@ -100,6 +100,13 @@ namespace Belretec.Summon.Effect
 
         private IEnumerator StartEffect()
         {
+            // A restart after the prefab failed to load has no effect to play, so it goes back.
+            if (effectRoot == null)
+            {
+                BackScene();
+                yield break;
+            }
+
             var argOpt = SceneTransitionManager.Instance.GetCurrentSceneArg<SummonResult>();
             if (argOpt.IsEmpty)
             {
@@ -178,7 +185,7 @@ namespace Belretec.Summon.Effect
             SceneTransitionManager.Instance.TwinSwapScene(preserveScreen, null, () =>
             {
                 // The swap callback starts StartEffect again, so after a swap the effect reloads
-                // from the current scene argument.
+                // from the current scene argument, or goes back when it never loaded.
                 StartCoroutine(StartEffect());
             });
         }

@@ -5,6 +5,9 @@ using Belretec.Common.Cache;
 using Belretec.Common.Enum;
 using Belretec.Common.Storage;
 using Belretec.Common.UI.PartsBuilder;
+using Belretec.Home;
+using Belretec.Summon;
+using Belretec.Summon.Effect;
 using Belretec.Network;
 using Belretec.Network.API.Dummies;
 using Belretec.Network.API.Models;
@@ -125,6 +128,42 @@ namespace Game.Tests.Shop
             finally
             {
                 UnityEngine.Object.DestroyImmediate(screen);
+            }
+        }
+
+        [Fact]
+        public void EachDrawGoesBackFromTheSummonEffectWhoseAssetFailedToLoad()
+        {
+            // The summon screen keeps the effect scene loaded as a twin and swaps to it on each
+            // draw. The effect's asset bundle cannot be loaded, so the effect goes back at once.
+            EngineScenes.LoadSingletons();
+            var transition = SceneTransitionManager.Instance;
+            if (transition.CurrentScene == null)
+            {
+                EngineScenes.Open(ScenePath.Title);
+                transition.Init(ScenePath.Title);
+            }
+            var first = transition.CurrentScene;
+            transition.TwinPrepareSecondScene(ScenePath.SummonEffect);
+            EngineScenes.RunUntil(() => ScenePath.SummonEffect.GetScene().isLoaded);
+            var effect = new GameObject("SummonEffectStarter");
+            SceneManager.MoveGameObjectToScene(effect, ScenePath.SummonEffect.GetScene());
+            effect.AddComponent<SceneRestarterByActive>();
+            effect.AddComponent<SummonEffectStarter>();
+            var summonResult = new SummonResult(1, 21, new DrawGachaResponseInfo(new GachaTreasureInfo(new List<RewardTreasureInfo>()),
+                new List<GachaStatusInfo>(), Status(200)), new List<long>());
+            try
+            {
+                transition.TwinSwapScene(null, summonResult);
+                EngineScenes.RunUntil(() => transition.CurrentScene == first);
+
+                transition.TwinSwapScene(null, summonResult);
+                EngineScenes.RunUntil(() => transition.CurrentScene == first);
+            }
+            finally
+            {
+                transition.ExitTwinMode();
+                EngineScenes.Run(transition.CompleteAndCloseLoadingCR());
             }
         }
 
