@@ -4,6 +4,10 @@ using Belretec.Common;
 using Belretec.Common.Cache;
 using Belretec.Common.Enum;
 using Belretec.Common.Storage;
+using Belretec.Common.UI.PartsBuilder;
+using Belretec.Home;
+using Belretec.Summon;
+using Belretec.Summon.Effect;
 using Belretec.Network;
 using Belretec.Network.API.Dummies;
 using Belretec.Network.API.Models;
@@ -89,6 +93,78 @@ namespace Game.Tests.Shop
             Assert.Equal(200, UserStatusCache.Instance.GetTreausreByEnum(TreasureEnum.Gem));
             Assert.Equal(CardMaster.Hero, CardMaster.OwnedCard(501).cardId);
             Assert.Equal(1, Gacha(21, 100, 3).GetBuyableCount());
+        }
+
+        [Fact]
+        public void TheEntranceListsTheGachaOfTheEventsFetchedAsItOpens()
+        {
+            // Family 5 of category 2 is a gacha of event 1. The events cache has run out, so the
+            // summon screen fetches the events again as it opens.
+            CardMaster.SetMaster<GachaFamilyStorage, GachaFamilyData>(new GachaFamilyData { id = 5, gachaCategoryId = 2 });
+            CardMaster.SetMaster<GachaStorage, GachaData>(new GachaData { id = 21, gachaFamilyId = 5, treasureType = GemType, cost = 100, limitCount = -1, total = 10 });
+            CardMaster.SetMaster<GachaCategoryStorage, GachaCategoryData>(new GachaCategoryData { id = 2 });
+            SetGems(300);
+            var now = DateTime.Now;
+            AllEventsCache.Instance.IsDirty = true;
+            using var server = TestServer.Start(1, session: true);
+            server.Answers["/api/multi/wrapped_sequential"] = new WrappedSequentialResponseInfo(new List<ResponseInfoBase>
+            {
+                new AllEventsResponseInfo(new AllEventInfo(new List<EventInfo> { new EventInfo(1, now.AddDays(-1), now.AddDays(7), 0) },
+                    new List<BannerInfo>(), new List<EffectInfo>(), new List<BattleEventInfo>(), new List<LimitedQuestInfo>(),
+                    new List<LimitedGachaInfo> { new LimitedGachaInfo(1, 1, 5) })),
+            });
+            var screen = new GameObject("summon");
+            SceneManager.MoveGameObjectToScene(screen, EngineScenes.Open(ScenePath.Home));
+            screen.AddComponent<ThumbnailCardAssets>();
+            var root = screen.AddComponent<SummonEntranceRoot>();
+            var model = typeof(SummonEntranceRoot).GetField("entranceModel", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            try
+            {
+                EngineScenes.RunUntil(() => !AllEventsCache.Instance.IsNeedSync() && model.GetValue(root) != null);
+
+                var categories = ((GachaEntranceModel)model.GetValue(root)).categoryList;
+                Assert.Equal(new long[] { 2 }, categories.ConvertAll(category => category.gachaCategoryId));
+            }
+            finally
+            {
+                UnityEngine.Object.DestroyImmediate(screen);
+            }
+        }
+
+        [Fact]
+        public void EachDrawGoesBackFromTheSummonEffectWhoseAssetFailedToLoad()
+        {
+            // The summon screen keeps the effect scene loaded as a twin and swaps to it on each
+            // draw. The effect's asset bundle cannot be loaded, so the effect goes back at once.
+            EngineScenes.LoadSingletons();
+            var transition = SceneTransitionManager.Instance;
+            if (transition.CurrentScene == null)
+            {
+                EngineScenes.Open(ScenePath.Title);
+                transition.Init(ScenePath.Title);
+            }
+            var first = transition.CurrentScene;
+            transition.TwinPrepareSecondScene(ScenePath.SummonEffect);
+            EngineScenes.RunUntil(() => ScenePath.SummonEffect.GetScene().isLoaded);
+            var effect = new GameObject("SummonEffectStarter");
+            SceneManager.MoveGameObjectToScene(effect, ScenePath.SummonEffect.GetScene());
+            effect.AddComponent<SceneRestarterByActive>();
+            effect.AddComponent<SummonEffectStarter>();
+            var summonResult = new SummonResult(1, 21, new DrawGachaResponseInfo(new GachaTreasureInfo(new List<RewardTreasureInfo>()),
+                new List<GachaStatusInfo>(), Status(200)), new List<long>());
+            try
+            {
+                transition.TwinSwapScene(null, summonResult);
+                EngineScenes.RunUntil(() => transition.CurrentScene == first);
+
+                transition.TwinSwapScene(null, summonResult);
+                EngineScenes.RunUntil(() => transition.CurrentScene == first);
+            }
+            finally
+            {
+                transition.ExitTwinMode();
+                EngineScenes.Run(transition.CompleteAndCloseLoadingCR());
+            }
         }
 
         [Fact]
