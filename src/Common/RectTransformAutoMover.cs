@@ -155,35 +155,35 @@ namespace Belretec.Common
 		
 		public bool IsMoving {
 			get {
-				if (this.positionParameter != null && !this.positionParameter.IsMoving) {
-					return false;
+				if (this.positionParameter != null && this.positionParameter.IsMoving) {
+					return true;
 				}
 				
-				if (this.sizeDeltaParameter != null && !this.sizeDeltaParameter.IsMoving) {
-					return false;
+				if (this.sizeDeltaParameter != null && this.sizeDeltaParameter.IsMoving) {
+					return true;
 				}
 				
-				if (this.anchorMinParameter != null && !this.anchorMinParameter.IsMoving) {
-					return false;
+				if (this.anchorMinParameter != null && this.anchorMinParameter.IsMoving) {
+					return true;
 				}
 				
-				if (this.anchorMaxParameter != null && !this.anchorMaxParameter.IsMoving) {
-					return false;
+				if (this.anchorMaxParameter != null && this.anchorMaxParameter.IsMoving) {
+					return true;
 				}
 				
-				if (this.pivotParameter != null && !this.pivotParameter.IsMoving) {
-					return false;
+				if (this.pivotParameter != null && this.pivotParameter.IsMoving) {
+					return true;
 				}
 				
-				if (this.rotationParameter != null && !this.rotationParameter.IsMoving) {
-					return false;
+				if (this.rotationParameter != null && this.rotationParameter.IsMoving) {
+					return true;
 				}
 				
-				if (this.scaleParameter != null && !this.scaleParameter.IsMoving) {
-					return false;
+				if (this.scaleParameter != null && this.scaleParameter.IsMoving) {
+					return true;
 				}
 				
-				return true;
+				return false;
 			}
 		}
 		
@@ -305,9 +305,10 @@ namespace Belretec.Common
 			Vector3 outVector = current;
 			var diff = moveParam.destination - current;
 			var abs = new Vector3(moveParam.isStableX ? 0f : diff.x, moveParam.isStableY ? 0f : diff.y, moveParam.isStableZ ? 0f : diff.z);
-			// Snaps when the remaining gap, weighted by this frame's ratio (capped at 1), is under
-			// the threshold. It then lands exactly on destination and marks every axis stable.
-			if (moveParam.zeroDistanceSquare > (abs.sqrMagnitude * Mathf.Min(1f, moveParam.normalizedRatio))) {
+			// On a frame that moves (ratio above 0), snaps when the remaining gap, weighted by this
+			// frame's ratio (capped at 1), is under the threshold. It then lands exactly on
+			// destination and marks every axis stable.
+			if (moveParam.normalizedRatio > 0f && moveParam.zeroDistanceSquare > (abs.sqrMagnitude * Mathf.Min(1f, moveParam.normalizedRatio))) {
 				outVector += abs;
 				moveParam.isStableX = true;
 				moveParam.isStableY = true;
@@ -330,7 +331,7 @@ namespace Belretec.Common
 			Vector2 outVector = current;
 			var diff = moveParam.destination - current;
 			var abs = new Vector2(moveParam.isStableX ? 0f : diff.x, moveParam.isStableY ? 0f : diff.y);
-			if (moveParam.zeroDistanceSquare > (abs.sqrMagnitude * Mathf.Min(1f, moveParam.normalizedRatio))) {
+			if (moveParam.normalizedRatio > 0f && moveParam.zeroDistanceSquare > (abs.sqrMagnitude * Mathf.Min(1f, moveParam.normalizedRatio))) {
 				outVector += abs;
 				moveParam.isStableX = true;
 				moveParam.isStableY = true;
@@ -349,7 +350,7 @@ namespace Belretec.Common
 				// target of 10° from 350° yields −340°, not +20°.
 				var diff = moveParam.destination - current.eulerAngles;
 				var abs = new Vector3(moveParam.isStableX ? 0f : diff.x, moveParam.isStableY ? 0f : diff.y, moveParam.isStableZ ? 0f : diff.z);
-                if (moveParam.zeroDistanceSquare > (abs.sqrMagnitude * Mathf.Min(1f, moveParam.normalizedRatio))) {
+                if (moveParam.normalizedRatio > 0f && moveParam.zeroDistanceSquare > (abs.sqrMagnitude * Mathf.Min(1f, moveParam.normalizedRatio))) {
 					rotate += abs;
 					moveParam.isStableX = true;
 					moveParam.isStableY = true;

@@ -1,3 +1,4 @@
+using Belretec.Common;
 using Belretec.Common.UI.UICanvas;
 using Belretec.Tutorial;
 using UnityEngine;
@@ -86,6 +87,63 @@ namespace Game.Tests.Common
             }
             finally
             {
+                SceneManager.UnloadScene(scene);
+            }
+        }
+
+        private static RectTransformAutoMover NewMover(Scene scene)
+        {
+            var gameObject = new GameObject("mover");
+            SceneManager.MoveGameObjectToScene(gameObject, scene);
+            gameObject.AddComponent<RectTransform>();
+            return gameObject.AddComponent<RectTransformAutoMover>();
+        }
+
+        [Fact]
+        public void AMoverIsMovingWhileOnlyItsPositionHasADestination()
+        {
+            var scene = SceneManager.CreateScene("CanvasStackTests.MoverMoving");
+            try
+            {
+                var mover = NewMover(scene);
+                Assert.False(mover.IsMoving);
+
+                mover.SetPositionDestination(new Vector3(100f, 0f, 0f));
+                Assert.True(mover.IsMoving);
+
+                mover.Stop(mover.positionParameter);
+                Assert.False(mover.IsMoving);
+            }
+            finally
+            {
+                SceneManager.UnloadScene(scene);
+            }
+        }
+
+        [Fact]
+        public void AMoverStaysWhereItIsOnAPausedFrame()
+        {
+            var scene = SceneManager.CreateScene("CanvasStackTests.MoverPaused");
+            try
+            {
+                var mover = NewMover(scene);
+                var rect = mover.RectTransform;
+                mover.SetPositionDestination(new Vector3(100f, 0f, 0f));
+                mover.SetSizeDeltaDestination(new Vector2(300f, 300f));
+
+                Time.timeScale = 0f;
+                PlayerLoopRunner.RunFrame();
+                Assert.Equal(Vector2.zero, rect.anchoredPosition);
+                Assert.Equal(new Vector2(100f, 100f), rect.sizeDelta);
+
+                Time.timeScale = 1f;
+                PlayerLoopRunner.RunFrame();
+                Assert.True(rect.anchoredPosition.x > 0f && rect.anchoredPosition.x < 100f);
+                Assert.True(rect.sizeDelta.x > 100f && rect.sizeDelta.x < 300f);
+            }
+            finally
+            {
+                Time.timeScale = 1f;
                 SceneManager.UnloadScene(scene);
             }
         }
