@@ -31,7 +31,7 @@ namespace Belretec.Common
             var diff = parameter.destination - current;
             var gap = new Vector3(parameter.isStableX ? 0f : diff.x, parameter.isStableY ? 0f : diff.y, parameter.isStableZ ? 0f : diff.z);
             var ratio = parameter.normalizedRatio;
-            if (parameter.zeroDistanceSquare > gap.sqrMagnitude * Mathf.Min(1f, ratio))
+            if (ratio > 0f && parameter.zeroDistanceSquare > gap.sqrMagnitude * Mathf.Min(1f, ratio))
             {
                 transform.position = current + gap;
                 parameter.isStableX = true;

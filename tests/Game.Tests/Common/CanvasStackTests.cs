@@ -130,11 +130,14 @@ namespace Game.Tests.Common
                 var rect = mover.RectTransform;
                 mover.SetPositionDestination(new Vector3(100f, 0f, 0f));
                 mover.SetSizeDeltaDestination(new Vector2(300f, 300f));
+                var local = mover.gameObject.AddComponent<AutoMoverLocal>();
+                local.SetDestination(new Vector3(0f, 0f, 50f));
 
                 Time.timeScale = 0f;
                 PlayerLoopRunner.RunFrame();
                 Assert.Equal(Vector2.zero, rect.anchoredPosition);
                 Assert.Equal(new Vector2(100f, 100f), rect.sizeDelta);
+                Assert.Equal(0f, rect.localPosition.z);
 
                 Time.timeScale = 1f;
                 PlayerLoopRunner.RunFrame();
