@@ -1,7 +1,10 @@
 using Belretec.Common;
+using Belretec.Common.UI.Page;
 using Belretec.Common.UI.UICanvas;
 using Belretec.Tutorial;
+using System.Reflection;
 using UnityEngine;
+using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using Xunit;
 
@@ -12,6 +15,28 @@ namespace Game.Tests.Common
         public override CanvasStackMode Mode
         {
             get { return CanvasStackMode.CameraModePopup; }
+        }
+    }
+
+    public class PageList : MonoBehaviour, IPageBuilder
+    {
+        public int openedPage = -1;
+
+        public void OnPageOpen(int oldPageId, int newPageId, int pageCount)
+        {
+            openedPage = newPageId;
+        }
+
+        public void OnPageClose(int oldPageId, int newPageId, int pageCount)
+        {
+        }
+    }
+
+    public class PageListPager : ButtonPagerManager<PageList>
+    {
+        public void SetPageCount(int pageCount)
+        {
+            PageCount = pageCount;
         }
     }
 
@@ -147,6 +172,36 @@ namespace Game.Tests.Common
             finally
             {
                 Time.timeScale = 1f;
+                SceneManager.UnloadScene(scene);
+            }
+        }
+
+        [Fact]
+        public void APagerWithoutAnAssignedBuilderAddsOneAndTurnsItsPages()
+        {
+            var scene = SceneManager.CreateScene("CanvasStackTests.Pager");
+            try
+            {
+                var gameObject = new GameObject("pager");
+                SceneManager.MoveGameObjectToScene(gameObject, scene);
+                gameObject.SetActive(false);
+                var pager = gameObject.AddComponent<PageListPager>();
+                var next = new GameObject("next").AddComponent<Button>();
+                var text = new GameObject("pageNo").AddComponent<Text>();
+                foreach (var (field, value) in new (string, object)[] { ("nextButton", next), ("prevButton", new GameObject("prev").AddComponent<Button>()), ("pageNoText", text) })
+                {
+                    typeof(ButtonPagerManager<PageList>).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(pager, value);
+                }
+                gameObject.SetActive(true);
+
+                pager.SetPageCount(3);
+                next.onClick.Invoke();
+
+                Assert.Equal(1, gameObject.GetComponent<PageList>().openedPage);
+                Assert.Equal("2 / 3", text.text);
+            }
+            finally
+            {
                 SceneManager.UnloadScene(scene);
             }
         }

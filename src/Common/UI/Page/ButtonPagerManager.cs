@@ -13,8 +13,9 @@ namespace Belretec.Common.UI.Page
         [SerializeField]
         private Button prevButton;
 
-        private void Awake()
+        protected override void Awake()
         {
+            base.Awake();
             if(nextButton != null)
             {
                 nextButton.onClick.AddListener(NextPage);

@@ -45,7 +45,7 @@ namespace Belretec.Common.UI.Page
         /// An assigned builder wins; otherwise one on the same object is used, and as a last resort
         /// one is added.
         /// </summary>
-        private void Awake()
+        protected virtual void Awake()
         {
             if(pageBuilder != null)
             {
