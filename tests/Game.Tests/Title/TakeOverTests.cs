@@ -1,8 +1,13 @@
+using System;
 using System.Linq;
 using System.Reflection;
 using Belretec.Common;
 using Belretec.Common.HandingOver;
+using Belretec.Common.HandingOver.UI;
+using Belretec.Common.UI;
 using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests.Title
@@ -58,6 +63,30 @@ namespace Game.Tests.Title
 
             Assert.Equal("/api/user/verify_google_account", server.Asked.Last());
             Assert.Equal(HandingOverResult.Fail, Field(manager, "handingOverResult"));
+        }
+
+        [Fact]
+        public void TheBackKeyOnTheLinkConfirmationCancelsTheOldDevicesTakeOver()
+        {
+            // HandingOverManager opens this confirmation first on the old device; its prefab is
+            // not here, so the popup is put together from the parts it is given.
+            using var server = TestServer.Start(7, true);
+            server.Answers["/api/user/linked_google_account"] = "{\"result\":{\"userId\":7,\"googleId\":\"g\",\"mailAddress\":\"player@example.com\"}}";
+            var gameObject = new GameObject("HandingOverVerifyConfirmPopupUI");
+            SceneManager.MoveGameObjectToScene(gameObject, EngineScenes.Open(ScenePath.Title));
+            var popup = gameObject.AddComponent<HandingOverVerifyConfirmPopupUI>();
+            foreach (var (field, value) in new (string, object)[] { ("msgWindow", new GameObject("window").AddComponent<MessageWindow>()), ("mailAddressText", new GameObject("address").AddComponent<Text>()) })
+            {
+                typeof(HandingOverVerifyConfirmPopupUI).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(popup, value);
+            }
+            var result = "none";
+            typeof(HandingOverVerifyConfirmPopupUI).GetMethod("Init", BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { typeof(Action), typeof(Action) }, null)
+                .Invoke(popup, new object[] { (Action)(() => result = "OK"), (Action)(() => result = "Cancel") });
+
+            popup.OnSystemBack();
+
+            Assert.Equal("Cancel", result);
+            UnityEngine.Object.Destroy(gameObject);
         }
     }
 }

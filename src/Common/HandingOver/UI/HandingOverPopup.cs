@@ -38,7 +38,7 @@ namespace Belretec.Common.HandingOver.UI
         [SerializeField] private RectTransform windowTransform = null;
 
         private Action okAction = null;
-        private Action cancelAction = null;
+        protected Action cancelAction = null;
 
         private static readonly string VerifyTitle = "アカウント連携";
         private static readonly string LoginTitle = "データ引継ぎ";

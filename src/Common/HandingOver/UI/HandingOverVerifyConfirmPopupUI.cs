@@ -37,12 +37,13 @@ namespace Belretec.Common.HandingOver.UI
         }
 
         /// <summary>
-        /// This bypasses the base Init, so its own msgWindow is set up and the base cancel field
-        /// stays null.
+        /// This bypasses the base Init, so its own msgWindow is set up; only the base cancel field
+        /// is set, for the back key.
         /// </summary>
         private void Init(Action onOK, Action onCancel)
         {
             var sprite = okButtonSprite;
+            cancelAction = onCancel;
 
             var opt = ParameterDic.GetValueOpt(HandingOverMessageType.VerifyConfirm);
             if (opt.IsDefined)
