@@ -123,12 +123,12 @@ namespace Belretec.Common.HandingOver.UI
         }
 
         /// <summary>
-        /// Back always closes through the cancel action, even on popups without a cancel button; a
-        /// null action is passed on to Close.
+        /// Back always closes through the cancel action; on popups without one it closes through
+        /// the OK action, so the caller still hears that the popup has closed.
         /// </summary>
         public override bool OnSystemBackWhenOpening()
         {
-            Close(cancelAction);
+            Close(cancelAction ?? okAction);
             return false;
         }
 
