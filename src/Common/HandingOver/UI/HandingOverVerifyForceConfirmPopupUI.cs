@@ -10,7 +10,7 @@ namespace Belretec.Common.HandingOver.UI
 {
     /// <summary>
     /// Shows which ID is already linked elsewhere; for both IDs conflicting, both warnings are
-    /// hidden.
+    /// shown.
     /// </summary>
     public class HandingOverVerifyForceConfirmPopupUI : HandingOverPopupUI
     {
@@ -41,8 +41,8 @@ namespace Belretec.Common.HandingOver.UI
                     break;
 
                 case ErrorCode.AlreadyLinkedAnotherGidAndAid:
-                    warningGid.enabled = false;
-                    warningAid.enabled = false;
+                    warningGid.enabled = true;
+                    warningAid.enabled = true;
                     break;
             }
         }
