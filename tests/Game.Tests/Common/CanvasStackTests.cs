@@ -1,6 +1,10 @@
+using Belretec.Common;
+using Belretec.Common.UI.Page;
 using Belretec.Common.UI.UICanvas;
 using Belretec.Tutorial;
+using System.Reflection;
 using UnityEngine;
+using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using Xunit;
 
@@ -11,6 +15,28 @@ namespace Game.Tests.Common
         public override CanvasStackMode Mode
         {
             get { return CanvasStackMode.CameraModePopup; }
+        }
+    }
+
+    public class PageList : MonoBehaviour, IPageBuilder
+    {
+        public int openedPage = -1;
+
+        public void OnPageOpen(int oldPageId, int newPageId, int pageCount)
+        {
+            openedPage = newPageId;
+        }
+
+        public void OnPageClose(int oldPageId, int newPageId, int pageCount)
+        {
+        }
+    }
+
+    public class PageListPager : ButtonPagerManager<PageList>
+    {
+        public void SetPageCount(int pageCount)
+        {
+            PageCount = pageCount;
         }
     }
 
@@ -83,6 +109,96 @@ namespace Game.Tests.Common
 
                 changer.Revert();
                 Assert.Equal(3, skinned.sortingLayerID);
+            }
+            finally
+            {
+                SceneManager.UnloadScene(scene);
+            }
+        }
+
+        private static RectTransformAutoMover NewMover(Scene scene)
+        {
+            var gameObject = new GameObject("mover");
+            SceneManager.MoveGameObjectToScene(gameObject, scene);
+            gameObject.AddComponent<RectTransform>();
+            return gameObject.AddComponent<RectTransformAutoMover>();
+        }
+
+        [Fact]
+        public void AMoverIsMovingWhileOnlyItsPositionHasADestination()
+        {
+            var scene = SceneManager.CreateScene("CanvasStackTests.MoverMoving");
+            try
+            {
+                var mover = NewMover(scene);
+                Assert.False(mover.IsMoving);
+
+                mover.SetPositionDestination(new Vector3(100f, 0f, 0f));
+                Assert.True(mover.IsMoving);
+
+                mover.Stop(mover.positionParameter);
+                Assert.False(mover.IsMoving);
+            }
+            finally
+            {
+                SceneManager.UnloadScene(scene);
+            }
+        }
+
+        [Fact]
+        public void AMoverStaysWhereItIsOnAPausedFrame()
+        {
+            var scene = SceneManager.CreateScene("CanvasStackTests.MoverPaused");
+            try
+            {
+                var mover = NewMover(scene);
+                var rect = mover.RectTransform;
+                mover.SetPositionDestination(new Vector3(100f, 0f, 0f));
+                mover.SetSizeDeltaDestination(new Vector2(300f, 300f));
+                var local = mover.gameObject.AddComponent<AutoMoverLocal>();
+                local.SetDestination(new Vector3(0f, 0f, 50f));
+
+                Time.timeScale = 0f;
+                PlayerLoopRunner.RunFrame();
+                Assert.Equal(Vector2.zero, rect.anchoredPosition);
+                Assert.Equal(new Vector2(100f, 100f), rect.sizeDelta);
+                Assert.Equal(0f, rect.localPosition.z);
+
+                Time.timeScale = 1f;
+                PlayerLoopRunner.RunFrame();
+                Assert.True(rect.anchoredPosition.x > 0f && rect.anchoredPosition.x < 100f);
+                Assert.True(rect.sizeDelta.x > 100f && rect.sizeDelta.x < 300f);
+            }
+            finally
+            {
+                Time.timeScale = 1f;
+                SceneManager.UnloadScene(scene);
+            }
+        }
+
+        [Fact]
+        public void APagerWithoutAnAssignedBuilderAddsOneAndTurnsItsPages()
+        {
+            var scene = SceneManager.CreateScene("CanvasStackTests.Pager");
+            try
+            {
+                var gameObject = new GameObject("pager");
+                SceneManager.MoveGameObjectToScene(gameObject, scene);
+                gameObject.SetActive(false);
+                var pager = gameObject.AddComponent<PageListPager>();
+                var next = new GameObject("next").AddComponent<Button>();
+                var text = new GameObject("pageNo").AddComponent<Text>();
+                foreach (var (field, value) in new (string, object)[] { ("nextButton", next), ("prevButton", new GameObject("prev").AddComponent<Button>()), ("pageNoText", text) })
+                {
+                    typeof(ButtonPagerManager<PageList>).GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(pager, value);
+                }
+                gameObject.SetActive(true);
+
+                pager.SetPageCount(3);
+                next.onClick.Invoke();
+
+                Assert.Equal(1, gameObject.GetComponent<PageList>().openedPage);
+                Assert.Equal("2 / 3", text.text);
             }
             finally
             {
