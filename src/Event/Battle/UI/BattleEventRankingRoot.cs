@@ -208,8 +208,8 @@ namespace Belretec.Event.Battle.UI
 
         public void ClickBackButton()
         {
-            // Back from the ranking returns to the home entrance, not the event entrance it was
-            // pushed from.
+            // Back from the ranking returns to the event entrance it was pushed from; the home
+            // entrance is only the default when no screen was saved.
             PlaneParentUIRoot.GetInstance(gameObject.scene).PopUI(PlaneUIName.HomeEntrance ,null);
         }
 
