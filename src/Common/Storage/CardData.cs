@@ -58,9 +58,9 @@ public class CardData : BaseStorageDataWithSortingOrder {
     public static string noBrowsableCardName = "NoBrowsable"; // 閲覧不能
     public static string noBrowsableCardDetailPath = "Textures/Card/Card/Detail/" + noBrowsableCardName;
     /// <summary>
-    /// Plain concatenation, not Fmt, so the {0} placeholders stay in this path as written.
+    /// Same folder-and-asset form as a card's hero thumbnail: "Card/Card/Thumbnail/Hero/NoBrowsable/NoBrowsable".
     /// </summary>
-    public static string noBrowsableCardThumbnailPath = cardHeroThumbnailDir + noBrowsableCardName;
+    public static string noBrowsableCardThumbnailPath = cardHeroThumbnailDir.Fmt(noBrowsableCardName);
 
     public Option<HeroData> HeroData { get { return HeroStorage.Instance.GetDataById(heroId); } }
     public Option<SchoolData> SchoolData { get { return SchoolStorage.Instance.GetDataById(schoolId); } }
