@@ -279,6 +279,7 @@ namespace Belretec.Island
         /// <summary>
         /// Sends the position of every displayed tile except the castle, then sells the given
         /// tiles. This touches tiles, items and status, so all three are rechecked afterwards.
+        /// A failed request raises the island's error and nothing after it is sent.
         /// </summary>
         public void Move(List<long> soldOwnedTiles, DateTime clientDate)
         {
@@ -299,8 +300,23 @@ namespace Belretec.Island
 
         private IEnumerator CallMoveAPI(List<OwnedTilePositionInfo> infos, List<long> soldOwnedTileIds, DateTime clientDate)
         {
+            var hasError = false;
+            Action<Result> onError = result =>
+            {
+                hasError = result.HasError;
+                if (hasError)
+                {
+                    IslandError.Instance.NetworkError(result.IsAlreadyErrorHandling());
+                }
+            };
+
             yield return CoroutineRunner.Instance.SafeStartCoroutine(
-                NetworkMaster.Instance.UserIslandManager.MoveOwnedTilesEnumerator(infos, result => { }));
+                NetworkMaster.Instance.UserIslandManager.MoveOwnedTilesEnumerator(infos, onError));
+
+            if (hasError)
+            {
+                yield break;
+            }
 
             // After a sale, the client tiles are rebuilt from a fresh server fetch. The move must
             // finish first so the refetched positions include it.
@@ -308,7 +324,12 @@ namespace Belretec.Island
             {
                 yield return CoroutineRunner.Instance.SafeStartCoroutine(
                     NetworkMaster.Instance.UserIslandManager.SellTileEnumerator(
-                        soldOwnedTileIds, clientDate, result => { }));
+                        soldOwnedTileIds, clientDate, onError));
+
+                if (hasError)
+                {
+                    yield break;
+                }
 
                 yield return CoroutineRunner.Instance.SafeStartCoroutine(OwnedTilesCache.Instance.ForceUpdateCache());
 

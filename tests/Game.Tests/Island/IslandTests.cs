@@ -241,6 +241,25 @@ namespace Game.Tests.Island
             }
         }
         [Fact]
+        public void AMoveTheServerRefusesEndsInTheIslandsErrorAndTheSaleBehindItIsNotSent()
+        {
+            using (var island = new IslandScene())
+            {
+                island.Begin(new List<OwnedTileInfo> { IslandScene.Tile(1, IslandMaster.Castle, Now), IslandScene.Tile(2, IslandMaster.GoldPlant, Now), IslandScene.Tile(3, IslandMaster.GoldPlant, Now) },
+                    new OwnedTilePositionInfo(1, 0, 0), new OwnedTilePositionInfo(2, 2, 0), new OwnedTilePositionInfo(3, -2, 0));
+                // The move has no answer, so the server refuses it.
+
+                IslandAPI.Instance.Move(new List<long> { 3 }, Now);
+                island.Run();
+
+                Assert.Single(island.Server.Asked, IslandScene.Move);
+                Assert.DoesNotContain("/api/user_island/tile_sell", island.Server.Asked);
+                Assert.Single(island.Server.Asked, IslandScene.OwnedTiles);
+                Assert.True(IslandError.Instance.HasError);
+            }
+        }
+
+        [Fact]
         public void AMarionetteFindsNoLandingSpotWhileNoTileOfTheIslandIsShown()
         {
             using (var island = new IslandScene())
