@@ -278,16 +278,20 @@ namespace Belretec.Network.API
             //HACK: ちょっと言語的にちりょうかけなくてきたない。やりたいのは、「Sendが呼ばれたら、本当のSendを行い、エラーハンドリング用に、終了後そいつをつかませたい」。FutureCallを挟んだらとれなくなった
             BelretecClient parent;
             /// <summary>
-            /// Set on every Send and read later by the resource check and recovery. Because this
-            /// object is shared, concurrent requests overwrite each other's values.
+            /// Set on every Send. This object is shared by all requests, so FutureCall reads them
+            /// for the retry and the resource check right after the call's own Send, and each call
+            /// that sends at once keeps its own.
             /// </summary>
             Elrezo.Http.HttpMethod method;
             string path;
             object bodyObject;
 
-            string bundleSqliteHash;
-            string resourceSqliteHash;
-            string rawDataSqliteHash;
+            /// <summary>
+            /// The bundle, resource and rawdata hashes of the answer to the request Send sent last,
+            /// filled in when that answer arrives. FutureCall empties it first, so it stays null for
+            /// a call that does not send at once.
+            /// </summary>
+            string[] sqliteHashes;
 
             public BelretecObjectHttpClient(BelretecClient parent, Elrezo.Http.HttpClient client, Elrezo.Json.Jsonizer jsonizer)
                 : base(client, jsonizer)
@@ -303,6 +307,7 @@ namespace Belretec.Network.API
                 // error is a ResourceVersionError.
                 return new APIRequest<T>((param) =>
                 {
+                    sqliteHashes = null; // Send gives the request it sends its own hashes
                     var promise = new AutoRetryFuture<T>(
                         new Belretec.Common.MainThreadFuture<T, T>(
                             ApplyTimeOutFuture(baseFutureCall, param), // もしも処理が時間かかりすぎだったらタイムアウトするように
@@ -321,13 +326,16 @@ namespace Belretec.Network.API
                     }
                     
                     // When the API is closed, pending requests are failed so that callers do not
-                    // wait forever. A handler is added for every call and never removed.
-                    NetworkMaster.Instance.ApiCloseEvent += () =>{
+                    // wait forever. The handler is removed once the request is done.
+                    var master = NetworkMaster.Instance;
+                    Action close = () =>{
                         if(promise != null && !promise.Done)
                         {
                             promise.SetError(null);
                         }
                     };
+                    master.ApiCloseEvent += close;
+                    promise.OnComplete((Result<T> r) => master.ApiCloseEvent -= close);
 
                     return promise;
                 });
@@ -359,16 +367,23 @@ namespace Belretec.Network.API
 
             Elrezo.MapFunc<T, Elrezo.Concurrent.Future<T>> ResourceCheckFuture<T>(FutureParam param)
             {
+                // Made right after the call has sent, so these are its own request and hashes. A
+                // call that has not sent yet (a POST that first fetches the resource versions, or
+                // a binary post) has no hashes and is not checked here.
+                var method = this.method;
+                var path = this.path;
+                var bodyObject = this.bodyObject;
+                var sqliteHashes = this.sqliteHashes;
                 return result =>
                 {
                     // When no check type is set, GET defaults to ImmediatelyCheck: the hashes from
                     // the response headers must all exist locally, or the result becomes a
                     // ResourceVersionError.
-                    if (param.resourceCheck.GetOrElse(DefaultCheckType(method)) == ResourceCheckType.ImmediatelyCheck)
+                    if (sqliteHashes != null && param.resourceCheck.GetOrElse(DefaultCheckType(method)) == ResourceCheckType.ImmediatelyCheck)
                     {
                         if (NetworkMaster.Instance.APIErrorHandler != null && !NetworkMaster.Instance.APIErrorHandler.IsSkipResourceCheck())
                         {
-                            if (!Belretec.Common.Resource.ResourceVersionUtility.HasAllResources(bundleSqliteHash, resourceSqliteHash, rawDataSqliteHash))
+                            if (!Belretec.Common.Resource.ResourceVersionUtility.HasAllResources(sqliteHashes[0], sqliteHashes[1], sqliteHashes[2]))
                             {
                                 var res = EmptyResponse(method, path, bodyObject);
                                 return Elrezo.Concurrent.Factory.FutureFactory.Error<T>(new ResourceVersionError(res));
@@ -389,14 +404,15 @@ namespace Belretec.Network.API
             }
 
             /// <summary>
-            /// Stores method, path and body for the later check and recovery. Sends a UTF-8 JSON
-            /// body, or none when bodyObject is null.
+            /// Stores method, path and body, and a new holder for the hashes of its answer, for the
+            /// check and recovery. Sends a UTF-8 JSON body, or none when bodyObject is null.
             /// </summary>
             public override Elrezo.Concurrent.Future<T> Send<T>(Elrezo.Http.HttpMethod method, string path, object bodyObject)
             {
                 this.method = method;
                 this.path = path;
                 this.bodyObject = bodyObject;
+                var sqliteHashes = this.sqliteHashes = new string[3];
 
                 byte[] data = null;
                 if (bodyObject != null)
@@ -411,10 +427,10 @@ namespace Belretec.Network.API
                 {
                     // Every response updates the version cache from its headers, before the body
                     // is mapped.
-                    bundleSqliteHash = res.GetHeader(BUNDLE_SQLITE_HASH);
-                    resourceSqliteHash = res.GetHeader(RESOURCE_SQLITE_HASH);
-                    rawDataSqliteHash = res.GetHeader(RAWDATA_SQLITE_HASH);
-                    Belretec.Common.Resource.ResourceVersionCache.Instance.Set(bundleSqliteHash, resourceSqliteHash, rawDataSqliteHash);
+                    sqliteHashes[0] = res.GetHeader(BUNDLE_SQLITE_HASH);
+                    sqliteHashes[1] = res.GetHeader(RESOURCE_SQLITE_HASH);
+                    sqliteHashes[2] = res.GetHeader(RAWDATA_SQLITE_HASH);
+                    Belretec.Common.Resource.ResourceVersionCache.Instance.Set(sqliteHashes[0], sqliteHashes[1], sqliteHashes[2]);
                     return ResponseMapFunc<T>(res);
                 });
                 return mainThreadFuture;
