@@ -531,7 +531,7 @@ namespace AssetFileLoaders
         }
 
         /// <summary>
-        /// All selects every bundle; other timings join with that timing's table on bundlePath.
+        /// The All timing selects every bundle; other timings join with that timing's table on bundlePath.
         /// Returns only the bundles hasLatestVersion rejects.
         /// </summary>
         public override List<AssetBundleModel> GetNecessaryAssets(DownloadTiming timinig, Func<AssetBundleModel, bool> hasLatestVersion)

@@ -73,7 +73,7 @@ namespace AssetFileLoaders
         }
 
         /// <summary>
-        /// All reads the whole table; other timings join with that timing's table on
+        /// The All timing reads the whole table; other timings join with that timing's table on
         /// rawDataPath. Every row read is cached, and only rows that fail hasLatestVersion are
         /// returned.
         /// </summary>

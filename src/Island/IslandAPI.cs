@@ -301,7 +301,7 @@ namespace Belretec.Island
         private IEnumerator CallMoveAPI(List<OwnedTilePositionInfo> infos, List<long> soldOwnedTileIds, DateTime clientDate)
         {
             var hasError = false;
-            Action<Result> onError = result =>
+            Action<Result> onResult = result =>
             {
                 hasError = result.HasError;
                 if (hasError)
@@ -311,7 +311,7 @@ namespace Belretec.Island
             };
 
             yield return CoroutineRunner.Instance.SafeStartCoroutine(
-                NetworkMaster.Instance.UserIslandManager.MoveOwnedTilesEnumerator(infos, onError));
+                NetworkMaster.Instance.UserIslandManager.MoveOwnedTilesEnumerator(infos, onResult));
 
             if (hasError)
             {
@@ -324,7 +324,7 @@ namespace Belretec.Island
             {
                 yield return CoroutineRunner.Instance.SafeStartCoroutine(
                     NetworkMaster.Instance.UserIslandManager.SellTileEnumerator(
-                        soldOwnedTileIds, clientDate, onError));
+                        soldOwnedTileIds, clientDate, onResult));
 
                 if (hasError)
                 {
